@@ -1,0 +1,9 @@
+using Magic.RoomEditor;
+
+/// <summary>
+/// Map icon with no extra behaviour.
+/// </summary>
+public class BasicMapIcon : MapIcon
+{
+
+}

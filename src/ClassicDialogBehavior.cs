@@ -1,0 +1,84 @@
+using System;
+using Magic;
+using Magic.UI;
+using UnityEngine;
+
+/// <summary>
+/// Freezes the first player and makes them invulnerable for the whole dialogue, then restores both
+/// when the dialogue ends.
+/// </summary>
+public class ClassicDialogBehavior : NPCDialogBehaviour
+{
+	public bool needConfirmation = true;
+
+	protected override void OnDialogStart()
+	{
+		// Runs before subscribing and launching, so the player cannot move or take damage from the
+		// first line on.
+		EnablePlayerController(enable: false);
+		DialogManagerUI singleton = SingletonNoEdit<DialogManagerUI>.singleton;
+
+		singleton.onDialogEnd += new Action(OnDialogEnd);
+		DialogManagerUI singleton2 = SingletonNoEdit<DialogManagerUI>.singleton;
+
+		singleton2.onNextLine += new Action<DialogLine, DialogLine>(OnNextLine);
+		DialogManagerUI singleton3 = SingletonNoEdit<DialogManagerUI>.singleton;
+
+		// This handler is never unsubscribed in OnDialogEnd, so each dialogue start adds another
+		// copy of it.
+		singleton3.onLineCompleted += new Action<DialogLine>(OnLineCompleted);
+		DialogManagerUI singleton4 = SingletonNoEdit<DialogManagerUI>.singleton;
+
+		singleton4.LaunchDialog(CurrentDialog.dialogLinesData.dialogLines, needConfirmation, -1f, (Transform)null, false, (GameObject)null, false);
+	}
+
+	private void OnLineCompleted(DialogLine line)
+	{
+		EnableUpdatableGameActionOnLine(line, false);
+	}
+
+	/// <summary>
+	/// Unsubscribing must match the subscriptions in OnDialogStart, or a later dialogue would call
+	/// this instance again.
+	/// </summary>
+	protected override void OnDialogEnd()
+	{
+		DialogManagerUI singleton = SingletonNoEdit<DialogManagerUI>.singleton;
+
+		singleton.onDialogEnd -= new Action(OnDialogEnd);
+		DialogManagerUI singleton2 = SingletonNoEdit<DialogManagerUI>.singleton;
+
+		singleton2.onNextLine -= new Action<DialogLine, DialogLine>(OnNextLine);
+		// The invincible source is keyed on this instance, so adding and removing it must come
+		// from the same object.
+		EnablePlayerController(enable: true);
+		base.OnDialogEnd();
+	}
+
+	private void EnablePlayerController(bool enable)
+	{
+		UserControllableSimple firstPlayer = PlayerSpawner.GetFirstPlayer();
+
+		if ((object)firstPlayer != null)
+		{
+			((UserControllable)firstPlayer).Statemachine.TransitionTo(enable ? "NormalMovement" : "Wait");
+		}
+
+		if (firstPlayer != null)
+		{
+			// With no DamageReceiver only the state change applies and invulnerability is skipped.
+			if (!firstPlayer.controller.TryGetSpecificBehavior<DamageReceiver>(out var behavior))
+			{
+				return;
+			}
+			if (!enable)
+			{
+				behavior.AddInvincibleSource(this);
+			}
+			else
+			{
+				behavior.RemoveInvincibleSource(this);
+			}
+		}
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Enemy shoot target manager with no extra behavior.
+/// </summary>
+public class DAEnemyShootTargetManager : EnemyShootTargetManager
+{
+    
+}

@@ -1,0 +1,9 @@
+public class LeverDoorBehavior : BaseDoor
+{
+    // ------------------------------------------
+
+    public override void Start()
+    {
+        base.Start();
+    }
+}
