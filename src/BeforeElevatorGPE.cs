@@ -1,5 +1,6 @@
 using System;
 using Magic;
+using Magic.Helpers;
 using Magic.UI;
 using UnityEngine;
 

@@ -19,7 +19,8 @@ public class Contract : ISaveCallbackReceiver
         // Full information about the contract
         UNLOCKED,
         // No quest to do
-        BUYED
+        BUYED,
+        ALREADY_OWNED
     }
     /// <summary>
     /// The data reference is not serialized; OnAfterLoad restores it from save_data through the
@@ -184,7 +185,7 @@ public class Contract : ISaveCallbackReceiver
             ActivateCurrentQuest(false, true);
             BuyContract();
         }
-        else if(Data.Type == ContractData.EType.CLASSIC)
+        else if(Data.Type == ContractData.EType.VISIBLE)
         {
             // The quest is kept, not nulled, so its final value keeps driving the discount.
             ActivateCurrentQuest(false, false);

@@ -538,7 +538,7 @@ public class CursesTreeUI : UIModule
         }
         else
         {
-            return cursesCardSelection.State == CurseCardSelectionUI.CardTransitionState.Idle && item.AssociatedNode.IsUnlockable();
+            return cursesCardSelection.State == CurseCardSelectionUI.ECardSelectionState.SelectBonus && item.AssociatedNode.IsUnlockable();
         }
     }
 
@@ -632,7 +632,7 @@ public class CursesTreeUI : UIModule
 
         // Selecting an unlockable plain curse highlights the first unlockable danger curse at that
         // depth; any other selection in unlock mode clears the previous highlight.
-        if (displayMode == DisplayMode.UnlockCurse && associatedNode.IsUnlockable() && associatedNode.curseType == CursesManager.CurseTreeNode.CurseType.Curse)
+        if (displayMode == DisplayMode.UnlockCurse && associatedNode.IsUnlockable() && associatedNode.curseType == CursesManager.CurseTreeNode.CurseType.Bonus)
         {
             var dangerNode = SingletonMagic<CursesManager>.singleton.GetFirstUnlockableDangerAtLevel(associatedNode.depth);
 

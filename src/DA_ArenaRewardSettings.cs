@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Sirenix.Serialization;
+using Magic.Packages.MagicLoading.Runtime.Loading;
 using UnityEngine;
 
 /// <summary>

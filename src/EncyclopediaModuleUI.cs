@@ -324,7 +324,7 @@ public class EncyclopediaModuleUI : UIModule
         {
             if (elementOffset < currentCurse.bonusCurses.Count)
             {
-                allCards[i].InitEncyclopediaCard(i, currentCurse.bonusCurses[elementOffset], isDanger ? CursesManager.CurseTreeNode.CurseType.Negative : 0, this);
+                allCards[i].InitEncyclopediaCard(i, currentCurse.bonusCurses[elementOffset], isDanger ? CursesManager.CurseTreeNode.CurseType.Danger : 0, this);
                 allCards[i].gameObject.SetActive(true);
                 currentPageCardCount++;
             }
@@ -378,7 +378,7 @@ public class EncyclopediaModuleUI : UIModule
         {
             if (i < cursesGroup.bonusCurses.Count)
             {
-                allCards[i].InitEncyclopediaCard(i, cursesGroup.bonusCurses[i], isDanger ? CursesManager.CurseTreeNode.CurseType.Negative : 0, this);
+                allCards[i].InitEncyclopediaCard(i, cursesGroup.bonusCurses[i], isDanger ? CursesManager.CurseTreeNode.CurseType.Danger : 0, this);
                 allCards[i].gameObject.SetActive(true);
             }
             else

@@ -14,7 +14,7 @@ public class ForgeInputData : GameplayNPCData
 
 public class ForgeInputBehaviour : GameplayNPC<ForgeInputData>, IOnEnable, IOnDisable
 {
-    public ForgeUI.PanelType menuToOpen = ForgeUI.PanelType.MainMenu;
+    public ForgeUI.PanelType menuToOpen = ForgeUI.PanelType.Upgrade;
 
     public bool isMainGPE = false;
 

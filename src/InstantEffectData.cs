@@ -13,7 +13,8 @@ public abstract class InstantEffectData : GameData, IDatabaseSaved
     {
 		Red,
 		Blue,
-		Yellow
+		Yellow,
+		None
     }
 
     [System.Serializable]

@@ -105,7 +105,7 @@ public class NPCDialogManagerBehaviour : MagicBehavior, IOnEnable, IOnDisable
     private void Awake()
     {
         // Seeded from the instance id, so each NPC gets its own chatter sequence.
-        mdsRandom = new MDS.MDSRandom(true, this.GetInstanceID());
+        mdsRandom = new MDSRandom(true, this.GetInstanceID());
 
         if (dialogAlert != null)
             dialogAlertImg = dialogAlert.GetComponentInChildren<SpriteRenderer>();
@@ -365,7 +365,7 @@ public class NPCDialogManagerBehaviour : MagicBehavior, IOnEnable, IOnDisable
             List<ObjectAndWeight> nextDialogs = new List<ObjectAndWeight>();
             // A fresh generator with the same seed each time, so the same NPC always draws the
             // same follow-up.
-            MDSRandom random = new MDS.MDSRandom(true, this.GetInstanceID());
+            MDSRandom random = new MDSRandom(true, this.GetInstanceID());
 
             CurrentDialogSelectable.nextDialogs.randomL.GetAssetToSpawn(random.GetSeededRandom(), nextDialogs, false);
             if (nextDialogs.Count > 0)

@@ -1,3 +1,4 @@
+using Magic.Core;
 using I2.Loc;
 using Magic.Helpers;
 using Magic.UI;

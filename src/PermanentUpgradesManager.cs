@@ -1,3 +1,4 @@
+using Magic.Core;
 using System.Collections.Generic;
 using UnityEngine;
 using Magic.Gameplay.GameRunEvents;

@@ -312,7 +312,7 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
 
     private InputBuffer.InputData.Direction GetCurrentInputDirection()
     {
-        Vector2 dir = new Vector2(player.inputHandler.GetAxisInputValue(Rewired.Player.AXIS.MOVE_HORIZONTAL), player.inputHandler.GetAxisInputValue(Rewired.Player.AXIS.MOVE_VERTICAL));
+        Vector2 dir = new Vector2(player.inputHandler.GetAxisInputValue(DA_InputType.Horizontal), player.inputHandler.GetAxisInputValue(DA_InputType.Vertical));
 
         if (dir.magnitude < 0.3f)
             return InputBuffer.InputData.Direction.Neutral;
@@ -335,26 +335,26 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
     public override bool UpdatePlayerAtkInput()
     {
         isInputAtk = false;
-        if (player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK))
+        if (player.inputHandler.GetInputValue(DA_InputType.Attack))
         {
             var inputDirection = GetCurrentInputDirection();
 
             CheckInterruptAttack(inputDirection);
-            CheckRestAttackInterupt(Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK);
+            CheckRestAttackInterupt(DA_InputType.Attack);
 
-            inputBuffer.PressInput((int)Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK, GetCurrentInputDirection());
+            inputBuffer.PressInput((int)DA_InputType.Attack, GetCurrentInputDirection());
         }
-        else if (player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_1))
+        else if (player.inputHandler.GetInputValue(DA_InputType.AttackSpecial))
         {
-            CheckRestAttackInterupt(Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_1);
+            CheckRestAttackInterupt(DA_InputType.AttackSpecial);
 
-            inputBuffer.PressInput((int)Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_1,
+            inputBuffer.PressInput((int)DA_InputType.AttackSpecial,
                 GetCurrentInputDirection());
         }
-        else if (player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_2))
+        else if (player.inputHandler.GetInputValue(DA_InputType.AttackMana))
         {
-            CheckRestAttackInterupt(Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_2);
-            inputBuffer.PressInput((int)Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_2,
+            CheckRestAttackInterupt(DA_InputType.AttackMana);
+            inputBuffer.PressInput((int)DA_InputType.AttackMana,
                 GetCurrentInputDirection());
         }
 
@@ -365,9 +365,9 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
         }
         if (!IsInAtk && !isInChargeAtk && !dashhandler.IsDashing)
         {
-            if ((player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK_HOLD)) ||
-                (player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_1_HOLD)) ||
-                (player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_2_HOLD)))
+            if ((player.inputHandler.GetInputValue(DA_InputType.AttackHold)) ||
+                (player.inputHandler.GetInputValue(DA_InputType.AttackSpecialHold)) ||
+                (player.inputHandler.GetInputValue(DA_InputType.AttackManaHold)))
             {
                 if (move.GetIsGrounded() && !player.jump.IsJumping)
                 {
@@ -463,9 +463,9 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
         if (restInputPressed && !isAlreadyInRestAtk && currentAttackSupportRestAtk && restingWeapon.IsRestAtkReady)
             switch (attackType)
             {
-                case (int)Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK:
-                case (int)Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_1:
-                case (int)Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_2:
+                case (int)DA_InputType.Attack:
+                case (int)DA_InputType.AttackSpecial:
+                case (int)DA_InputType.AttackMana:
                     inputBuffer.ClearBuffer();
                     StopAllAttacks();
                     break;
@@ -475,16 +475,16 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
     {
         ComboChargeData cd = null;
 
-        if (player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK_HOLD) && allNormalComboData.CurrentData.hasChargeAttack)
+        if (player.inputHandler.GetInputValue(DA_InputType.AttackHold) && allNormalComboData.CurrentData.hasChargeAttack)
         {
             cd = allNormalComboData.CurrentData.charge;
         }
-        if (cd == null && player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_1_HOLD) && allSpecialComboData.CurrentData.hasChargeAttack)
+        if (cd == null && player.inputHandler.GetInputValue(DA_InputType.AttackSpecialHold) && allSpecialComboData.CurrentData.hasChargeAttack)
         {
             cd = allSpecialComboData.CurrentData.charge;
         }
 
-        if (cd == null && player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_2_HOLD) && allManaComboData.CurrentData.hasChargeAttack)
+        if (cd == null && player.inputHandler.GetInputValue(DA_InputType.AttackManaHold) && allManaComboData.CurrentData.hasChargeAttack)
         {
             cd = allManaComboData.CurrentData.charge;
         }
@@ -540,7 +540,7 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
             IncreaseChargeLevel();
         }
 
-        if (!player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK_HOLD))
+        if (!player.inputHandler.GetInputValue(DA_InputType.AttackHold))
         {
             PerformChargeAttack();
         }
@@ -696,7 +696,7 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
                 InputBuffer.InputData inputData = null;
 
                 if (isInChargeAtk)
-                    inputBuffer.PressInput((int)Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK, GetCurrentInputDirection());
+                    inputBuffer.PressInput((int)DA_InputType.Attack, GetCurrentInputDirection());
 
                 inputData = inputBuffer.ConsumeInput();
                 atkInputType = inputData.inputType;
@@ -723,9 +723,9 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
                 }
 
                 if (restInputPressed && currentAttackSupportRestAtk && restingWeapon.IsRestAtkReady)
-                    if (inputData.inputType == (int)Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK ||
-                        inputData.inputType == (int)Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_1 ||
-                        inputData.inputType == (int)Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_2)
+                    if (inputData.inputType == (int)DA_InputType.Attack ||
+                        inputData.inputType == (int)DA_InputType.AttackSpecial ||
+                        inputData.inputType == (int)DA_InputType.AttackMana)
                     {
                         restingWeapon.UseResting();
                         currentComboElement = null;
@@ -810,7 +810,7 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
     {
         switch (inputType)
         {
-            case (int)Rewired.Player.ACTION.PLAYER_ACTION_FIRST_WEAPON_ATTACK:
+            case (int)DA_InputType.Attack:
                 nextComboSet = isGrounded
                     ? allNormalComboData.CurrentData.groundCombo
                     : allNormalComboData.CurrentData.airCombo;
@@ -819,7 +819,7 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
 
                 indexAtkAnim = 0;
                 break;
-            case (int)Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_1:
+            case (int)DA_InputType.AttackSpecial:
                 nextComboSet = isGrounded
                     ? additionalAtk1ComboSet == null
                         ? allAdditionalAtk.DefaultData.groundCombo
@@ -832,7 +832,7 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
 
                 indexAtkAnim = 3;
                 break;
-            case (int)Rewired.Player.ACTION.PLAYER_ACTION_ADDITIONAL_WEAPON_ATTACK_2:
+            case (int)DA_InputType.AttackMana:
                 nextComboSet = isGrounded
                     ? additionalAtk2ComboSet == null
                         ? allAdditionalAtk.DefaultData.groundCombo
@@ -1058,8 +1058,8 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
         if (playerMeleeData != null && playerMeleeData.CurrentData.jumpInterruptAttack)
         {
             // la on check si on a pas déja un input jump actif, pour ne pas "buffer" un deuxieme input
-            if (player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_ACTION_JUMP) && player.jump.inputBuffer.InputCount == 0)
-                player.jump.RegisterJumpToInputBuffer((int)Rewired.Player.ACTION.PLAYER_ACTION_JUMP);
+            if (player.inputHandler.GetInputValue(DA_InputType.Jump) && player.jump.inputBuffer.InputCount == 0)
+                player.jump.RegisterJumpToInputBuffer((int)DA_InputType.Jump);
 
             if (player.movementHandler.GetIsGrounded() && !player.jump.IsJumping && player.jump.inputBuffer.InputCount > 0 &&
                 !UseRestWeaponAttack && CanCancelAttack(
@@ -1269,14 +1269,14 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
 
         var isAlreadyInRestAtk = UseRestWeaponAttack && IsInAtk;
 
-        if (!DialogManagerUI.singleton.IsDialogActive() && !CinematicManager.isInCinematic && player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_USE_RESTING_WEAPON_ATTACK) &&
+        if (!DialogManagerUI.singleton.IsDialogActive() && !CinematicManager.isInCinematic && player.inputHandler.GetInputValue(DA_InputType.RestEngaged) &&
             !restInputPressed && !isAlreadyInRestAtk && restingWeapon.IsRestAtkReady)
         {
             restInputPressed = true;
             restingWeapon.EngageRestAttack();
         }
         else if (!DialogManagerUI.singleton.IsDialogActive() && !CinematicManager.isInCinematic && restInputPressed &&
-            (!player.inputHandler.GetInputValue(Rewired.Player.ACTION.PLAYER_USE_RESTING_WEAPON_ATTACK) | isAlreadyInRestAtk))
+            (!player.inputHandler.GetInputValue(DA_InputType.RestEngaged) | isAlreadyInRestAtk))
         {
             restInputPressed = false;
             restingWeapon.DisengageRestAttack();

@@ -173,7 +173,7 @@ public class RecycleMenuUI : UIModule
         additional2weaponRecycle.InitUI(fightComp, fightComp?.CurrentAdditionalWeapon2);
         // The empty message shows only when both extra slots stay visible while empty and the
         // player holds neither extra weapon.
-        if (additional1weaponRecycle.behaviorOnEmpty == WeaponRecycleUI.BehaviorWhenEmpty.ShowUI && additional2weaponRecycle.behaviorOnEmpty == WeaponRecycleUI.BehaviorWhenEmpty.ShowUI)
+        if (additional1weaponRecycle.behaviorOnEmpty == WeaponRecycleUI.EBehaviorOnEmpty.EMPTY && additional2weaponRecycle.behaviorOnEmpty == WeaponRecycleUI.EBehaviorOnEmpty.EMPTY)
             noWeaponText.gameObject.SetActive(fightComp.CurrentAdditionalWeapon1==null && fightComp.CurrentAdditionalWeapon2==null);
         else
             noWeaponText.gameObject.SetActive(false);

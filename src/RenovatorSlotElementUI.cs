@@ -75,7 +75,7 @@ public class RenovatorSlotElementUI : MonoBehaviour, RenovatorUI.IUIInfo
         int unlockedCount = 0;
         foreach (RenovatorSlotData.ContractInfo contractInfo in AssociatedSlotData.contracts)
         { 
-            if (contractInfo.AssociatedContract.ContractState != RenovatorContract.ERenovatorContractState.LOCKED)
+            if (contractInfo.AssociatedContract.ContractState != RenovatorContract.EContractState.LOCKED)
                 unlockedCount++;
         }
 

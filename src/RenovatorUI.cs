@@ -213,11 +213,11 @@ public partial class RenovatorUI : UIModule
                         OnValidateItem();
                 }
                 {
-                    if (player.GetButtonDown(RewiredActions.BoostSpell))
+                    if (player.GetButtonDown(RewiredActions.Skill))
                         OnSortButton();
                 }
                 {
-                    if (player.GetButtonDown(RewiredActions.AttackSpell))
+                    if (player.GetButtonDown(RewiredActions.AttackMana))
                         OpenCloseAll();
                 }
             }
@@ -231,13 +231,13 @@ public partial class RenovatorUI : UIModule
             {
                 UserControllableSimple player = PlayerSpawner.GetFirstPlayer();
 
-                if (player.inputHandler.GetInputValue(RewiredActions.TriggerLeft))
+                if (player.inputHandler.GetInputValue(RewiredActions.UIPrevious))
                 {
                     ChangeTab(false);
                     return;
                 }
                 else
-                    if (player.inputHandler.GetInputValue(RewiredActions.TriggerRight))
+                    if (player.inputHandler.GetInputValue(RewiredActions.UINext))
                 {
                     ChangeTab(true);
                     return;

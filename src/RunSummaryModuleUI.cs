@@ -172,11 +172,11 @@ public class RunSummaryModuleUI : UIModule
 
 	private bool IsPetInputPressed()
 	{
-		return ReInput.players.GetPlayer(0).GetButtonDown(RewiredActions.AttackSpell);
+		return ReInput.players.GetPlayer(0).GetButtonDown(RewiredActions.AttackMana);
 	}
 
 	private bool IsGeneralStatsInputPressed()
 	{
-		return ReInput.players.GetPlayer(0).GetButtonDown(RewiredActions.BoostSpell);
+		return ReInput.players.GetPlayer(0).GetButtonDown(RewiredActions.Skill);
 	}
 }

@@ -1,3 +1,4 @@
+using Magic.Core;
 using Magic.Gameplay.DropTable;
 using UnityEngine;
 

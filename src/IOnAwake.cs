@@ -1,0 +1,4 @@
+public interface IOnAwake
+{
+    void OnAwake();
+}

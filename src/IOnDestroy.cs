@@ -1,0 +1,4 @@
+public interface IOnDestroy
+{
+    void OnDestroyBehavior();
+}

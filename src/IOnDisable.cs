@@ -1,0 +1,4 @@
+public interface IOnDisable
+{
+    void OnDisableBehavior();
+}

@@ -1,0 +1,4 @@
+public interface IOnEnable
+{
+    void OnEnableBehavior();
+}

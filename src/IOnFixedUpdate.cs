@@ -1,0 +1,4 @@
+public interface IOnFixedUpdate
+{
+    void OnFixedUpdate();
+}

@@ -1,0 +1,4 @@
+public interface IOnStart
+{
+    void OnStart();
+}

@@ -1,0 +1,4 @@
+public interface IOnUpdate
+{
+    void OnUpdate();
+}

@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.SceneManagement;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Loads scenes by their key and unloads everything it loaded. The scenes that the engine loaded
+/// at start are not its own and stay.
+/// </summary>
+public static class LoadScheduler
+{
+    private static readonly List<string> loadedScenes = new List<string>();
+
+    public static void LoadScene(SceneReference scene, Action<List<Scene>> callback, LoadSceneMode mode, Action onLoadStart, Action<float> onProgress)
+    {
+        LoadScene(scene?.SceneGuid, callback, mode, onLoadStart, onProgress);
+    }
+
+    /// <summary>
+    /// Loads the scene; once it is there, the prepool listeners are told, onProgress gets 1 and
+    /// callback gets the loaded scene.
+    /// </summary>
+    public static void LoadScene(string sceneKey, Action<List<Scene>> callback, LoadSceneMode mode, Action onLoadStart, Action<float> onProgress)
+    {
+        if (string.IsNullOrEmpty(sceneKey))
+        {
+            Magic.Helpers.MagicDebug.DebugLogError("LoadScheduler: no scene to load.");
+            return;
+        }
+        onLoadStart?.Invoke();
+        if (mode == LoadSceneMode.Single)
+            loadedScenes.Clear();
+        UnityEngine.AsyncOperation operation = SceneManager.LoadSceneAsync(sceneKey, mode);
+        operation.completed += _ =>
+        {
+            loadedScenes.Add(sceneKey);
+            LoadSchedulerNotifier.NotifyPrepoolEnd();
+            onProgress?.Invoke(1f);
+            callback?.Invoke(new List<Scene> { SceneManager.GetSceneByName(sceneKey) });
+        };
+    }
+
+    /// <summary>
+    /// Unloads every scene it loaded, empties the pools and forgets the loaded assets, between
+    /// OnUnloadStart and OnUnloadEnd; then runs the callback.
+    /// </summary>
+    public static void UnloadAll(Action callback)
+    {
+        LoadSchedulerNotifier.NotifyUnloadStart();
+        List<string> toUnload = new List<string>(loadedScenes);
+        loadedScenes.Clear();
+        int left = toUnload.Count;
+        Action ended = () =>
+        {
+            PoolManager.Clear();
+            ResourceLoader.UnloadAll();
+            LoadSchedulerNotifier.NotifyUnloadEnd();
+            callback?.Invoke();
+        };
+        if (left == 0)
+        {
+            ended();
+            return;
+        }
+        foreach (string sceneKey in toUnload)
+        {
+            UnityEngine.AsyncOperation operation = SceneManager.UnloadSceneAsync(sceneKey);
+            if (operation == null)
+            {
+                if (--left == 0)
+                    ended();
+                continue;
+            }
+            operation.completed += _ =>
+            {
+                if (--left == 0)
+                    ended();
+            };
+        }
+    }
+}

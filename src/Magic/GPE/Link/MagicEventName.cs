@@ -1,0 +1,7 @@
+namespace Magic.GPE.Link
+{
+    public enum MagicEventName
+    {
+        activableEvent
+    }
+}

@@ -1,0 +1,88 @@
+// Stand-in for CUDLR console: finds the [Command] methods of the loaded assemblies and runs a typed command line by its name; keeps the console's output.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace CUDLR
+{
+    public static class Console
+    {
+        public static readonly List<string> Output = new List<string>();
+
+        private static Dictionary<string, MethodInfo> commands;
+
+        /// <summary>The line goes to the console's output, and to the engine log when unityLog is set.</summary>
+        public static void Log(string str, bool unityLog = false)
+        {
+            Output.Add(str);
+            if (unityLog)
+            {
+                Debug.Log(str);
+            }
+        }
+
+        /// <summary>
+        /// The first word names the command (any case); the other words are its arguments, handed
+        /// to a method that takes a string[].
+        /// </summary>
+        public static void Run(string commandLine)
+        {
+            string[] words = (commandLine ?? string.Empty).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return;
+            }
+            Output.Add("> " + commandLine);
+            if (!Commands().TryGetValue(words[0].ToLowerInvariant(), out MethodInfo method))
+            {
+                Log("command not found: " + words[0]);
+                return;
+            }
+            string[] args = words.Skip(1).ToArray();
+            method.Invoke(null, method.GetParameters().Length == 0 ? null : new object[] { args });
+        }
+
+        private static Dictionary<string, MethodInfo> Commands()
+        {
+            if (commands != null)
+            {
+                return commands;
+            }
+            commands = new Dictionary<string, MethodInfo>();
+            const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                foreach (Type type in LoadableTypes(assembly))
+                {
+                    foreach (MethodInfo method in type.GetMethods(flags))
+                    {
+                        ParameterInfo[] parameters = method.GetParameters();
+                        bool callable = parameters.Length == 0 || (parameters.Length == 1 && parameters[0].ParameterType == typeof(string[]));
+                        foreach (CommandAttribute command in method.GetCustomAttributes<CommandAttribute>())
+                        {
+                            if (callable)
+                            {
+                                commands[command.m_command.ToLowerInvariant()] = method;
+                            }
+                        }
+                    }
+                }
+            }
+            return commands;
+        }
+
+        private static Type[] LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null).ToArray();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Discord Game SDK: the rich-presence activity that the game shows.
+namespace Discord
+{
+    public struct Activity
+    {
+        public string State;
+        public string Details;
+        public ActivityTimestamps Timestamps;
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Discord Game SDK: the result that a callback receives.
+namespace Discord
+{
+    public enum Result
+    {
+        Ok = 0,
+        ServiceUnavailable = 1,
+        InternalError = 4
+    }
+}

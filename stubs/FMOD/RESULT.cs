@@ -1,0 +1,11 @@
+// Stand-in for FMOD: the result codes that the calls return.
+namespace FMOD
+{
+    public enum RESULT
+    {
+        OK,
+        ERR_INVALID_HANDLE,
+        ERR_EVENT_NOTFOUND,
+        ERR_INVALID_PARAM
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for FMOD Studio: the playback state of an event instance.
+namespace FMOD.Studio
+{
+    public enum PLAYBACK_STATE
+    {
+        PLAYING,
+        SUSTAINING,
+        STOPPED,
+        STARTING,
+        STOPPING
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for FMOD Studio: a VCA, known by path; its volume is kept and read back.
+namespace FMOD.Studio
+{
+    public struct VCA
+    {
+        private sealed class State
+        {
+            public float volume = 1f;
+        }
+
+        private readonly State state;
+
+        private VCA(State state)
+        {
+            this.state = state;
+        }
+
+        internal static VCA Create()
+        {
+            return new VCA(new State());
+        }
+
+        public bool isValid()
+        {
+            return state != null;
+        }
+
+        public RESULT setVolume(float volume)
+        {
+            if (state == null)
+            {
+                return RESULT.ERR_INVALID_HANDLE;
+            }
+            state.volume = volume < 0f ? 0f : volume;
+            return RESULT.OK;
+        }
+
+        public RESULT getVolume(out float volume)
+        {
+            volume = state?.volume ?? 0f;
+            return state != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for Odin Inspector and Serializer: the button heights that ButtonAttribute takes.
+namespace Sirenix.OdinInspector
+{
+    public enum ButtonSizes
+    {
+        Small = 0,
+        Medium = 22,
+        Large = 31,
+        Gigantic = 62
+    }
+}

@@ -1,0 +1,143 @@
+// Stand-in for Rewired: the input system's entry point; its players, controllers and actions, and the feed through which the host sets the input frame by frame.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace Rewired
+{
+    public static class ReInput
+    {
+        public class PlayerHelper
+        {
+            private readonly List<Player> players = new List<Player> { new Player(0, "Player0") };
+
+            public IList<Player> Players => players.AsReadOnly();
+            public int playerCount => players.Count;
+
+            public Player GetPlayer(int playerId)
+            {
+                return players.Find(p => p.id == playerId);
+            }
+        }
+
+        public class ControllerHelper
+        {
+            /// <summary>True when any player pressed any button this frame.</summary>
+            public bool GetAnyButtonDown()
+            {
+                foreach (Player player in players.Players)
+                {
+                    if (player.GetAnyButtonDown())
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        public class MappingHelper
+        {
+            private readonly List<InputAction> actions = new List<InputAction>();
+
+            public IList<InputAction> Actions => actions.AsReadOnly();
+
+            public InputAction GetAction(int actionId)
+            {
+                return actions.Find(a => a.id == actionId);
+            }
+
+            public InputAction GetAction(string actionName)
+            {
+                return actions.Find(a => a.name == actionName);
+            }
+
+            /// <summary>
+            /// A new instance of the layout rule set with this tag; the rules themselves live in
+            /// the input setup, which is not part of the game.
+            /// </summary>
+            public ControllerMapLayoutManager.RuleSet GetControllerMapLayoutManagerRuleSetInstance(string tag)
+            {
+                return new ControllerMapLayoutManager.RuleSet { tag = tag };
+            }
+
+            internal void Add(InputAction action)
+            {
+                actions.RemoveAll(a => a.id == action.id);
+                actions.Add(action);
+            }
+        }
+
+        public static PlayerHelper players { get; } = new PlayerHelper();
+        public static ControllerHelper controllers { get; } = new ControllerHelper();
+        public static MappingHelper mapping { get; } = new MappingHelper();
+
+        /// <summary>
+        /// Makes the actions of a class of action-id constants known by name: each int constant
+        /// marked [Dev.ActionIdFieldInfo] is an action whose name is the field's name.
+        /// </summary>
+        public static void RegisterActions(Type actionIdConstants)
+        {
+            foreach (FieldInfo field in actionIdConstants.GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                Dev.ActionIdFieldInfoAttribute info = field.GetCustomAttribute<Dev.ActionIdFieldInfoAttribute>();
+                if (info != null && field.IsLiteral && field.FieldType == typeof(int))
+                {
+                    mapping.Add(new InputAction((int)field.GetRawConstantValue(), field.Name, info.friendlyName, info.categoryName));
+                }
+            }
+        }
+
+        /// <summary>Presses the action for player 0; GetButtonDown is true until EndFrame.</summary>
+        public static void Press(int actionId)
+        {
+            players.GetPlayer(0).Press(actionId);
+        }
+
+        public static void Press(string actionName)
+        {
+            Press(ActionId(actionName));
+        }
+
+        /// <summary>Releases the action for player 0; GetButtonUp is true until EndFrame.</summary>
+        public static void Release(int actionId)
+        {
+            players.GetPlayer(0).Release(actionId);
+        }
+
+        public static void Release(string actionName)
+        {
+            Release(ActionId(actionName));
+        }
+
+        /// <summary>Sets the axis of the action for player 0, clamped to -1..1; it stays until set again.</summary>
+        public static void SetAxis(int actionId, float value)
+        {
+            players.GetPlayer(0).SetAxis(actionId, value);
+        }
+
+        public static void SetAxis(string actionName, float value)
+        {
+            SetAxis(ActionId(actionName), value);
+        }
+
+        /// <summary>Called once at the end of each frame with the frame's unscaled time.</summary>
+        public static void EndFrame(float unscaledDeltaTime)
+        {
+            foreach (Player player in players.Players)
+            {
+                player.EndFrame(unscaledDeltaTime);
+            }
+        }
+
+        private static int ActionId(string actionName)
+        {
+            InputAction action = mapping.GetAction(actionName);
+            if (action == null)
+            {
+                throw new ArgumentException("No Rewired action named " + actionName + "; register the action ids first.", nameof(actionName));
+            }
+            return action.id;
+        }
+    }
+}

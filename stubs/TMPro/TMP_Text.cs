@@ -1,0 +1,23 @@
+// Stand-in for TextMeshPro: the base of the text components; the text and its look are kept, nothing is drawn.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        public virtual string text { get; set; } = "";
+
+        public float fontSize = 36f;
+
+        public float alpha
+        {
+            get => color.a;
+            set => color = new Color(color.r, color.g, color.b, value);
+        }
+
+        public void SetText(string sourceText) => text = sourceText;
+
+        public void SetCharArray(char[] sourceText) => text = sourceText == null ? "" : new string(sourceText);
+    }
+}

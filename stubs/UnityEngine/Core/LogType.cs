@@ -1,0 +1,12 @@
+// Stand-in for the game engine: the kind of a log message.
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error,
+        Assert,
+        Warning,
+        Log,
+        Exception
+    }
+}

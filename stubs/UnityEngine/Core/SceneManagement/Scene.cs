@@ -1,0 +1,61 @@
+// Stand-in for the game engine: a handle to a loaded (or once loaded) scene.
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        internal readonly int handle;
+
+        internal Scene(int handle)
+        {
+            this.handle = handle;
+        }
+
+        public string name => SceneManager.Record(handle)?.name;
+
+        public string path => SceneManager.Record(handle)?.path;
+
+        public int buildIndex => SceneManager.Record(handle)?.buildIndex ?? -1;
+
+        public bool isLoaded => SceneManager.Record(handle)?.loaded ?? false;
+
+        public bool IsValid()
+        {
+            return SceneManager.Record(handle) != null;
+        }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            List<GameObject> roots = new List<GameObject>();
+            foreach (GameObject go in EngineLoop.GameObjects)
+            {
+                if (!go.isDestroyed && go.transform.parent == null && go.sceneHandle == handle)
+                {
+                    roots.Add(go);
+                }
+            }
+            return roots.ToArray();
+        }
+
+        public override int GetHashCode()
+        {
+            return handle;
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Scene scene && scene.handle == handle;
+        }
+
+        public static bool operator ==(Scene lhs, Scene rhs)
+        {
+            return lhs.handle == rhs.handle;
+        }
+
+        public static bool operator !=(Scene lhs, Scene rhs)
+        {
+            return lhs.handle != rhs.handle;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the game engine: the current call stack as text.
+namespace UnityEngine
+{
+    public static class StackTraceUtility
+    {
+        public static string ExtractStackTrace()
+        {
+            return new System.Diagnostics.StackTrace(1, true).ToString();
+        }
+    }
+}

@@ -1,0 +1,216 @@
+// Stand-in for the game engine: 2D queries over the enabled colliders' boxes, and trigger messages sent from their overlaps.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public static class Physics2D
+    {
+        private static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        private static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
+        private static readonly Dictionary<(Type, string), MethodInfo> handlers = new Dictionary<(Type, string), MethodInfo>();
+
+        public static bool queriesHitTriggers { get; set; } = true;
+
+        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignored.Add((collider1, collider2));
+            }
+            else
+            {
+                ignored.Remove((collider1, collider2));
+                ignored.Remove((collider2, collider1));
+            }
+        }
+
+        private static bool Ignored(Collider2D collider1, Collider2D collider2)
+        {
+            return ignored.Contains((collider1, collider2)) || ignored.Contains((collider2, collider1));
+        }
+
+        public static Collider2D OverlapPoint(Vector2 point) => First(OverlapPointAll(point));
+        public static Collider2D[] OverlapPointAll(Vector2 point) => Query(new Bounds(point, Vector3.zero));
+
+        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle) => First(OverlapBoxAll(point, size, angle));
+        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle) => Query(new Bounds(point, size));
+
+        public static Collider2D OverlapCircle(Vector2 point, float radius) => First(OverlapCircleAll(point, radius));
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) => Query(new Bounds(point, new Vector3(2f * radius, 2f * radius, 0f)));
+
+        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB) => First(OverlapAreaAll(pointA, pointB));
+
+        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB)
+        {
+            Vector3 center = new Vector3((pointA.x + pointB.x) / 2f, (pointA.y + pointB.y) / 2f, 0f);
+            return Query(new Bounds(center, new Vector3(Mathf.Abs(pointA.x - pointB.x), Mathf.Abs(pointA.y - pointB.y), 0f)));
+        }
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
+        {
+            RaycastHit2D[] hits = RaycastAll(origin, direction, distance);
+            return hits.Length > 0 ? hits[0] : default;
+        }
+
+        /// <summary>The hits along the ray, nearest first; a ray starting inside a box hits it at the origin.</summary>
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
+        {
+            Vector2 dir = direction.normalized;
+            List<RaycastHit2D> hits = new List<RaycastHit2D>();
+            foreach (Collider2D collider in Colliders(queriesHitTriggers))
+            {
+                if (Enter(collider.bounds, origin, dir, out float entry, out Vector2 normal) && entry <= distance)
+                {
+                    hits.Add(new RaycastHit2D { collider = collider, distance = entry, point = origin + dir * entry, normal = normal });
+                }
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
+
+        [ModuleInitializer]
+        internal static void JoinPlayerLoop() => EngineLoop.AfterFixedUpdate += SimulateTriggers;
+
+        /// <summary>Sends OnTriggerEnter2D, OnTriggerStay2D and OnTriggerExit2D for the pairs of enabled colliders,
+        /// one of them a trigger, whose boxes overlap now or did at the last call; runs after each fixed step's FixedUpdate.</summary>
+        public static void SimulateTriggers()
+        {
+            Collider2D[] colliders = Colliders(true);
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < colliders.Length; i++)
+            {
+                for (int j = i + 1; j < colliders.Length; j++)
+                {
+                    Collider2D a = colliders[i];
+                    Collider2D b = colliders[j];
+                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && !Ignored(a, b) && Overlaps(a.bounds, b.bounds))
+                    {
+                        (Collider2D, Collider2D) pair = touching.Contains((b, a)) ? (b, a) : (a, b);
+                        now.Add(pair);
+                        string message = touching.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
+                        Send(pair.Item1, message, pair.Item2);
+                        Send(pair.Item2, message, pair.Item1);
+                    }
+                }
+            }
+            HashSet<(Collider2D, Collider2D)> before = touching;
+            touching = now;
+            foreach ((Collider2D a, Collider2D b) in before)
+            {
+                if (!now.Contains((a, b)))
+                {
+                    Send(a, "OnTriggerExit2D", b);
+                    Send(b, "OnTriggerExit2D", a);
+                }
+            }
+        }
+
+        private static bool Overlaps(Bounds a, Bounds b)
+        {
+            return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
+        }
+
+        private static Collider2D First(Collider2D[] colliders) => colliders.Length > 0 ? colliders[0] : null;
+
+        private static Collider2D[] Query(Bounds area)
+        {
+            List<Collider2D> found = new List<Collider2D>();
+            foreach (Collider2D collider in Colliders(queriesHitTriggers))
+            {
+                if (Overlaps(area, collider.bounds))
+                {
+                    found.Add(collider);
+                }
+            }
+            return found.ToArray();
+        }
+
+        /// <summary>The enabled colliders of active objects.</summary>
+        private static Collider2D[] Colliders(bool triggers)
+        {
+            List<Collider2D> colliders = new List<Collider2D>();
+            foreach (Collider2D collider in Object.FindObjectsOfType<Collider2D>())
+            {
+                if (collider.enabled && (triggers || !collider.isTrigger))
+                {
+                    colliders.Add(collider);
+                }
+            }
+            return colliders.ToArray();
+        }
+
+        /// <summary>Slab test of a ray against a box in x and y.</summary>
+        private static bool Enter(Bounds box, Vector2 origin, Vector2 dir, out float entry, out Vector2 normal)
+        {
+            entry = 0f;
+            normal = -dir;
+            float exit = float.PositiveInfinity;
+            for (int axis = 0; axis < 2; axis++)
+            {
+                float o = axis == 0 ? origin.x : origin.y;
+                float d = axis == 0 ? dir.x : dir.y;
+                float min = axis == 0 ? box.min.x : box.min.y;
+                float max = axis == 0 ? box.max.x : box.max.y;
+                if (Mathf.Abs(d) < 1e-8f)
+                {
+                    if (o < min || o > max)
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (min - o) / d;
+                float t2 = (max - o) / d;
+                float near = Mathf.Min(t1, t2);
+                exit = Mathf.Min(exit, Mathf.Max(t1, t2));
+                if (near > entry)
+                {
+                    entry = near;
+                    normal = axis == 0 ? new Vector2(-Mathf.Sign(d), 0f) : new Vector2(0f, -Mathf.Sign(d));
+                }
+            }
+            return entry <= exit;
+        }
+
+        /// <summary>Calls the named handler, private ones included, on every script of the collider's object, as the engine does.</summary>
+        private static void Send(Collider2D target, string message, Collider2D other)
+        {
+            if (target == null || target.gameObject == null)
+            {
+                return;
+            }
+            foreach (MonoBehaviour script in target.gameObject.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo handler = Handler(script.GetType(), message);
+                if (handler == null)
+                {
+                    continue;
+                }
+                try
+                {
+                    handler.Invoke(script, new object[] { other });
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
+            }
+        }
+
+        private static MethodInfo Handler(Type type, string message)
+        {
+            if (!handlers.TryGetValue((type, message), out MethodInfo handler))
+            {
+                for (Type t = type; t != null && handler == null; t = t.BaseType)
+                {
+                    handler = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { typeof(Collider2D) }, null);
+                }
+                handlers[(type, message)] = handler;
+            }
+            return handler;
+        }
+    }
+}
