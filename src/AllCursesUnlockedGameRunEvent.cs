@@ -9,7 +9,7 @@ public class AllCursesUnlockedGameRunEvent : GameRunEvent
     /// <summary>
     /// Only the base value is stored.
     /// </summary>
-    public AllCursesUnlockedGameRunEvent(int value) : base(value)
+    public AllCursesUnlockedGameRunEvent(int value = 1) : base(value)
     {
     }
 }

@@ -1,8 +1,9 @@
 using System;
 
 /// <summary>
-/// Marks an int field as an attack set type, picked from the known types in the editor.
+/// Marks an int field that holds an attack set type of AttackSetTypeList.
 /// </summary>
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 public class AttackSetTypeOdinAttribute : Attribute
 {
 }

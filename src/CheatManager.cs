@@ -860,7 +860,7 @@ public class CheatManager : MonoBehaviour
         string nameStatus = args[0];
         string nameUpgrades = args[1];
 
-        var statusBehavior = PlayerSpawner.GetFirstPlayer()?.controller.GetSpecificBehaviorOrNull<Magic.StatusSystem.StatusBehavior>();
+        var statusBehavior = PlayerSpawner.GetFirstPlayer()?.controller.GetSpecificBehaviorOrNull<StatusBehavior>();
         if (statusBehavior == null)
         {
             MagicDebug.DebugLogError("[DEBUGMENU] No status manager on player (might be no player at all).");

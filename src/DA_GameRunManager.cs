@@ -29,7 +29,9 @@ public class DA_GameRunManager : GameRunManager
     {
         WarSucceed,
         TimeSucceed,
-        LifeSucceed
+        LifeSucceed,
+        NormalEnd,
+        SpecialEnd
     }
 
     /// <summary>

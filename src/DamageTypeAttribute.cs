@@ -1,8 +1,9 @@
 using System;
 
 /// <summary>
-/// Marks an int field as a damage type, picked from the known damage types in the editor.
+/// Marks an int field that holds DamageReceiver.StatusType bits.
 /// </summary>
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 public class DamageTypeAttribute : Attribute
 {
 }

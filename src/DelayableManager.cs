@@ -22,6 +22,7 @@ public class DelayableManager : MonoBehaviour
         public Func<bool> condition;
         public int addedFrame;
         public int addedFixedStep;
+        public string label;
     }
 
     private static DelayableManager instance;
@@ -96,6 +97,8 @@ public class DelayableManager : MonoBehaviour
             }
             catch (Exception e)
             {
+                if (!string.IsNullOrEmpty(data.label))
+                    MagicDebug.DebugLogError("Delayed action '" + data.label + "' failed.");
                 MagicDebug.DebugLogException(e);
             }
         }

@@ -13,7 +13,7 @@ public class EquipWeaponGameRunEvent : GameRunEvent
     /// <summary>
     /// The new weapon is the second parameter and the previous one third, reverse of field order.
     /// </summary>
-    public EquipWeaponGameRunEvent(int value, PlayerMeleeFightComponent.WeaponInfo weapon,PlayerMeleeFightComponent.WeaponInfo lastWeapon) : base(value) 
+    public EquipWeaponGameRunEvent(int value, PlayerMeleeFightComponent.WeaponInfo weapon,PlayerMeleeFightComponent.WeaponInfo lastWeapon = null) : base(value) 
     {
         equippedWeapon = weapon;
         this.lastWeapon = lastWeapon;

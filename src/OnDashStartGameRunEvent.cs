@@ -6,7 +6,7 @@ using Magic.Gameplay.GameRunEvents;
 /// </summary>
 public class OnDashStartGameRunEvent : GameRunEvent
 {
-    public OnDashStartGameRunEvent(int value) : base(value) { }
+    public OnDashStartGameRunEvent(int value = 1) : base(value) { }
 }
 
 public class OnDashStartGameRunEventCreator : GameRunEventCreator

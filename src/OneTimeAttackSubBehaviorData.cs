@@ -1,8 +1,6 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-[Serializable]
+/// <summary>
+/// Data of a behaviour that acts once per attack, when the attack reaches startTime.
+/// </summary>
 public abstract class OneTimeAttackSubBehaviorData : AttackSubBehaviorData
 {
 }

@@ -44,8 +44,13 @@ public class PauseManager : SingletonNoEdit<PauseManager>
         RestoreTime();
     }
 
+    public void EnableMenuInputRule()
+    {
+        EnableMenuInputRule(true);
+    }
+
     /// <summary>Switches the input between the menus' rules and the game's; the base has no input rules.</summary>
-    public virtual void EnableMenuInputRule(bool enable = true)
+    public virtual void EnableMenuInputRule(bool enable)
     {
     }
 

@@ -43,7 +43,7 @@ public class PlayerControllerAnimation : TraditionalControllerAnimation, IOnAwak
       // "PauseMenu" module.
       if (pauseMenu == null)
       {
-        pauseMenu=SingletonNoEdit<UIModuleManager>.singleton.GetModule("PauseMenu") as PauseMenu;
+        pauseMenu=SingletonNoEdit<Magic.UI.UIModuleManager>.singleton.GetModule("PauseMenu") as PauseMenu;
       }
       return pauseMenu;
     }

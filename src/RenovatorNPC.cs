@@ -35,7 +35,7 @@ public class RenovatorNPC : GameplayNPC<GameplayNPCData>
     {
 	    // The menu is not opened while the game is paused. Pause input is blocked while the menu
 	    // is open and unblocked again in OnMenuClose.
-	    var pauseMenu = SingletonNoEdit<UIModuleManager>.singleton.GetModule("PauseMenu") as Magic.UI.PauseMenu;
+	    var pauseMenu = SingletonNoEdit<UIModuleManager>.singleton.GetModule("PauseMenu") as PauseMenu;
 	    if (pauseMenu.IsPaused)
 	    {
 		    return;
@@ -51,7 +51,7 @@ public class RenovatorNPC : GameplayNPC<GameplayNPCData>
 	    // bought.
 	    this.HasValidateMenu = this.renovatorModuleUI.HasBuySomething;
 	    base.OnMenuClose();
-	    (SingletonNoEdit<UIModuleManager>.singleton.GetModule("PauseMenu") as Magic.UI.PauseMenu).DisableInput = false;
+	    (SingletonNoEdit<UIModuleManager>.singleton.GetModule("PauseMenu") as PauseMenu).DisableInput = false;
     }
 
     protected override void OnNearNPC(GameObject obj, Collider2D col)

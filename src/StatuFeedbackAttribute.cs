@@ -1,8 +1,9 @@
 using System;
 
 /// <summary>
-/// Marks an int field as a status feedback, picked from the feedback list in the editor.
+/// Marks an int field that holds a feedback index of StatusFeedbackDataList.
 /// </summary>
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 public class StatuFeedbackAttribute : Attribute
 {
 }

@@ -7,10 +7,27 @@ namespace Rewired
     {
         public class ControllerHelper
         {
+            /// <summary>The player's maps: one keyboard and one joystick map in category 0, empty until bound.</summary>
             public class MapHelper
             {
+                private readonly List<ControllerMap> maps = new List<ControllerMap>
+                {
+                    new ControllerMap(ControllerType.Keyboard, 0),
+                    new ControllerMap(ControllerType.Joystick, 0)
+                };
+
                 public ControllerMapEnabler mapEnabler { get; } = new ControllerMapEnabler();
                 public ControllerMapLayoutManager layoutManager { get; } = new ControllerMapLayoutManager();
+
+                public ControllerMap GetFirstMapInCategory(ControllerType controllerType, int controllerId, int categoryId)
+                {
+                    return maps.Find(m => m.controllerType == controllerType && m.categoryId == categoryId);
+                }
+
+                public IEnumerable<ControllerMap> GetAllMaps(ControllerType controllerType)
+                {
+                    return maps.FindAll(m => m.controllerType == controllerType);
+                }
             }
 
             /// <summary>The host's input is a keyboard, so the keyboard is assigned until the host says otherwise.</summary>
@@ -90,6 +107,29 @@ namespace Rewired
             {
                 up.Add(actionId);
                 heldTime.Remove(actionId);
+            }
+        }
+
+        /// <summary>
+        /// An element of a controller goes down or up: each enabled binding on it presses or
+        /// releases its action, a negative binding pushing the action's axis to -1 and a positive
+        /// one to +1.
+        /// </summary>
+        internal void SetElement(ControllerType controllerType, int elementIdentifierId, bool pressed)
+        {
+            foreach (ControllerMap map in controllers.maps.GetAllMaps(controllerType))
+            {
+                if (!map.enabled)
+                    continue;
+                foreach (ActionElementMap binding in map.ElementMapsWithElement(elementIdentifierId))
+                {
+                    float sign = binding.axisContribution == Pole.Negative ? -1f : 1f;
+                    SetAxis(binding.actionId, pressed ? sign : 0f);
+                    if (binding.axisContribution == Pole.Positive && pressed)
+                        Press(binding.actionId);
+                    else if (!pressed)
+                        Release(binding.actionId);
+                }
             }
         }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine;
 
 namespace Rewired
 {
@@ -97,6 +98,32 @@ namespace Rewired
         public static void Press(string actionName)
         {
             Press(ActionId(actionName));
+        }
+
+        /// <summary>
+        /// A key of the keyboard goes down: a running InputMapper takes it, else player 0's
+        /// actions bound to it are pressed.
+        /// </summary>
+        public static void PressKey(KeyCode key)
+        {
+            PressElement(ControllerType.Keyboard, (int)key);
+        }
+
+        public static void ReleaseKey(KeyCode key)
+        {
+            ReleaseElement(ControllerType.Keyboard, (int)key);
+        }
+
+        /// <summary>An element (a key, a joystick button by number) goes down, as PressKey.</summary>
+        public static void PressElement(ControllerType controllerType, int elementIdentifierId)
+        {
+            if (!InputMapper.Offer(controllerType, elementIdentifierId))
+                players.GetPlayer(0).SetElement(controllerType, elementIdentifierId, true);
+        }
+
+        public static void ReleaseElement(ControllerType controllerType, int elementIdentifierId)
+        {
+            players.GetPlayer(0).SetElement(controllerType, elementIdentifierId, false);
         }
 
         /// <summary>Releases the action for player 0; GetButtonUp is true until EndFrame.</summary>

@@ -8,14 +8,14 @@ namespace Magic.Helpers
     /// </summary>
     public static class MagicDebug
     {
-        public static void DebugLogError(object message, UnityEngine.Object context = null)
+        public static void DebugLogError(object message, object context = null)
         {
-            Debug.LogError(message, context);
+            Debug.LogError(message, context as UnityEngine.Object);
         }
 
-        public static void DebugLogException(this Exception exception, UnityEngine.Object context = null)
+        public static void DebugLogException(this Exception exception, object context = null)
         {
-            Debug.LogException(exception, context);
+            Debug.LogException(exception, context as UnityEngine.Object);
         }
     }
 }

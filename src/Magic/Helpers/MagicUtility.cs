@@ -7,9 +7,15 @@ namespace Magic.Helpers
 {
     public static class MagicUtility
     {
-        public static DelayableManager.DelayableData RunAfter(Action action, float delay, bool realtime = false)
+        /// <summary>
+        /// Runs the action after the delay, in real time when realtime; the label names it in the
+        /// log if it fails.
+        /// </summary>
+        public static DelayableManager.DelayableData RunAfter(Action action, float delay, bool realtime = false, string label = "")
         {
-            return DelayableManager.AddDelayable(action, delay, realtime);
+            DelayableManager.DelayableData data = DelayableManager.AddDelayable(action, delay, realtime);
+            data.label = label;
+            return data;
         }
 
         public static void CancelRunAfter(DelayableManager.DelayableData data)

@@ -36,6 +36,11 @@ namespace Magic.Packages.MagicLoading.Runtime.Loading
             }
         }
 
+        public (UnityEngine.GameObject, PooledObject) InstantiateAtPos(UnityEngine.Vector3 position, UnityEngine.Quaternion rotation)
+        {
+            return PoolManager.InstantiateAtPos(this, position, rotation);
+        }
+
         public override bool Equals(object obj)
         {
             return obj is MagicAsset other && other.Guid == Guid;

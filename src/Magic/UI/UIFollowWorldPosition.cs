@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace Magic.UI
+{
+    /// <summary>Keeps a UI element over a world object, at the screen point of its position plus offset.</summary>
+    public class UIFollowWorldPosition : MonoBehaviour
+    {
+        public Transform objectToFollow;
+        public Vector3 worldOffset;
+
+        private void LateUpdate()
+        {
+            if (objectToFollow == null)
+                return;
+            Vector3 world = objectToFollow.position + worldOffset;
+            Camera camera = Camera.main;
+            transform.position = camera != null ? camera.WorldToScreenPoint(world) : world;
+        }
+    }
+}

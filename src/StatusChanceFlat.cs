@@ -1,8 +1,0 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-[Serializable]
-public class StatusChanceFlat : StatusChance
-{
-}
