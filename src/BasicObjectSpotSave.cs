@@ -104,7 +104,7 @@ public class BasicObjectSpotSave : NPCSpotSave
         quest.OnDisable();
         quests.Remove(quest);
 
-        if (Data.questsBehavior == EBehavior.OR)
+        if (Data.questsBehavior == ObjectSpotData.EBehavior.OR)
         {
             foreach (QuestContract questContract in quests)
                 questContract.OnDisable();
@@ -120,7 +120,7 @@ public class BasicObjectSpotSave : NPCSpotSave
         quest.OnDisable();
         questsToStop.Remove(quest);
 
-        if (Data.questsToStopBehavior == EBehavior.OR)
+        if (Data.questsToStopBehavior == ObjectSpotData.EBehavior.OR)
         {
             foreach (QuestContract questContract in questsToStop)
                 questContract.OnDisable();

@@ -182,12 +182,12 @@ public class BubbleDialogBehaviour : NPCDialogBehaviour
         {
 
             int skipInput = SkipInput;
-            // When the menu input is active, UISubmit is swapped for the Menu action so the same
+            // When the menu input is active, Validate is swapped for UIXMenu so the same
             // press is not read twice.
-            if (SkipInput == (int)ReInput.InputAction.Action.UISubmit)
+            if (SkipInput == DA_InputType.Validate)
             {
                 if (DAPauseManager.menuInputActivated)
-                    skipInput = (int)ReInput.InputAction.Action.Menu;
+                    skipInput = DA_InputType.UIXMenu;
             }
             // The skip press is read only while a player is spawned; otherwise the previous
             // frame's value is kept.

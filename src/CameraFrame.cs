@@ -15,8 +15,6 @@ public class CameraFrame : MonoBehaviour
     /// </summary>
     public Vector2 size = new Vector2(20f, 10f);
 
-    public bool IsActive => activeFrames.Contains(this);
-
     public void Activate(bool activate)
     {
         activeFrames.Remove(this);

@@ -12,8 +12,6 @@ public class CustomTimelineCinematic : MonoBehaviour
 
     private Action onEnd;
 
-    public bool IsPlaying => onEnd != null;
-
     /// <summary>
     /// onEnd is called once, when the timeline reaches its end.
     /// </summary>
@@ -25,9 +23,9 @@ public class CustomTimelineCinematic : MonoBehaviour
         this.onEnd = onEnd;
         HideUI();
 
-        if (director == null)
+        if (director == null || director.playableAsset == null)
         {
-            Magic.Helpers.MagicDebug.DebugLogError("No PlayableDirector to play the cinematic " + name + " !", this);
+            Magic.Helpers.MagicDebug.DebugLogError("No timeline to play the cinematic " + name + " !", this);
             End();
             return;
         }

@@ -12,19 +12,19 @@ public class DAJumpHandler : ClassicJumpHandler
 
     private int animSpeedYParam = Animator.StringToHash("SpeedY");
 
-    public override int JumpInputID => (int)UnrulyAbilitySet.ActionIndexes.JUMP;
+    public override int JumpInputID => DA_InputType.Jump;
 
-    public override int JumpHoldInputID => (int)UnrulyAbilitySet.ActionIndexes.JUMP_HOLD;
+    public override int JumpHoldInputID => DA_InputType.JumpHold;
 
-    public override int HorizontalInputId => (int)UnrulyAbilitySet.ActionIndexes.MOVE_HORIZONTAL;
+    public override int HorizontalInputId => DA_InputType.Horizontal;
 
     public override bool IsJumpAbilityAvailable()
     {
-        return GlobalAbilitySet<UnrulyAbilitySet>.IsAbilityAvailable(UnrulyAbilitySet.EUsefulAbilities.GROUND_JUMP);
+        return GlobalAbilitySet<UnrulyAbilitySet>.IsAbilityAvailable((int)UnrulyAbilitySet.Jump);
     }
     public override bool IsDoubleJumpAbilityAvailable()
     {
-        return GlobalAbilitySet<UnrulyAbilitySet>.IsAbilityAvailable(UnrulyAbilitySet.EUsefulAbilities.AERIAL_JUMP);
+        return GlobalAbilitySet<UnrulyAbilitySet>.IsAbilityAvailable((int)UnrulyAbilitySet.DoubleJump);
     }
     protected override void LinkAllDependencies()
     {

@@ -35,7 +35,7 @@ public class FallFromOneWayHandler : MagicBehavior
         get
         {
             if (inputHandler.GetInputValue((int) GenericInputHandler.InputType.DownOrHold) &&
-                GlobalAbilitySet<UnrulyAbilitySet>.IsAbilityAvailable((int)UnrulyAbilitySet.Ability.DOWNJUMP) &&
+                GlobalAbilitySet<UnrulyAbilitySet>.IsAbilityAvailable((int)UnrulyAbilitySet.FallFromOneWay) &&
                 (SingletonNoEdit<SpecialRules>.singleton.IsRuleActive(SpecialRules.RuleType.INVERSY) ?
                     inputHandler.GenericData.Vertical > 0.7f : inputHandler.GenericData.Vertical < -0.7f) &&
                                       groundMovement.GetIsGrounded() && !isFallingDown)

@@ -8,6 +8,7 @@ namespace CYVATRA.MagicDebug { }
 namespace CYVATRA.MagicDialogue { }
 namespace CYVATRA.MagicSaveSystem { }
 namespace CYVATRA.Text { }
+namespace CYVATRAMultiplatform { }
 namespace Cinemachine.Utility { }
 namespace Coffee.UIExtensions { }
 namespace DA_Editor { }
@@ -23,6 +24,8 @@ namespace DefaultNamespace.UI { }
 namespace Drawing { }
 namespace EditableProperty { }
 namespace Facepunch.Steamworks { }
+namespace GPE.Poppy { }
+namespace Game.Levels { }
 namespace GimActions { }
 namespace MD.AI { }
 namespace MDS { }
@@ -32,6 +35,7 @@ namespace MDS.MagicSound.ImportedData { }
 namespace MDS.MagicVariable { }
 namespace MDS.Pooling { }
 namespace MDS.Serialization { }
+namespace MDSPlatform { }
 namespace Magic.AchievementsEvents { }
 namespace Magic.Actions { }
 namespace Magic.Administration { }
@@ -39,6 +43,7 @@ namespace Magic.Animation { }
 namespace Magic.Animations { }
 namespace Magic.Audio { }
 namespace Magic.Behaviors { }
+namespace Magic.Cameras { }
 namespace Magic.Character { }
 namespace Magic.Characters { }
 namespace Magic.Cheats { }
@@ -46,7 +51,11 @@ namespace Magic.Collections { }
 namespace Magic.Collision { }
 namespace Magic.Cores { }
 namespace Magic.Data { }
+namespace Magic.Dialog { }
 namespace Magic.EditorS.PropertyDrawers { }
+namespace Magic.Enum { }
+namespace Magic.EnumHelpers { }
+namespace Magic.Enums { }
 namespace Magic.EventSystem.Actions { }
 namespace Magic.Event_System { }
 namespace Magic.Events { }
@@ -81,6 +90,9 @@ namespace Magic.Packages.MagicPlatform.Runtime.Platform { }
 namespace Magic.Packages.MagicSpawnableEntities.Runtime.Controller { }
 namespace Magic.Packages.MagicSpawnableEntities.Runtime.Controller.Attack { }
 namespace Magic.Physics { }
+namespace Magic.SaveData.PlayerData { }
+namespace Magic.Saving { }
+namespace Magic.SavingSystem { }
 namespace Magic.ScriptableObjectAction { }
 namespace Magic.Sound { }
 namespace Magic.Tools { }
@@ -95,6 +107,7 @@ namespace MagicLoading.Runtime.Loading { }
 namespace MagicPC.GameEditor { }
 namespace MagicPixels { }
 namespace MagicPooling { }
+namespace MagicSaving { }
 namespace MagicUI { }
 namespace MoreMountains.Feedbacks { }
 namespace MovementEffects { }
@@ -109,6 +122,7 @@ namespace RoboRyanTron.SearchableEnum { }
 namespace SD2 { }
 namespace SS.Core { }
 namespace SelneTor { }
+namespace SerializeDataHelpers { }
 namespace Spine.Unity.Modules { }
 namespace TMPro.Examples { }
 namespace Tayx.Graphy { }
@@ -117,4 +131,5 @@ namespace Unity.Collections { }
 namespace Unity.Collections.LowLevel.Unsafe { }
 namespace UnityEditor { }
 namespace UnityEngine.Pool { }
+namespace UnityEngine.ResourceManagement.ResourceProviders { }
 namespace UnityEngine.U2D { }

@@ -1,0 +1,4 @@
+public static class DAInputTypes
+{
+    public const int Validate = DA_InputType.Validate;
+}

@@ -1,0 +1,6 @@
+public enum DoorState
+{
+    IDLE,
+    OPEN,
+    CLOSED
+}

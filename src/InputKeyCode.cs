@@ -1,0 +1,4 @@
+public static class InputKeyCode
+{
+    public const int UseAnima = DA_InputType.AnimaHold;
+}

@@ -1,0 +1,10 @@
+namespace Magic.RoomEditor
+{
+    public enum MapMode
+    {
+        None,
+        Minimap,
+        Full,
+        Teleport
+    }
+}

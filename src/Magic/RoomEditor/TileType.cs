@@ -1,0 +1,10 @@
+namespace Magic.RoomEditor
+{
+    public enum TileType
+    {
+        NONE,
+        TILE,
+        OneWayPlatform,
+        EFFECTOR
+    }
+}
