@@ -90,7 +90,7 @@ public class RewardManager : SingletonNoEdit<RewardManager>
             List<MagicAsset> toLoadArena = new List<MagicAsset>();
             toLoadArena.Add(ArenaRewardSettings.Instance.mainRewardCollectible);
 
-            foreach(var info in ArenaRewardSettings.Instance.RandomRewardRepartition.Values)
+            foreach(var info in DA_ArenaRewardSettings.Instance.RandomRewardRepartition.Values)
             {
                 toLoadArena.Add(info.assetRef);
             }

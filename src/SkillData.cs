@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+/// <summary>The data of a skill (Skill.GetSkillData): what every skill's tuning asset is.</summary>
 public class SkillData : GameData
 {
 }

@@ -1,7 +1,0 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class StunHandlerData : GameData
-{
-}

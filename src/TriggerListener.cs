@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Hands the engine's trigger messages of its collider on to whoever listens.
+/// </summary>
+public class TriggerListener : MonoBehaviour
+{
+    public Action<Collider2D> OnTriggerEnter;
+
+    public Action<Collider2D> OnTriggerExit;
+
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        OnTriggerEnter?.Invoke(other);
+    }
+
+    private void OnTriggerExit2D(Collider2D other)
+    {
+        OnTriggerExit?.Invoke(other);
+    }
+}
