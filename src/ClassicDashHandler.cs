@@ -78,7 +78,7 @@ public class ClassicDashHandler : DashHandler, IOnAwake, IOnUpdate
             pattern = controller.transform.root.GetComponentInChildren<PatternDetector>();
     }
 
-    public void RegisterOnDashEvent( OnDashEventDelegate method, bool register )
+    public void RegisterOnDashEvent( OnDashEventDelegate method, bool register = true )
     {
         MagicDelegate.RegisterDelegate( ref dashEventListeners, method, register );
     }

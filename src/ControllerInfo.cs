@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+/// <summary>What a repulsor knows of another controller that overlaps it.</summary>
 public class ControllerInfo
 {
+    public OverlapRepulsorBehaviour repulser;
 }

@@ -88,7 +88,7 @@ public class CurseItemUI : MonoBehaviour
         return normalCurseArt;
     }
 
-    public void UpdateVisual(bool updateLink)
+    public void UpdateVisual(bool updateLink = true)
     {
         CurseArtInfo currentArt = GetCurseArt();
         if (AssociatedNode.isUnlock)

@@ -63,7 +63,7 @@ public class DARandomWeaponBuyableItem : DABuyableItem
             PlayerMeleeFightComponent.WeaponInfo weaponInfo1 = new PlayerMeleeFightComponent.WeaponInfo(playerFight.CurrentAdditionalWeapon1);
             PlayerMeleeFightComponent.WeaponInfo weaponInfo2 = new PlayerMeleeFightComponent.WeaponInfo(playerFight.CurrentAdditionalWeapon2);
 
-            playerFight.ChangeWeapon(weaponFlag, fromSwapMenu: true);
+            playerFight.ChangeWeapon(weaponFlag, isSwapping: true);
             PlayerSpawner.GetFirstPlayer().controller.AddFlag(weaponFlag);
 
             // A drop happens only when both slots were filled, because only then did a weapon

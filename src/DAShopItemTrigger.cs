@@ -22,7 +22,7 @@ public class DAShopItemTrigger : DABasicShopItemTrigger
             WeaponVisualBehavior visual = itemVisual.GetComponent<WeaponVisualBehavior>();
             if (visual)
             {
-                visual.OnTakeItem(isPoolRelease: true, addWeaponEquipped: false);
+                visual.OnTakeItem(disableWeaponImage: true, keepPlayingVFX: false);
             }
 
             MagicUtility.RunAfter(() =>

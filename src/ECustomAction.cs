@@ -1,9 +1,9 @@
 /// <summary>
-/// Ids of the input actions that the before-elevator menu reads.
+/// Rewired action ids (RewiredActions) of the input actions that the before-elevator menu reads.
 /// </summary>
 public enum ECustomAction
 {
-    UI_BACK = 1,
-    UI_REROLL = 4,
-    UI_PAUSE = 5
+    UI_BACK = RewiredActions.UICancel,
+    UI_REROLL = RewiredActions.UIXmenu,
+    UI_PAUSE = RewiredActions.Pause
 }

@@ -78,7 +78,7 @@ public class ElevatorGiftPackBehaviour : MagicBehavior
 
 	public void SetCurrentGiftPack(int currentLevel, bool instant = false)
 	{
-		GiftPack[] giftPerElevatorLevel = SingletonMagic<PermanentUpgradesManager>.singleton.upgradeList.giftPerElevatorLevel;
+		List<GiftPack> giftPerElevatorLevel = SingletonMagic<PermanentUpgradesManager>.singleton.upgradeList.giftPerElevatorLevel;
 		foreach (GiftPack giftPack in giftPerElevatorLevel)
 		{
 			if (giftPack.giftLevel == currentLevel)

@@ -1,11 +1,11 @@
 /// <summary>
-/// Ids of the input actions that the elevator and codex menus read.
+/// Rewired action ids (RewiredActions) of the input actions that the elevator and codex menus read.
 /// </summary>
 public enum GameActionEnum
 {
-    CancelMenu = 1,
-    SelectH = 2,
-    SelectV = 6,
-    SelectLeftTab = 7,
-    SelectRightTab = 8
+    CancelMenu = RewiredActions.UICancel,
+    SelectH = RewiredActions.UIHorizontal,
+    SelectV = RewiredActions.UIVertical,
+    SelectLeftTab = RewiredActions.UIPrevious,
+    SelectRightTab = RewiredActions.UINext
 }

@@ -47,7 +47,7 @@ public abstract class InstantEffectData : GameData, IDatabaseSaved
     /// <summary>
     /// onStart is true when the effect applies at run start and false when it applies during play.
     /// </summary>
-    public abstract void Apply( MagicCustomController playerController, bool onStart );
+    public abstract void Apply( MagicCustomController playerController, bool onStart = true );
 
     public string GetGuid() { return guid; }
     public void Reinit() { GetGuid(); }

@@ -17,7 +17,7 @@ public class LevelSoundData : GameData
     /// <summary>
     /// Only loads banks; the level's enter actions run in Action, which is called separately.
     /// </summary>
-    public void OnEnterLevel(MagicBehavior caller)
+    public void OnEnterLevel(MagicBehavior caller = null)
     {
         for (int i = 0; i < specificToLevelBank.Count; i++)
         {
@@ -29,7 +29,7 @@ public class LevelSoundData : GameData
     /// Runs the level enter actions and the chunk actions queued by OnEnterSubLevel, then empties
     /// the queue so they run once.
     /// </summary>
-    public void Action(MagicBehavior caller)
+    public void Action(MagicBehavior caller = null)
     {
         if (onEnterLevel != null)
             onEnterLevel.Execute(caller);

@@ -20,6 +20,9 @@ namespace DeathAP.EffectSystem.Curse.TreeSystem { }
 namespace DeathAP.Level { }
 namespace DeathAP.Player { }
 namespace DeathAP.RunGenerator { }
+namespace DefaultNamespace.Ameliorations { }
+namespace DefaultNamespace.Scenarios { }
+namespace DefaultNamespace.SoundConfigs { }
 namespace DefaultNamespace.UI { }
 namespace Drawing { }
 namespace DropTable { }
@@ -63,6 +66,8 @@ namespace Magic.Enums { }
 namespace Magic.EventSystem.Actions { }
 namespace Magic.Event_System { }
 namespace Magic.Events { }
+namespace Magic.Flag { }
+namespace Magic.Flag.Collection { }
 namespace Magic.GPE.InGame { }
 namespace Magic.GameElements { }
 namespace Magic.Gameplay.BalanceSystem { }
@@ -90,6 +95,7 @@ namespace Magic.Lighting { }
 namespace Magic.LinqNonAlloc { }
 namespace Magic.Loading { }
 namespace Magic.Logic.Boss { }
+namespace Magic.MagicAttack { }
 namespace Magic.MagicGameplay { }
 namespace Magic.MagicGenerator { }
 namespace Magic.MagicLoading { }
@@ -101,7 +107,6 @@ namespace Magic.NanoQuest { }
 namespace Magic.ObjectMiscEngine { }
 namespace Magic.Packages.DialogueSystem.Talks { }
 namespace Magic.Packages.DialogueSystem.Talks.Visual { }
-namespace Magic.Packages.MagicLoading.Programming.UnityInteracting { }
 namespace Magic.Packages.MagicLoading.Runtime.Loading.Extensions { }
 namespace Magic.Packages.MagicPlatform.Runtime.Platform { }
 namespace Magic.Packages.MagicSpawnableEntities.Runtime.Controller { }
@@ -116,7 +121,9 @@ namespace Magic.SavingSystem { }
 namespace Magic.ScriptableObjectAction { }
 namespace Magic.Sound { }
 namespace Magic.Tools { }
+namespace Magic.UI.General { }
 namespace Magic.UI.PauseMenu { }
+namespace Magic.UI.UICameraBehaviour { }
 namespace Magic.Utils.Extensions { }
 namespace Magic.Utils.Simple { }
 namespace Magic.WeaponsTransmutations { }
@@ -132,14 +139,16 @@ namespace MagicPixels { }
 namespace MagicPooling { }
 namespace MagicSaving { }
 namespace MagicUI { }
+namespace MagicUI.Components { }
+namespace MagicUI.Modules { }
 namespace MoreMountains.Feedbacks { }
 namespace MovementEffects { }
 namespace NaughtyAttributes { }
 namespace PG.Utility { }
+namespace PassivesDisplay { }
 namespace Rewired.ComponentControls.Effects { }
 namespace Rewired.ControllerExtensions { }
 namespace Rewired.Data.Mapping { }
-namespace Rewired.Integration.UnityUI { }
 namespace RewiredWrapper { }
 namespace RoboRyanTron.SearchableEnum { }
 namespace SD2 { }
@@ -154,6 +163,8 @@ namespace Unity.Cinemachine { }
 namespace Unity.Collections { }
 namespace Unity.Collections.LowLevel.Unsafe { }
 namespace UnityEditor { }
+namespace UnityEngine.DialogueSystem.Talks { }
 namespace UnityEngine.Pool { }
+namespace UnityEngine.ProceduralUI { }
 namespace UnityEngine.ResourceManagement.ResourceProviders { }
 namespace UnityEngine.U2D { }

@@ -342,7 +342,7 @@ public class PauseMenu : UIModule
     /// Ignored while already paused. Input, tabs and quitting stay locked while the book transition
     /// plays. CantQuit is never cleared in this file.
     /// </summary>
-    public void OpenCurseMenu(int randomID, System.Action<bool, bool, CursesList.CurseRerollInfo> closeMenuCallback, bool canQuitMenu, CursesList.CurseRerollInfo rerollInfo = null)
+    public void OpenCurseMenu(int randomID, System.Action<bool, bool, CursesList.CurseRerollInfo> closeMenuCallback, bool canQuitMenu = false, CursesList.CurseRerollInfo rerollInfo = null)
     {
         if (isPaused)
             return;

@@ -1650,7 +1650,7 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
         }
     }
 
-    public bool ChangeWeapon(Flag flag, int flagLevel, int flagSpentCurrency, bool applyUpgrade = true,
+    public bool ChangeWeapon(Flag flag, int flagLevel = 0, int flagSpentCurrency = 0, bool applyUpgrade = true,
         int forcedIndexWeapon = -1, bool comeFromSaveOrInit = false, bool isSwapping = false)
     {
         WeaponInfo weaponInfo = null;

@@ -75,7 +75,7 @@ public abstract class QuestContract : ISaveCallbackReceiver
         currentQuestValue = 0;
     }
 
-    public void RegisterOnFinishedListener(OnQuestFinished method, bool register)
+    public void RegisterOnFinishedListener(OnQuestFinished method, bool register = true)
 	{
 		MagicDelegate.RegisterDelegate(ref onQuestFinishedListeners, method, register);
 	}

@@ -82,7 +82,7 @@ public class ResetWeaponsTrigger : MagicBehavior
 
 		// The main weapon is set to weaponFlag only after attacks are stopped and the extra
 		// weapons in slots 1 and 2 are removed.
-		daPlayer.playerFight.ChangeWeapon(this.weaponFlag, 0, 0, returnTrueAtk: true);
+		daPlayer.playerFight.ChangeWeapon(this.weaponFlag, 0, 0, applyUpgrade: true);
 
 		daPlayer.controller.AddFlag(this.weaponFlag);
 	}

@@ -149,7 +149,7 @@ public class WeaponVisualBehavior : MonoBehaviour
     /// <summary>
     /// keepPlayingVFX restarts the effect after the take event so it keeps playing in the menu.
     /// </summary>
-    internal void OnTakeItem(bool disableWeaponImage, bool keepPlayingVFX = false)
+    internal void OnTakeItem(bool disableWeaponImage = true, bool keepPlayingVFX = false)
     {
         if (disableWeaponImage)
         {

@@ -18,6 +18,9 @@ namespace TMPro
 
         public void SetText(string sourceText) => text = sourceText;
 
+        /// <summary>syncTextInputBox only matters to an input field, which nothing here has.</summary>
+        public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
+
         public void SetCharArray(char[] sourceText) => text = sourceText == null ? "" : new string(sourceText);
     }
 }

@@ -9,7 +9,7 @@ namespace Magic.Generator
     [Serializable]
     public class AssetReferenceLevelGenDescriptor : MagicAsset
     {
-        public string AssetGUID => Guid;
+        public new string AssetGUID => Guid;
 
         public UnityEngine.Object GetLevelGenDescriptor => Asset;
     }

@@ -53,7 +53,7 @@ namespace Magic.Generator
             return layout;
         }
 
-        private static LevelDescriptor.RoomCandidate Pick(LevelDescriptor.RoomSlot slot, MDSRandom random)
+        private static LevelDescriptor.RoomCandidate Pick(LevelDescriptor.RoomSlot slot, CYVATRARandom random)
         {
             int total = 0;
             foreach (LevelDescriptor.RoomCandidate candidate in slot.candidates)

@@ -10,7 +10,7 @@ namespace Magic.Helpers
     [Serializable]
     public class FlagAndWeight : ObjectAndWeight
     {
-        public Flag flag;
+        public global::Flag flag;
 
         public FlagAndWeight()
         {

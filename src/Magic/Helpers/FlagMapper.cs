@@ -14,7 +14,7 @@ namespace Magic.Helpers
         public class AssetToFlag
         {
             public MagicAsset asset;
-            public Flag flag;
+            public global::Flag flag;
         }
 
         public List<AssetToFlag> assetsToFlags = new List<AssetToFlag>();

@@ -12,7 +12,7 @@ namespace Magic.Helpers
         [Serializable]
         public class FlagAndAssets
         {
-            public Flag flag;
+            public global::Flag flag;
             public List<MagicAsset> assets = new List<MagicAsset>();
         }
 
@@ -37,7 +37,7 @@ namespace Magic.Helpers
         /// <summary>
         /// An empty list for a flag without assets.
         /// </summary>
-        public List<MagicAsset> GetData(Flag flag)
+        public List<MagicAsset> GetData(global::Flag flag)
         {
             if (byGuid == null)
                 Awake();
@@ -49,7 +49,7 @@ namespace Magic.Helpers
         /// <summary>
         /// The flag of that asset name, or null.
         /// </summary>
-        public Flag GetFlag(string flagName)
+        public global::Flag GetFlag(string flagName)
         {
             foreach (FlagAndAssets entry in allFlagData)
             {

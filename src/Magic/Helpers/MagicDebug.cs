@@ -8,7 +8,7 @@ namespace Magic.Helpers
     /// </summary>
     public static class MagicDebug
     {
-        public static void DebugLogError(object message, object context = null)
+        public static void DebugLogError(this object message, object context = null)
         {
             Debug.LogError(message, context as UnityEngine.Object);
         }

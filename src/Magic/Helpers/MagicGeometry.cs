@@ -24,6 +24,14 @@ namespace Magic.Helpers
             return Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
         }
 
+        /// <summary>
+        /// False when a coordinate is NaN or infinite.
+        /// </summary>
+        public static bool IsValid(this Vector3 vector)
+        {
+            return float.IsFinite(vector.x) && float.IsFinite(vector.y) && float.IsFinite(vector.z);
+        }
+
         public static Vector2 Vector2FromAngle(float degrees)
         {
             float radians = degrees * Mathf.Deg2Rad;

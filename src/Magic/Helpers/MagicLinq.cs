@@ -36,6 +36,16 @@ namespace Magic.Helpers
             list.RemoveAll(removed.Contains);
         }
 
+        public static bool ContainsAllOf<T>(this ICollection<T> collection, IEnumerable<T> candidates)
+        {
+            if (collection == null || candidates == null)
+                return false;
+            foreach (T candidate in candidates)
+                if (!collection.Contains(candidate))
+                    return false;
+            return true;
+        }
+
         public static bool ContainsOneOf<T>(this ICollection<T> collection, IEnumerable<T> candidates)
         {
             if (collection == null || candidates == null)

@@ -1,5 +1,6 @@
 // Stand-in for the game engine: the base of scripts, with coroutines and delayed calls.
 using System.Collections;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -14,6 +15,22 @@ namespace UnityEngine
                 return null;
             }
             return EngineLoop.StartCoroutine(this, routine);
+        }
+
+        /// <summary>Starts the coroutine method of this script that has the name, with value as its argument.</summary>
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            for (System.Type type = GetType(); type != null; type = type.BaseType)
+            {
+                MethodInfo method = type.GetMethod(methodName, flags | BindingFlags.DeclaredOnly);
+                if (method != null)
+                {
+                    return StartCoroutine((IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value }));
+                }
+            }
+            Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+            return null;
         }
 
         public void StopCoroutine(Coroutine routine)

@@ -1,10 +1,10 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace Magic.GPE.Link
 {
+    /// <summary>An object of a level linked to others: it sends them its events and receives theirs.</summary>
     public interface ILinkedObject
     {
+        void ReceiveEvent(MagicEvent magicEvent);
+        MagicEvent SendEvent();
+        void Connect(ILinkedObject connectedObject);
     }
 }

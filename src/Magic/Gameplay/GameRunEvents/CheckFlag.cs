@@ -10,16 +10,16 @@ namespace Magic.Gameplay.GameRunEvents
     [Serializable]
     public class CheckFlag
     {
-        public List<Flag> flags = new List<Flag>();
+        public List<global::Flag> flags = new List<global::Flag>();
         public CheckControllerParams.ECheckBehavior specificCheckBehavior = CheckControllerParams.ECheckBehavior.OR;
 
-        public bool IsValid(Flag flag)
+        public bool IsValid(global::Flag flag)
         {
             if (flags == null || flags.Count == 0)
                 return true;
             if (flag == null)
                 return false;
-            foreach (Flag wanted in flags)
+            foreach (global::Flag wanted in flags)
             {
                 if (wanted != null && wanted.GetGuid() == flag.GetGuid())
                     return true;

@@ -7,7 +7,7 @@ namespace Magic.Packages.MagicLoading.Runtime.Loading
     /// assets. Two references to the same address are equal.
     /// </summary>
     [Serializable]
-    public class MagicAsset
+    public class MagicAsset : UnityEngine.AddressableAssets.AssetReference
     {
         public string Guid = "";
 
@@ -15,12 +15,12 @@ namespace Magic.Packages.MagicLoading.Runtime.Loading
         {
         }
 
-        public MagicAsset(string guid)
+        public MagicAsset(string guid) : base(guid)
         {
             Guid = guid;
         }
 
-        public object RuntimeKey => Guid;
+        public override object RuntimeKey => Guid;
 
         /// <summary>
         /// The asset, loaded on first use when nothing loaded it before.

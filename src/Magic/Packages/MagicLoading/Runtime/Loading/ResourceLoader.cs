@@ -14,6 +14,8 @@ namespace Magic.Packages.MagicLoading.Runtime.Loading
     {
         private static readonly Dictionary<string, UnityEngine.Object> loaded = new Dictionary<string, UnityEngine.Object>();
         private static readonly HashSet<string> kept = new HashSet<string>();
+        /// <summary>Guids of the loads that are not there before the next frame, once per load.</summary>
+        private static readonly List<string> pending = new List<string>();
 
         public void LoadSingle(MagicAsset asset, bool synchronize = false, Action callback = null, bool keepLoaded = false)
         {
@@ -22,6 +24,11 @@ namespace Magic.Packages.MagicLoading.Runtime.Loading
                 Load(asset);
                 if (keepLoaded)
                     kept.Add(asset.Guid);
+                if (!synchronize)
+                {
+                    pending.Add(asset.Guid);
+                    Magic.Helpers.MagicUtility.RunNextFrame(() => pending.Remove(asset.Guid));
+                }
             }
             if (callback == null)
                 return;
@@ -51,6 +58,12 @@ namespace Magic.Packages.MagicLoading.Runtime.Loading
         {
             GameObject prefab = asset?.Asset as GameObject;
             return prefab != null ? Instantiate(prefab) : null;
+        }
+
+        /// <summary>True from a load that is not synchronized until its asset is there.</summary>
+        public static bool IsLoading(MagicAsset asset)
+        {
+            return asset != null && pending.Contains(asset.Guid);
         }
 
         public static UnityEngine.Object Load(MagicAsset asset)

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// One gameplay slot: the players' data, the state of the level being played and when it was
+/// last saved. Subclasses add what their managers keep.
+/// </summary>
+[Serializable]
+public abstract class BasicGameplaySlotData : ISaveCallbackReceiver
+{
+    public List<PlayerData.Data> datas = new List<PlayerData.Data>();
+    public DateTime lastSave;
+    public CurrentLevelSaveDataManager.LevelSaveData levelData;
+
+    public abstract int DefaultPlayerDataCount { get; }
+    /// <summary>
+    /// The PlayerData.Data subclass of this game.
+    /// </summary>
+    public abstract Type PlayerDataDataType { get; }
+
+    /// <summary>
+    /// True when this is the data of the slot being played.
+    /// </summary>
+    public bool IsCurrentSlotSave => SaveManager.GetAllSavedData()?.GetCurrentSlotData<BasicGameplaySlotData>() == this;
+
+    protected BasicGameplaySlotData()
+    {
+        for (int i = 0; i < DefaultPlayerDataCount; i++)
+            datas.Add((PlayerData.Data)Activator.CreateInstance(PlayerDataDataType));
+    }
+
+    /// <summary>
+    /// Takes the live state into this slot before it is written.
+    /// </summary>
+    public virtual void FillDatas()
+    {
+        lastSave = DateTime.Now;
+        if (PlayerData.instance != null)
+            datas = PlayerData.instance.allPlayersData;
+        if (CurrentLevelSaveDataManager.singleton != null)
+            levelData = CurrentLevelSaveDataManager.singleton.FillLevelData();
+    }
+
+    /// <summary>
+    /// Hands this slot's state to the live game after the slot is chosen.
+    /// </summary>
+    public virtual void ApplyDatas()
+    {
+        if (PlayerData.instance != null)
+            PlayerData.instance.allPlayersData = datas;
+        if (CurrentLevelSaveDataManager.singleton != null)
+            CurrentLevelSaveDataManager.singleton.ApplyLevelData(levelData);
+    }
+
+    public virtual void OnBeforeSave()
+    {
+        for (int i = 0; i < datas.Count; i++)
+            datas[i]?.OnBeforeSave();
+        levelData?.OnBeforeSave();
+    }
+
+    public virtual void OnAfterLoad()
+    {
+        for (int i = 0; i < datas.Count; i++)
+            datas[i]?.OnAfterLoad();
+        levelData?.OnAfterLoad();
+    }
+}

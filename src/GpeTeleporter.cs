@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A teleporter of a level. Teleporters with the same idReference lead to each other; the
+/// player arrives at arrivalPoint, or at the teleporter itself.
+/// </summary>
+public class GpeTeleporter : MagicBehavior
+{
+    public string idReference;
+
+    public Transform arrivalPoint;
+
+    public List<GameAction> toDoOnTeleportOn = new List<GameAction>();
+
+    public Vector2 ArrivalPosition => arrivalPoint ? arrivalPoint.position : transform.position;
+
+    public new virtual void OnEnable()
+    {
+        base.OnEnable();
+    }
+
+    public new virtual void OnDisable()
+    {
+        base.OnDisable();
+    }
+
+    protected void DoTeleport()
+    {
+        GpeTeleporter destination = TeleporterManager.singleton ? TeleporterManager.singleton.GetTeleportDestination(this) : null;
+        if (destination == null)
+        {
+            Magic.Helpers.MagicDebug.DebugLogError("No teleporter leads from " + idReference, this);
+            return;
+        }
+        DoTeleportAndUnblockPlayer(destination);
+    }
+
+    /// <summary>
+    /// Moves the player to tp and runs tp's arrival actions.
+    /// </summary>
+    protected virtual void DoTeleportAndUnblockPlayer(GpeTeleporter tp)
+    {
+        TeleporterManager.singleton.TeleportToWithoutTransition(tp.ArrivalPosition);
+        tp.ToDoOnTeleportOn();
+    }
+
+    protected void ToDoOnTeleportOn()
+    {
+        toDoOnTeleportOn.Execute(this);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Magic.Gameplay.GameRunEvents
+{
+    [Serializable]
+    public class CheckDialog : CheckList<DialogData>
+    {
+    }
+}
