@@ -40,9 +40,9 @@ public class AttackSetGroup : GameData
         return withModifiers ? damage.GetValue(controller) : damage.defaultValue;
     }
 
-    public float GetDefaultDamage(MagicCustomController controller)
+    public float GetDefaultDamage(MagicCustomController controller, bool withModifiers = false)
     {
-        return GetDamage(controller, false);
+        return GetDamage(controller, withModifiers);
     }
 
     /// <summary>

@@ -57,6 +57,16 @@ public class BaseControllerMovement : ControllerMovement
         speedModifiers.Remove(modifier);
     }
 
+    /// <summary>Removes the last flat modifier added with the value.</summary>
+    public void RemoveSpeedMod(float value)
+    {
+        int index = speedModifiers.FindLastIndex(m => !m.multiplier && m.newVal == value);
+        if (index >= 0)
+        {
+            speedModifiers.RemoveAt(index);
+        }
+    }
+
     public void RemoveSpeedMultiplierMod(SpeedModifier modifier)
     {
         speedModifiers.Remove(modifier);

@@ -57,6 +57,14 @@ public class BuyableItem : ScriptableObject
         return true;
     }
 
+    /// <summary>
+    /// Appends the value texts of what is done on take, for the description's placeholders.
+    /// </summary>
+    public void FillValuesAsString(ref List<string> values)
+    {
+        toDoOnTake.FillGameActionValues(ref values);
+    }
+
     public virtual GameObject GetVisualPrefabInstance(Transform parent)
     {
         if (visualPrefab == null || string.IsNullOrEmpty(visualPrefab.Guid))

@@ -165,12 +165,12 @@ public class ClassicHealthManager : MagicBehavior, IOnAwake
         RefreshLifeBar();
     }
 
-    public void RefreshLifeBar()
+    public void RefreshLifeBar(bool force = false, bool instant = false)
     {
         if (LifeBar != null)
         {
             LifeBar.UpdateValues(CurrentLife, CurrentMaxLife);
-            LifeBar.ApplyNewProgressRatio(LifeRatio);
+            LifeBar.ApplyNewProgressRatio(LifeRatio, force, instant);
         }
         bool low = !IsDead && allData.CurrentData != null && LifeRatio <= allData.CurrentData.lowLifeRatio;
         if (low != isLowLife)

@@ -49,7 +49,7 @@ public class DamageReceiver : MagicBehavior
     /// </summary>
     public bool IsBlocking { get; set; }
 
-    private readonly List<UnityEngine.Object> invincibleSources = new List<UnityEngine.Object>();
+    private readonly List<object> invincibleSources = new List<object>();
     private readonly List<float> damageModifiers = new List<float>();
 
     public bool IsInvincible => invincibleSources.Count > 0;
@@ -69,7 +69,7 @@ public class DamageReceiver : MagicBehavior
     /// Makes the receiver invincible until the source is removed, or for duration seconds after
     /// delay when duration is above zero.
     /// </summary>
-    public void AddInvincibleSource(UnityEngine.Object source, bool unique = false, bool keepHitReaction = false, float duration = 0f, float delay = 0f)
+    public void AddInvincibleSource(object source, bool unique = false, bool keepHitReaction = false, float duration = 0f, float delay = 0f)
     {
         if (unique && invincibleSources.Contains(source))
             return;
@@ -86,7 +86,7 @@ public class DamageReceiver : MagicBehavior
     /// <summary>
     /// Removes one entry of source, or all of them.
     /// </summary>
-    public void RemoveInvincibleSource(UnityEngine.Object source, bool all = false)
+    public void RemoveInvincibleSource(object source, bool all = false)
     {
         if (all)
             invincibleSources.RemoveAll(entry => entry == source);

@@ -173,7 +173,7 @@ public class FlyAroundPlayerHandler : CombatBehavior, IFlagable
         }
 
 
-        Vector2 toTargetDir = targetPosition - move.GetControllerCenter();
+        Vector2 toTargetDir = targetPosition - (Vector2)move.GetControllerCenter();
         GoToTarget(toTargetDir.normalized);
 
         // Switch sides on timeout, on arrival within 0.5 units, or when blocked by a wall.

@@ -241,7 +241,7 @@ public class ForgeSettings : SingletonScriptableObject<ForgeSettings>, ISaved
     /// the sub-level seed so the tree repeats for the same sub-level. The chosen scythe gets a
     /// branch two levels deep, and each alternative gets one level.
     /// </summary>
-    public void BuildScytheTransformTree(Flag choosedScythe, List<Flag> rejectedScythe)
+    public void BuildScytheTransformTree(Flag choosedScythe, List<Flag> rejectedScythe = null)
     {
         System.Random random = new System.Random(DALevelManager.Instance.GetCurrentSubLevelSeed());
 

@@ -180,7 +180,7 @@ public class GPEZipLineHandler : MagicBehavior, ILinkedObject, IOnFixedUpdate, I
                         classicZiplineHandler.SetParamFromZipline((Vector2)controller.transform.position,
                                         (Vector2)linkedPoint.transform.position + new Vector2(0, zipLineData.yOffsetAtEndPointOnThisZipline),
                                         1,
-                                        zipLineData.ziplineMultiplocatorSpeed, this as IDoorDisable);
+                                        zipLineData.ziplineMultiplocatorSpeed, this);
                     }             
                     player.Statemachine.TransitionTo("Zipline");
 

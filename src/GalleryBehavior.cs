@@ -183,7 +183,7 @@ public class GalleryBehavior : MagicBehavior
 		{
 			return true;
 		}
-		WorkerGuideEntriesData.WorkerGuideEntry entryAssociatedToQuest = WorkerGuideManager.singleton.data.GetEntryAssociatedToQuest(shards.WorkerQuest, notifyUnlockState: false, onlyAItem: false);
+		WorkerGuideEntriesData.WorkerGuideEntry entryAssociatedToQuest = WorkerGuideManager.singleton.data.GetEntryAssociatedToQuest(shards.WorkerQuest, searchAdditionnalDesc: false, checkUnlock: false);
 		if (entryAssociatedToQuest == null)
 		{
 			return true;

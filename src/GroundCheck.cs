@@ -23,7 +23,7 @@ public class GroundCheck : MagicBehavior, IOnFixedUpdate
         public readonly List<ColliderInfo> allPlatforms = new List<ColliderInfo>();
         private readonly Dictionary<Collider2D, float> ignoredUntil = new Dictionary<Collider2D, float>();
 
-        public void ForceIgnore(Collider2D col, float duration)
+        public void ForceIgnore(Collider2D col, float duration = 0.5f)
         {
             ignoredUntil[col] = Time.time + duration;
             allPlatforms.RemoveAll(info => info.col == col);

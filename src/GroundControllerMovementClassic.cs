@@ -12,6 +12,7 @@ public class GroundControllerMovementClassic : GroundControllerMovement
     public GroundFlagToData allGroundData = new GroundFlagToData();
 
     public ControllerAnimation anim;
+    public Rigidbody2D rigidB2D;
 
     protected override void LinkAllDependencies()
     {
@@ -23,6 +24,10 @@ public class GroundControllerMovementClassic : GroundControllerMovement
         if (anim == null)
         {
             anim = controller.GetComponentInChildren<ControllerAnimation>();
+        }
+        if (rigidB2D == null)
+        {
+            rigidB2D = controller.GetComponent<Rigidbody2D>() ?? controller.gameObject.AddComponent<Rigidbody2D>();
         }
     }
 }

@@ -191,7 +191,7 @@ public abstract class PlayerData
             counter.val = counter.max;
     }
 
-    public virtual void SpendCollectible(int playerIndex, int collectibleType, int spendValue)
+    public virtual void SpendCollectible(int playerIndex, int collectibleType, int spendValue = 1)
     {
         GetPlayerData(playerIndex).collectibles.collectibleAndValues[collectibleType].val -= spendValue;
     }
@@ -207,6 +207,14 @@ public abstract class PlayerData
     public int GetCollectibleCount(CollectibleCategory.ECategory category, int collectibleType)
     {
         return GetCollectibleCount(0, collectibleType);
+    }
+
+    /// <summary>
+    /// The first player's count of one counter, souls unless told otherwise.
+    /// </summary>
+    public int GetCollectibleCount(ElementID collectibleType = ElementID.SOULARY)
+    {
+        return GetCollectibleCount(0, (int)collectibleType);
     }
 
     public bool HasEnoughCollectible(int playerIndex, int collectibleType, int value)

@@ -22,7 +22,7 @@ public class RandomList : GameData
     /// <summary>
     /// Sets up the run state when not yet done, or again with force.
     /// </summary>
-    public void Init(bool force)
+    public void Init(bool force = false)
     {
         if (init && !force)
             return;

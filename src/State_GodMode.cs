@@ -274,9 +274,9 @@ public class State_GodMode : Magic.StateMachine.State
             // ----------
             if (player.inputHandler.GetInputValue(_Actions.Cust2_RESTKEY, DisabledType.All) && !player.inputHandler.GetInputValue(_Actions.CustomCombinaisonA, DisabledType.All))
             {
-                // Required by the ref parameter; its value afterwards is not used.
+                // Required by the out parameter; its value afterwards is not used.
                 bool accumu = false;
-                animaManager.TryToAddAnima(1000, 100f, 0, 0, 0, animaManager, ref accumu);
+                animaManager.TryToAddAnima(1000, 100f, 0, 0, 0, animaManager, out accumu);
                 
                 
             }

@@ -12,6 +12,14 @@ public class SystemSaveData
         public int resolutionW;
         public int resolutionH;
         public string textLanguage;
+        public bool fullScreen = true;
+        public bool vSync = true;
+        public float generalVolume = 1f;
+        public float musicVolume = 1f;
+        public float sfxVolume = 1f;
+        public float voiceVolume = 1f;
+        public bool vibration = true;
+        public string keyBindings;
     }
 
     public OptionData optionData = new OptionData();

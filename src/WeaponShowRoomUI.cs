@@ -385,7 +385,7 @@ public class WeaponShowRoomUI : Magic.UI.UIModule
                 weaponDetailUI.gameObject.SetActive(true);
                 weaponDetailLockedUI.SetActive(false);
 
-                weaponDetailUI.DisplayWeapon(currentPlayerFighter, currentSlots[currentWeaponIndex].WeaponFlag, currentSlots[currentWeaponIndex].UpgradeInfo);
+                weaponDetailUI.DisplayWeapon(currentPlayerFighter, currentSlots[currentWeaponIndex].WeaponFlag, currentSlots[currentWeaponIndex].UpgradeInfo, 0, false, false, false);
             }
             else
             {

@@ -17,6 +17,12 @@ namespace Magic.StateMachine
 
         public StateMachine StateMachine => stateMachine;
 
+        /// <summary>The controller of the machine that runs this state.</summary>
+        public MagicCustomController controller => stateMachine.controller;
+
+        /// <summary>True from the state's Enter to its Exit.</summary>
+        public bool isActive { get; internal set; }
+
         /// <summary>The behaviour that this state drives, shown beside the state in the editor.</summary>
         public abstract UnityEngine.Object LinkedData { get; }
 

@@ -128,6 +128,7 @@ namespace Magic.StateMachine
             {
                 if (!chain.Contains(activeStates[i]) || activeStates[i] == next)
                 {
+                    activeStates[i].isActive = false;
                     activeStates[i].Exit();
                     activeStates.RemoveAt(i);
                 }
@@ -143,6 +144,7 @@ namespace Magic.StateMachine
                     {
                         next.GetTransitionParam(param);
                     }
+                    chain[i].isActive = true;
                     chain[i].Enter();
                 }
             }

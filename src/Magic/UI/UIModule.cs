@@ -29,6 +29,8 @@ namespace Magic.UI
         public CanvasGroup canvasGroup;
         public bool displayOnStart;
         public float fadeDuration = 0.2f;
+        /// <summary>Above 0, a hidden module's game object is disabled this many seconds after HideUI.</summary>
+        public float destroyDisableAfterTime;
 
         protected RectInfo initInfo;
 
@@ -115,6 +117,14 @@ namespace Magic.UI
             isDisplay = false;
             EnableCanvasGroup(false);
             FadeTo(0f, instant);
+            if (destroyDisableAfterTime > 0f)
+            {
+                Magic.Helpers.MagicUtility.RunAfter(() =>
+                {
+                    if (this != null && !isDisplay)
+                        gameObject.SetActive(false);
+                }, destroyDisableAfterTime, true);
+            }
             OnHide?.Invoke();
         }
 

@@ -12,6 +12,21 @@ namespace Magic.Gameplay.GameRunEvents
             this.genericEventIndex = genericEventIndex;
         }
 
+        /// <summary>
+        /// An event with value 0 whose description tells, in logs, what happened.
+        /// </summary>
+        public GenericGameRunEvent(string description, int genericEventIndex) : this(0, genericEventIndex)
+        {
+            this.description = description;
+        }
+
+        public string description;
+
+        public override string ToString()
+        {
+            return description ?? Name;
+        }
+
         public override string Name
         {
             get
