@@ -17,6 +17,11 @@ public class BasicObjectSpawner : MagicBehavior, IOnAwake, ILevelSaved
 
     public int ID;
 
+    /// <summary>
+    /// Off, the spawner's state is not kept in the level save.
+    /// </summary>
+    public bool saveSpawnerStatus = true;
+
     public List<MagicAsset> toSpawn = new List<MagicAsset>();
 
     public List<GameObject> SpawnedObj = new List<GameObject>();
@@ -106,7 +111,7 @@ public class BasicObjectSpawner : MagicBehavior, IOnAwake, ILevelSaved
 
     public virtual SaveIdentifierHolder.GPESaveData FillSavableData()
     {
-        return new SaveIdentifierHolder.GPESaveData();
+        return saveSpawnerStatus ? new SaveIdentifierHolder.GPESaveData() : null;
     }
 
     public virtual void ApplySavableData(SaveIdentifierHolder.GPESaveData data)

@@ -160,6 +160,12 @@ public abstract class ControllerMovement : MagicBehavior, IOnFixedUpdate
 
     public virtual void OnFixedUpdate()
     {
+        ApplyCurrentFrameMove();
+    }
+
+    /// <summary>Moves the controller by this step's velocity, added and instant movements, then clears the added ones.</summary>
+    protected void ApplyCurrentFrameMove()
+    {
         float dt = Time.fixedDeltaTime;
         Vector2 move = (Velocity + NextMovementToAdd) * dt + instantMovement;
         NextMovementToAdd = Vector2.zero;

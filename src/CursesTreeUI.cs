@@ -528,7 +528,7 @@ public class CursesTreeUI : UIModule
     }
 
     /// <summary>
-    /// Nothing is unlockable outside unlock mode or while the card panel is mid-transition.
+    /// Nothing is unlockable outside unlock mode or once the card panel has moved past the bonus choice.
     /// </summary>
     private bool IsUnlockable(CurseItemUI item)
     {

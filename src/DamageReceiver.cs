@@ -35,6 +35,7 @@ public class DamageReceiver : MagicBehavior
 
     public ClassicHealthManager healthManager;
     public ControllerMovement move;
+    public EjectionManager ejectionManager;
     /// <summary>
     /// Run with the receiver and the attacker when a hit kills.
     /// </summary>
@@ -63,6 +64,8 @@ public class DamageReceiver : MagicBehavior
             healthManager = controller.GetComponentInChildren<ClassicHealthManager>();
         if (move == null)
             move = controller.GetComponentInChildren<ControllerMovement>();
+        if (ejectionManager == null)
+            ejectionManager = controller.GetComponentInChildren<EjectionManager>();
     }
 
     /// <summary>

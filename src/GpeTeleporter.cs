@@ -5,9 +5,14 @@ using UnityEngine;
 /// A teleporter of a level. Teleporters with the same idReference lead to each other; the
 /// player arrives at arrivalPoint, or at the teleporter itself.
 /// </summary>
-public class GpeTeleporter : MagicBehavior
+public class GpeTeleporter : MagicBehavior, Magic.GPE.Link.ILinkedObject
 {
     public string idReference;
+
+    /// <summary>
+    /// When set, the teleporter waits for this input; without one, walking into it teleports.
+    /// </summary>
+    public InputListener inputNeed;
 
     public Transform arrivalPoint;
 
@@ -48,5 +53,21 @@ public class GpeTeleporter : MagicBehavior
     protected void ToDoOnTeleportOn()
     {
         toDoOnTeleportOn.Execute(this);
+    }
+
+    /// <summary>
+    /// A teleporter neither reacts to nor sends link events, as the zip line does not.
+    /// </summary>
+    public virtual void ReceiveEvent(Magic.GPE.Link.MagicEvent magicEvent)
+    {
+    }
+
+    public virtual Magic.GPE.Link.MagicEvent SendEvent()
+    {
+        return null;
+    }
+
+    public virtual void Connect(Magic.GPE.Link.ILinkedObject connectedObject)
+    {
     }
 }

@@ -11,6 +11,10 @@ public class InGameShopItemTrigger : MagicBehavior, IOnEnable, IOnDisable
 
     public GameObject itemVisual;
 
+    public Animator animator;
+
+    public InGameShopItemTriggerData data;
+
     public InputListener inputListerner;
 
     public bool checkPrice = true;

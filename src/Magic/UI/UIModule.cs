@@ -29,6 +29,8 @@ namespace Magic.UI
         public CanvasGroup canvasGroup;
         public bool displayOnStart;
         public float fadeDuration = 0.2f;
+        /// <summary>When set, it also gets the "Appear" and "Disappear" triggers as the module shows and hides.</summary>
+        public Animator fadeAnimator;
         /// <summary>Above 0, a hidden module's game object is disabled this many seconds after HideUI.</summary>
         public float destroyDisableAfterTime;
 
@@ -98,6 +100,8 @@ namespace Magic.UI
                 gameObject.SetActive(true);
             EnableCanvasGroup(true);
             FadeTo(1f, instant);
+            if (fadeAnimator)
+                fadeAnimator.SetTrigger("Appear");
             OnShow?.Invoke();
         }
 
@@ -117,6 +121,8 @@ namespace Magic.UI
             isDisplay = false;
             EnableCanvasGroup(false);
             FadeTo(0f, instant);
+            if (fadeAnimator)
+                fadeAnimator.SetTrigger("Disappear");
             if (destroyDisableAfterTime > 0f)
             {
                 Magic.Helpers.MagicUtility.RunAfter(() =>

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Rewired;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// Plays the engine's part: sets the data folder, gives the stand-ins what the platform would,
+    /// builds the first scene and steps the player loop, turning typed lines into input.
+    /// </summary>
+    public static class GameHost
+    {
+        public const string FirstSceneName = "Splash";
+
+        /// <summary>Starts the game with its data under <paramref name="dataPath"/>, or under the user's home when null.</summary>
+        public static void Boot(string dataPath)
+        {
+            EngineLoop.Reset();
+            Application.persistentDataPath = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
+            Directory.CreateDirectory(Application.persistentDataPath);
+            ReInput.RegisterActions(typeof(RewiredActions));
+            SteamUserStats.RegisterAchievements(AchievementIds());
+            SceneManager.RegisterScene(FirstSceneName, FirstScene.Build);
+            SceneManager.LoadScene(FirstSceneName);
+            Frame();
+        }
+
+        /// <summary>The store ids of the game's achievements, as its achievement list holds them.</summary>
+        private static IEnumerable<string> AchievementIds()
+        {
+            return AchievementList.Instance.achievements.Where(a => a != null && a.idPerPlatform != null).Select(a => a.idPerPlatform.steamID);
+        }
+
+        /// <summary>One frame of the player loop, then the input of that frame is spent.</summary>
+        public static void Frame()
+        {
+            EngineLoop.Step();
+            ReInput.EndFrame(Time.unscaledDeltaTime);
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count && !EngineLoop.QuitRequested; i++)
+            {
+                Frame();
+            }
+        }
+
+        /// <summary>
+        /// One typed line: an action name of RewiredActions is pressed for a frame and released the
+        /// next; "wait N" runs N frames; "quit" quits as the window's close button would.
+        /// </summary>
+        public static void Input(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                Frame();
+                return;
+            }
+            switch (words[0])
+            {
+                case "wait":
+                    Frames(words.Length > 1 && int.TryParse(words[1], out int count) ? count : 1);
+                    return;
+                case "quit":
+                    Application.Quit();
+                    Frame();
+                    return;
+            }
+            if (ReInput.mapping.GetAction(words[0]) == null)
+            {
+                Console.WriteLine("unknown input: " + words[0]);
+                return;
+            }
+            Press(words[0]);
+        }
+
+        /// <summary>Presses an action for one frame and releases it the next.</summary>
+        public static void Press(string action)
+        {
+            InputAction input = ReInput.mapping.GetAction(action);
+            bool axis = action.Contains("Horizontal") || action.Contains("Vertical");
+            if (axis)
+            {
+                ReInput.SetAxis(input.id, 1f);
+            }
+            else
+            {
+                ReInput.Press(input.id);
+            }
+            Frame();
+            if (axis)
+            {
+                ReInput.SetAxis(input.id, 0f);
+            }
+            else
+            {
+                ReInput.Release(input.id);
+            }
+            Frame();
+        }
+    }
+}
