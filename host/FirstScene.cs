@@ -1,30 +1,125 @@
 using Magic.Helpers;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.UI;
 using Rewired.Integration.UnityUI;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityEngine.Video;
 
 namespace Host
 {
     /// <summary>
-    /// The objects that the game's first scene holds, with the fields that the scene sets.
+    /// The objects that the game's first scene holds, with the fields that the scene sets: the
+    /// managers that live for the whole game, and the title screen with its menus.
     /// </summary>
     public static class FirstScene
     {
+        /// <summary>The title screen of the scene last built.</summary>
+        public static SplashScreen Splash { get; private set; }
+
         public static void Build()
         {
             GameObject camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
+            new GameObject("EventSystem", typeof(EventSystem), typeof(RewiredStandaloneInputModule));
 
-            GameObject events = new GameObject("EventSystem", typeof(EventSystem), typeof(RewiredStandaloneInputModule));
+            GameObject managers = new GameObject("Managers");
+            managers.AddComponent<ResourceLoader>();
+            managers.AddComponent<CoroutineHandler>();
+            managers.AddComponent<MagicLibCoroutineHandler>();
+            managers.AddComponent<GlobalFlagsHandler>();
+            managers.AddComponent<CurrentLevelSaveDataManager>();
+            managers.AddComponent<DASaveManager>();
+            managers.AddComponent<DAPauseManager>();
+            managers.AddComponent<AchievementManager>();
+            managers.AddComponent<DA_AchievementManagerHelper>();
+            managers.AddComponent<UserReportingConfigureOnly>();
+            managers.AddComponent<UserReportingScript>();
+            managers.AddComponent<GlobalGameplayInits>().permanentCollectibles = new System.Collections.Generic.List<int>();
+            managers.AddComponent<SingletonScriptableInit>().toInit = new FlagToPooledList[0];
+            managers.AddComponent<PlatformManagerLoader>();
+            managers.AddComponent<OnGameLaunchBehaviour>();
+            new GameObject("Player Camera").AddComponent<ClassicPlayerCamera>();
 
-            GameObject boot = new GameObject("Boot");
-            boot.AddComponent<SingletonScriptableInit>().toInit = new FlagToPooledList[0];
-            boot.AddComponent<AchievementManager>();
-            boot.AddComponent<PlatformManagerLoader>();
+            GameObject canvas = UI("Canvas", null, typeof(Canvas));
+            UIModuleManager moduleManager = canvas.AddComponent<UIModuleManager>();
+            Module<LoadingScreen>("LoadingScreen", canvas.transform).canvasGroup = canvas.GetComponent<CanvasGroup>();
+            FadeTransitionManager fade = UI("Fade", canvas.transform).AddComponent<FadeTransitionManager>();
+            fade.fadeGroup = fade.GetComponent<CanvasGroup>();
 
-            GameObject reporting = new GameObject("UserReporting");
-            reporting.AddComponent<UserReportingConfigureOnly>();
-            reporting.AddComponent<UserReportingScript>();
+            Splash = BuildSplash(canvas.transform);
+        }
+
+        private static SplashScreen BuildSplash(Transform canvas)
+        {
+            GameObject root = UI("SplashScreen", canvas);
+            SplashScreen splash = root.AddComponent<SplashScreen>();
+            splash.pressAnyButtonFolder = UI("PressAnyButton", root.transform);
+            splash.menuFolder = UI("Menu", root.transform);
+            splash.menuFolder.SetActive(false);
+            splash.soundPrefab = new GameObject("UI Sound");
+            splash.soundPrefab.SetActive(false);
+
+            splash.menuButtons = new[]
+            {
+                MenuButton("Play", splash, 0, splash.OnPressPlay),
+                MenuButton("Options", splash, 1, splash.OnPressOptions),
+                MenuButton("Credits", splash, 2, splash.OnPressCredits),
+                MenuButton("Report", splash, 3, splash.OnPressReport),
+                MenuButton("Quit", splash, 4, splash.OnPressQuit),
+            };
+            for (int i = 0; i < splash.menuButtons.Length; i++)
+            {
+                Navigation navigation = new Navigation { mode = Navigation.Mode.Explicit };
+                navigation.selectOnUp = splash.menuButtons[(i + splash.menuButtons.Length - 1) % splash.menuButtons.Length];
+                navigation.selectOnDown = splash.menuButtons[(i + 1) % splash.menuButtons.Length];
+                splash.menuButtons[i].navigation = navigation;
+            }
+
+            splash.companiesVideo = Module<CompaniesLogoVideoBehaviour>("CompaniesLogo", canvas);
+            splash.companiesVideo.videoScreen = UI("VideoScreen", splash.companiesVideo.transform);
+            splash.companiesVideo.rendTex = new RenderTexture(1920, 1080, 0);
+            VideoPlayer logos = new GameObject("LogosVideo", typeof(VideoPlayer)).GetComponent<VideoPlayer>();
+            logos.transform.SetParent(splash.companiesVideo.transform);
+            logos.clip = Video("CompaniesLogos", 3f);
+            splash.companiesVideo.videos = new[] { new CompaniesLogoVideoBehaviour.VideoInfo { type = CompaniesLogoVideoBehaviour.VideoType.Video, player = logos } };
+            return splash;
+        }
+
+        private static Button MenuButton(string name, SplashScreen splash, int index, UnityEngine.Events.UnityAction onClick)
+        {
+            Button button = UI(name, splash.menuFolder.transform).AddComponent<Button>();
+            button.onClick.AddListener(onClick);
+            button.gameObject.AddComponent<MenuButtonSelection>().Set(splash, index);
+            return button;
+        }
+
+        /// <summary>A clip of the given length; the picture itself is not part of the scripts.</summary>
+        public static VideoClip Video(string name, float length)
+        {
+            return new VideoClip { name = name, length = length };
+        }
+
+        /// <summary>A UI object: a rect transform and a canvas group.</summary>
+        public static GameObject UI(string name, Transform parent, params System.Type[] components)
+        {
+            GameObject go = new GameObject(name, typeof(RectTransform), typeof(CanvasGroup));
+            foreach (System.Type component in components)
+            {
+                go.AddComponent(component);
+            }
+            if (parent != null)
+            {
+                go.transform.SetParent(parent, false);
+            }
+            return go;
+        }
+
+        public static T Module<T>(string name, Transform parent) where T : Component
+        {
+            return UI(name, parent).AddComponent<T>();
         }
     }
 }

@@ -13,6 +13,8 @@ public class AchievementManager : SingletonNoEdit<AchievementManager>
 
     private AchievementCheckerBase checker;
     private readonly HashSet<string> beingChecked = new HashSet<string>();
+    /// <summary>True from a successful Init until the unconfirmed achievements are sent again, which waits for the system save.</summary>
+    private bool resendPending;
 
     /// <summary>
     /// Setting a checker starts its Init; a failed Init is tried again every frame.
@@ -32,6 +34,8 @@ public class AchievementManager : SingletonNoEdit<AchievementManager>
     {
         if (!InitDone)
             TryInitChecker();
+        else if (resendPending)
+            ResendNotSent();
     }
 
     private void TryInitChecker()
@@ -46,7 +50,18 @@ public class AchievementManager : SingletonNoEdit<AchievementManager>
             return;
 
         InitDone = true;
-        AchievementSaveData saveData = SaveManager.GetSystemSavedData().AchievementData;
+        resendPending = true;
+        ResendNotSent();
+    }
+
+    private void ResendNotSent()
+    {
+        SystemSaveData systemSaveData = SaveManager.GetSystemSavedData();
+        if (systemSaveData == null || !SaveManager.singleton.systemFirstLoadDone)
+            return;
+
+        resendPending = false;
+        AchievementSaveData saveData = systemSaveData.AchievementData;
         List<string> notSent = new List<string>();
         foreach (KeyValuePair<string, bool> activated in saveData.achievementsActivated)
         {

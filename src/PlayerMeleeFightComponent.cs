@@ -1269,14 +1269,14 @@ public class PlayerMeleeFightComponent : ComplexFightComponent, IOnUpdate, IOnFi
 
         var isAlreadyInRestAtk = UseRestWeaponAttack && IsInAtk;
 
-        if (!DialogManagerUI.singleton.IsDialogActive() && !CinematicManager.isInCinematic && player.inputHandler.GetInputValue(DA_InputType.RestEngaged) &&
+        if (!DialogManagerUI.singleton.IsDialogActive() && !CinematicManager.isInCinematic && player.inputHandler.GetInputValue(DA_InputType.RestEngagedHold) &&
             !restInputPressed && !isAlreadyInRestAtk && restingWeapon.IsRestAtkReady)
         {
             restInputPressed = true;
             restingWeapon.EngageRestAttack();
         }
         else if (!DialogManagerUI.singleton.IsDialogActive() && !CinematicManager.isInCinematic && restInputPressed &&
-            (!player.inputHandler.GetInputValue(DA_InputType.RestEngaged) | isAlreadyInRestAtk))
+            (!player.inputHandler.GetInputValue(DA_InputType.RestEngagedHold) | isAlreadyInRestAtk))
         {
             restInputPressed = false;
             restingWeapon.DisengageRestAttack();
