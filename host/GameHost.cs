@@ -26,6 +26,7 @@ namespace Host
             ReInput.RegisterActions(typeof(RewiredActions));
             SteamUserStats.RegisterAchievements(AchievementIds());
             SceneManager.RegisterScene(FirstSceneName, FirstScene.Build);
+            Scenes.RegisterAll();
             SceneManager.LoadScene(FirstSceneName);
             Frame();
         }
