@@ -23,7 +23,7 @@ namespace Host
         {
             GameObject camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
-            new GameObject("EventSystem", typeof(EventSystem), typeof(RewiredStandaloneInputModule));
+            GameObject events = new GameObject("EventSystem", typeof(EventSystem), typeof(RewiredStandaloneInputModule));
 
             GameObject managers = new GameObject("Managers");
             managers.AddComponent<ResourceLoader>();
@@ -41,6 +41,10 @@ namespace Host
             managers.AddComponent<SingletonScriptableInit>().toInit = new FlagToPooledList[0];
             managers.AddComponent<PlatformManagerLoader>();
             managers.AddComponent<OnGameLaunchBehaviour>();
+            DeathAndBoss.AddManagers(managers);
+            RunScene.AddManagers(managers);
+            CheatConsole.Build(managers.transform);
+            SaveSlotsManagers.AddManagers(managers);
             new GameObject("Player Camera").AddComponent<ClassicPlayerCamera>();
 
             GameObject canvas = UI("Canvas", null, typeof(Canvas));
@@ -49,7 +53,16 @@ namespace Host
             FadeTransitionManager fade = UI("Fade", canvas.transform).AddComponent<FadeTransitionManager>();
             fade.fadeGroup = fade.GetComponent<CanvasGroup>();
 
-            Splash = BuildSplash(canvas.transform);
+            Menus.Build(canvas.transform);
+            EconomyScene.Build(managers, canvas.transform);
+
+            // The camera, the event system, the managers and the game's UI outlive the title
+            // scene, which the title screen unloads once the first room has loaded.
+            foreach (GameObject persistent in new[] { camera, events, managers, canvas })
+            {
+                Object.DontDestroyOnLoad(persistent);
+            }
+            Splash = BuildSplash(UI("TitleCanvas", null, typeof(Canvas)).transform);
         }
 
         private static SplashScreen BuildSplash(Transform canvas)
@@ -61,6 +74,8 @@ namespace Host
             splash.menuFolder.SetActive(false);
             splash.soundPrefab = new GameObject("UI Sound");
             splash.soundPrefab.SetActive(false);
+            splash.creditUI = Menus.BuildCredits(canvas);
+            splash.saveSlotUI = SaveSlotsMenu.Build(splash);
 
             splash.menuButtons = new[]
             {

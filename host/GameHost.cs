@@ -24,6 +24,7 @@ namespace Host
             Application.persistentDataPath = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
             Directory.CreateDirectory(Application.persistentDataPath);
             ReInput.RegisterActions(typeof(RewiredActions));
+            RunAchievements.Register();
             SteamUserStats.RegisterAchievements(AchievementIds());
             SceneManager.RegisterScene(FirstSceneName, FirstScene.Build);
             Scenes.RegisterAll();

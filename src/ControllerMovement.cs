@@ -170,12 +170,70 @@ public abstract class ControllerMovement : MagicBehavior, IOnFixedUpdate
         Vector2 move = (Velocity + NextMovementToAdd) * dt + instantMovement;
         NextMovementToAdd = Vector2.zero;
         instantMovement = Vector2.zero;
+        move = StopAtSolids(move);
         lastMoves[lastMoveIndex] = move;
         lastMoveIndex = (lastMoveIndex + 1) % lastMoves.Length;
         if (move != Vector2.zero)
         {
             controller.transform.position += (Vector3)move;
         }
+    }
+
+    /// <summary>
+    /// The move cut where the controller's shape would enter a solid collider: sideways at a wall,
+    /// upward at a ceiling. One-way platforms, triggers and other characters' bodies let it pass;
+    /// the ground below is the ground check's.
+    /// </summary>
+    private Vector2 StopAtSolids(Vector2 move)
+    {
+        Bounds bounds = GetBounds();
+        if (bounds.size.x <= 0f || bounds.size.y <= 0f)
+        {
+            return move;
+        }
+        const float skin = 0.01f;
+        if (move.x != 0f)
+        {
+            Vector2 center = new Vector2(bounds.center.x + move.x, bounds.center.y + skin);
+            foreach (Collider2D col in Physics2D.OverlapBoxAll(center, new Vector2(bounds.size.x, bounds.size.y - 2f * skin), 0f))
+            {
+                if (!IsSolidFor(col))
+                {
+                    continue;
+                }
+                if (move.x > 0f && col.bounds.min.x >= bounds.max.x - skin)
+                {
+                    move.x = Mathf.Min(move.x, Mathf.Max(0f, col.bounds.min.x - bounds.max.x));
+                }
+                else if (move.x < 0f && col.bounds.max.x <= bounds.min.x + skin)
+                {
+                    move.x = Mathf.Max(move.x, Mathf.Min(0f, col.bounds.max.x - bounds.min.x));
+                }
+            }
+            bounds.center += new Vector3(move.x, 0f, 0f);
+        }
+        if (move.y > 0f)
+        {
+            Vector2 center = new Vector2(bounds.center.x, bounds.center.y + move.y);
+            foreach (Collider2D col in Physics2D.OverlapBoxAll(center, new Vector2(bounds.size.x - 2f * skin, bounds.size.y), 0f))
+            {
+                if (IsSolidFor(col) && col.bounds.min.y >= bounds.max.y - skin)
+                {
+                    move.y = Mathf.Min(move.y, Mathf.Max(0f, col.bounds.min.y - bounds.max.y));
+                }
+            }
+        }
+        return move;
+    }
+
+    private bool IsSolidFor(Collider2D col)
+    {
+        if (col.isTrigger || col.usedByEffector || physicColComps.Contains(col))
+        {
+            return false;
+        }
+        MagicCustomController owner = col.GetComponentInParent<MagicCustomController>();
+        return owner == null || (owner != controller && owner.GetComponentInChildren<ControllerMovement>() == null);
     }
 
     /// <summary>The mean of the moves of the last fixed steps, in units per step.</summary>

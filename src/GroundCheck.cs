@@ -109,8 +109,10 @@ public class GroundCheck : MagicBehavior, IOnFixedUpdate
         float groundTop = float.NegativeInfinity;
         foreach (Collider2D col in Physics2D.OverlapBoxAll(center, size, 0f))
         {
+            MagicCustomController owner = col.GetComponentInParent<MagicCustomController>();
+            // Characters pass through each other: another character's body is no ground.
             if (col.isTrigger || ExcludeList.Contains(col) || controllerMovement.physicColComps.Contains(col)
-                || col.GetComponentInParent<MagicCustomController>() == controller)
+                || owner == controller || (owner != null && owner.GetComponentInChildren<ControllerMovement>() != null))
             {
                 continue;
             }

@@ -31,12 +31,12 @@ public abstract class PlayerData
         public CollectibleAndValue[] collectibleAndValues = new CollectibleAndValue[0];
 
         /// <summary>
-        /// Makes a counter for every collectible that has an icon (at least the main currency);
-        /// counters already there keep their values.
+        /// Makes a counter for every collectible that has an icon (at least the main currency and
+        /// those that run statistics record); counters already there keep their values.
         /// </summary>
         public void Init()
         {
-            int count = Mathf.Max(CollectibleType.GOLD + 1, SingletonSerializedScriptableObject<CollectibleSpritesList>.Instance.collectiblesSprites.Count);
+            int count = Mathf.Max(Mathf.Max(CollectibleType.GOLD, (int)ElementID.PRISM) + 1, SingletonSerializedScriptableObject<CollectibleSpritesList>.Instance.collectiblesSprites.Count);
             if (collectibleAndValues == null)
                 collectibleAndValues = new CollectibleAndValue[0];
             if (collectibleAndValues.Length < count)

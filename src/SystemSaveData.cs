@@ -9,8 +9,8 @@ public class SystemSaveData
     [Serializable]
     public class OptionData
     {
-        public int resolutionW;
-        public int resolutionH;
+        public int resolutionW = UnityEngine.Screen.currentResolution.width;
+        public int resolutionH = UnityEngine.Screen.currentResolution.height;
         public string textLanguage;
         public bool fullScreen = true;
         public bool vSync = true;

@@ -1,6 +1,7 @@
 // Stand-in for I2 Localization: a language source, its languages and its terms with one translation per language.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace I2.Loc
 {
@@ -40,13 +41,25 @@ namespace I2.Loc
             return mTerms.Find(t => t.Term == term);
         }
 
+        /// <summary>
+        /// The language of that name; else, when AllowDiscartingRegion, the one sharing the most
+        /// words with it ("English (Canada)" or "Languages/English" finds "English").
+        /// </summary>
         public int GetLanguageIndex(string language, bool AllowDiscartingRegion = true)
         {
             int index = mLanguages.FindIndex(l => string.Equals(l.Name, language, StringComparison.OrdinalIgnoreCase));
             if (index < 0 && AllowDiscartingRegion)
             {
-                string bare = WithoutRegion(language);
-                index = mLanguages.FindIndex(l => string.Equals(WithoutRegion(l.Name), bare, StringComparison.OrdinalIgnoreCase));
+                int best = 0;
+                for (int i = 0; i < mLanguages.Count; i++)
+                {
+                    int common = CommonWords(mLanguages[i].Name, language);
+                    if (common > best)
+                    {
+                        best = common;
+                        index = i;
+                    }
+                }
             }
             return index;
         }
@@ -58,10 +71,16 @@ namespace I2.Loc
             return data != null && index >= 0 && index < data.Languages.Length ? data.Languages[index] : null;
         }
 
-        private static string WithoutRegion(string language)
+        private static int CommonWords(string language1, string language2)
         {
-            int open = language.IndexOf('(');
-            return (open < 0 ? language : language.Substring(0, open)).Trim();
+            if (string.IsNullOrEmpty(language1) || string.IsNullOrEmpty(language2))
+            {
+                return 0;
+            }
+            char[] separators = "( )-/\\".ToCharArray();
+            string[] words1 = language1.ToLowerInvariant().Split(separators, StringSplitOptions.RemoveEmptyEntries);
+            string[] words2 = language2.ToLowerInvariant().Split(separators, StringSplitOptions.RemoveEmptyEntries);
+            return words1.Count(w => words2.Contains(w)) + words2.Count(w => words1.Contains(w));
         }
     }
 }

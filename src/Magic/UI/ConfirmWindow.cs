@@ -9,8 +9,8 @@ using UnityEngine.UI;
 namespace Magic.UI
 {
     /// <summary>
-    /// A window that asks a yes or no question. The answer hides it and calls the matching
-    /// callback; the Back action answers no.
+    /// A window that asks a yes or no question. The answer hides it, gives it back to its pool
+    /// and calls the matching callback; the Back action answers no.
     /// </summary>
     public class ConfirmWindow : UIModule
     {
@@ -88,6 +88,7 @@ namespace Magic.UI
             onConfirm = null;
             onCancel = null;
             HideUI();
+            PoolManager.Release(gameObject);
             answer?.Invoke();
         }
     }

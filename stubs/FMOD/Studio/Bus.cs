@@ -1,4 +1,4 @@
-// Stand-in for FMOD Studio: a mixer bus, known by path; its volume and pause are kept and read back.
+// Stand-in for FMOD Studio: a mixer bus, known by path; its volume is kept and read back.
 namespace FMOD.Studio
 {
     public struct Bus
@@ -6,7 +6,6 @@ namespace FMOD.Studio
         private sealed class State
         {
             public float volume = 1f;
-            public bool paused;
         }
 
         private readonly State state;
@@ -39,22 +38,6 @@ namespace FMOD.Studio
         public RESULT getVolume(out float volume)
         {
             volume = state?.volume ?? 0f;
-            return state != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
-
-        public RESULT setPaused(bool paused)
-        {
-            if (state == null)
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            state.paused = paused;
-            return RESULT.OK;
-        }
-
-        public RESULT getPaused(out bool paused)
-        {
-            paused = state != null && state.paused;
             return state != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
     }

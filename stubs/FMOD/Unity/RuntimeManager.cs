@@ -1,4 +1,4 @@
-// Stand-in for FMOD for Unity: the sound system's entry point; banks, event instances, buses and VCAs are kept so the game reads back what it set, and nothing is heard.
+// Stand-in for FMOD for Unity: the sound system's entry point; banks, event instances and buses are kept so the game reads back what it set, and nothing is heard.
 using System.Collections.Generic;
 using FMOD.Studio;
 using UnityEngine;
@@ -9,7 +9,6 @@ namespace FMODUnity
     {
         private static readonly Dictionary<string, int> loadedBanks = new Dictionary<string, int>();
         private static readonly Dictionary<string, Bus> buses = new Dictionary<string, Bus>();
-        private static readonly Dictionary<string, VCA> vcas = new Dictionary<string, VCA>();
 
         public static bool IsInitialized => true;
 
@@ -92,16 +91,6 @@ namespace FMODUnity
                 buses[path] = bus;
             }
             return bus;
-        }
-
-        public static VCA GetVCA(string path)
-        {
-            if (!vcas.TryGetValue(path, out VCA vca))
-            {
-                vca = VCA.Create();
-                vcas[path] = vca;
-            }
-            return vca;
         }
     }
 }

@@ -1,0 +1,26 @@
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The cheat manager of the first scene, with the player asset it spawns from. Its commands
+    /// run through the console's Run, a typed line each.
+    /// </summary>
+    public static class CheatConsole
+    {
+        public static CheatManager Build(Transform parent)
+        {
+            if (ResourceLoader.Load(PlayerPrefab.Asset()) == null)
+            {
+                Object.DontDestroyOnLoad(PlayerPrefab.Register());
+            }
+            GameObject go = new GameObject("CheatManager");
+            go.transform.SetParent(parent, false);
+            CheatManager cheats = go.AddComponent<CheatManager>();
+            cheats.playerReference = PlayerPrefab.Asset();
+            cheats.instantiateCheatConsoleAtStart = false;
+            return cheats;
+        }
+    }
+}

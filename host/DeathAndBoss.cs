@@ -1,0 +1,309 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using I2.Loc;
+using Magic.GPE.Link;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.UI;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The player's death and the boss fights as the game's assets and level scenes hold them: the
+    /// player asset whose death manager loads the death screen, the death screen and its challenge
+    /// row, the boss life bar, the global status manager, and a boss arena with its doors, intro and
+    /// outro timelines, boss and reward.
+    /// </summary>
+    public static class DeathAndBoss
+    {
+        public const string DeathScreenKey = "DeathScreen";
+        public const string ChallengeKey = "DeathScreenChallenge";
+        public const string BossLifeBarKey = "BossLifeBar";
+        public const string ArenaRewardKey = "ArenaReward";
+        public const string RunTitleTerm = "Statistics/RunTitle";
+
+        /// <summary>The managers object's part and the assets that the death and boss code loads.</summary>
+        public static void AddManagers(GameObject managers)
+        {
+            managers.AddComponent<DA_GlobalStatusManager>();
+            // The assets outlive the title scene, as loaded assets do.
+            foreach (GameObject asset in new[] { DeathScreen(), ChallengeRow(), BossLifeBar(), ArenaRewardPrefab(), PlayerAsset() })
+            {
+                UnityEngine.Object.DontDestroyOnLoad(asset);
+                Addressables.Register(asset.name, asset);
+            }
+            UIObjectsList.List.bossLifeBarUI = new MagicAsset(BossLifeBarKey);
+            DA_ArenaRewardSettings rewards = Filled(ScriptableObject.CreateInstance<DA_ArenaRewardSettings>());
+            rewards.mainRewardCollectible = new MagicAsset(ArenaRewardKey);
+            Resources.Register(nameof(ArenaRewardSettings), rewards);
+            // The room categories that the run statistics show, those of the run's level data.
+            ChunkCategoryList categories = ScriptableObject.CreateInstance<ChunkCategoryList>();
+            foreach (string category in new[] { "Start", "Fight", "Arena", "Restroom" })
+            {
+                categories.all.Add(new ChunkCategoryList.ChunkInfo { name = category, ingameName = category });
+            }
+            Resources.Register(nameof(ChunkCategoryList), categories);
+            BossUIBehaviour.lifeBarModule = null;
+            // The run statistics title is a format of the run number; its words are not part of the scripts.
+            LanguageSourceData terms = new LanguageSourceData();
+            terms.AddLanguage("English", "en");
+            terms.AddLanguage("French", "fr");
+            terms.AddTerm(RunTitleTerm).Languages = new[] { "{0}", "{0}" };
+            LocalizationManager.AddSource(terms);
+        }
+
+        /// <summary>The player asset: the player prefab, its death run by the death manager that reloads.</summary>
+        private static GameObject PlayerAsset()
+        {
+            GameObject prefab = PlayerPrefab.Register();
+            prefab.name = PlayerPrefab.AssetKey;
+            UnityEngine.Object.DestroyImmediate(prefab.GetComponent<DeathManager>());
+            prefab.AddComponent<ReloadDeathManager>().deathScreen = new MagicAsset(DeathScreenKey);
+            return prefab;
+        }
+
+        private static GameObject DeathScreen()
+        {
+            GameObject root = Prefab(DeathScreenKey);
+            DeathScreenUI screen = root.AddComponent<DeathScreenUI>();
+            screen.moduleName = DeathScreenKey;
+            screen.challengePrefab = new MagicAsset(ChallengeKey);
+            screen.easyModeDisplayPrefab = new MagicAsset("EasyModeAdvice");
+            Filled(screen);
+            StatisticsPanelUI stats = screen.statsPanel;
+            stats.titleTerm = RunTitleTerm;
+            stats.availableChunkUI = Slots(stats, "Chunk", 30);
+            stats.availableRestroomUI = Slots(stats, "Restroom", 10);
+            stats.weapons = Slots(stats, "Weapon", 3);
+            stats.redCurses = Slots(stats, "RedCurse", 10);
+            stats.blueCurses = Slots(stats, "BlueCurse", 10);
+            stats.greenCurses = Slots(stats, "GreenCurse", 10);
+            stats.badCurses = Slots(stats, "BadCurse", 10);
+            Transition(screen.animator, "Open", screen.challengesState, null);
+            screen.scrollRect.content = (RectTransform)FirstScene.UI("Content", screen.scrollRect.transform).transform;
+            screen.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", screen.scrollRect.transform).transform;
+            screen.scrollRect.content.sizeDelta = new Vector2(800f, 1000f);
+            screen.scrollRect.viewport.sizeDelta = new Vector2(800f, 520f);
+            return root;
+        }
+
+        /// <summary>The panel's slots of one kind, each an icon with its texts.</summary>
+        private static StatisticsPanelElementUI[] Slots(StatisticsPanelUI panel, string name, int count)
+        {
+            StatisticsPanelElementUI[] slots = new StatisticsPanelElementUI[count];
+            for (int i = 0; i < count; i++)
+            {
+                slots[i] = Filled(FirstScene.Module<StatisticsPanelElementUI>(name, panel.transform));
+            }
+            return slots;
+        }
+
+        private static GameObject ChallengeRow()
+        {
+            GameObject root = Prefab(ChallengeKey);
+            DeathScreenChallengeUI row = Filled(root.AddComponent<DeathScreenChallengeUI>());
+            Transition(row.animator, "Display", "Display", nameof(DeathScreenChallengeUI.FinishDisplay));
+            return root;
+        }
+
+        private static GameObject BossLifeBar()
+        {
+            GameObject root = Prefab(BossLifeBarKey);
+            root.AddComponent<UIModule>().moduleName = BossLifeBarKey;
+            Filled(FirstScene.Module<DeathApprenticeBossLifeBar>("Bar", root.transform)).progressBarRectTransform.sizeDelta = new Vector2(600f, 20f);
+            return root;
+        }
+
+        /// <summary>The arena's reward: a breakable controller whose breaking opens it.</summary>
+        private static GameObject ArenaRewardPrefab()
+        {
+            GameObject root = new GameObject(ArenaRewardKey, typeof(BoxCollider2D), typeof(Animator));
+            root.SetActive(false);
+            root.AddComponent<MagicCustomController>().controllerType = "Reward";
+            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(ScriptableObject.CreateInstance<GenericHealthManagerData>());
+            root.AddComponent<SimpleDeathManager>();
+            root.AddComponent<DamageReceiver>();
+            root.AddComponent<DA_ArenaReward>();
+            return root;
+        }
+
+        /// <summary>
+        /// A boss arena: the boss at its spot, two boss doors, the intro timeline (started when the
+        /// player enters the arena, its start and end signals begin and end the intro) and the outro
+        /// timeline that the boss's death plays.
+        /// </summary>
+        public static BossFightBehaviour BossArena(Vector3 center, float bossLife)
+        {
+            GameObject root = new GameObject("BossArena");
+            root.SetActive(false);
+            root.transform.position = center;
+            BossFightBehaviour fight = Filled(root.AddComponent<BossFightBehaviour>());
+            fight.bossIcon = Sprite.Create(new Texture2D(64, 128), new Rect(0f, 0f, 64f, 128f), new Vector2(0.5f, 0f));
+            fight.doors.Add(Door(root, center + new Vector3(-8f, 0f, 0f)));
+            fight.doors.Add(Door(root, center + new Vector3(8f, 0f, 0f)));
+            fight.rewardSpawnPosition = Child("RewardSpot", root, center + new Vector3(0f, 1f, 0f)).transform;
+            fight.introDirector = Director("Intro", root, fight.OnBeginIntro, fight.OnAfterIntro);
+            fight.outroDirector = Director("Outro", root, fight.OnBeginOutro, fight.OnAfterOutro);
+
+            MagicCustomController boss = EnemyPrefab.Build(center + new Vector3(4f, 0f, 0f), 10f, bossLife);
+            boss.gameObject.SetActive(false);
+            BossUIBehaviour bossUI = boss.gameObject.AddComponent<BossUIBehaviour>();
+            bossUI.bossIcon = fight.bossIcon;
+            fight.introDirector.stopped += _ => bossUI.DisplayLifeBar();
+            boss.GetComponent<DeathManager>().OnDeath += _ =>
+            {
+                bossUI.HideLifeBar();
+                fight.outroDirector.Play();
+            };
+            fight.Link(boss.gameObject);
+
+            GameObject entry = Child("ArenaEntry", root, center + new Vector3(-6f, 0f, 0f));
+            BoxCollider2D entryBox = entry.AddComponent<BoxCollider2D>();
+            entryBox.isTrigger = true;
+            entryBox.size = new Vector2(1f, 6f);
+            DA_BossActivateTimeline activate = entry.AddComponent<DA_BossActivateTimeline>();
+            activate.director = fight.introDirector;
+            entry.AddComponent<TriggerListener>().OnTriggerEnter += col =>
+            {
+                if (col.GetComponentInParent<PlayerDeathApprenticeControllableController>())
+                {
+                    activate.ReceiveEvent(new MagicEvent { eventName = MagicEventName.activableEvent });
+                }
+            };
+
+            root.SetActive(true);
+            boss.gameObject.SetActive(true);
+            return fight;
+        }
+
+        private static BossFightDoorBehavior Door(GameObject arena, Vector3 position)
+        {
+            GameObject go = Child("BossDoor", arena, position);
+            go.AddComponent<Animator>();
+            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(1f, 5f);
+            box.offset = new Vector2(0f, 2.5f);
+            BossFightDoorBehavior door = go.AddComponent<BossFightDoorBehavior>();
+            door.startOpen = true;
+            return door;
+        }
+
+        /// <summary>A timeline of one second whose start and end signals call the arena.</summary>
+        private static PlayableDirector Director(string name, GameObject arena, Action onBegin, Action onEnd)
+        {
+            PlayableDirector director = Child(name, arena, arena.transform.position).AddComponent<PlayableDirector>();
+            TimelineAsset timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+            timeline.name = name;
+            timeline.CreateTrack<CutsceneTrack>("Animation").CreateClip<TimelineAsset>();
+            director.playableAsset = timeline;
+            director.played += _ => onBegin();
+            director.stopped += _ => onEnd();
+            return director;
+        }
+
+        /// <summary>An animator transition of the UI asset: the parameter sends it to the state, whose end fires the event.</summary>
+        private static void Transition(Animator animator, string parameter, string state, string endEvent)
+        {
+            UIStateAnimation anim = animator.gameObject.AddComponent<UIStateAnimation>();
+            anim.animator = animator;
+            anim.parameter = parameter;
+            anim.state = state;
+            anim.endEvent = endEvent;
+        }
+
+        private static GameObject Prefab(string name)
+        {
+            GameObject root = FirstScene.UI(name, null);
+            root.SetActive(false);
+            return root;
+        }
+
+        private static GameObject Child(string name, GameObject parent, Vector3 position)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            child.transform.position = position;
+            return child;
+        }
+
+        /// <summary>
+        /// Gives a UI script the widgets that its prefab holds: each empty widget field a child
+        /// with that widget (UI scripts among them filled the same way, a few levels down), a
+        /// widget array one widget, other arrays and lists empty, data assets their defaults.
+        /// </summary>
+        private static T Filled<T>(T target) where T : UnityEngine.Object
+        {
+            Fill(target, target as Component, target, 3);
+            return target;
+        }
+
+        private static void Fill(object target, Component owner, object root, int depth)
+        {
+            foreach (FieldInfo field in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Type type = field.FieldType;
+                object value = field.GetValue(target);
+                if (field.IsInitOnly || (value is UnityEngine.Object o ? o : value != null) || type.IsAbstract)
+                {
+                    continue;
+                }
+                if (type.IsArray)
+                {
+                    Type element = type.GetElementType();
+                    Array array = Array.CreateInstance(element, Widget(element) && owner ? 1 : 0);
+                    if (array.Length == 1)
+                    {
+                        array.SetValue(Make(element, field.Name, owner, root, depth), 0);
+                    }
+                    value = array;
+                }
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    value = Activator.CreateInstance(type);
+                }
+                else if (Widget(type) && owner)
+                {
+                    value = type.IsInstanceOfType(root) ? root : Make(type, field.Name, owner, root, depth);
+                }
+                else if (typeof(ScriptableObject).IsAssignableFrom(type))
+                {
+                    value = ScriptableObject.CreateInstance(type);
+                }
+                else if (type == typeof(AnimationCurve))
+                {
+                    value = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                }
+                field.SetValue(target, value);
+            }
+        }
+
+        private static bool Widget(Type type)
+        {
+            return type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !typeof(MagicCustomController).IsAssignableFrom(type));
+        }
+
+        private static object Make(Type type, string name, Component owner, object root, int depth)
+        {
+            GameObject go = FirstScene.UI(name, owner.transform);
+            if (type == typeof(GameObject))
+            {
+                return go;
+            }
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                return go.transform;
+            }
+            Component widget = go.GetComponent(type) ?? go.AddComponent(type);
+            if (widget is MonoBehaviour && depth > 1)
+            {
+                Fill(widget, widget, root, depth - 1);
+            }
+            return widget;
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+
+namespace Host
+{
+    /// <summary>
+    /// The first scene's part for money, loot and the HUD: the money pickups the money manager
+    /// drops (one soul, and a bag worth several), the reward manager, and the in-game HUD.
+    /// </summary>
+    public static class EconomyScene
+    {
+        public const string SoulKey = "Soul";
+        public const string SoulBagKey = "SoulBag";
+        public const int SoulBagValue = 5;
+
+        public static void Build(GameObject managers, Transform canvas)
+        {
+            MoneyManager money = managers.GetComponent<MoneyManager>();
+            money.data.uniqueMoneyPrefab = Pickable(SoulKey, 1);
+            money.data.differentMoneyGPEs.Add(new MoneyManagerData.MoneyGPE { prefabToLoad = Pickable(SoulBagKey, SoulBagValue), moneyValue = SoulBagValue });
+            if (!managers.GetComponent<RewardManager>())
+            {
+                managers.AddComponent<RewardManager>().data = ScriptableObject.CreateInstance<RewardManagerData>();
+            }
+            EconomyHud.Build(canvas);
+        }
+
+        /// <summary>
+        /// A pickup worth value of the main currency that flies to the player once it stands
+        /// still, registered under its address.
+        /// </summary>
+        public static MagicAsset Pickable(string key, int value)
+        {
+            GameObject root = new GameObject(key);
+            root.SetActive(false);
+            root.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.4f);
+            root.AddComponent<MagicCustomController>().controllerType = "Pickable";
+            root.AddComponent<GenericGravityHandler>();
+            root.AddComponent<GroundControllerMovement>().allData.SetDefaultData(ScriptableObject.CreateInstance<ControllerMovementData>());
+            root.AddComponent<GroundCheck>();
+            root.AddComponent<EjectionManager>();
+
+            ChangeCollectibleAction gain = ScriptableObject.CreateInstance<ChangeCollectibleAction>();
+            gain.collectibleType = CollectibleType.GOLD;
+            gain.value = value;
+            BasicPickableData data = ScriptableObject.CreateInstance<BasicPickableData>();
+            data.name = key;
+            data.pickUpType = PickableObjectData.EPickUpType.ATTRACTED;
+            data.hasUI = false;
+            data.onPickActions.Add(gain);
+            root.AddComponent<BasicPickableBehavior>().basicData = data;
+
+            Object.DontDestroyOnLoad(root);
+            Addressables.Register(key, root);
+            return new MagicAsset(key);
+        }
+    }
+}

@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using Magic.StateMachine;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// A ground enemy's prefab as the game's enemy assets hold it: the controller with its movement,
+    /// gravity, ground and wall checks, player detector, the state machine with the enemy states,
+    /// the combat behaviour that walks to the player, a fight component with one attack, health,
+    /// death, damage receiver, stun and statuses; plain data values.
+    /// </summary>
+    public static class EnemyPrefab
+    {
+        public const string AttackState = "Attack1";
+
+        /// <summary>An active enemy standing at the position, its attack dealing damage to players.</summary>
+        public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f)
+        {
+            GameObject root = new GameObject("Enemy");
+            root.SetActive(false);
+            root.transform.position = position;
+            BoxCollider2D body = root.AddComponent<BoxCollider2D>();
+            body.size = new Vector2(0.8f, 1.6f);
+            body.offset = new Vector2(0f, 0.8f);
+
+            MagicCustomController controller = root.AddComponent<MagicCustomController>();
+            controller.controllerType = "Enemy";
+            controller.controllerTags.Add("Enemy");
+
+            StateMachine machine = root.AddComponent<StateMachine>();
+            root.AddComponent<GenericGravityHandler>();
+            GroundControllerMovement movement = root.AddComponent<GroundControllerMovement>();
+            ControllerMovementData moveData = Data<ControllerMovementData>();
+            moveData.speedXHandle.defaultValue = 3f;
+            movement.allData.SetDefaultData(moveData);
+            root.AddComponent<GroundCheck>();
+            root.AddComponent<WallCheckController>();
+            root.AddComponent<UturnHandler>().allData.SetDefaultData(Data<UturnHandlerData>());
+            root.AddComponent<PlayerDetectorBehavior>().allData.SetDefaultData(Data<PlayerDetectorBehavior.Data>());
+            root.AddComponent<SurprisedHandler>().defaultSurprise.duration = 0.3f;
+            root.AddComponent<GroundRoamingHandler>();
+            CombatBehaviorHandler combat = root.AddComponent<CombatBehaviorHandler>();
+            combat.decisionCooldown = 0.5f;
+            root.AddComponent<GoTowardsPlayerCombatBehavior>().stopMovingWhenAtDistance = 1.5f;
+            root.AddComponent<DAStunHandler>().allData.SetDefaultData(Data<StunHandlerData>());
+            root.AddComponent<EjectionManager>();
+            GenericHealthManagerData lifeData = Data<GenericHealthManagerData>();
+            lifeData.maxLifeHandle.defaultValue = life;
+            root.AddComponent<GenericControllerHealthManager>().allData.SetDefaultData(lifeData);
+            SimpleDeathManager death = root.AddComponent<SimpleDeathManager>();
+            root.AddComponent<DamageReceiver>();
+            root.AddComponent<StatusBehavior>();
+            root.AddComponent<DAEnemyShootTargetManager>();
+
+            GameObject renderer = Child("Renderer", root, typeof(Animator));
+            Animator visual = renderer.GetComponent<Animator>();
+            visual.runtimeAnimatorController = Controller(Clip(AttackState, 0.5f));
+            ControllerAnimation anim = root.AddComponent<CheapControllerAnimation>();
+            anim.animator = visual;
+            anim.rendererObjects.Add(renderer);
+            renderer.AddComponent<EnemyAnimationEventHandler>();
+
+            ComplexFightComponent fight = root.AddComponent<ComplexFightComponent>();
+            fight.allData.SetDefaultData(Data<ComplexFightData>());
+            fight.animContr = anim;
+            fight.allAttackSetGroups = Weapon(damage);
+            BuildFightCollider(root, fight, visual);
+
+            machine.states = States();
+            machine.defaultState = "Waiting";
+            // The prefab's death event sends the machine to its dead state.
+            death.OnDeath += _ => machine.TransitionTo("Dead", null, true);
+            root.SetActive(true);
+            return controller;
+        }
+
+        /// <summary>The fight collider, its attack box in front of the enemy and the animator whose attack clip turns the box on.</summary>
+        private static void BuildFightCollider(GameObject root, ComplexFightComponent fight, Animator visual)
+        {
+            GameObject cols = Child("FightCollider", root, typeof(Animator));
+            FightCollider fightCol = cols.AddComponent<FightCollider>();
+            FightColliderData colData = Data<FightColliderData>();
+            colData.targetControllerTypes.Add("Player");
+            fightCol.allData.SetDefaultData(colData);
+            GameObject box = Child("AttackBox", cols, typeof(BoxCollider2D));
+            BoxCollider2D boxCol = box.GetComponent<BoxCollider2D>();
+            boxCol.isTrigger = true;
+            boxCol.size = new Vector2(2f, 1.4f);
+            boxCol.offset = new Vector2(1f, 0.8f);
+            box.SetActive(false);
+            fightCol.atkCols.Add(boxCol);
+
+            fight.fightCol = fightCol;
+            fight.fightAnimator = cols.GetComponent<Animator>();
+            fight.fightAnimator.runtimeAnimatorController = Controller(Clip(AttackState, 0.5f));
+            AttackAnimation colsClip = cols.AddComponent<AttackAnimation>();
+            colsClip.animator = fight.fightAnimator;
+            colsClip.stateName = AttackState;
+            colsClip.keyedObjects = new[] { box };
+            colsClip.activeFrom = 0.3f;
+            colsClip.activeTo = 0.8f;
+            AttackAnimation visualClip = visual.gameObject.AddComponent<AttackAnimation>();
+            visualClip.animator = visual;
+            visualClip.stateName = AttackState;
+            visualClip.endEvent = "AttackEnd";
+        }
+
+        /// <summary>The enemy's weapon: a normal attack set of one attack.</summary>
+        private static ASG_Group Weapon(float damage)
+        {
+            Attack attack = Data<Attack>();
+            Attack.AttackData data = Data<Attack.AttackData>();
+            data.damageHandle.defaultValue = damage;
+            data.durationHandle.defaultValue = 0.5f;
+            data.cooldown = 0.5f;
+            data.colsAnimationStateName = AttackState;
+            data.visualAnimationStateName = AttackState;
+            attack.allData.SetDefaultData(data);
+            AttackSetGroup group = Data<AttackSetGroup>();
+            group.allAttackSetsData[AttackSetTypeList.GetType("Normal")] = new AttackSet { allAttacks = new[] { attack } };
+            ASG_Group weapons = Data<ASG_Group>();
+            weapons.allData.SetDefaultData(group);
+            return weapons;
+        }
+
+        /// <summary>The enemy's states, tagged with the names the game's code transitions to.</summary>
+        private static List<State> States()
+        {
+            return new List<State>
+            {
+                Tagged(new State_EnemyWaiting(), "Waiting"),
+                Tagged(new State_GroundRoaming(), "Roaming"),
+                Tagged(new State_Surprised(), "Surprised"),
+                Tagged(new State_Combat(), "Combat"),
+                Tagged(new State_EnemyAttack(), "Attack"),
+                Tagged(new State_Stun(), "Stun"),
+                Tagged(new State_Freeze(), "Freeze"),
+                Tagged(new State_EnemyEjected(), "Ejected"),
+                Tagged(new State_Wait(), "Wait"),
+                Tagged(new State_EnemyDead(), "Dead"),
+            };
+        }
+
+        private static State Tagged(State state, string tag)
+        {
+            state.tags.Add(tag);
+            return state;
+        }
+
+        private static GameObject Child(string name, GameObject parent, params System.Type[] components)
+        {
+            GameObject child = new GameObject(name, components);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        private static AnimationClip Clip(string name, float length)
+        {
+            return new AnimationClip { name = name, length = length };
+        }
+
+        private static RuntimeAnimatorController Controller(params AnimationClip[] clips)
+        {
+            return new RuntimeAnimatorController { animationClips = clips };
+        }
+
+        private static T Data<T>() where T : ScriptableObject
+        {
+            T data = ScriptableObject.CreateInstance<T>();
+            data.name = typeof(T).Name;
+            return data;
+        }
+    }
+}

@@ -1,0 +1,268 @@
+using System.Collections.Generic;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.StateMachine;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+
+namespace Host
+{
+    /// <summary>
+    /// The player's prefab as the game's player asset holds it: the character controller with its
+    /// input, movement, gravity, ground and wall checks, jump, dash, stun, zip line and wall-stick
+    /// handlers, the state machine with the player's states, animation, fight component with a
+    /// weapon, health and mana; and the data assets these read (plain values).
+    /// </summary>
+    public static class PlayerPrefab
+    {
+        /// <summary>The address of the player asset that the spawners' MagicAsset names.</summary>
+        public const string AssetKey = "Player";
+
+        /// <summary>The flag category of the normal (scythe) weapons.</summary>
+        public const string WeaponCategory = "NormalWeapon";
+
+        /// <summary>The animator states of the scythe's two combo attacks, and their damage.</summary>
+        public static readonly string[] AttackStates = { "Scythe_Attack1", "Scythe_Attack2" };
+        public static readonly float[] AttackDamages = { 10f, 15f };
+        public const float AttackLength = 0.4f;
+
+        /// <summary>Builds the player prefab (inactive, as a prefab asset is) and registers it under AssetKey.</summary>
+        public static GameObject Register()
+        {
+            GameObject prefab = Make();
+            Addressables.Register(AssetKey, prefab);
+            return prefab;
+        }
+
+        /// <summary>The spawner's reference to the player asset.</summary>
+        public static MagicAsset Asset()
+        {
+            return new MagicAsset(AssetKey);
+        }
+
+        /// <summary>An active player, standing at the position.</summary>
+        public static GameObject Spawn(Vector3 position)
+        {
+            GameObject player = Build();
+            player.transform.position = position;
+            return player;
+        }
+
+        /// <summary>A live player: the prefab's objects, woken once all their fields are set.</summary>
+        public static GameObject Build()
+        {
+            GameObject player = Make();
+            player.SetActive(true);
+            return player;
+        }
+
+        private static GameObject Make()
+        {
+            GameObject root = new GameObject("Player");
+            root.SetActive(false);
+            root.tag = "Player";
+            BoxCollider2D body = root.AddComponent<BoxCollider2D>();
+            body.size = new Vector2(0.8f, 1.8f);
+            body.offset = new Vector2(0f, 0.9f);
+
+            MagicCustomController controller = root.AddComponent<MagicCustomController>();
+            controller.controllerType = "Player";
+            PlayerDeathApprenticeControllableController player = root.AddComponent<PlayerDeathApprenticeControllableController>();
+            player.DAallData.SetDefaultData(Data<PlayerDeathApprenticeControllableControllerData>());
+
+            // Order of the fixed step: states ask for a velocity, gravity pulls, the movement
+            // moves, then the checks read where the body stands.
+            StateMachine machine = root.AddComponent<StateMachine>();
+            root.AddComponent<DAInputHandler>().allData.SetDefaultData(Data<DAInputMappingData>());
+            // The jump and dash presses wait in the first buffer; the attack presses in the fight's own.
+            root.AddComponent<InputBuffer>();
+            root.AddComponent<DeathApprenticeInputBuffer>();
+            root.AddComponent<PatternDetector>();
+            root.AddComponent<GenericGravityHandler>();
+            GroundControllerMovementClassic movement = root.AddComponent<GroundControllerMovementClassic>();
+            movement.allData.SetDefaultData(Data<ControllerMovementData>());
+            movement.allGroundData.SetDefaultData(Data<GroundControllerMovementClassicData>());
+            root.AddComponent<GroundCheck>();
+            root.AddComponent<WallCheckController>();
+            root.AddComponent<UturnHandler>().allData.SetDefaultData(Data<UturnHandlerData>());
+            root.AddComponent<DAJumpHandler>();
+            root.AddComponent<ClassicDashHandler>().allData.SetDefaultData(Data<DashHandlerData>());
+            root.AddComponent<SkillsManager>();
+            root.AddComponent<FallFromOneWayHandler>().data = Data<FallFromOneWayHandlerData>();
+            root.AddComponent<StickOnWallHandler>();
+            root.AddComponent<ClassicZiplineHandler>().ziplineData = Data<ClassicZiplineHandlerData>();
+            root.AddComponent<HookManager>();
+            root.AddComponent<DAStunHandler>().allData.SetDefaultData(Data<StunHandlerData>());
+            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
+            root.AddComponent<DeathManager>();
+            root.AddComponent<EjectionManager>();
+            root.AddComponent<DamageReceiver>();
+            root.AddComponent<RoomChangeDetector>();
+
+            GameObject renderer = new GameObject("Renderer", typeof(Animator));
+            renderer.transform.SetParent(root.transform, false);
+            PlayerControllerAnimation anim = root.AddComponent<PlayerControllerAnimation>();
+            anim.rendererObjects.Add(renderer);
+            anim.playerVFXFolder = new GameObject("VFX");
+            anim.playerVFXFolder.transform.SetParent(root.transform, false);
+            player.playerRenderer = renderer;
+
+            PlayerMeleeFightComponent fight = root.AddComponent<PlayerMeleeFightComponent>();
+            UniqueFlag scythe = Data<UniqueFlag>();
+            scythe.name = "Scythe";
+            scythe.category = WeaponCategory;
+            PlayerMeleeFightData meleeData = Data<PlayerMeleeFightData>();
+            meleeData.defaultNormalFlag = scythe;
+            fight.playerMeleeData.SetDefaultData(meleeData);
+            fight.normalAttackCategory = WeaponCategory;
+            fight.allData.SetDefaultData(Data<ComplexFightData>());
+            fight.animContr = anim;
+            fight.allNormalComboData.SetDefaultData(Combos());
+            fight.allAdditionalAtk.SetDefaultData(Data<ComboSetData>());
+            fight.allSpecialComboData.SetDefaultData(Data<ComboSetData>());
+            fight.allManaComboData.SetDefaultData(Data<ComboSetData>());
+            fight.allAttackSetGroups = Weapon(scythe);
+            BuildFightCollider(root, fight, renderer.GetComponent<Animator>());
+            root.AddComponent<ManaManager>().allData.SetDefaultData(Data<ManaManagerData>());
+            root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(Data<RestingWeaponBehaviorData>());
+            root.AddComponent<CornerTriggerHandler>();
+            root.AddComponent<DashHelperHandler>().Data = Data<DashHelperHandlerData>();
+            root.AddComponent<PlayerUIBehavior>();
+            root.AddComponent<WeaponHolder>().allData.SetDefaultData(Data<WeaponHolderData>());
+
+
+            machine.states = States();
+            machine.defaultState = "NormalMovement";
+            return root;
+        }
+
+        /// <summary>
+        /// The scythe's combos, on the ground and in the air: the attack input in any direction
+        /// gives the first attack, and a second press soon after it the second attack.
+        /// </summary>
+        private static ComboSetData Combos()
+        {
+            ComboSetData combos = Data<ComboSetData>();
+            combos.groundCombo = Combo();
+            combos.airCombo = Combo();
+            return combos;
+        }
+
+        private static ComboData Combo()
+        {
+            ComboData combo = Data<ComboData>();
+            ComboData.ComboElement first = Element(0);
+            first.nextPossibleInput.Add(Element(1));
+            combo.comboList.Add(first);
+            return combo;
+        }
+
+        private static ComboData.ComboElement Element(int attackIndex)
+        {
+            return new ComboData.ComboElement
+            {
+                inputType = ComboData.ComboElement.InputComboType.Attack,
+                inputDirection = InputBuffer.InputData.Direction.N,
+                AttackSetIndex = AttackSetTypeList.GetType("Normal"),
+                AttackIndex = attackIndex,
+            };
+        }
+
+        /// <summary>The scythe's attack set group: a normal set of the two attacks of the combo.</summary>
+        private static ASG_Group Weapon(Flag weapon)
+        {
+            AttackSetGroup group = Data<AttackSetGroup>();
+            group.allAttackSetsData[AttackSetTypeList.GetType("Normal")] = new AttackSet
+            {
+                allAttacks = new[] { Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]) },
+            };
+            ASG_Group weapons = Data<ASG_Group>();
+            weapons.allData.SetDefaultData(group);
+            weapons.allData.flagToDataCouples = new[] { new ASG_Group.Couple { flag = weapon, data = group } };
+            return weapons;
+        }
+
+        private static Attack Attack(string state, float damage)
+        {
+            Attack attack = Data<Attack>();
+            attack.name = state;
+            Attack.AttackData data = Data<Attack.AttackData>();
+            data.damageHandle.defaultValue = damage;
+            data.durationHandle.defaultValue = AttackLength;
+            data.cooldown = 0.05f;
+            data.colsAnimationStateName = state;
+            data.visualAnimationStateName = state;
+            data.actionsToAdd = Data<OnReceiveDamageActionGroup>();
+            attack.allData.SetDefaultData(data);
+            return attack;
+        }
+
+        /// <summary>
+        /// The fight collider with a box in front of the player for each attack, on in the middle
+        /// of that attack's clip.
+        /// </summary>
+        private static void BuildFightCollider(GameObject root, ClassicFightComponent fight, Animator visual)
+        {
+            GameObject cols = new GameObject("FightCollider", typeof(Animator));
+            cols.transform.SetParent(root.transform, false);
+            FightCollider fightCol = cols.AddComponent<FightCollider>();
+            FightColliderData colData = Data<FightColliderData>();
+            colData.targetControllerTypes.Add("Enemy");
+            fightCol.allData.SetDefaultData(colData);
+            fight.fightCol = fightCol;
+            fight.fightAnimator = cols.GetComponent<Animator>();
+            AnimationClip[] clips = new AnimationClip[AttackStates.Length];
+            for (int i = 0; i < AttackStates.Length; i++)
+            {
+                clips[i] = new AnimationClip { name = AttackStates[i], length = AttackLength };
+                GameObject box = new GameObject("AttackBox" + (i + 1), typeof(BoxCollider2D));
+                box.transform.SetParent(cols.transform, false);
+                BoxCollider2D boxCol = box.GetComponent<BoxCollider2D>();
+                boxCol.isTrigger = true;
+                boxCol.size = new Vector2(2.5f, 1.6f);
+                boxCol.offset = new Vector2(1.4f, 0.9f);
+                box.SetActive(false);
+                fightCol.atkCols.Add(boxCol);
+                AttackAnimation clip = cols.AddComponent<AttackAnimation>();
+                clip.animator = fight.fightAnimator;
+                clip.stateName = AttackStates[i];
+                clip.keyedObjects = new[] { box };
+                clip.activeFrom = 0.2f;
+                clip.activeTo = 0.8f;
+            }
+            fight.fightAnimator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
+            visual.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
+        }
+
+        /// <summary>The player's states, tagged with the names the game's code transitions to.</summary>
+        private static List<State> States()
+        {
+            return new List<State>
+            {
+                Tagged(new State_PlayerNormalMovement(), "NormalMovement"),
+                Tagged(new State_PlayerAttack(), "Attack"),
+                Tagged(new State_PlayerDash(), "Dash"),
+                Tagged(new State_PlayerCrouch(), "Crouch"),
+                Tagged(new State_StickOnWall(), "StickOnWall"),
+                Tagged(new State_ZipLine(), "Zipline"),
+                Tagged(new State_Hooked(), "Hooked"),
+                Tagged(new State_PlayerDead(), "Dead"),
+                Tagged(new State_GodMode(), "GodMode"),
+                Tagged(new State_Wait(), "Wait"),
+                Tagged(new State_CornerTrigger(), "CornerTrigger"),
+            };
+        }
+
+        private static State Tagged(State state, string tag)
+        {
+            state.tags.Add(tag);
+            return state;
+        }
+
+        private static T Data<T>() where T : ScriptableObject
+        {
+            T data = ScriptableObject.CreateInstance<T>();
+            data.name = typeof(T).Name;
+            return data;
+        }
+    }
+}

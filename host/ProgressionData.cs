@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using Magic.Core;
+using Magic.Helpers;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The plainest data that curses, the forge, permanent upgrades and difficulty read: names and
+    /// numbers only, no content. The settings assets are registered in Resources by their type name.
+    /// </summary>
+    public static class ProgressionData
+    {
+        public const int BranchCount = 3;
+        public const int LevelCount = 7;
+
+        public static CursesList CurseList { get; private set; }
+        public static CursesTreeGenerationData TreeSettings { get; private set; }
+        public static PermanentUpgradeListData Upgrades { get; private set; }
+        public static DifficultySystemData Difficulties { get; private set; }
+        public static List<Flag> Scythes { get; private set; }
+        public static List<Flag> Spells { get; private set; }
+
+        public static void Register()
+        {
+            CurseList = Curses();
+            CursesSettings.Instance.currentCursesList = CurseList;
+            Resources.Register(nameof(CursesSettings), CursesSettings.Instance);
+            TreeSettings = Tree();
+
+            Forge(ForgeSettings.Instance);
+            Resources.Register(nameof(ForgeSettings), ForgeSettings.Instance);
+            Upgrades = PermanentUpgrades();
+            Difficulties = Difficulty();
+        }
+
+        private static T Asset<T>(string name) where T : ScriptableObject
+        {
+            T asset = ScriptableObject.CreateInstance<T>();
+            asset.name = name;
+            return asset;
+        }
+
+        private static CursesList Curses()
+        {
+            CursesList list = Asset<CursesList>("CursesList");
+            list.commonCurses = new CursesList.CursesSubGroup { groupName = "Common" };
+            for (int branch = 0; branch < BranchCount; branch++)
+            {
+                CursesList.CursesSubGroup group = new CursesList.CursesSubGroup { groupName = "Branch" + branch };
+                for (int level = 1; level <= LevelCount; level++)
+                {
+                    group.bonusCurses.Add(Curse(group.groupName + " L" + level, level, 1, false));
+                }
+                group.bonusCurses.Add(Curse(group.groupName + " Final", LevelCount, 1, true));
+                list.branchesCurses.Add(group);
+            }
+            list.dangerCurses = new CursesList.CursesSubGroup { groupName = "Danger" };
+            for (int level = 0; level <= LevelCount; level++)
+            {
+                list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level, level, 3, false));
+            }
+            list.nullifyCurse = Curse("Nullify", 0, 99, false);
+            return list;
+        }
+
+        private static CursesList.CurseDescriptor Curse(string name, int level, int quantity, bool final)
+        {
+            return new CursesList.CurseDescriptor
+            {
+                name = name,
+                level = level,
+                quantity = quantity,
+                isFinalCurse = final,
+                modifiers = new GlobalDataModifier[0],
+                globalStatus = new GlobalStatusManager.GlobalStatusAndFilter[0],
+                actions = new GameAction[0],
+            };
+        }
+
+        private static CursesTreeGenerationData Tree()
+        {
+            CursesTreeGenerationData tree = Asset<CursesTreeGenerationData>("CursesTreeGenerationData");
+            tree.curseMainBranchSettings = new List<CursesTreeGenerationData.CurseMainBranchSettings>();
+            for (int branch = 0; branch < BranchCount; branch++)
+            {
+                tree.curseMainBranchSettings.Add(new CursesTreeGenerationData.CurseMainBranchSettings { branchName = "Branch" + branch, direction = branch - 1 });
+            }
+            tree.branchColor = new[] { Color.red, Color.green, Color.blue };
+            tree.branchBackgroundColor = new[] { Color.red, Color.green, Color.blue };
+            return tree;
+        }
+
+        private static void Forge(ForgeSettings forge)
+        {
+            WeaponUpgradesList upgrades = Asset<WeaponUpgradesList>("WeaponUpgradesList");
+            upgrades.weaponTransformationData = Asset<WeaponTransformationData>("WeaponTransformationData");
+            upgrades.weaponTransformationData.weaponInfo = new List<WeaponTransformationData.WeaponTransformationInfo>();
+            forge.alternativeScytheList = Asset<RandomList>("AlternativeScythes");
+            Scythes = new List<Flag>();
+            Spells = new List<Flag>();
+            for (int i = 0; i < 4; i++)
+            {
+                Flag scythe = Asset<Flag>("Scythe" + i);
+                Scythes.Add(scythe);
+                upgrades.weaponsUpgrades.Add(scythe, Weapon(CursesList.CurseDescriptor.CurseRarity.Common));
+                upgrades.weaponTransformationData.weaponInfo.Add(new WeaponTransformationData.WeaponTransformationInfo { weaponFlag = scythe, nextLevelTransform = Transforms(scythe.name, 2) });
+                if (i > 0)
+                {
+                    forge.alternativeScytheList.allAssets.allAssets.Add(new FlagAndWeight { flag = scythe });
+                }
+            }
+            forge.defaultScythe = Scythes[0];
+            for (int i = 0; i < 3; i++)
+            {
+                Flag spell = Asset<Flag>("Spell" + i);
+                Spells.Add(spell);
+                upgrades.weaponsUpgrades.Add(spell, Weapon((CursesList.CurseDescriptor.CurseRarity)i));
+            }
+            forge.currentUpgradeList = upgrades;
+            forge.weaponRecyclePrices = Asset<WeaponRecycleData>("WeaponRecycleData");
+        }
+
+        private static WeaponUpgradesList.WeaponInfo Weapon(CursesList.CurseDescriptor.CurseRarity rarity)
+        {
+            return new WeaponUpgradesList.WeaponInfo
+            {
+                rarity = rarity,
+                upgrades = new[] { new WeaponUpgradesList.UpgradeInfo(), new WeaponUpgradesList.UpgradeInfo(), new WeaponUpgradesList.UpgradeInfo() },
+            };
+        }
+
+        /// <summary>Two transformations at each level, <paramref name="depth"/> levels deep.</summary>
+        private static List<WeaponTransformationData.WeaponTransformLevelInfo> Transforms(string name, int depth)
+        {
+            List<WeaponTransformationData.WeaponTransformLevelInfo> list = new List<WeaponTransformationData.WeaponTransformLevelInfo>();
+            for (int i = 0; depth > 0 && i < 2; i++)
+            {
+                string childName = name + "-" + i;
+                list.Add(new WeaponTransformationData.WeaponTransformLevelInfo { name = childName, nextLevelTransform = Transforms(childName, depth - 1) });
+            }
+            return list;
+        }
+
+        private static PermanentUpgradeListData PermanentUpgrades()
+        {
+            PermanentUpgradeListData list = Asset<PermanentUpgradeListData>("PermanentUpgradeListData");
+            list.xptoGoToNextLevelList = new List<int> { 100, 200, 300 };
+            list.obsoleteModifier = new GlobalDataModifier[0];
+            list.giftPerElevatorLevel = new List<ElevatorGiftPackBehaviour.GiftPack>();
+            IncreaseGoldGainUpgrade gold = Asset<IncreaseGoldGainUpgrade>("GoldGain10");
+            gold.upgradeLevel = 1;
+            gold.increaseGoldGainPercentage = 10;
+            AddGlobalDataModifierPermanentUpgrade modifier = Asset<AddGlobalDataModifierPermanentUpgrade>("Modifier");
+            modifier.upgradeLevel = 2;
+            modifier.unique = true;
+            modifier.modifier = Asset<GlobalDataModifier>("PermanentModifier");
+            IncreaseGoldGainUpgrade moreGold = Asset<IncreaseGoldGainUpgrade>("GoldGain25");
+            moreGold.upgradeLevel = 3;
+            moreGold.increaseGoldGainPercentage = 25;
+            moreGold.overrideOtherUpgrade = true;
+            moreGold.upgradeToOverride = new PermanentUpgrade[] { gold };
+            list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold };
+            return list;
+        }
+
+        private static DifficultySystemData Difficulty()
+        {
+            DifficultySystemData data = Asset<DifficultySystemData>("DifficultySystemData");
+            data.easyModeData = Asset<EasyModeDifficultyData>("EasyModeDifficultyData");
+            for (int i = 0; i < 3; i++)
+            {
+                AddGlobalDataModifierAction add = Asset<AddGlobalDataModifierAction>("AddDifficulty" + i);
+                add.modifier = Asset<GlobalDataModifier>("Difficulty" + i);
+                RemoveGlobalDataModifierAction remove = Asset<RemoveGlobalDataModifierAction>("RemoveDifficulty" + i);
+                remove.modifier = add.modifier;
+                DifficultySystemData.DifficultyEffect effect = new DifficultySystemData.DifficultyEffect();
+                effect.actionsToLaunch.Add(add);
+                effect.onUnselectActions.Add(remove);
+                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, effects = new List<DifficultySystemData.DifficultyEffect> { effect } });
+            }
+            return data;
+        }
+    }
+}

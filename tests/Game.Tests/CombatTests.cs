@@ -1,0 +1,116 @@
+using Host;
+using Magic.StateMachine;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests
+{
+    private static GameObject Floor()
+    {
+        GameObject floor = new GameObject("Floor", typeof(BoxCollider2D));
+        floor.GetComponent<BoxCollider2D>().size = new Vector2(60f, 1f);
+        floor.transform.position = new Vector3(0f, -0.5f, 0f);
+        return floor;
+    }
+
+    private static void Boot()
+    {
+        PlayerSpawner.SpawnedPlayers.Clear();
+        GameHost.Boot(StartTests.NewDataPath());
+        Floor();
+    }
+
+    [Fact]
+    public void EnemySeesThePlayerWalksToItAndHitsIt()
+    {
+        Boot();
+        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
+        ClassicHealthManager life = player.GetComponent<ClassicHealthManager>();
+        MagicCustomController enemy = EnemyPrefab.Build(new Vector3(5f, 0f, 0f));
+        StateMachine machine = enemy.GetComponent<StateMachine>();
+        float full = life.CurrentLife;
+
+        GameHost.Frames(20);
+        Assert.True(machine.IsStateActive("Surprised") || machine.IsStateActive("Combat"));
+        GameHost.Frames(60 * 3);
+
+        Assert.True(enemy.transform.position.x < 3f);
+        Assert.True(life.CurrentLife < full);
+    }
+
+    [Fact]
+    public void AGivenStatusTicksDamageAndEndsAfterItsDuration()
+    {
+        Boot();
+        MagicCustomController enemy = EnemyPrefab.Build(Vector3.zero, 10f, 30f);
+        ClassicHealthManager life = enemy.GetComponent<ClassicHealthManager>();
+        StatusBehavior statuses = enemy.GetComponent<StatusBehavior>();
+        Status_ModifyHealth_Action burn = ScriptableObject.CreateInstance<Status_ModifyHealth_Action>();
+        burn.healthValueHandle.defaultValue = -4f;
+        Statu_GameActionOverTimeData burning = ScriptableObject.CreateInstance<Statu_GameActionOverTimeData>();
+        burning.durationHandle.defaultValue = 1f;
+        burning.tickInterval = 0.5f;
+        burning.onTickActions = new GameAction[] { burn };
+        AddStatuGameAction give = ScriptableObject.CreateInstance<AddStatuGameAction>();
+        give.effect = new GenericStatusData[] { burning };
+
+        give.Action(enemy.GetComponent<DamageReceiver>(), null);
+        give.Action(enemy.GetComponent<DamageReceiver>(), null);
+        Assert.Single(statuses.AllEffects);
+        GameHost.Frames(90);
+
+        Assert.Empty(statuses.AllEffects);
+        Assert.Equal(22f, life.CurrentLife);
+    }
+
+    [Fact]
+    public void AtZeroLifeTheEnemyDiesOnceAndStaysDead()
+    {
+        Boot();
+        MagicCustomController enemy = EnemyPrefab.Build(Vector3.zero, 10f, 30f);
+        StateMachine machine = enemy.GetComponent<StateMachine>();
+        DamageReceiver receiver = enemy.GetComponent<DamageReceiver>();
+        GameHost.Frame();
+
+        receiver.OnTouch(null, 20f, default, null, null);
+        Assert.False(machine.IsStateActive("Dead"));
+        receiver.OnTouch(null, 20f, default, null, null);
+        receiver.OnTouch(null, 20f, default, null, null);
+
+        Assert.True(enemy.GetComponent<ClassicHealthManager>().IsDead);
+        Assert.True(machine.IsStateActive("Dead"));
+        Assert.False(machine.TransitionTo("Combat"));
+        Assert.False(receiver.CanApplyDamage(null, null));
+    }
+
+    [Fact]
+    public void TheEnemyGoesBackRoamingOnceThePlayerIsDead()
+    {
+        Boot();
+        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
+        ClassicHealthManager life = player.GetComponent<ClassicHealthManager>();
+        MagicCustomController enemy = EnemyPrefab.Build(new Vector3(3f, 0f, 0f), 60f);
+
+        GameHost.Frames(60 * 5);
+
+        Assert.True(life.IsDead);
+        Assert.True(enemy.GetComponent<StateMachine>().IsStateActive("Roaming"));
+    }
+
+    [Fact]
+    public void LeaveOneHPTakesThePlayerDownToOneLifeOnce()
+    {
+        Boot();
+        ClassicHealthManager life = PlayerPrefab.Spawn(Vector3.zero).GetComponent<ClassicHealthManager>();
+        LeaveOneHPToPlayer action = ScriptableObject.CreateInstance<LeaveOneHPToPlayer>();
+        action.applyPermanentDamage = true;
+        action.permanentDamagePercentage = 50f;
+
+        action.Action(null);
+        action.Action(null);
+
+        Assert.False(life.IsDead);
+        Assert.Equal(1f, life.CurrentLife);
+        Assert.Equal(50f, life.CurrentMaxLife);
+    }
+}

@@ -1,0 +1,188 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using Magic.Core;
+using UnityEngine;
+using Xunit;
+
+public class ProgressionTests
+{
+    private static void Boot()
+    {
+        SplashScreen.justLaunch = false;
+        GameHost.Boot(StartTests.NewDataPath());
+        ProgressionManagers.Build();
+        GameHost.Frame();
+    }
+
+    private static string Shape(CursesManager curses)
+    {
+        return string.Join(";", curses.CurseTreeNodes.SelectMany(b => b).Select(n =>
+            n.nodeIndex + ":" + n.depth + n.curseType + n.nodeType + "<" + string.Join(",", n.parents.Select(p => p.nodeIndex))));
+    }
+
+    [Fact]
+    public void CurseTreeFromASeedIsTheSameTreeWithItsRules()
+    {
+        Boot();
+        CursesManager curses = CursesManager.singleton;
+
+        Random.InitState(42);
+        curses.GenerateTrees();
+        string first = Shape(curses);
+        Random.InitState(42);
+        curses.GenerateTrees();
+        Assert.Equal(first, Shape(curses));
+        Random.InitState(43);
+        curses.GenerateTrees();
+        Assert.NotEqual(first, Shape(curses));
+
+        Assert.True(curses.IsInit);
+        Assert.Equal(ProgressionData.BranchCount * 10, curses.CurseCount);
+        List<CursesManager.CurseTreeNode> all = curses.CurseTreeNodes.SelectMany(b => b).ToList();
+        int dangers = all.Count(n => n.curseType == CursesManager.CurseTreeNode.CurseType.Danger);
+        Assert.InRange(dangers, 8, 13);
+        Assert.Contains(all, n => n.nodeType == CursesManager.CurseTreeNode.NodeType.Final && n.curseType == CursesManager.CurseTreeNode.CurseType.Danger);
+        Assert.DoesNotContain(all, n => n.depth == 0 && n.curseType == CursesManager.CurseTreeNode.CurseType.Danger);
+        // Only the roots can be unlocked before anything is.
+        Assert.Equal(curses.CurseTreeNodes.Select(b => b[0]), curses.GetUnlockableCurses());
+    }
+
+    [Fact]
+    public void ExperienceLevelsUpAndTheLevelsUpgradesApply()
+    {
+        Boot();
+        PermanentUpgradesManager upgrades = PermanentUpgradesManager.singleton;
+
+        upgrades.GiveXp(250);
+        Assert.Equal(1, upgrades.GetCurrentLevel());
+        Assert.Equal(150, upgrades.GetCurrentXp());
+        upgrades.GiveXp(-10);
+        Assert.Equal(150, upgrades.GetCurrentXp());
+
+        upgrades.ApplyUpgradesCurrentLevel();
+        Assert.Equal(10, upgrades.BonusGoldPercentage);
+
+        upgrades.GiveXp(50 + 300 + 1000);
+        Assert.True(upgrades.IsMaxLevel());
+        Assert.Equal(3, upgrades.GetCurrentLevel());
+        Assert.Equal(-1, upgrades.GetCurrentLevelUpXpNeeded());
+
+        upgrades.ApplyUpgradesCurrentLevel();
+        upgrades.ApplyUpgradesCurrentLevel();
+        // The level 3 upgrade overrides the level 1 one; the unique modifier is added once.
+        Assert.Equal(25, upgrades.BonusGoldPercentage);
+        GlobalDataModifier modifier = ((AddGlobalDataModifierPermanentUpgrade)ProgressionData.Upgrades.upgradeList[1]).modifier;
+        Assert.Equal(1, GlobalDataModifierManager.singleton.CurrentModifiers.Count(m => m == modifier));
+    }
+
+    [Fact]
+    public void ChoosingADifficultySwapsItsEffectsAndRedrawsTheCurseTree()
+    {
+        Boot();
+        DifficultySystemManager difficulty = DifficultySystemManager.singleton;
+        List<GlobalDataModifier> modifiers = GlobalDataModifierManager.singleton.CurrentModifiers;
+        PersistentGameData.instance.allData.currentDifficultyIndex = 0;
+        PersistentGameData.instance.allData.easyModeEnabled = false;
+        GlobalDataModifier easy = ((AddGlobalDataModifierAction)ProgressionData.Difficulties.difficulties[0].effects[0].actionsToLaunch[0]).modifier;
+        GlobalDataModifier hard = ((AddGlobalDataModifierAction)ProgressionData.Difficulties.difficulties[2].effects[0].actionsToLaunch[0]).modifier;
+        modifiers.Add(easy);
+
+        difficulty.ChooseDifficulty(ProgressionData.Difficulties.difficulties[2], false);
+        Assert.Equal(2, PersistentGameData.instance.allData.currentDifficultyIndex);
+        Assert.DoesNotContain(easy, modifiers);
+        Assert.Single(modifiers, hard);
+        Assert.True(CursesManager.singleton.IsInit);
+
+        // The same difficulty again changes nothing.
+        difficulty.ChooseDifficulty(ProgressionData.Difficulties.difficulties[2], false);
+        Assert.Single(modifiers, hard);
+
+        // The save of a difficulty without unlock quests is unlocked; an index out of range is not.
+        difficulty.difficultySaveDatas.Clear();
+        ProgressionData.Difficulties.difficulties.ForEach(d => difficulty.difficultySaveDatas.Add(new DifficultySystemManager.DifficultySaveData(d)));
+        Assert.True(difficulty.HasUnlockHigherDiff(0));
+        Assert.False(difficulty.HasUnlockDifficulty(3));
+        Assert.Equal(0, difficulty.GetLastUnlockDifficulty());
+    }
+
+    [Fact]
+    public void ScytheTransformTreeFromTheLevelSeedAndItsTransformRules()
+    {
+        Boot();
+        if (DALevelManager.singleton == null)
+        {
+            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
+        }
+        ForgeSettings forge = ForgeSettings.Instance;
+        Flag chosen = ProgressionData.Scythes[0];
+
+        forge.BuildScytheTransformTree(chosen);
+        string first = string.Join(";", forge.ScytheTransformTree.Select(t => t.scytheFlag.name + ":" + string.Join(",", t.levelInfo.Select(l => l.index))));
+        forge.BuildScytheTransformTree(chosen);
+        Assert.Equal(first, string.Join(";", forge.ScytheTransformTree.Select(t => t.scytheFlag.name + ":" + string.Join(",", t.levelInfo.Select(l => l.index)))));
+
+        List<ForgeSettings.ScytheTransformInfo> tree = forge.ScytheTransformTree;
+        Assert.Equal(3, tree.Count);
+        Assert.Same(chosen, tree[0].scytheFlag);
+        Assert.Equal(3, tree[0].levelInfo.Count);
+        Assert.Equal(2, tree.Skip(1).Select(t => t.scytheFlag).Distinct().Count(f => f != chosen));
+        Assert.All(tree.Skip(1), t => Assert.Equal(2, t.levelInfo.Count));
+
+        Assert.False(tree[0].CanTransform(0));
+        Assert.True(tree[0].CanTransform(1));
+        Assert.False(tree[0].CanTransform(2));
+        Assert.True(tree[1].CanTransform(0));
+        Assert.False(tree[1].CanTransform(1));
+
+        // The level info follows the drawn path from the scythe's root.
+        string path = chosen.name + "-" + tree[0].levelInfo[1].index + "-" + tree[0].levelInfo[2].index;
+        Assert.Equal(path, forge.GetTransformationLevelInfo(tree[0], 2).name);
+        Assert.Null(forge.GetTransformationLevelInfo(tree[0], 0));
+    }
+
+    [Fact]
+    public void CurseCardsDrawnFromASeedAreTheSameAndSpendTheirQuantity()
+    {
+        Boot();
+        if (DALevelManager.singleton == null)
+        {
+            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
+        }
+        if (RunModelerManager.singleton == null)
+        {
+            new GameObject("RunModeler").AddComponent<RunModelerManager>();
+        }
+        PlayerPrefab.Spawn(Vector3.zero);
+        GameHost.Frame();
+        CursesManager curses = CursesManager.singleton;
+        Random.InitState(7);
+        curses.GenerateTrees();
+        List<CursesManager.CurseTreeNode> roots = curses.GetUnlockableCurses();
+
+        string Draw(int seed)
+        {
+            curses.SetRandomSeed(seed);
+            curses.ShouldDrawNewCurses = true;
+            curses.AssignCurseToNode(roots);
+            return string.Join(",", roots.Select(n => n.Descriptor?.name));
+        }
+        string first = Draw(5);
+        Assert.Equal(first, Draw(5));
+        Assert.False(curses.ShouldDrawNewCurses);
+        // Each root of a branch gets a curse of its own branch (or the common ones) near level 1.
+        for (int i = 0; i < roots.Count; i++)
+        {
+            Assert.StartsWith("Branch" + roots[i].branchIndex + " L", roots[i].Descriptor.name);
+            Assert.InRange(roots[i].Descriptor.level, 1, 2);
+            Assert.Equal(0, roots[i].Descriptor.CurrentQuantity);
+        }
+
+        // An unlocked root opens its children and counts for its branch.
+        roots[0].isUnlock = true;
+        curses.UpdateCurseUnlockCount();
+        Assert.Equal(1, curses.UnlockedCursesCount[roots[0].branchIndex]);
+        Assert.Contains(roots[0].childs[0], curses.GetUnlockableCurses());
+        Assert.DoesNotContain(roots[0], curses.GetUnlockableCurses());
+    }
+}
