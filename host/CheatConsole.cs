@@ -1,4 +1,3 @@
-using Magic.Packages.MagicLoading.Runtime.Loading;
 using UnityEngine;
 
 namespace Host
@@ -11,10 +10,6 @@ namespace Host
     {
         public static CheatManager Build(Transform parent)
         {
-            if (ResourceLoader.Load(PlayerPrefab.Asset()) == null)
-            {
-                Object.DontDestroyOnLoad(PlayerPrefab.Register());
-            }
             GameObject go = new GameObject("CheatManager");
             go.transform.SetParent(parent, false);
             CheatManager cheats = go.AddComponent<CheatManager>();

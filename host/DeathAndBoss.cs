@@ -38,8 +38,12 @@ namespace Host
                 Addressables.Register(asset.name, asset);
             }
             UIObjectsList.List.bossLifeBarUI = new MagicAsset(BossLifeBarKey);
-            DA_ArenaRewardSettings rewards = Filled(ScriptableObject.CreateInstance<DA_ArenaRewardSettings>());
+            // The boss reward: the arena reward alone, no additional draws, nothing more when broken.
+            DA_ArenaRewardSettings rewards = ScriptableObject.CreateInstance<DA_ArenaRewardSettings>();
             rewards.mainRewardCollectible = new MagicAsset(ArenaRewardKey);
+            rewards.bossRewards.randomL = ScriptableObject.CreateInstance<RandomList>();
+            rewards.miniBossRewards.randomL = ScriptableObject.CreateInstance<RandomList>();
+            rewards.overrideReceiveDamage.Add(new ArenaRewardSettings.OverrideReceiveDamageActions { linkedReceiveDamageGroup = ScriptableObject.CreateInstance<OnReceiveDamageActionGroup>() });
             Resources.Register(nameof(ArenaRewardSettings), rewards);
             // The room categories that the run statistics show, those of the run's level data.
             ChunkCategoryList categories = ScriptableObject.CreateInstance<ChunkCategoryList>();
@@ -50,11 +54,14 @@ namespace Host
             Resources.Register(nameof(ChunkCategoryList), categories);
             BossUIBehaviour.lifeBarModule = null;
             // The run statistics title is a format of the run number; its words are not part of the scripts.
-            LanguageSourceData terms = new LanguageSourceData();
-            terms.AddLanguage("English", "en");
-            terms.AddLanguage("French", "fr");
-            terms.AddTerm(RunTitleTerm).Languages = new[] { "{0}", "{0}" };
-            LocalizationManager.AddSource(terms);
+            if (LocalizationManager.GetTermTranslation(RunTitleTerm) == null)
+            {
+                LanguageSourceData terms = new LanguageSourceData();
+                terms.AddLanguage("English", "en");
+                terms.AddLanguage("French", "fr");
+                terms.AddTerm(RunTitleTerm).Languages = new[] { "{0}", "{0}" };
+                LocalizationManager.AddSource(terms);
+            }
         }
 
         /// <summary>The player asset: the player prefab, its death run by the death manager that reloads.</summary>
@@ -64,6 +71,10 @@ namespace Host
             prefab.name = PlayerPrefab.AssetKey;
             UnityEngine.Object.DestroyImmediate(prefab.GetComponent<DeathManager>());
             prefab.AddComponent<ReloadDeathManager>().deathScreen = new MagicAsset(DeathScreenKey);
+            if (prefab.GetComponent<StatusBehavior>() == null)
+            {
+                prefab.AddComponent<StatusBehavior>();
+            }
             return prefab;
         }
 
@@ -106,7 +117,10 @@ namespace Host
         private static GameObject ChallengeRow()
         {
             GameObject root = Prefab(ChallengeKey);
-            DeathScreenChallengeUI row = Filled(root.AddComponent<DeathScreenChallengeUI>());
+            DeathScreenChallengeUI row = root.AddComponent<DeathScreenChallengeUI>();
+            // The row's animation events call it, so its animator is on the row itself.
+            row.animator = root.AddComponent<Animator>();
+            Filled(row);
             Transition(row.animator, "Display", "Display", nameof(DeathScreenChallengeUI.FinishDisplay));
             return root;
         }
@@ -236,7 +250,7 @@ namespace Host
         /// with that widget (UI scripts among them filled the same way, a few levels down), a
         /// widget array one widget, other arrays and lists empty, data assets their defaults.
         /// </summary>
-        private static T Filled<T>(T target) where T : UnityEngine.Object
+        public static T Filled<T>(T target) where T : UnityEngine.Object
         {
             Fill(target, target as Component, target, 3);
             return target;

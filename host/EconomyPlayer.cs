@@ -5,8 +5,8 @@ using UnityEngine.AddressableAssets;
 namespace Host
 {
     /// <summary>
-    /// The player prefab's HUD, anima and rest parts on top of PlayerPrefab, with the anima
-    /// particle prefab that flies a gained charge to the HUD.
+    /// The player of PlayerPrefab with anima data that gives charges and its weapon's HUD
+    /// description, and the particle prefab that flies a gained charge to the HUD.
     /// </summary>
     public static class EconomyPlayer
     {
@@ -16,24 +16,11 @@ namespace Host
         /// <summary>An active player at the position, taking over the HUD's widgets.</summary>
         public static GameObject Spawn(Vector3 position)
         {
-            Addressables.Register(AnimaParticleKey, AnimaParticle());
-            // The prefab wakes with its own parts; it is put to sleep to take these on, as one
-            // prefab holding them all would wake.
+            // Put to sleep to take on these parts, then woken as a prefab holding them wakes.
             GameObject player = PlayerPrefab.Build();
             player.SetActive(false);
             player.transform.position = position;
-            PlayerUIBehavior ui = player.GetComponent<PlayerUIBehavior>();
-            ui.statusFeedbackHandler = Ensure<StatusFeedbackHandler>(player);
-            AnimaManager anima = Ensure<AnimaManager>(player);
-            ui.animaManager = anima;
-            anima.data = ScriptableObject.CreateInstance<AnimaManagerData>();
-            anima.data.maximumAnimaChargeHandle.defaultValue = MaxAnimaCharge;
-            anima.data.healingAmountHandle.defaultValue = 25f;
-            anima.data.permanentDamageHealingHandle.defaultValue = 25f;
-            anima.data.animaHealCooldown.defaultValue = 0.5f;
-            anima.data.animaParticle = new MagicAsset(AnimaParticleKey);
-            anima.data.allActionsOnAnimaSpawn = new GameAction[0];
-            anima.data.allActionsOnRareAnimaSpawn = new GameAction[0];
+            player.GetComponent<AnimaManager>().data = AnimaData();
             foreach (ASG_Group.Couple weapon in player.GetComponent<PlayerMeleeFightComponent>().allAttackSetGroups.allData.flagToDataCouples)
             {
                 weapon.data.inGameDescription ??= new FlagInGameDescription();
@@ -42,10 +29,22 @@ namespace Host
             return player;
         }
 
-        private static T Ensure<T>(GameObject go) where T : Component
+        /// <summary>
+        /// The player's anima data: a few charges, each healing a quarter of the default life; a
+        /// charge gained flies to the HUD as the particle registered here.
+        /// </summary>
+        public static AnimaManagerData AnimaData()
         {
-            T component = go.GetComponent<T>();
-            return component ? component : go.AddComponent<T>();
+            Addressables.Register(AnimaParticleKey, AnimaParticle());
+            AnimaManagerData data = ScriptableObject.CreateInstance<AnimaManagerData>();
+            data.maximumAnimaChargeHandle.defaultValue = MaxAnimaCharge;
+            data.healingAmountHandle.defaultValue = 25f;
+            data.permanentDamageHealingHandle.defaultValue = 25f;
+            data.animaHealCooldown.defaultValue = 0.5f;
+            data.animaParticle = new MagicAsset(AnimaParticleKey);
+            data.allActionsOnAnimaSpawn = new GameAction[0];
+            data.allActionsOnRareAnimaSpawn = new GameAction[0];
+            return data;
         }
 
         /// <summary>The pooled particle that carries a gained charge to the HUD's anima row.</summary>
@@ -61,6 +60,7 @@ namespace Host
             movement.data = ScriptableObject.CreateInstance<AnimaUIMovementData>();
             movement.data.speedCurve = AnimationCurve.Linear(0f, 0.1f, 1f, 1f);
             movement.data.journeyTime = 1f;
+            Object.DontDestroyOnLoad(particle);
             return particle;
         }
     }

@@ -5,8 +5,9 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// A shop slot as the in-run shop prefab holds it: the trigger with its interaction point,
-    /// the item's visual and the price panel; and the plainest items to sell.
+    /// The in-run shop as its prefab holds it: the shop, its slots (a trigger with its
+    /// interaction point, the item's visual and the price panel) and its upgrade stand; and the
+    /// plainest items to sell.
     /// </summary>
     public static class EconomyShop
     {
@@ -31,10 +32,82 @@ namespace Host
             return heal;
         }
 
-        public static DAShopItemTrigger Slot(BuyableItem item, Vector3 position)
+        /// <summary>
+        /// The in-run shop: one slot a metre apart for each list of items, a slot drawing one
+        /// item of its list (the same list at every shop level); slotsOnStart of them shown.
+        /// </summary>
+        public static DAInGameShop Shop(int id, Vector3 position, int slotsOnStart, params BuyableItem[][] slotItems)
+        {
+            GameObject root = new GameObject("InGameShop");
+            root.SetActive(false);
+            root.transform.position = position;
+            root.AddComponent<MagicCustomController>();
+            DAInGameShop shop = root.AddComponent<DAInGameShop>();
+            shop.ID = id;
+            shop.type = DAInGameShop.EShopType.PlayerMove;
+            shop.shopSlotsObjects = new List<InGameShopItemTrigger>();
+            shop.ChildObject = new GameObject[0];
+            shop.weaponBackupSlot = new Transform[0];
+            shop.shopData = ScriptableObject.CreateInstance<DAInGameShopData>();
+            shop.shopData.avaibleSlotsOnStart = slotsOnStart;
+            shop.shopData.toDoOnBuyItemUpgradeShop = new GameAction[0];
+            for (int i = 0; i < slotItems.Length; i++)
+            {
+                RandomList list = ScriptableObject.CreateInstance<RandomList>();
+                foreach (BuyableItem item in slotItems[i])
+                {
+                    list.allAssets.allAssets.Add(new BuyableItemAndWeight { item = item });
+                }
+                DAInGameShopData.ShopSlot slot = new DAInGameShopData.ShopSlot();
+                slot.itemsDependingOnShopLevel.Add(list);
+                shop.shopData.shopSlots.Add(slot);
+                Slot(null, position + new Vector3(i, 0f, 0f), root.transform);
+            }
+            root.SetActive(true);
+            return shop;
+        }
+
+        /// <summary>
+        /// The shop's upgrade stand: one step priced in the main currency, after which the shop
+        /// fades out, draws its items again and shows a slot more.
+        /// </summary>
+        public static DAShopUpgrade Upgrade(DAInGameShop shop, Vector3 position, int price)
+        {
+            BuyableItem.ItemPrice cost = new BuyableItem.ItemPrice { currencyType = CollectibleType.GOLD };
+            cost.costHandle.defaultValue = price;
+            DAInGameShopData.UpgradeShopPrice step = new DAInGameShopData.UpgradeShopPrice();
+            step.upgradePrice.Add(cost);
+            shop.shopData.upgradeShopSteps.Add(step);
+            shop.resupplyShopOnUpgrade = true;
+
+            // Woken again to follow the stand, as a shop whose field holds it wakes.
+            bool active = shop.gameObject.activeSelf;
+            shop.gameObject.SetActive(false);
+            // Not under the shop's controller, whose triggers are all item slots.
+            GameObject root = new GameObject("ShopUpgrade");
+            root.SetActive(false);
+            root.transform.position = position;
+            root.AddComponent<MagicCustomController>();
+            DAShopUpgrade upgrade = root.AddComponent<DAShopUpgrade>();
+            upgrade.shop = shop;
+            upgrade.data = ScriptableObject.CreateInstance<InGameShopItemTriggerData>();
+            upgrade.selectionVFX = Child("Selection", root.transform);
+            upgrade.inputListerner = Child("Interact", root.transform).AddComponent<InputListener>();
+            DaShopUpgradeUI panel = FirstScene.Module<DaShopUpgradeUI>("UpgradePanel", root.transform);
+            panel.TMPCostText = new[] { FirstScene.UI("Cost", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>() };
+            panel.onCannotBuy = new GameAction[0];
+            upgrade.uiInfo = panel;
+            shop.shopUpgrade = upgrade;
+            root.SetActive(true);
+            shop.gameObject.SetActive(active);
+            return upgrade;
+        }
+
+        public static DAShopItemTrigger Slot(BuyableItem item, Vector3 position, Transform shop = null)
         {
             GameObject root = new GameObject("ShopSlot");
             root.SetActive(false);
+            root.transform.SetParent(shop, false);
             root.transform.position = position;
             root.AddComponent<MagicCustomController>();
             DAShopItemTrigger slot = root.AddComponent<DAShopItemTrigger>();

@@ -41,9 +41,11 @@ namespace Host
             managers.AddComponent<SingletonScriptableInit>().toInit = new FlagToPooledList[0];
             managers.AddComponent<PlatformManagerLoader>();
             managers.AddComponent<OnGameLaunchBehaviour>();
+            managers.AddComponent<DAInputHelper>();
             DeathAndBoss.AddManagers(managers);
             RunScene.AddManagers(managers);
-            CheatConsole.Build(managers.transform);
+            RunFlow.AddManagers(managers);
+            PlayerPrefab.AddManagers(managers);
             SaveSlotsManagers.AddManagers(managers);
             new GameObject("Player Camera").AddComponent<ClassicPlayerCamera>();
 
@@ -53,8 +55,11 @@ namespace Host
             FadeTransitionManager fade = UI("Fade", canvas.transform).AddComponent<FadeTransitionManager>();
             fade.fadeGroup = fade.GetComponent<CanvasGroup>();
 
+            WorldDialogs.BuildDialogBox(canvas.transform);
             Menus.Build(canvas.transform);
+            WeaponsScreens.Build(canvas.transform);
             EconomyScene.Build(managers, canvas.transform);
+            ContractsScene.Build(managers, canvas.transform);
 
             // The camera, the event system, the managers and the game's UI outlive the title
             // scene, which the title screen unloads once the first room has loaded.

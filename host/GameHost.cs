@@ -21,6 +21,7 @@ namespace Host
         public static void Boot(string dataPath)
         {
             EngineLoop.Reset();
+            FreshStart.Statics();
             Application.persistentDataPath = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
             Directory.CreateDirectory(Application.persistentDataPath);
             ReInput.RegisterActions(typeof(RewiredActions));
@@ -55,7 +56,8 @@ namespace Host
 
         /// <summary>
         /// One typed line: an action name of RewiredActions is pressed for a frame and released the
-        /// next; "wait N" runs N frames; "quit" quits as the window's close button would.
+        /// next; "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
+        /// runs a command of the cheat console.
         /// </summary>
         public static void Input(string line)
         {
@@ -72,6 +74,15 @@ namespace Host
                     return;
                 case "quit":
                     Application.Quit();
+                    Frame();
+                    return;
+                case "cheat":
+                    int printed = CUDLR.Console.Output.Count;
+                    CUDLR.Console.Run(line.Trim().Substring(words[0].Length).Trim());
+                    foreach (string output in CUDLR.Console.Output.Skip(printed))
+                    {
+                        Console.WriteLine(output);
+                    }
                     Frame();
                     return;
             }

@@ -53,10 +53,6 @@ namespace Host
         /// <summary>The pause menu, module "PauseMenu": the game menu tab and the map tab.</summary>
         public static PauseMenu BuildPause(Transform canvas)
         {
-            if (Object.FindObjectOfType<DialogManagerUI>() == null)
-            {
-                new GameObject("DialogManagerUI").AddComponent<DialogManagerUI>();
-            }
             PauseMenu pause = FirstScene.Module<PauseMenu>("PauseMenu", canvas);
             pause.enterPauseGameActions = new GameAction[0];
             pause.exitPauseGameActions = new GameAction[0];

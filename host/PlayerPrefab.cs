@@ -20,10 +20,16 @@ namespace Host
         /// <summary>The flag category of the normal (scythe) weapons.</summary>
         public const string WeaponCategory = "NormalWeapon";
 
-        /// <summary>The animator states of the scythe's two combo attacks, and their damage.</summary>
-        public static readonly string[] AttackStates = { "Scythe_Attack1", "Scythe_Attack2" };
-        public static readonly float[] AttackDamages = { 10f, 15f };
+        /// <summary>The flag category of the additional weapons (spells), held in two slots and a trash slot.</summary>
+        public const string SpellCategory = "Spell";
+
+        /// <summary>The animator states of the scythe's two combo attacks and of the spell's cast, their damage and length.</summary>
+        public static readonly string[] AttackStates = { "Scythe_Attack1", "Scythe_Attack2", "Spell_Cast" };
+        public static readonly float[] AttackDamages = { 10f, 15f, 20f };
         public const float AttackLength = 0.4f;
+
+        /// <summary>The mana a spell cast costs, of the player's 100.</summary>
+        public const float SpellManaCost = 40f;
 
         /// <summary>Builds the player prefab (inactive, as a prefab asset is) and registers it under AssetKey.</summary>
         public static GameObject Register()
@@ -33,17 +39,35 @@ namespace Host
             return prefab;
         }
 
+        /// <summary>
+        /// The first scene's part for the player: the player asset registered, the managers its
+        /// behaviours look up (special rules, the camera's fight zoom, the input prompts' display
+        /// mode) and the cheat manager.
+        /// </summary>
+        public static void AddManagers(GameObject managers)
+        {
+            if (ResourceLoader.Load(Asset()) == null)
+            {
+                Object.DontDestroyOnLoad(Register());
+            }
+            managers.AddComponent<SpecialRules>();
+            managers.AddComponent<FightZoom>();
+            managers.AddComponent<Magic.UI.InputVisual>();
+            CheatConsole.Build(managers.transform);
+        }
+
         /// <summary>The spawner's reference to the player asset.</summary>
         public static MagicAsset Asset()
         {
             return new MagicAsset(AssetKey);
         }
 
-        /// <summary>An active player, standing at the position.</summary>
+        /// <summary>An active player, woken standing at the position.</summary>
         public static GameObject Spawn(Vector3 position)
         {
-            GameObject player = Build();
+            GameObject player = Make();
             player.transform.position = position;
+            player.SetActive(true);
             return player;
         }
 
@@ -60,12 +84,15 @@ namespace Host
             GameObject root = new GameObject("Player");
             root.SetActive(false);
             root.tag = "Player";
-            BoxCollider2D body = root.AddComponent<BoxCollider2D>();
+            GameObject colliders = new GameObject("Colliders");
+            colliders.transform.SetParent(root.transform, false);
+            BoxCollider2D body = colliders.AddComponent<BoxCollider2D>();
             body.size = new Vector2(0.8f, 1.8f);
             body.offset = new Vector2(0f, 0.9f);
 
             MagicCustomController controller = root.AddComponent<MagicCustomController>();
             controller.controllerType = "Player";
+            controller.allCollidersHandler = colliders;
             PlayerDeathApprenticeControllableController player = root.AddComponent<PlayerDeathApprenticeControllableController>();
             player.DAallData.SetDefaultData(Data<PlayerDeathApprenticeControllableControllerData>());
 
@@ -89,7 +116,7 @@ namespace Host
             root.AddComponent<SkillsManager>();
             root.AddComponent<FallFromOneWayHandler>().data = Data<FallFromOneWayHandlerData>();
             root.AddComponent<StickOnWallHandler>();
-            root.AddComponent<ClassicZiplineHandler>().ziplineData = Data<ClassicZiplineHandlerData>();
+            root.AddComponent<ClassicZiplineHandler>().ziplineData = Zipline();
             root.AddComponent<HookManager>();
             root.AddComponent<DAStunHandler>().allData.SetDefaultData(Data<StunHandlerData>());
             root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
@@ -114,25 +141,50 @@ namespace Host
             meleeData.defaultNormalFlag = scythe;
             fight.playerMeleeData.SetDefaultData(meleeData);
             fight.normalAttackCategory = WeaponCategory;
+            fight.specialAttackCategory = SpellCategory;
             fight.allData.SetDefaultData(Data<ComplexFightData>());
             fight.animContr = anim;
             fight.allNormalComboData.SetDefaultData(Combos());
-            fight.allAdditionalAtk.SetDefaultData(Data<ComboSetData>());
+            UniqueFlag spell = Data<UniqueFlag>();
+            spell.name = "Spell";
+            spell.category = SpellCategory;
+            ComboSetData spellCombos = SpellCombos();
+            fight.allAdditionalAtk.SetDefaultData(spellCombos);
+            fight.allAdditionalAtk.flagToDataCouples = new[] { new PlayerMeleeFightComponent.ComboSetDataCouple { flag = spell, data = spellCombos } };
             fight.allSpecialComboData.SetDefaultData(Data<ComboSetData>());
             fight.allManaComboData.SetDefaultData(Data<ComboSetData>());
-            fight.allAttackSetGroups = Weapon(scythe);
+            fight.allAttackSetGroups = Weapons(scythe, spell);
             BuildFightCollider(root, fight, renderer.GetComponent<Animator>());
-            root.AddComponent<ManaManager>().allData.SetDefaultData(Data<ManaManagerData>());
+            root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
             root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(Data<RestingWeaponBehaviorData>());
             root.AddComponent<CornerTriggerHandler>();
             root.AddComponent<DashHelperHandler>().Data = Data<DashHelperHandlerData>();
             root.AddComponent<PlayerUIBehavior>();
-            root.AddComponent<WeaponHolder>().allData.SetDefaultData(Data<WeaponHolderData>());
-
+            root.AddComponent<StatusFeedbackHandler>();
+            AnimaManager anima = root.AddComponent<AnimaManager>();
+            anima.data = EconomyPlayer.AnimaData();
+            anima.data.allActionsOnAnimaSpawn = new GameAction[0];
+            anima.data.allActionsOnRareAnimaSpawn = new GameAction[0];
+            WeaponHolderData holder = Data<WeaponHolderData>();
+            holder.defaultWeapon = scythe;
+            root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);
 
             machine.states = States();
             machine.defaultState = "NormalMovement";
             return root;
+        }
+
+        /// <summary>The ride up a zip line: full speed after a quarter second, a short boost jump at the top.</summary>
+        private static ClassicZiplineHandlerData Zipline()
+        {
+            ClassicZiplineHandlerData data = Data<ClassicZiplineHandlerData>();
+            data.speed = 10f;
+            data.startingAccelerationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            data.ExitJumpCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            data.allActionsAtStart = new GameAction[0];
+            data.allActionsAtEnd = new GameAction[0];
+            data.UpdatableGameAction = new UpdatableGameActionGroup();
+            return data;
         }
 
         /// <summary>
@@ -167,18 +219,51 @@ namespace Host
             };
         }
 
-        /// <summary>The scythe's attack set group: a normal set of the two attacks of the combo.</summary>
-        private static ASG_Group Weapon(Flag weapon)
+        /// <summary>A spell's combo, on the ground and in the air: one cast on either spell input, for its mana.</summary>
+        private static ComboSetData SpellCombos()
+        {
+            ComboSetData combos = Data<ComboSetData>();
+            combos.groundCombo = Data<ComboData>();
+            ComboData.ComboElement cast = Element(0);
+            cast.inputType = ComboData.ComboElement.InputComboType.Variable;
+            cast.manaCostHandle.defaultValue = SpellManaCost;
+            combos.groundCombo.comboList.Add(cast);
+            combos.airCombo = combos.groundCombo;
+            return combos;
+        }
+
+        /// <summary>The attack set groups: the scythe's normal set of the two attacks of its combo (the default), the spell's of its cast.</summary>
+        private static ASG_Group Weapons(Flag scythe, Flag spell)
+        {
+            AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]));
+            AttackSetGroup spellGroup = Group(Attack(AttackStates[2], AttackDamages[2]));
+            ASG_Group weapons = Data<ASG_Group>();
+            weapons.allData.SetDefaultData(scytheGroup);
+            weapons.allData.flagToDataCouples = new[]
+            {
+                new ASG_Group.Couple { flag = scythe, data = scytheGroup },
+                new ASG_Group.Couple { flag = spell, data = spellGroup },
+            };
+            return weapons;
+        }
+
+        private static AttackSetGroup Group(params Attack[] attacks)
         {
             AttackSetGroup group = Data<AttackSetGroup>();
-            group.allAttackSetsData[AttackSetTypeList.GetType("Normal")] = new AttackSet
-            {
-                allAttacks = new[] { Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]) },
-            };
-            ASG_Group weapons = Data<ASG_Group>();
-            weapons.allData.SetDefaultData(group);
-            weapons.allData.flagToDataCouples = new[] { new ASG_Group.Couple { flag = weapon, data = group } };
-            return weapons;
+            group.allAttackSetsData[AttackSetTypeList.GetType("Normal")] = new AttackSet { allAttacks = attacks };
+            return group;
+        }
+
+        /// <summary>100 mana; it refills 20 a second, 0.5 s after a cast, 1.5 s after one that empties it.</summary>
+        private static ManaManagerData Mana()
+        {
+            ManaManagerData mana = Data<ManaManagerData>();
+            mana.bonusManaRegenHandle.defaultValue = 1f;
+            mana.refillSpeed = 20f;
+            mana.emptyRefillSpeed = 20f;
+            mana.gameActionOnRefill = new UpdatableGameActionGroup();
+            mana.gameactionOnFullRefillEnded = new GameAction[0];
+            return mana;
         }
 
         private static Attack Attack(string state, float damage)

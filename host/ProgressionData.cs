@@ -101,7 +101,8 @@ namespace Host
             Spells = new List<Flag>();
             for (int i = 0; i < 4; i++)
             {
-                Flag scythe = Asset<Flag>("Scythe" + i);
+                UniqueFlag scythe = Asset<UniqueFlag>("Scythe" + i);
+                scythe.category = PlayerPrefab.WeaponCategory;
                 Scythes.Add(scythe);
                 upgrades.weaponsUpgrades.Add(scythe, Weapon(CursesList.CurseDescriptor.CurseRarity.Common));
                 upgrades.weaponTransformationData.weaponInfo.Add(new WeaponTransformationData.WeaponTransformationInfo { weaponFlag = scythe, nextLevelTransform = Transforms(scythe.name, 2) });
@@ -113,7 +114,8 @@ namespace Host
             forge.defaultScythe = Scythes[0];
             for (int i = 0; i < 3; i++)
             {
-                Flag spell = Asset<Flag>("Spell" + i);
+                UniqueFlag spell = Asset<UniqueFlag>("Spell" + i);
+                spell.category = PlayerPrefab.SpellCategory;
                 Spells.Add(spell);
                 upgrades.weaponsUpgrades.Add(spell, Weapon((CursesList.CurseDescriptor.CurseRarity)i));
             }

@@ -13,9 +13,9 @@ namespace Host
             SceneManager.RegisterScene("Room_Lobby", () => RunScene.BuildRoom("Room_Lobby"));
             SceneManager.RegisterScene("Room_RestRoom", () => RunScene.BuildRoom("Room_RestRoom"));
             SceneManager.RegisterScene("Room_Backup", () => RunScene.BuildRoom("Room_Backup"));
-            SceneManager.RegisterScene("Room_W1_Start", () => RunScene.BuildRoom("Room_W1_Start"));
+            SceneManager.RegisterScene("Room_W1_Start", RunFlow.BuildStartRoom);
             SceneManager.RegisterScene("Room_W1_Fight", () => RunScene.BuildRoom("Room_W1_Fight"));
-            SceneManager.RegisterScene("A_W1_Arena", () => RunScene.BuildRoom("A_W1_Arena"));
+            SceneManager.RegisterScene("A_W1_Arena", RunFlow.BuildArenaRoom);
         }
     }
 }

@@ -10,7 +10,6 @@ namespace Host
     {
         public static GameObject Build()
         {
-            EnsureManagers();
             GameObject room = new GameObject("TestRoom");
             Solid("Floor", room.transform, new Vector2(0f, -1f), new Vector2(40f, 2f));
             Solid("WallLeft", room.transform, new Vector2(-21f, 5f), new Vector2(2f, 14f));
@@ -19,19 +18,6 @@ namespace Host
             oneWay.usedByEffector = true;
             oneWay.gameObject.tag = "OneWay";
             return room;
-        }
-
-        /// <summary>The managers that the player's behaviours look up, when the scenes have none.</summary>
-        public static void EnsureManagers()
-        {
-            if (SpecialRules.singleton == null)
-            {
-                new GameObject("SpecialRules").AddComponent<SpecialRules>();
-            }
-            if (Magic.UI.DialogManagerUI.singleton == null)
-            {
-                new GameObject("DialogManagerUI").AddComponent<Magic.UI.DialogManagerUI>();
-            }
         }
 
         /// <summary>A solid box collider centred at the position.</summary>

@@ -5,43 +5,34 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The dialog part of a level scene: the dialog manager with the run's dialog list, the dialog
-    /// box under the canvas (its next line on the Validate input), and NPCs that talk when the player interacts with them.
+    /// The dialog part of the game: the first scene's dialog box under the canvas, the dialogs that
+    /// join the run's dialog list, and NPCs that talk when the player interacts with them.
     /// </summary>
     public static class WorldDialogs
     {
-        /// <summary>The dialog manager and the dialog box, when the scene has none yet; the dialogs join the run's list.</summary>
+        /// <summary>The first scene's dialog box under the canvas, with the dialog manager UI that plays dialogs in it (next line on Validate).</summary>
+        public static DialogManagerUI BuildDialogBox(Transform canvas)
+        {
+            GameObject boxObject = FirstScene.UI("DialogBox", canvas);
+            boxObject.SetActive(false);
+            DADialogTextUI box = boxObject.AddComponent<DADialogTextUI>();
+            box.nextDialogActionIndex = DA_InputType.Validate;
+            box.speakerNameText = FirstScene.UI("SpeakerName", box.transform).AddComponent<TextMeshProUGUI>();
+            box.dialogText = FirstScene.UI("DialogText", box.transform).AddComponent<TextMeshProUGUI>();
+            DialogManagerUI ui = boxObject.AddComponent<DialogManagerUI>();
+            ui.dialogTextUI = box;
+            boxObject.SetActive(true);
+            return ui;
+        }
+
+        /// <summary>The dialogs join the run's dialog list; the first scene's dialog box plays them.</summary>
         public static DialogManagerUI EnsureDialogUI(params DialogData[] dialogs)
         {
             WorldElements.EnsureManagers();
-            if (DialogManager.singleton == null)
-            {
-                DialogManager manager = new GameObject("DialogManager").AddComponent<DialogManager>();
-                manager.allDialogData = ScriptableObject.CreateInstance<DialogDataList>();
-            }
             DialogManager.singleton.allDialogData.all.AddRange(dialogs);
-            DialogManagerUI ui = DialogManagerUI.singleton;
-            if (ui == null || ui.dialogTextUI == null)
-            {
-                if (InputHandlerHelper.instance == null)
-                {
-                    new GameObject("InputHelper").AddComponent<DAInputHelper>();
-                }
-                Canvas canvas = Object.FindObjectOfType<Canvas>();
-                GameObject boxObject = FirstScene.UI("DialogBox", canvas != null ? canvas.transform : null);
-                boxObject.SetActive(false);
-                DADialogTextUI box = boxObject.AddComponent<DADialogTextUI>();
-                box.nextDialogActionIndex = DA_InputType.Validate;
-                box.speakerNameText = FirstScene.UI("SpeakerName", box.transform).AddComponent<TextMeshProUGUI>();
-                box.dialogText = FirstScene.UI("DialogText", box.transform).AddComponent<TextMeshProUGUI>();
-                if (ui == null)
-                {
-                    ui = boxObject.AddComponent<DialogManagerUI>();
-                }
-                ui.dialogTextUI = box;
-                boxObject.SetActive(true);
-            }
-            return ui;
+            // The manager made its dialog instances from the list when it started; a save load remakes them.
+            DialogManager.singleton.ApplySavedDialogQuests();
+            return DialogManagerUI.singleton;
         }
 
         public static CharacterDialogData Speaker(string name)

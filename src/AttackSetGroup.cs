@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class AttackSetGroup : GameData
 {
-    public FlagInGameDescription inGameDescription;
+    public FlagInGameDescription inGameDescription = new FlagInGameDescription();
     public Dictionary<int, AttackSet> allAttackSetsData = new Dictionary<int, AttackSet>();
     public AttackSetGroupAdditionalData[] additionnalData = new AttackSetGroupAdditionalData[0];
 

@@ -29,6 +29,8 @@ public class CinematicManager : SerializedSingletonMagic<CinematicManager>
     public override void Awake()
     {
         base.Awake();
+        // A new manager has no cinematic running.
+        isInCinematic = false;
         if (playerCamera == null)
             playerCamera = SerializedSingletonMagic<ClassicPlayerCamera>.singleton;
     }

@@ -54,9 +54,10 @@ public class CornerTriggerHandler : MagicBehavior, IOnFixedUpdate
         }
     }
 
+    /// <summary>A step up a corner starts only from the state it goes back to (the normal movement).</summary>
     protected virtual bool CanStartPatterCornerTrigger()
     {
-        return true;
+        return statemachine == null || statemachine.IsStateActive(exitState);
     }
 
     /// <summary>True when the character may go up through a one-way platform to the target (ahead of it with playerDir).</summary>

@@ -50,7 +50,9 @@ public class DelayableManager : MonoBehaviour
             action = action,
             when = when,
             remaining = delay,
-            realtime = realtime,
+            // A delay asked for while a pause has stopped time (a menu opening) counts real time,
+            // or it would never end.
+            realtime = realtime || PauseManager.IsTimePaused,
             condition = condition,
             addedFrame = Time.frameCount,
             addedFixedStep = fixedSteps
@@ -62,6 +64,16 @@ public class DelayableManager : MonoBehaviour
     public static void EndThis(int id)
     {
         pending.RemoveAll(d => d.id == id);
+    }
+
+    private void OnDestroy()
+    {
+        // The delays die with the manager that runs them.
+        if (instance == this)
+        {
+            pending.Clear();
+            buffer.Clear();
+        }
     }
 
     private void Update()

@@ -1,8 +1,10 @@
+using Magic.Helpers;
+
 /// <summary>
 /// The messages an elevator sends through the EventManager, with the chosen chunk's category as
-/// sender.
+/// sender. A chunk choice is the event that the analytics count as ChunkChoosed.
 /// </summary>
-public enum ELEVATOR_ACTION
+public static class ELEVATOR_ACTION
 {
-    SELECT_A_CHUNK
+    public const EventManager.Event SELECT_A_CHUNK = EventManager.Event.ChunkChoosed;
 }

@@ -25,10 +25,11 @@ public class InGameBuyableItemUI : UIModule
 
     public bool ShouldDisplayBuySection { get; set; } = true;
 
+    /// <summary>No price list is shown as an empty one.</summary>
     public virtual void InitUI(InGameShopItemTrigger trigger, Sprite sprite, string name, string description, List<BuyableItem.ItemPrice> priceList = null, List<BuyableItem.ItemPrice> actionPriceList = null)
     {
         myTrigger = trigger;
-        UpdateItemInformation(sprite, name, description, priceList, actionPriceList);
+        UpdateItemInformation(sprite, name, description, priceList ?? new List<BuyableItem.ItemPrice>(), actionPriceList);
     }
 
     /// <summary>True when the user has every currency of every price; otherwise runs onCannotBuy.</summary>

@@ -53,13 +53,21 @@ public class InGameShopItemTrigger : MagicBehavior, IOnEnable, IOnDisable
     public virtual void OnEnableBehavior()
     {
         if (inputListerner)
+        {
             inputListerner.toRunOnPress += Activate;
+            inputListerner.toRunOnPlayerNear += Near;
+            inputListerner.toRunOnPlayerLeave += Leave;
+        }
     }
 
     public virtual void OnDisableBehavior()
     {
         if (inputListerner)
+        {
             inputListerner.toRunOnPress -= Activate;
+            inputListerner.toRunOnPlayerNear -= Near;
+            inputListerner.toRunOnPlayerLeave -= Leave;
+        }
     }
 
     /// <summary>

@@ -52,8 +52,14 @@ namespace CUDLR
             }
             commands = new Dictionary<string, MethodInfo>();
             const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            AssemblyName self = typeof(CommandAttribute).Assembly.GetName();
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
+                // Only assemblies that can hold commands: others may carry attributes that do not load.
+                if (assembly != typeof(CommandAttribute).Assembly && !assembly.GetReferencedAssemblies().Any(a => a.Name == self.Name))
+                {
+                    continue;
+                }
                 foreach (Type type in LoadableTypes(assembly))
                 {
                     foreach (MethodInfo method in type.GetMethods(flags))

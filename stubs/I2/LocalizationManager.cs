@@ -33,6 +33,14 @@ namespace I2.Loc
             }
         }
 
+        /// <summary>No source loaded, the first language, no listener.</summary>
+        internal static void Reset()
+        {
+            Sources.Clear();
+            currentLanguage = "English";
+            OnLocalizeEvent = null;
+        }
+
         public static void AddSource(LanguageSourceData source)
         {
             if (!Sources.Contains(source))

@@ -77,6 +77,15 @@ namespace Rewired
             StoppedEvent = null;
         }
 
+        internal static void StopAll()
+        {
+            foreach (InputMapper mapper in listening.ToArray())
+            {
+                mapper.Stop();
+            }
+            Default.RemoveAllEventListeners();
+        }
+
         /// <summary>Hands a press to the first running mapper; true when one took it.</summary>
         internal static bool Offer(ControllerType controllerType, int elementIdentifierId)
         {

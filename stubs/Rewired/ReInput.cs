@@ -69,9 +69,17 @@ namespace Rewired
             }
         }
 
-        public static PlayerHelper players { get; } = new PlayerHelper();
+        public static PlayerHelper players { get; private set; } = new PlayerHelper();
         public static ControllerHelper controllers { get; } = new ControllerHelper();
-        public static MappingHelper mapping { get; } = new MappingHelper();
+        public static MappingHelper mapping { get; private set; } = new MappingHelper();
+
+        /// <summary>No actions, player 0 with its default maps and nothing held, no mapper listening.</summary>
+        internal static void Reset()
+        {
+            players = new PlayerHelper();
+            mapping = new MappingHelper();
+            InputMapper.StopAll();
+        }
 
         /// <summary>
         /// Makes the actions of a class of action-id constants known by name: each int constant

@@ -32,6 +32,13 @@ namespace Steamworks
             }
         }
 
+        /// <summary>No ids given and nothing unlocked, as the stand-in starts.</summary>
+        internal static void Reset()
+        {
+            ids.Clear();
+            unlocked.Clear();
+        }
+
         public static bool ResetAll(bool includeAchievements)
         {
             if (includeAchievements)

@@ -12,6 +12,17 @@ namespace Unity.Cloud.UserReporting.Plugin
         /// <summary>Null until Configure.</summary>
         public static UserReportingClient CurrentClient { get; private set; }
 
+        /// <summary>No client and no log kept, as before the first Configure.</summary>
+        public static void Reset()
+        {
+            if (platform != null)
+            {
+                Application.logMessageReceived -= platform.ReceiveLogMessage;
+            }
+            platform = null;
+            CurrentClient = null;
+        }
+
         /// <summary>A new client posting to persistentDataPath/UserReports as it is now; the log is kept from the first call.</summary>
         public static void Configure()
         {

@@ -13,8 +13,9 @@ namespace DefaultNamespace.General
 {
     /// <summary>
     /// Loads a level: its descriptor by address, its layout generated with the level seed, then
-    /// each room scene additively, raising onChangeLevel, onRoomLoaded for each room and
-    /// onAllRoomsLoaded. The rooms of the previous level are unloaded first.
+    /// each room scene additively, raising onChangeLevel, then for each room runs its generators and
+    /// raises onRoomLoaded, and last onAllRoomsLoaded. The rooms of the previous level are unloaded
+    /// first.
     /// </summary>
     public class LevelManager : SingletonMagic<LevelManager>
     {
@@ -167,6 +168,11 @@ namespace DefaultNamespace.General
                     {
                         room.runtimeIndexInGraph = i;
                         room.isSecret = currentLevelLayout.rooms[i].isSecret;
+                        EditorRoomData editorRoom = ScriptableObject.CreateInstance<EditorRoomData>();
+                        editorRoom.sceneName = sceneName;
+                        editorRoom.size = new Vector2Int(Mathf.CeilToInt(room.area.width / room.cellSize), Mathf.CeilToInt(room.area.height / room.cellSize));
+                        foreach (RoomGenerator generator in room.GetComponentsInChildren<RoomGenerator>(true))
+                            generator.Generate(room, editorRoom);
                         onRoomLoaded?.Invoke(room);
                     }
                 }

@@ -12,6 +12,13 @@ namespace FMODUnity
 
         public static bool IsInitialized => true;
 
+        /// <summary>No bank loaded; buses back at their first volume.</summary>
+        internal static void Reset()
+        {
+            loadedBanks.Clear();
+            buses.Clear();
+        }
+
         /// <summary>Banks are counted: a bank loaded twice stays loaded until unloaded twice.</summary>
         public static void LoadBank(string bankName, bool loadSamples = false)
         {

@@ -42,6 +42,12 @@ namespace UnityEngine
             EngineLoop.QuitRequested = true;
         }
 
+        internal static void Reset()
+        {
+            LastOpenedURL = null;
+            targetFrameRate = -1;
+        }
+
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);

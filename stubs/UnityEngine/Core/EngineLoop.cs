@@ -103,7 +103,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object and clears scenes, time, coroutines and the quit flag (for tests).</summary>
+        /// <summary>
+        /// Destroys every object and clears scenes, time, coroutines, the quit flag and the vendor
+        /// stand-ins' state, as a new process has them (for tests).
+        /// </summary>
         public static void Reset()
         {
             foreach (GameObject go in GameObjects.ToArray())
@@ -127,6 +130,13 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             SceneManager.Reset();
+            Application.Reset();
+            Screen.SetResolution(1920, 1080, true);
+            Rewired.ReInput.Reset();
+            FMODUnity.RuntimeManager.Reset();
+            I2.Loc.LocalizationManager.Reset();
+            Steamworks.SteamClient.Shutdown();
+            Steamworks.SteamUserStats.Reset();
         }
 
         internal static void Register(GameObject go)

@@ -180,7 +180,7 @@ namespace UnityEngine
                 copy = collection;
                 return true;
             }
-            if (!type.IsSerializable || type.Assembly == typeof(object).Assembly)
+            if (!IsSerializableClass(type) || type.Assembly == typeof(object).Assembly)
             {
                 return false;
             }
@@ -196,6 +196,22 @@ namespace UnityEngine
             }
             CopyFields(value, copy, map, depth + 1);
             return true;
+        }
+
+        /// <summary>
+        /// [Serializable], or a subclass of a [Serializable] class: the subclasses of a class held by
+        /// [SerializeReference] (a state machine's states) are copied with each instance too.
+        /// </summary>
+        private static bool IsSerializableClass(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                if (t.IsSerializable)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>

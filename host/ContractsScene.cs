@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using I2.Loc;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The first scene's part of contracts: the managers' data and the contractor's menu, module
+    /// "ContractorUI", with its contract row prefab.
+    /// </summary>
+    public static class ContractsScene
+    {
+        public const string ContractRowKey = "UI/ContractRow";
+        public const string ThresholdKey = "UI/ContractThreshold";
+
+        public static void Build(GameObject managers, Transform canvas)
+        {
+            ContractsData.Register(managers);
+            BuildContractor(canvas);
+            CodexScene.Build(managers, canvas);
+        }
+
+        public static ContractorUI BuildContractor(Transform canvas)
+        {
+            ContractorUI ui = FirstScene.Module<ContractorUI>("ContractorUI", canvas);
+            ui.tabsInfos = new List<ContractorUI.TabInfo>
+            {
+                new ContractorUI.TabInfo { tabTitleTerm = ContractsData.Term("UI/Contracts/Food", "Food"), tabRewardTypes = ContractData.ECategory.FOOD },
+                new ContractorUI.TabInfo { tabTitleTerm = ContractsData.Term("UI/Contracts/Weapons", "Weapons"), tabRewardTypes = ContractData.ECategory.WEAPONS },
+                new ContractorUI.TabInfo { tabTitleTerm = ContractsData.Term("UI/Contracts/Misc", "Misc"), tabRewardTypes = ContractData.ECategory.NPC | ContractData.ECategory.CURSES | ContractData.ECategory.MISC },
+            };
+            for (int i = 0; i < 3; i++)
+            {
+                ui.tabsText.Add(Text("Tab" + i, ui.transform));
+            }
+            ui.previousTabInput = FirstScene.UI("PreviousTab", ui.transform);
+            ui.nextTabInput = FirstScene.UI("NextTab", ui.transform);
+            ui.selectedContractTitle = Text("Title", ui.transform);
+            ui.categoryDesc = FirstScene.UI("CategoryDesc", ui.transform).AddComponent<Localize>();
+            ui.selectedContractDesc = FirstScene.UI("Desc", ui.transform).AddComponent<Localize>();
+            ui.selectedContractDescText = Text("DescText", ui.transform);
+            ui.scrollRect = FirstScene.UI("Scroll", ui.transform).AddComponent<ScrollRect>();
+            ui.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", ui.scrollRect.transform).transform;
+            ui.scrollRect.content = (RectTransform)FirstScene.UI("Content", ui.scrollRect.viewport).transform;
+            ui.contractsFolder = ui.scrollRect.content;
+            ui.topArrow = FirstScene.UI("TopArrow", ui.transform);
+            ui.botArrow = FirstScene.UI("BottomArrow", ui.transform);
+            ui.currencyNumberText = Text("Currency", ui.transform);
+            ui.currencyImage = FirstScene.UI("CurrencyIcon", ui.transform).AddComponent<Image>();
+            ui.buyConfirmationPopup = false;
+            ui.destroyDisableAfterTime = 0.01f;
+            ui.contractPrefab = Prefab(ContractRowKey, ContractRow());
+            ui.gameObject.SetActive(false);
+            return ui;
+        }
+
+        /// <summary>A contract row with its folders for each state, from which the menu's rows are made.</summary>
+        private static GameObject ContractRow()
+        {
+            GameObject row = FirstScene.UI("ContractRow", null, typeof(Animator));
+            ContractorContractElementUI ui = row.AddComponent<ContractorContractElementUI>();
+            ui.animator = row.GetComponent<Animator>();
+            ui.rewardImage = FirstScene.UI("Reward", row.transform).AddComponent<Image>();
+            ui.rewardFrameOn = FirstScene.UI("FrameOn", row.transform).AddComponent<Image>();
+            ui.rewardFrameOff = FirstScene.UI("FrameOff", row.transform).AddComponent<Image>();
+            ui.newFeedbackPart = FirstScene.UI("New", row.transform);
+            ui.lockAndTeaseFolder = FirstScene.UI("Locked", row.transform);
+            ui.lockRewardTitleText = Text("LockedTitle", ui.lockAndTeaseFolder.transform);
+            ui.unlockedFolder = FirstScene.UI("Unlocked", row.transform);
+            ui.rewardDescText = Text("QuestText", ui.unlockedFolder.transform);
+            ui.thresholdFolder = (RectTransform)FirstScene.UI("Thresholds", ui.unlockedFolder.transform).transform;
+            ui.rewardGauge = FirstScene.UI("Gauge", ui.unlockedFolder.transform).AddComponent<Image>();
+            ui.rewardCurrencyImage = FirstScene.UI("CurrencyIcon", ui.unlockedFolder.transform).AddComponent<Image>();
+            ui.titleRewardLoc = FirstScene.UI("RewardTitle", ui.unlockedFolder.transform).AddComponent<Localize>();
+            ui.basePriceText = Text("BasePrice", ui.unlockedFolder.transform);
+            ui.currentPriceText = Text("Price", ui.unlockedFolder.transform);
+            ui.currentDiscountText = Text("Discount", ui.unlockedFolder.transform);
+            ui.buyedFolder = FirstScene.UI("Bought", row.transform);
+            ui.lockedSprite = new Sprite { name = "Locked" };
+
+            GameObject threshold = FirstScene.UI("Threshold", null);
+            ContractorContractThresholdUI thresholdUI = threshold.AddComponent<ContractorContractThresholdUI>();
+            thresholdUI.discountText = Text("Discount", threshold.transform);
+            thresholdUI.thresholdImage = threshold.AddComponent<Image>();
+            ui.thresholdPrefab = Prefab(ThresholdKey, threshold);
+            return row;
+        }
+
+        /// <summary>Keeps a prefab as an asset under its address and returns its reference.</summary>
+        public static MagicAsset Prefab(string key, GameObject prefab)
+        {
+            prefab.SetActive(false);
+            Object.DontDestroyOnLoad(prefab);
+            Addressables.Register(key, prefab);
+            return new MagicAsset(key);
+        }
+
+        public static TextMeshProUGUI Text(string name, Transform parent)
+        {
+            return FirstScene.UI(name, parent).AddComponent<TextMeshProUGUI>();
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// An arena as an arena room holds it: the start zone, a ground spawner on each side, the
+    /// camera frame, the reward spot and its waves (two, of one then two enemies).
+    /// </summary>
+    public static class RunFlowArena
+    {
+        public const string EnemyKey = "ArenaEnemy";
+        public const float EnemyLife = 20f;
+
+        public static DA_GPEArenaManager Build(Transform room, Vector3 start)
+        {
+            GameObject root = new GameObject("Arena");
+            root.SetActive(false);
+            root.transform.SetParent(room, false);
+            root.AddComponent<MagicCustomController>();
+            DA_GPEArenaManager arena = root.AddComponent<DA_GPEArenaManager>();
+
+            BoxCollider2D zone = Child("ArenaStart", root, start).AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = new Vector2(2f, 6f);
+            zone.offset = new Vector2(0f, 3f);
+            arena.StartColliders.Add(zone);
+            arena.SpawnersGround.Add(Child("SpawnerLeft", root, start + new Vector3(-5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
+            arena.SpawnersGround.Add(Child("SpawnerRight", root, start + new Vector3(5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
+            arena.cameraFrame = Child("CameraFrame", root, start);
+            arena.cameraFrame.SetActive(false);
+            arena.rewardSpawnPosition = Child("RewardSpot", root, start + new Vector3(0f, 1f, 0f)).transform;
+
+            arena.arenaData = ScriptableObject.CreateInstance<ArenaSeed>();
+            arena.arenaData.wavesData.Add(Wave(1));
+            arena.arenaData.wavesData.Add(Wave(2));
+            root.SetActive(true);
+            return arena;
+        }
+
+        private static DA_WavesData Wave(int enemies)
+        {
+            DA_WavesData wave = ScriptableObject.CreateInstance<DA_WavesData>();
+            for (int i = 0; i < enemies; i++)
+            {
+                wave.groundEnemies.Add(new MagicAsset(EnemyKey));
+            }
+            return wave;
+        }
+
+        /// <summary>The arena's enemy asset: a body with its health, death and damage receiver.</summary>
+        public static GameObject EnemyAsset()
+        {
+            GameObject root = new GameObject(EnemyKey, typeof(BoxCollider2D));
+            root.SetActive(false);
+            MagicCustomController controller = root.AddComponent<MagicCustomController>();
+            controller.controllerType = "Enemy";
+            GenericHealthManagerData life = ScriptableObject.CreateInstance<GenericHealthManagerData>();
+            life.maxLifeHandle.defaultValue = EnemyLife;
+            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(life);
+            root.AddComponent<SimpleDeathManager>();
+            root.AddComponent<DamageReceiver>();
+            return root;
+        }
+
+        private static GameObject Child(string name, GameObject parent, Vector3 position)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            child.transform.position = position;
+            return child;
+        }
+    }
+}

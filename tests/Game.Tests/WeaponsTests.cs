@@ -1,0 +1,114 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class WeaponsTests
+{
+    private static PlayerMeleeFightComponent Boot()
+    {
+        SplashScreen.justLaunch = false;
+        GameHost.Boot(StartTests.NewDataPath());
+        if (DALevelManager.singleton == null)
+        {
+            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
+        }
+        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
+        GameHost.Frame();
+        return player.GetComponent<PlayerMeleeFightComponent>();
+    }
+
+    [Fact]
+    public void SwapMenuPutsTheNewSpellInTheChosenSlot()
+    {
+        PlayerMeleeFightComponent fight = Boot();
+        fight.ChangeWeapon(ProgressionData.Spells[0]);
+        fight.ChangeWeapon(ProgressionData.Spells[1]);
+        SwapWeaponMenuUI swap = WeaponsScreens.Swap;
+
+        // As a weapon pickup does when both spell slots are full.
+        swap.Setup(fight, new PlayerMeleeFightComponent.WeaponInfo { weaponFlag = ProgressionData.Spells[2], level = 1 });
+        swap.DisplayUI(true);
+        GameHost.Frames(3);
+        GameHost.Press("UIValidate");
+
+        Assert.False(swap.IsDisplay);
+        Assert.Same(ProgressionData.Spells[0], fight.CurrentAdditionalWeapon1.weaponFlag);
+        Assert.Same(ProgressionData.Spells[2], fight.CurrentAdditionalWeapon2.weaponFlag);
+        Assert.Equal(1, fight.CurrentAdditionalWeapon2.level);
+        Assert.Same(ProgressionData.Spells[1], swap.PreviousWeapon.weaponFlag);
+    }
+
+    [Fact]
+    public void RecycleMenuTakesTheSelectedSpellAndSpawnsItsPrice()
+    {
+        PlayerMeleeFightComponent fight = Boot();
+        fight.ChangeWeapon(ProgressionData.Spells[1], 2);
+        RecycleMenuUI menu = WeaponsScreens.Recycle;
+        int souls = Object.FindObjectsOfType<PickableObjectBehavior>().Length;
+
+        // As the recycle NPC opens it (the NPC itself not built: it stays asleep, only its place counts).
+        GameObject npc = new GameObject("RecycleNPC");
+        npc.SetActive(false);
+        menu.DisplayUI();
+        menu.SetInteractMode(true);
+        menu.RecycleNPC = npc.AddComponent<RecycleNPC>();
+        GameHost.Press("UIValidate");
+        GameHost.Frames(30);
+
+        Assert.Null(fight.CurrentAdditionalWeapon1);
+        Assert.Same(ProgressionData.Spells[1], fight.LastRecycledWeapon.weaponFlag);
+        // The recycle animation over, the menu takes input again on the emptied slots.
+        Assert.True(menu.InputEnabled);
+        // A rare spell at level 2: 5 * (1 + 1 + 2) souls, dropped in pickups.
+        Assert.True(Object.FindObjectsOfType<PickableObjectBehavior>().Length > souls);
+    }
+
+    [Fact]
+    public void ScytheChoiceEquipsTheOfferedScytheAndBuildsItsTransformTree()
+    {
+        PlayerMeleeFightComponent fight = Boot();
+        ScytheSelectionModuleUI choice = WeaponsScreens.ScytheSelection;
+
+        choice.DisplayUI();
+        Flag offered = choice.weaponsUI[0].AssociatedFlag;
+        GameHost.Frames(40);
+        GameHost.Press("UIValidate");
+
+        Assert.True(choice.HasChangeScythe);
+        Assert.Contains(offered, ProgressionData.Scythes.Skip(1));
+        Assert.Same(offered, fight.CurrentNormalWeaponFlag);
+        Assert.Same(offered, ForgeSettings.Instance.ScytheTransformTree[0].scytheFlag);
+    }
+
+    [Fact]
+    public void ForgeTransformationSpendsAGoodSoulAndChangesTheScythe()
+    {
+        PlayerMeleeFightComponent fight = Boot();
+        fight.ChangeWeapon(ProgressionData.Scythes[0]);
+        ForgeSettings.Instance.BuildScytheTransformTree(ProgressionData.Scythes[0]);
+        PlayerData.instance.IncrementCollectibleCount(0, 1, 2);
+        PauseMenu pause = Object.FindObjectOfType<PauseMenu>();
+        bool? transformed = null;
+
+        pause.OpenForgeMenu(ForgeUI.PanelType.Transform, done => transformed = done);
+        GameHost.Frames(60);
+        ForgeTransformWeaponUI tree = Object.FindObjectOfType<ForgeTransformWeaponUI>();
+        Assert.True(tree.gameObject.activeInHierarchy);
+        // The first level of the second scythe, below the equipped one.
+        ForgeWeaponNodeUI node = tree.nodes[3];
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(node.gameObject);
+        Flag next = node.TransformationInfo.scytheFlag;
+        Rewired.ReInput.Press(RewiredActions.UIValidate);
+        GameHost.Frames(90);
+        Rewired.ReInput.Release(RewiredActions.UIValidate);
+        GameHost.Frame();
+
+        Assert.NotSame(ProgressionData.Scythes[0], next);
+        Assert.Same(next, fight.CurrentNormalWeaponFlag);
+        Assert.Equal(1, PlayerData.instance.GetCollectibleCount(0, 1));
+        Assert.True(node.TransformationInfo.levelInfo[0].isCurrentWeapon);
+        pause.DisablePauseMenu();
+        Assert.True(transformed);
+    }
+}
