@@ -1,12 +1,15 @@
 using System.Collections.Generic;
+using System.Reflection;
 using I2.Loc;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
     /// <summary>
-    /// The worker guide's insight pop-ups under the canvas, and the lobby's gallery of contract
-    /// shards.
+    /// The worker guide's insight pop-ups under the canvas and its pages (a pause menu tab), the
+    /// curse encyclopedia with its NPC, and the lobby's gallery of contract shards.
     /// </summary>
     public static class CodexScene
     {
@@ -15,6 +18,106 @@ namespace Host
             WorkerGuideInsightManager insights = managers.AddComponent<WorkerGuideInsightManager>();
             insights.insightUI = Insight("Insight", canvas);
             insights.adviceUI = Insight("Advice", canvas);
+            BuildEncyclopedia(canvas);
+        }
+
+        public const string LockedEntryTerm = "WorkerGuide/Locked";
+
+        /// <summary>The worker guide, module "WorkerGuide": its groups on one list, the entries of the selected group on another.</summary>
+        public static WorkerGuideUI BuildGuide(Transform pause)
+        {
+            GameObject go = FirstScene.UI("WorkerGuide", pause);
+            go.SetActive(false);
+            WorkerGuideUI guide = go.AddComponent<WorkerGuideUI>();
+            WorkerGuideGroupItemUI group = Row<WorkerGuideGroupItemUI>("GuideGroup");
+            group.text = group.gameObject.AddComponent<Localize>();
+            group.animator = group.gameObject.AddComponent<Animator>();
+            group.button = group.gameObject.AddComponent<Button>();
+            group.lockGroupTerm = LockedEntryTerm;
+            guide.groupItemPrefab = group.gameObject;
+            WorkerGuideEntryItemUI entry = Row<WorkerGuideEntryItemUI>("GuideEntry");
+            entry.text = entry.gameObject.AddComponent<Localize>();
+            entry.animator = entry.gameObject.AddComponent<Animator>();
+            entry.button = entry.gameObject.AddComponent<Button>();
+            entry.rectTransform = (RectTransform)entry.transform;
+            entry.rectTransform.sizeDelta = new Vector2(400f, 75f);
+            entry.lockEntryTerm = LockedEntryTerm;
+            guide.entryItemPrefab = entry.gameObject;
+            guide.entriesScrollRect = Scroll("Entries", guide.transform);
+            guide.entriesListContent = guide.entriesScrollRect.content;
+            guide.itemListHolder = guide.entriesScrollRect.content;
+            guide.descriptionScrollRect = Scroll("Description", guide.transform);
+            guide.itemsDescription = new List<WorkerGuideUI.DescriptionInfo> { new WorkerGuideUI.DescriptionInfo { text = FirstScene.UI("Text", guide.descriptionScrollRect.content).AddComponent<Localize>() } };
+            guide.moreText = FirstScene.UI("More", guide.descriptionScrollRect.content).AddComponent<TextMeshProUGUI>();
+            guide.onSelectGroup = new GameAction[0];
+            guide.onSelectEntry = new GameAction[0];
+            go.SetActive(true);
+            return DeathAndBoss.Filled(guide);
+        }
+
+        private static T Row<T>(string name) where T : Component
+        {
+            GameObject row = FirstScene.UI(name, null);
+            row.SetActive(false);
+            Object.DontDestroyOnLoad(row);
+            return row.AddComponent<T>();
+        }
+
+        private static ScrollRect Scroll(string name, Transform parent)
+        {
+            ScrollRect scroll = FirstScene.UI(name, parent).AddComponent<ScrollRect>();
+            scroll.viewport = (RectTransform)FirstScene.UI("Viewport", scroll.transform).transform;
+            scroll.viewport.sizeDelta = new Vector2(400f, 600f);
+            scroll.content = (RectTransform)FirstScene.UI("Content", scroll.viewport).transform;
+            return scroll;
+        }
+
+        /// <summary>The curse encyclopedia, module "Encyclopedia": a tab per curse branch and the danger tab, eight cards a page.</summary>
+        public static EncyclopediaModuleUI BuildEncyclopedia(Transform canvas)
+        {
+            GameObject go = FirstScene.UI("Encyclopedia", canvas);
+            go.SetActive(false);
+            EncyclopediaModuleUI encyclopedia = go.AddComponent<EncyclopediaModuleUI>();
+            encyclopedia.curseFolder = FirstScene.UI("Cards", go.transform).transform;
+            CurseCardUI card = Row<CurseCardUI>("EncyclopediaCard");
+            card.cardType = CurseCardUI.CurseCardType.ENCYCLOPEDIA;
+            card.rarityVisual = new GameObject[0];
+            card.keywordPanelList = new KeywordCurseInfoPanelUI[0];
+            card.rankTerm = ContractsData.Term("UI/Curses/Rank", "Rank {0}");
+            encyclopedia.pageTerm = ContractsData.Term("UI/Encyclopedia/Page", "Page");
+            encyclopedia.foundTerm = ContractsData.Term("UI/Encyclopedia/Found", "found");
+            encyclopedia.curseCardPrefab = DeathAndBoss.Filled(card).gameObject;
+            encyclopedia.tabs = new List<EncyclopediaTabUI>();
+            for (int i = 0; i <= CursesSettings.Instance.currentCursesList.branchesCurses.Count; i++)
+            {
+                encyclopedia.tabs.Add(DeathAndBoss.Filled(FirstScene.Module<EncyclopediaTabUI>("Tab" + i, go.transform)));
+            }
+            encyclopedia.scrollRect = Scroll("Scroll", go.transform);
+            encyclopedia.onOpenMenuActions = new GameAction[0];
+            encyclopedia.onCloseMenuActions = new GameAction[0];
+            encyclopedia.onSwitchItemMenuActions = new GameAction[0];
+            encyclopedia.onSwitchCategoryMenuActions = new GameAction[0];
+            DeathAndBoss.Filled(encyclopedia);
+            go.SetActive(true);
+            return encyclopedia;
+        }
+
+        /// <summary>The lobby's encyclopedia keeper: interacting with it opens the encyclopedia.</summary>
+        public static EncyclopediaNPC EncyclopediaKeeper(Vector3 position)
+        {
+            InputListener listener = WorldElements.Interactable("EncyclopediaNPC", position);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            EncyclopediaNPC npc = root.AddComponent<EncyclopediaNPC>();
+            GameplayNPCData data = ScriptableObject.CreateInstance<GameplayNPCData>();
+            data.nearUiModuleName = "";
+            data.menuModuleName = "Encyclopedia";
+            typeof(GameplayNPC<GameplayNPCData>).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(npc, data);
+            npc.inputListener = listener;
+            npc.encycloModuleUI = (EncyclopediaModuleUI)Magic.UI.UIModuleManager.singleton.GetModule("Encyclopedia");
+            npc.influenceTarget = root.AddComponent<LockCameraActivable>();
+            root.SetActive(true);
+            return npc;
         }
 
         private static InsightElement Insight(string name, Transform canvas)

@@ -86,7 +86,18 @@ namespace Host
             screen.challengePrefab = new MagicAsset(ChallengeKey);
             screen.easyModeDisplayPrefab = new MagicAsset("EasyModeAdvice");
             Filled(screen);
-            StatisticsPanelUI stats = screen.statsPanel;
+            RunStatistics(screen.statsPanel);
+            Transition(screen.animator, "Open", screen.challengesState, null);
+            screen.scrollRect.content = (RectTransform)FirstScene.UI("Content", screen.scrollRect.transform).transform;
+            screen.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", screen.scrollRect.transform).transform;
+            screen.scrollRect.content.sizeDelta = new Vector2(800f, 1000f);
+            screen.scrollRect.viewport.sizeDelta = new Vector2(800f, 520f);
+            return root;
+        }
+
+        /// <summary>A run statistics panel: its title and its slots for rooms, weapons and curses.</summary>
+        public static void RunStatistics(StatisticsPanelUI stats)
+        {
             stats.titleTerm = RunTitleTerm;
             stats.availableChunkUI = Slots(stats, "Chunk", 30);
             stats.availableRestroomUI = Slots(stats, "Restroom", 10);
@@ -95,12 +106,6 @@ namespace Host
             stats.blueCurses = Slots(stats, "BlueCurse", 10);
             stats.greenCurses = Slots(stats, "GreenCurse", 10);
             stats.badCurses = Slots(stats, "BadCurse", 10);
-            Transition(screen.animator, "Open", screen.challengesState, null);
-            screen.scrollRect.content = (RectTransform)FirstScene.UI("Content", screen.scrollRect.transform).transform;
-            screen.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", screen.scrollRect.transform).transform;
-            screen.scrollRect.content.sizeDelta = new Vector2(800f, 1000f);
-            screen.scrollRect.viewport.sizeDelta = new Vector2(800f, 520f);
-            return root;
         }
 
         /// <summary>The panel's slots of one kind, each an icon with its texts.</summary>

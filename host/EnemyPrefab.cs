@@ -8,14 +8,15 @@ namespace Host
     /// A ground enemy's prefab as the game's enemy assets hold it: the controller with its movement,
     /// gravity, ground and wall checks, player detector, the state machine with the enemy states,
     /// the combat behaviour that walks to the player, a fight component with one attack, health,
-    /// death, damage receiver, stun and statuses; plain data values.
+    /// death, damage receiver, stun and statuses; plain data values. A flying enemy flies instead
+    /// (no gravity), roams around where it started and circles the player in combat.
     /// </summary>
     public static class EnemyPrefab
     {
         public const string AttackState = "Attack1";
 
         /// <summary>An active enemy standing at the position, its attack dealing damage to players.</summary>
-        public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f)
+        public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f, bool flying = false)
         {
             GameObject root = new GameObject("Enemy");
             root.SetActive(false);
@@ -29,8 +30,11 @@ namespace Host
             controller.controllerTags.Add("Enemy");
 
             StateMachine machine = root.AddComponent<StateMachine>();
-            root.AddComponent<GenericGravityHandler>();
-            GroundControllerMovement movement = root.AddComponent<GroundControllerMovement>();
+            BaseControllerMovement movement = flying ? root.AddComponent<FlyControllerMovement>() : root.AddComponent<GroundControllerMovement>();
+            if (!flying)
+            {
+                root.AddComponent<GenericGravityHandler>();
+            }
             ControllerMovementData moveData = Data<ControllerMovementData>();
             moveData.speedXHandle.defaultValue = 3f;
             movement.allData.SetDefaultData(moveData);
@@ -39,10 +43,22 @@ namespace Host
             root.AddComponent<UturnHandler>().allData.SetDefaultData(Data<UturnHandlerData>());
             root.AddComponent<PlayerDetectorBehavior>().allData.SetDefaultData(Data<PlayerDetectorBehavior.Data>());
             root.AddComponent<SurprisedHandler>().defaultSurprise.duration = 0.3f;
-            root.AddComponent<GroundRoamingHandler>();
             CombatBehaviorHandler combat = root.AddComponent<CombatBehaviorHandler>();
             combat.decisionCooldown = 0.5f;
-            root.AddComponent<GoTowardsPlayerCombatBehavior>().stopMovingWhenAtDistance = 1.5f;
+            if (flying)
+            {
+                root.AddComponent<FlyRoamingHandler>();
+                root.AddComponent<RoomChangeDetector>();
+                root.AddComponent<PatternDetector>();
+                FlyAroundPlayerHandler around = root.AddComponent<FlyAroundPlayerHandler>();
+                around.allData.SetDefaultData(Data<FlyAroundPlayerData>());
+                combat.myCombatBehavior = around;
+            }
+            else
+            {
+                root.AddComponent<GroundRoamingHandler>();
+                root.AddComponent<GoTowardsPlayerCombatBehavior>().stopMovingWhenAtDistance = 1.5f;
+            }
             root.AddComponent<DAStunHandler>().allData.SetDefaultData(Data<StunHandlerData>());
             root.AddComponent<EjectionManager>();
             GenericHealthManagerData lifeData = Data<GenericHealthManagerData>();
@@ -67,8 +83,9 @@ namespace Host
             fight.allAttackSetGroups = Weapon(damage);
             BuildFightCollider(root, fight, visual);
 
-            machine.states = States();
-            machine.defaultState = "Waiting";
+            machine.states = States(flying ? new State_FlyRoaming() : new State_GroundRoaming());
+            // A flyer patrols from the start; a ground enemy waits to see a player.
+            machine.defaultState = flying ? "Roaming" : "Waiting";
             // The prefab's death event sends the machine to its dead state.
             death.OnDeath += _ => machine.TransitionTo("Dead", null, true);
             root.SetActive(true);
@@ -125,12 +142,12 @@ namespace Host
         }
 
         /// <summary>The enemy's states, tagged with the names the game's code transitions to.</summary>
-        private static List<State> States()
+        private static List<State> States(State roaming)
         {
             return new List<State>
             {
                 Tagged(new State_EnemyWaiting(), "Waiting"),
-                Tagged(new State_GroundRoaming(), "Roaming"),
+                Tagged(roaming, "Roaming"),
                 Tagged(new State_Surprised(), "Surprised"),
                 Tagged(new State_Combat(), "Combat"),
                 Tagged(new State_EnemyAttack(), "Attack"),

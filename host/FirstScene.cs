@@ -47,7 +47,7 @@ namespace Host
             RunFlow.AddManagers(managers);
             PlayerPrefab.AddManagers(managers);
             SaveSlotsManagers.AddManagers(managers);
-            new GameObject("Player Camera").AddComponent<ClassicPlayerCamera>();
+            GameObject playerCamera = new GameObject("Player Camera", typeof(ClassicPlayerCamera));
 
             GameObject canvas = UI("Canvas", null, typeof(Canvas));
             UIModuleManager moduleManager = canvas.AddComponent<UIModuleManager>();
@@ -61,9 +61,9 @@ namespace Host
             EconomyScene.Build(managers, canvas.transform);
             ContractsScene.Build(managers, canvas.transform);
 
-            // The camera, the event system, the managers and the game's UI outlive the title
+            // The cameras, the event system, the managers and the game's UI outlive the title
             // scene, which the title screen unloads once the first room has loaded.
-            foreach (GameObject persistent in new[] { camera, events, managers, canvas })
+            foreach (GameObject persistent in new[] { camera, playerCamera, events, managers, canvas })
             {
                 Object.DontDestroyOnLoad(persistent);
             }

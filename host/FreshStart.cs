@@ -13,6 +13,7 @@ namespace Host
         public static void Statics()
         {
             UnityUserReporting.Reset();
+            LoadScheduler.Reset();
             PauseManager.ResumeGame();
             Time.timeScale = 1f;
             DAPauseManager.menuInputActivated = false;

@@ -18,7 +18,11 @@ namespace Host
         public static void Build(Transform canvas)
         {
             BuildOptions(canvas, BuildPause(canvas));
-            BuildReportForm(canvas, Object.FindObjectOfType<UserReportingScript>());
+            UserReportingScript reporting = Object.FindObjectOfType<UserReportingScript>();
+            BuildReportForm(canvas, reporting);
+            reporting.gameObject.AddComponent<FramerateMonitor>();
+            // The game menu's level line, "Level {0}", from the permanent upgrades' data.
+            ProgressionData.Upgrades.levelTerm = ContractsData.Term("UI/Pause/Level", "Level {0}");
         }
 
         /// <summary>The credits that the title screen scrolls, module "Credits".</summary>
@@ -74,7 +78,8 @@ namespace Host
             pause.tabList = new[]
             {
                 new PauseMenu.TabInfo { tabText = "UI/Pause/Menu", tabModule = BuildGameMenu(pause) },
-                new PauseMenu.TabInfo { tabText = "UI/Pause/Map", tabModule = BuildMap(pause) }
+                new PauseMenu.TabInfo { tabText = "UI/Pause/Map", tabModule = BuildMap(pause) },
+                new PauseMenu.TabInfo { tabText = "UI/Pause/Guide", tabModule = CodexScene.BuildGuide(pause.transform) }
             };
             return pause;
         }
@@ -175,6 +180,15 @@ namespace Host
             GameObject icon = FirstScene.UI("MapIcon", PrefabRoot());
             map.iconPrefab = icon.AddComponent<Image>();
             return module;
+        }
+
+        /// <summary>A room's icon on the map, at the centre of the room's area.</summary>
+        public static void RoomIcon(Transform room, Rect area)
+        {
+            GameObject icon = new GameObject("MapIcon");
+            icon.transform.SetParent(room, false);
+            icon.transform.localPosition = new Vector3(area.x + area.width / 2f, area.y + area.height / 2f, 0f);
+            icon.AddComponent<BasicMapIcon>().icon = new Sprite { name = "RoomIcon" };
         }
 
         private static TextMeshProUGUI Text(string name, Transform parent)

@@ -125,7 +125,7 @@ namespace Host
             root.AddComponent<DamageReceiver>();
             root.AddComponent<RoomChangeDetector>();
 
-            GameObject renderer = new GameObject("Renderer", typeof(Animator));
+            GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
             renderer.transform.SetParent(root.transform, false);
             PlayerControllerAnimation anim = root.AddComponent<PlayerControllerAnimation>();
             anim.rendererObjects.Add(renderer);
@@ -292,6 +292,7 @@ namespace Host
             FightCollider fightCol = cols.AddComponent<FightCollider>();
             FightColliderData colData = Data<FightColliderData>();
             colData.targetControllerTypes.Add("Enemy");
+            colData.targetControllerTypes.Add("GPE");
             fightCol.allData.SetDefaultData(colData);
             fight.fightCol = fightCol;
             fight.fightAnimator = cols.GetComponent<Animator>();

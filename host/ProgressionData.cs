@@ -58,7 +58,11 @@ namespace Host
             list.dangerCurses = new CursesList.CursesSubGroup { groupName = "Danger" };
             for (int level = 0; level <= LevelCount; level++)
             {
-                list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level, level, 3, false));
+                // As many penalties a level as the cards a danger node offers.
+                foreach (string variant in new[] { "", " B", " C" })
+                {
+                    list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level + variant, level, 3, false));
+                }
             }
             list.nullifyCurse = Curse("Nullify", 0, 99, false);
             return list;
@@ -88,6 +92,8 @@ namespace Host
             }
             tree.branchColor = new[] { Color.red, Color.green, Color.blue };
             tree.branchBackgroundColor = new[] { Color.red, Color.green, Color.blue };
+            // Three penalty cards are offered when a danger node is taken.
+            tree.dangerChoiceCountHandle = new HandleInt(3, "DangerChoiceCountHandle", typeof(CursesTreeGenerationData));
             return tree;
         }
 

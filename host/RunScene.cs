@@ -67,6 +67,7 @@ namespace Host
             }
             GameObject room = new GameObject(name);
             room.AddComponent<RoomData>().area = new Rect(-20f, -2f, 40f, 16f);
+            Menus.RoomIcon(room.transform, room.GetComponent<RoomData>().area);
             TestRoom.Build().transform.SetParent(room.transform);
             GameObject spawnerObject = new GameObject("PlayerSpawner");
             spawnerObject.transform.SetParent(room.transform);

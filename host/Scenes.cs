@@ -10,7 +10,7 @@ namespace Host
     {
         public static void RegisterAll()
         {
-            SceneManager.RegisterScene("Room_Lobby", () => RunScene.BuildRoom("Room_Lobby"));
+            SceneManager.RegisterScene("Room_Lobby", RunSummary.BuildLobby);
             SceneManager.RegisterScene("Room_RestRoom", () => RunScene.BuildRoom("Room_RestRoom"));
             SceneManager.RegisterScene("Room_Backup", () => RunScene.BuildRoom("Room_Backup"));
             SceneManager.RegisterScene("Room_W1_Start", RunFlow.BuildStartRoom);

@@ -31,7 +31,8 @@ namespace Host
             RecyclePrices(ForgeSettings.Instance.weaponRecyclePrices);
             Swap = Activated(DeathAndBoss.Filled(Inactive<SwapWeaponMenuUI>("SwapWeaponMenu", canvas)));
             Recycle = Activated(RecycleMenu(canvas));
-            ScytheSelection = Activated(Scythes(canvas));
+            // Stays inactive until shown: before its first display its input is open.
+            ScytheSelection = Scythes(canvas);
         }
 
         /// <summary>Souls for each rarity and level: 5 for a common weapon at level 0, 5 more a level and a rarity up.</summary>
@@ -97,6 +98,7 @@ namespace Host
             ForgeTransformWeaponUI tree = forge.transformPanel.AddComponent<ForgeTransformWeaponUI>();
             tree.forgeUI = forge;
             tree.animator = tree.gameObject.AddComponent<Animator>();
+            WeaponsMore.TransformClip(tree);
             tree.goodSoulValidation = Validation("GoodSoulValidation", tree.transform, DA_InputType.ValidateHold);
             tree.nodes = new ForgeWeaponNodeUI[TransformNodes];
             for (int i = 0; i < tree.nodes.Length; i++)
@@ -161,6 +163,7 @@ namespace Host
             tree.curseItemPrefab = Prefab("CurseItem");
             tree.curseItemPrefab.AddComponent<Button>();
             CurseItemUI item = DeathAndBoss.Filled(tree.curseItemPrefab.AddComponent<CurseItemUI>());
+            WeaponsMore.CurseArt(item);
             WeaponsSelection.On(item, item.OnItemSelected);
             tree.curseLinkPrefab = Prefab("CurseLink");
             DeathAndBoss.Filled(tree.curseLinkPrefab.AddComponent<CurseLinkUI>());
@@ -182,6 +185,7 @@ namespace Host
                 };
             }
             tree.cursesCardSelection = CardPanel(tree.transform);
+            WeaponsMore.CurseTerms(tree);
             return Activated(DeathAndBoss.Filled(tree));
         }
 

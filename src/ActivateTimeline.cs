@@ -34,8 +34,4 @@ public class ActivateTimeline : MonoBehaviour, ILinkedObject
     public void Connect(ILinkedObject connectedObject)
     {
     }
-
-    public void UseEvent()
-    {
-    }
 }

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Keeps the state of the level being played for the save: where the player stands, in which
-/// room, the state of each saved level object and the sound parameters set. A level loaded
+/// room, the state of each saved level object and the saved sound parameters. A level loaded
 /// after DontClearOnNextLoad gets that state back; any other level starts without it.
 /// </summary>
 public class CurrentLevelSaveDataManager : SingletonMagic<CurrentLevelSaveDataManager>
@@ -57,8 +57,6 @@ public class CurrentLevelSaveDataManager : SingletonMagic<CurrentLevelSaveDataMa
     /// </summary>
     public event Action<string, float> OnSoundParamApplied;
 
-    private readonly Dictionary<string, float> soundParams = new Dictionary<string, float>();
-
     public override void Awake()
     {
         base.Awake();
@@ -80,7 +78,6 @@ public class CurrentLevelSaveDataManager : SingletonMagic<CurrentLevelSaveDataMa
                 data = null;
                 currentRoomIndex = -1;
                 currentRoomLayoutIndex = -1;
-                soundParams.Clear();
             }
             DontClearOnNextLoad = false;
         }
@@ -101,7 +98,6 @@ public class CurrentLevelSaveDataManager : SingletonMagic<CurrentLevelSaveDataMa
         data.playerPosition = player.transform.position;
         data.playerPositionRoomIndex = currentRoomIndex;
         data.playerPositionRoomLayoutIndex = currentRoomLayoutIndex;
-        data.soundParams = new Dictionary<string, float>(soundParams);
 
         foreach (SaveIdentifierHolder holder in FindObjectsOfType<SaveIdentifierHolder>())
         {
@@ -124,19 +120,6 @@ public class CurrentLevelSaveDataManager : SingletonMagic<CurrentLevelSaveDataMa
         data = savedData;
         currentRoomIndex = data != null ? data.playerPositionRoomIndex : -1;
         currentRoomLayoutIndex = data != null ? data.playerPositionRoomLayoutIndex : -1;
-        soundParams.Clear();
-        if (data?.soundParams != null)
-            foreach (KeyValuePair<string, float> param in data.soundParams)
-                soundParams[param.Key] = param.Value;
-    }
-
-    /// <summary>
-    /// The level's sound code records here each parameter it sets, so a resumed level sounds the
-    /// same.
-    /// </summary>
-    public void SetSoundParam(string paramName, float value)
-    {
-        soundParams[paramName] = value;
     }
 
     private void ApplyLevelObjects()

@@ -50,6 +50,8 @@ public abstract class FightComponent : MagicBehavior, IFlagable
     public virtual void PerformAttackWithWeapon(Flag weapon, bool heavy = false, bool interrupt = false)
     {
         LastUsedWeapon = weapon;
+        if (interrupt && IsInAtk)
+            TimeoutCurrentAttacks();
         ChooseAndPerformAttack(heavy);
     }
 

@@ -33,11 +33,6 @@ public class InputHandlerHelper : MonoBehaviour
         return instance != null ? instance.InputTypeToRewiredActionToOverride(inputType) : ReInput.mapping.GetAction(inputType);
     }
 
-    public static int RewiredActionToInputType(int actionId, bool hold = false)
-    {
-        return instance != null ? instance.RewiredActionToInputTypeToOverride(actionId, hold) : actionId;
-    }
-
     public virtual InputAction InputTypeToRewiredActionToOverride(int type)
     {
         return ReInput.mapping.GetAction(InputTypeToRewiredActionIDOverride(type));

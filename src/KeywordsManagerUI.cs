@@ -16,8 +16,6 @@ public class KeywordsManagerUI : UIModule
     private readonly List<GameObject> panels = new List<GameObject>();
     private readonly List<KeywordsList.KeywordInfo> shown = new List<KeywordsList.KeywordInfo>();
 
-    public IReadOnlyList<KeywordsList.KeywordInfo> ShownKeywords => shown;
-
     /// <summary>Forgets the keywords shown, before the texts are refreshed and add theirs again.</summary>
     public void ReinitPanels()
     {

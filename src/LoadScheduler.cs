@@ -12,6 +12,12 @@ public static class LoadScheduler
 {
     private static readonly List<string> loadedScenes = new List<string>();
 
+    /// <summary>Forgets the scenes loaded so far, as a new start of the engine does.</summary>
+    public static void Reset()
+    {
+        loadedScenes.Clear();
+    }
+
     public static void LoadScene(SceneReference scene, Action<List<Scene>> callback, LoadSceneMode mode, Action onLoadStart, Action<float> onProgress)
     {
         LoadScene(scene?.SceneGuid, callback, mode, onLoadStart, onProgress);

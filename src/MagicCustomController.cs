@@ -88,7 +88,12 @@ public class MagicCustomController : MagicBehavior, IOnAwake, IOnStart, IOnEnabl
         {
             if (pooledObject == null)
             {
-                pooledObject = transform.root.GetComponentInChildren<PooledObject>(true);
+                // Its own pooled instance first: several may share one root (a stand holding its offers).
+                pooledObject = GetComponentInParent<PooledObject>(true);
+                if (pooledObject == null)
+                {
+                    pooledObject = transform.root.GetComponentInChildren<PooledObject>(true);
+                }
             }
             return pooledObject;
         }

@@ -14,8 +14,6 @@ public class ProgressBarUI : UIModule
     public Image auxiliaryBar;
     public RectTransform progressBarRectTransform;
     public float transitionDuration = 0.5f;
-    /// <summary>Largest width the bar grows to when its maximum rises; 0 for no limit.</summary>
-    public float maxBarWidth;
 
     public Text textToFill;
     public TextMeshProUGUI textToFillTMP;
@@ -118,8 +116,6 @@ public class ProgressBarUI : UIModule
         {
             Vector2 size = progressBarRectTransform.sizeDelta;
             size.x *= 1f + increaseRatio;
-            if (maxBarWidth > 0f)
-                size.x = Mathf.Min(size.x, maxBarWidth);
             progressBarRectTransform.sizeDelta = size;
         }
         if (increaseRatio > 0f)

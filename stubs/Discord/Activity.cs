@@ -4,7 +4,6 @@ namespace Discord
     public struct Activity
     {
         public string State;
-        public string Details;
         public ActivityTimestamps Timestamps;
     }
 }

@@ -4,6 +4,5 @@ namespace Discord
     public struct ActivityTimestamps
     {
         public long Start;
-        public long End;
     }
 }

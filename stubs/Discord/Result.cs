@@ -4,7 +4,5 @@ namespace Discord
     public enum Result
     {
         Ok = 0,
-        ServiceUnavailable = 1,
-        InternalError = 4
     }
 }

@@ -10,21 +10,7 @@ namespace FMOD
         public int Data3;
         public int Data4;
 
-        public GUID(Guid guid)
-        {
-            byte[] bytes = guid.ToByteArray();
-            Data1 = BitConverter.ToInt32(bytes, 0);
-            Data2 = BitConverter.ToInt32(bytes, 4);
-            Data3 = BitConverter.ToInt32(bytes, 8);
-            Data4 = BitConverter.ToInt32(bytes, 12);
-        }
-
         public bool IsNull => Data1 == 0 && Data2 == 0 && Data3 == 0 && Data4 == 0;
-
-        public static GUID Parse(string s)
-        {
-            return new GUID(new Guid(s));
-        }
 
         public bool Equals(GUID other)
         {
@@ -39,16 +25,6 @@ namespace FMOD
         public override int GetHashCode()
         {
             return HashCode.Combine(Data1, Data2, Data3, Data4);
-        }
-
-        public static bool operator ==(GUID a, GUID b)
-        {
-            return a.Equals(b);
-        }
-
-        public static bool operator !=(GUID a, GUID b)
-        {
-            return !a.Equals(b);
         }
 
         public override string ToString()

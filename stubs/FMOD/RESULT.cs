@@ -5,7 +5,5 @@ namespace FMOD
     {
         OK,
         ERR_INVALID_HANDLE,
-        ERR_EVENT_NOTFOUND,
-        ERR_INVALID_PARAM
     }
 }

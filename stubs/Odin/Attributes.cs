@@ -63,7 +63,6 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class PropertySpaceAttribute : Attribute
     {
-        public float SpaceBefore = 8f;
     }
 
     [AttributeUsage(AttributeTargets.All)]

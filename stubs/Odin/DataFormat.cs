@@ -5,6 +5,5 @@ namespace Sirenix.Serialization
     {
         Binary = 0,
         JSON = 1,
-        Nodes = 2
     }
 }

@@ -24,20 +24,10 @@ namespace Sirenix.Serialization
         private static readonly ConcurrentDictionary<Type, List<KeyValuePair<string, MemberInfo>>> MembersByType = new ConcurrentDictionary<Type, List<KeyValuePair<string, MemberInfo>>>();
         private static readonly ConcurrentDictionary<string, Type> TypesByName = new ConcurrentDictionary<string, Type>();
 
-        public static byte[] SerializeValue<T>(T value, DataFormat format)
-        {
-            return Write(value, typeof(T), null);
-        }
-
         public static byte[] SerializeValue<T>(T value, DataFormat format, out List<UnityEngine.Object> unityObjects)
         {
             unityObjects = new List<UnityEngine.Object>();
             return Write(value, typeof(T), unityObjects);
-        }
-
-        public static T DeserializeValue<T>(byte[] bytes, DataFormat format)
-        {
-            return Read<T>(bytes, null);
         }
 
         public static T DeserializeValue<T>(byte[] bytes, DataFormat format, List<UnityEngine.Object> referencedUnityObjects)

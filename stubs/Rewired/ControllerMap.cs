@@ -30,11 +30,6 @@ namespace Rewired
             return elementMaps.FindAll(m => m.elementIdentifierId == elementIdentifierId);
         }
 
-        public ActionElementMap GetElementMap(int elementMapId)
-        {
-            return elementMaps.Find(m => m.id == elementMapId);
-        }
-
         /// <summary>Replaces the binding the assignment names, in its place, or adds a new one.</summary>
         public bool ReplaceOrCreateElementMap(ElementAssignment assignment)
         {

@@ -11,7 +11,6 @@ namespace Rewired
             Cancel,
             Replace,
             Add,
-            Ignore
         }
 
         public class Context

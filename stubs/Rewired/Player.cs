@@ -40,7 +40,6 @@ namespace Rewired
 
         private readonly HashSet<int> held = new HashSet<int>();
         private readonly HashSet<int> down = new HashSet<int>();
-        private readonly HashSet<int> up = new HashSet<int>();
         private readonly HashSet<int> longPressDown = new HashSet<int>();
         private readonly Dictionary<int, float> heldTime = new Dictionary<int, float>();
         private readonly Dictionary<int, float> axes = new Dictionary<int, float>();
@@ -64,11 +63,6 @@ namespace Rewired
         public bool GetButtonDown(int actionId)
         {
             return down.Contains(actionId);
-        }
-
-        public bool GetButtonUp(int actionId)
-        {
-            return up.Contains(actionId);
         }
 
         /// <summary>True in the one frame in which the held time of the action reaches LongPressTime.</summary>
@@ -105,7 +99,6 @@ namespace Rewired
         {
             if (held.Remove(actionId))
             {
-                up.Add(actionId);
                 heldTime.Remove(actionId);
             }
         }
@@ -146,13 +139,12 @@ namespace Rewired
         }
 
         /// <summary>
-        /// Ends the frame: this frame's presses and releases stop counting as Down and Up, and the
+        /// Ends the frame: this frame's presses stop counting as Down, and the
         /// held buttons age by the frame's time, a long press counting in the next frame.
         /// </summary>
         internal void EndFrame(float unscaledDeltaTime)
         {
             down.Clear();
-            up.Clear();
             longPressDown.Clear();
             foreach (int actionId in held)
             {

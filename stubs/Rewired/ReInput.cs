@@ -41,8 +41,6 @@ namespace Rewired
         {
             private readonly List<InputAction> actions = new List<InputAction>();
 
-            public IList<InputAction> Actions => actions.AsReadOnly();
-
             public InputAction GetAction(int actionId)
             {
                 return actions.Find(a => a.id == actionId);
@@ -103,11 +101,6 @@ namespace Rewired
             players.GetPlayer(0).Press(actionId);
         }
 
-        public static void Press(string actionName)
-        {
-            Press(ActionId(actionName));
-        }
-
         /// <summary>
         /// A key of the keyboard goes down: a running InputMapper takes it, else player 0's
         /// actions bound to it are pressed.
@@ -140,20 +133,10 @@ namespace Rewired
             players.GetPlayer(0).Release(actionId);
         }
 
-        public static void Release(string actionName)
-        {
-            Release(ActionId(actionName));
-        }
-
         /// <summary>Sets the axis of the action for player 0, clamped to -1..1; it stays until set again.</summary>
         public static void SetAxis(int actionId, float value)
         {
             players.GetPlayer(0).SetAxis(actionId, value);
-        }
-
-        public static void SetAxis(string actionName, float value)
-        {
-            SetAxis(ActionId(actionName), value);
         }
 
         /// <summary>Called once at the end of each frame with the frame's unscaled time.</summary>
@@ -163,16 +146,6 @@ namespace Rewired
             {
                 player.EndFrame(unscaledDeltaTime);
             }
-        }
-
-        private static int ActionId(string actionName)
-        {
-            InputAction action = mapping.GetAction(actionName);
-            if (action == null)
-            {
-                throw new ArgumentException("No Rewired action named " + actionName + "; register the action ids first.", nameof(actionName));
-            }
-            return action.id;
         }
     }
 }

@@ -10,12 +10,6 @@ namespace TMPro
 
         public float fontSize = 36f;
 
-        public float alpha
-        {
-            get => color.a;
-            set => color = new Color(color.r, color.g, color.b, value);
-        }
-
         public void SetText(string sourceText) => text = sourceText;
 
         /// <summary>syncTextInputBox only matters to an input field, which nothing here has.</summary>

@@ -113,4 +113,43 @@ public class CombatTests
         Assert.Equal(1f, life.CurrentLife);
         Assert.Equal(50f, life.CurrentMaxLife);
     }
+
+    [Fact]
+    public void AFlyingEnemyRoamsInTheAirThenCirclesAboveThePlayerItSees()
+    {
+        Boot();
+        new GameObject("Room").AddComponent<Magic.RoomEditor.RoomData>().area = new Rect(-30f, -2f, 60f, 16f);
+        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
+        MagicCustomController flyer = EnemyPrefab.Build(new Vector3(20f, 4f, 0f), 0f, 30f, true);
+        Random.InitState(7);
+        StateMachine machine = flyer.GetComponent<StateMachine>();
+
+        float lowest = float.MaxValue;
+        for (int i = 0; i < 60 * 4; i++)
+        {
+            GameHost.Frame();
+            lowest = Mathf.Min(lowest, flyer.transform.position.y);
+        }
+        Assert.True(machine.IsStateActive("Roaming"));
+        Assert.True(lowest > 4f - 3.5f);
+        Assert.InRange(Vector2.Distance(flyer.transform.position, new Vector2(20f, 4f)), 0.01f, 3.5f);
+
+        // Seen, it flies to either side of the player in turn, never below the player's feet nor far.
+        player.transform.position = new Vector3(16f, 0f, 0f);
+        GameHost.Frames(60);
+        lowest = float.MaxValue;
+        float left = 0f, right = 0f;
+        for (int i = 0; i < 60 * 6; i++)
+        {
+            GameHost.Frame();
+            Vector3 toFlyer = flyer.transform.position - player.transform.position;
+            lowest = Mathf.Min(lowest, toFlyer.y);
+            left = Mathf.Min(left, toFlyer.x);
+            right = Mathf.Max(right, toFlyer.x);
+        }
+        Assert.True(machine.IsStateActive("Combat") || machine.IsStateActive("Attack"));
+        Assert.True(lowest > -0.01f);
+        Assert.InRange(left, -3.5f, -0.3f);
+        Assert.InRange(right, 0.3f, 4.5f);
+    }
 }

@@ -113,6 +113,65 @@ public class DeathAndBossTests
         Assert.True(screen.continueButton.activeSelf);
     }
 
+    [Fact]
+    public void BackInTheLobbyTheRunSummaryShowsTheRunJustLostThenTheGeneralStatistics()
+    {
+        StartScoredRun().GetComponent<DamageReceiver>().OnTouch(null, 10000f, default, null, null);
+        GameHost.Frames(60 * 2);
+        PressAction(DAInputHandler.DAInputTypeToRewiredActionId(DAInput.MenuButton2));
+        PressAction(DAInputHandler.DAInputTypeToRewiredActionId(DAInput.MenuButton1));
+        GameHost.Frames(60 * 3);
+        RunSummaryNPC npc = Object.FindObjectOfType<RunSummaryNPC>();
+        PlayerSpawner.GetFirstPlayer().controller.transform.position = npc.transform.position;
+        GameHost.Frames(2);
+
+        GameHost.Press("Interact");
+        RunSummaryModuleUI summary = npc.runSummaryModuleUI;
+        Assert.True(summary.IsDisplay);
+        Assert.True(summary.statsPanel.IsDisplay);
+        Assert.Equal("250", summary.statsPanel.attemptScore.text);
+        Assert.False(summary.leftArrow.activeSelf);
+        Assert.True(summary.rightArrow.activeSelf);
+
+        GameHost.Press("Skill");
+        Assert.True(summary.generalStatsPanel.IsDisplay);
+        Assert.False(summary.statsPanel.IsDisplay);
+        Assert.Equal("1", summary.generalStatsPanel.totalAttemps.text);
+        Assert.False(summary.rightArrow.activeSelf);
+
+        GameHost.Press("Pause");
+        Assert.False(summary.IsDisplay);
+        Assert.False((UIModuleManager.singleton.GetModule("PauseMenu") as PauseMenu).DisableInput);
+    }
+
+    [Fact]
+    public void TheLastElevatorPlaysTheEndingItsCreditsAndItsSecondPartThenTheRunEndsWon()
+    {
+        GameObject player = StartRun();
+        PersistentGameData.instance.allData.hasSeenNormalEnding = false;
+        LevelTransitionBehaviour elevator = Object.FindObjectOfType<LevelTransitionBehaviour>();
+        elevator.endVideo = WorldCinematics.EndVideo(2f, 2f);
+        elevator.NathalieFadeOutDone(false, NathalieVideoLauncher.EndingState.PART1);
+        NathalieVideoLauncher video = Object.FindObjectOfType<NathalieVideoLauncher>();
+        GameHost.Frames(60);
+        Assert.Equal("NormalEnd1", video.videoPlayer.clip.name);
+        Assert.True(video.videoPlayer.isPlaying);
+        Assert.True(player.GetComponent<StateMachine>().IsStateActive("Wait"));
+
+        GameHost.Frames(60 * 2);
+        Assert.True(video.credits.IsDisplay);
+        Assert.False(video.credits.cancelInput.activeSelf);
+
+        GameHost.Frames(60 * 5);
+        Assert.False(video.credits.IsDisplay);
+        Assert.Equal("NormalEnd2", video.videoPlayer.clip.name);
+        GameHost.Frames(60 * 3);
+        Assert.True(PersistentGameData.instance.allData.hasSeenNormalEnding);
+        Assert.True(DA_GameRunManager.singleton.HasSucceedRun);
+        Assert.Equal(DA_GameRunManager.ERunSucceedType.NormalEnd, DA_GameRunManager.singleton.RunSucceedType);
+        Assert.True(UIModuleManager.singleton.GetModule(DeathAndBoss.DeathScreenKey).IsDisplay);
+    }
+
     private static GameObject BootWithPlayer()
     {
         PlayerSpawner.SpawnedPlayers.Clear();

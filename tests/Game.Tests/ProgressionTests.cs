@@ -185,4 +185,82 @@ public class ProgressionTests
         Assert.Contains(roots[0].childs[0], curses.GetUnlockableCurses());
         Assert.DoesNotContain(roots[0], curses.GetUnlockableCurses());
     }
+    [Fact]
+    public void CurseTabTakesTheSelectedDangerCardThenItsPenalty()
+    {
+        Boot();
+        if (DALevelManager.singleton == null)
+        {
+            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
+        }
+        if (RunModelerManager.singleton == null)
+        {
+            new GameObject("RunModeler").AddComponent<RunModelerManager>();
+        }
+        PlayerPrefab.Spawn(Vector3.zero);
+        GameHost.Frame();
+        CursesManager curses = CursesManager.singleton;
+        Random.InitState(42);
+        curses.GenerateTrees();
+        // A tree whose roots are taken (as a save holds it): a danger node of depth 1 can be unlocked.
+        curses.CurseTreeNodes.ForEach(b => b[0].isUnlock = true);
+        curses.UpdateCurseUnlockCount();
+        CursesManager.CurseTreeNode target = curses.GetUnlockableCurses().First(n => n.curseType == CursesManager.CurseTreeNode.CurseType.Danger);
+        PauseMenu pause = Object.FindObjectOfType<PauseMenu>();
+        CurseCardSelectionUI cards = pause.GetComponentInChildren<CurseCardSelectionUI>(true);
+        bool? cancelled = null;
+        bool danger = false;
+
+        // Seed 1 draws three distinct penalties (a draw can fall through the excluded ones and leave a card empty).
+        pause.OpenCurseMenu(1, (cancel, tookDanger, reroll) => { cancelled = cancel; danger = tookDanger; });
+        GameHost.Frames(90);
+        CurseCardUI card = cards.allCards.First(c => c.gameObject.activeSelf && c.AssociatedNode == target);
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(card.gameObject);
+        GameHost.Press("UIValidate");
+        GameHost.Frames(90);
+        Assert.Equal(CurseCardSelectionUI.ECardSelectionState.SelectDanger, cards.State);
+        Assert.True(target.isUnlock);
+        GameHost.Press("UIValidate");
+        GameHost.Frames(90);
+
+        Assert.NotNull(target.dangerDescriptor);
+        Assert.False(cancelled);
+        Assert.True(danger);
+        Assert.False(pause.IsPaused);
+    }
+
+    [Fact]
+    public void CurseGiverOpensTheCurseTabAndABonusWithoutPenaltyCloses()
+    {
+        Boot();
+        if (DALevelManager.singleton == null)
+        {
+            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
+        }
+        if (RunModelerManager.singleton == null)
+        {
+            new GameObject("RunModeler").AddComponent<RunModelerManager>();
+        }
+        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
+        GameHost.Frame();
+        CursesManager curses = CursesManager.singleton;
+        Random.InitState(42);
+        curses.GenerateTrees();
+        PauseMenu pause = Object.FindObjectOfType<PauseMenu>();
+        CurseCardSelectionUI cards = pause.GetComponentInChildren<CurseCardSelectionUI>(true);
+
+        // As an NPC's action list runs it.
+        ScriptableObject.CreateInstance<CurseGiverGameAction>().Action(player.GetComponent<MonoBehaviour>());
+        GameHost.Frames(90);
+        Assert.True(pause.IsPaused);
+        GameHost.Press("UIValidate");
+        CursesManager.CurseTreeNode chosen = cards.SelectedBonusNode;
+        GameHost.Frames(60);
+
+        // A root is a bonus node: no penalty follows, the tab closes on the card's Choose end.
+        Assert.Equal(0, chosen.depth);
+        Assert.True(chosen.isUnlock);
+        Assert.Equal(1, curses.GetUnlockCurseCount(true));
+        Assert.False(pause.IsPaused);
+    }
 }

@@ -108,6 +108,10 @@ public class WeaponsTests
         Assert.Same(next, fight.CurrentNormalWeaponFlag);
         Assert.Equal(1, PlayerData.instance.GetCollectibleCount(0, 1));
         Assert.True(node.TransformationInfo.levelInfo[0].isCurrentWeapon);
+        // The Transform clip's end event gives the pause menu its input back.
+        Assert.True(pause.DisableInput);
+        GameHost.Frames(40);
+        Assert.False(pause.DisableInput);
         pause.DisablePauseMenu();
         Assert.True(transformed);
     }

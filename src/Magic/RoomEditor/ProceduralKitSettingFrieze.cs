@@ -7,8 +7,5 @@ namespace Magic.RoomEditor
     /// </summary>
     public class ProceduralKitSettingFrieze : ScriptableObject
     {
-        public Sprite sprite;
-
-        public float tileLength = 1f;
     }
 }

@@ -19,8 +19,6 @@ namespace Magic.RoomEditor
 
         public RoomData OtherRoom { get; private set; }
 
-        public bool IsDiscovered => discovered;
-
         /// <summary>
         /// The rooms on each side are those just left and right of the doorway.
         /// </summary>

@@ -14,8 +14,6 @@ namespace Magic.UI
 
         private Coroutine fade;
 
-        public bool IsFading => fade != null;
-
         /// <summary>
         /// Fades to black in duration seconds; a duration of 0 takes defaultDuration, or, when that
         /// is not given either, the UI's default transition time.

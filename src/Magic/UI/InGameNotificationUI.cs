@@ -15,8 +15,6 @@ namespace Magic.UI
         private readonly Queue<(Sprite image, string message)> pending = new Queue<(Sprite, string)>();
         private float shownTime = -1f;
 
-        public int PendingCount => pending.Count;
-
         public void AddNotification(Sprite image, string message)
         {
             pending.Enqueue((image, message));

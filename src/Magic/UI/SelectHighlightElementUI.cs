@@ -9,8 +9,6 @@ namespace Magic.UI
         public GameObject target;
         public GameObject highlight;
 
-        public bool IsHighlighted => highlight && highlight.activeSelf;
-
         private void OnDisable()
         {
             if (highlight)

@@ -2,17 +2,16 @@ using UnityEngine;
 
 namespace Magic.UI
 {
-    /// <summary>Keeps a UI element over a world object, at the screen point of its position plus offset.</summary>
+    /// <summary>Keeps a UI element over a world object, at the screen point of its position.</summary>
     public class UIFollowWorldPosition : MonoBehaviour
     {
         public Transform objectToFollow;
-        public Vector3 worldOffset;
 
         private void LateUpdate()
         {
             if (objectToFollow == null)
                 return;
-            Vector3 world = objectToFollow.position + worldOffset;
+            Vector3 world = objectToFollow.position;
             Camera camera = Camera.main;
             transform.position = camera != null ? camera.WorldToScreenPoint(world) : world;
         }

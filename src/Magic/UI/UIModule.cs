@@ -27,7 +27,6 @@ namespace Magic.UI
         /// <summary>The name the manager knows the module by; the game object's name when empty.</summary>
         public string moduleName;
         public CanvasGroup canvasGroup;
-        public bool displayOnStart;
         public float fadeDuration = 0.2f;
         /// <summary>When set, it also gets the "Appear" and "Disappear" triggers as the module shows and hides.</summary>
         public Animator fadeAnimator;
@@ -39,7 +38,6 @@ namespace Magic.UI
         private bool isDisplay;
         private Coroutine fade;
 
-        public event Action OnShow;
         public event Action OnHide;
 
         public bool IsDisplay => isDisplay;
@@ -83,8 +81,6 @@ namespace Magic.UI
         public new virtual void Start()
         {
             base.Start();
-            if (displayOnStart && !isDisplay)
-                DisplayUI();
         }
 
         protected new virtual void OnDestroy()
@@ -102,7 +98,6 @@ namespace Magic.UI
             FadeTo(1f, instant);
             if (fadeAnimator)
                 fadeAnimator.SetTrigger("Appear");
-            OnShow?.Invoke();
         }
 
         /// <summary>

@@ -4,9 +4,6 @@ namespace FMOD.Studio
     public enum PLAYBACK_STATE
     {
         PLAYING,
-        SUSTAINING,
         STOPPED,
-        STARTING,
-        STOPPING
     }
 }

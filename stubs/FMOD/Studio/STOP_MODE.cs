@@ -4,6 +4,5 @@ namespace FMOD.Studio
     public enum STOP_MODE
     {
         ALLOWFADEOUT,
-        IMMEDIATE
     }
 }

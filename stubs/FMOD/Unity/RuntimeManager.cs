@@ -1,4 +1,4 @@
-// Stand-in for FMOD for Unity: the sound system's entry point; banks, event instances and buses are kept so the game reads back what it set, and nothing is heard.
+// Stand-in for FMOD for Unity: the sound system's entry point; banks counted, event instances made and buses kept by path; nothing is heard.
 using System.Collections.Generic;
 using FMOD.Studio;
 using UnityEngine;
@@ -9,8 +9,6 @@ namespace FMODUnity
     {
         private static readonly Dictionary<string, int> loadedBanks = new Dictionary<string, int>();
         private static readonly Dictionary<string, Bus> buses = new Dictionary<string, Bus>();
-
-        public static bool IsInitialized => true;
 
         /// <summary>No bank loaded; buses back at their first volume.</summary>
         internal static void Reset()
@@ -41,16 +39,6 @@ namespace FMODUnity
             }
         }
 
-        public static bool HasBankLoaded(string bankName)
-        {
-            return loadedBanks.ContainsKey(bankName);
-        }
-
-        public static EventInstance CreateInstance(EventReference eventReference)
-        {
-            return new EventInstance(eventReference.Guid, eventReference.Path);
-        }
-
         public static EventInstance CreateInstance(FMOD.GUID guid)
         {
             return new EventInstance(guid, null);
@@ -59,11 +47,6 @@ namespace FMODUnity
         public static EventInstance CreateInstance(string path)
         {
             return new EventInstance(default, path);
-        }
-
-        public static void PlayOneShot(EventReference eventReference, Vector3 position = default)
-        {
-            PlayOneShot(CreateInstance(eventReference), position);
         }
 
         public static void PlayOneShot(FMOD.GUID guid, Vector3 position = default)

@@ -20,10 +20,5 @@ namespace Steamworks.Data
             bool ok = value != null && SteamUserStats.SetAchievementState(value, true);
             return ok && (!apply || SteamUserStats.StoreStats());
         }
-
-        public bool Clear()
-        {
-            return value != null && SteamUserStats.SetAchievementState(value, false);
-        }
     }
 }

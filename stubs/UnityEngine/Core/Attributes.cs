@@ -75,10 +75,6 @@ namespace UnityEngine
         public TextAreaAttribute()
         {
         }
-
-        public TextAreaAttribute(int minLines, int maxLines)
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

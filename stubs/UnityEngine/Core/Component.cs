@@ -38,11 +38,6 @@ namespace UnityEngine
             return owner.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return owner.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return owner.GetComponents<T>();
@@ -78,16 +73,6 @@ namespace UnityEngine
             owner.GetComponentsInChildren(false, results);
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            owner.GetComponentsInChildren(includeInactive, results);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return owner.GetComponentsInChildren(type, includeInactive);
-        }
-
         public T GetComponentInParent<T>()
         {
             return owner.GetComponentInParent<T>(false);
@@ -96,16 +81,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive)
         {
             return owner.GetComponentInParent<T>(includeInactive);
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
-        {
-            return owner.GetComponentInParent(type, includeInactive);
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            owner.SendMessage(methodName, value);
         }
     }
 }

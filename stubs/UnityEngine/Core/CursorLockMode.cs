@@ -4,7 +4,6 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
         Confined
     }
 }

@@ -45,14 +45,6 @@ namespace UnityEngine
         /// <summary>Raised after each fixed step's FixedUpdate calls, for the physics stand-in.</summary>
         public static event Action AfterFixedUpdate;
 
-        public static void Step(int frames)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                Step();
-            }
-        }
-
         public static void Step()
         {
             SceneManager.ProcessPending();
@@ -126,6 +118,7 @@ namespace UnityEngine
             deferredSet.Clear();
             deferDepth = 0;
             QuitRequested = false;
+            FrameStep = 1f / 60f;
             quitNotified = false;
             Time.Reset();
             Input.Reset();

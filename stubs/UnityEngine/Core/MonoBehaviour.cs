@@ -41,11 +41,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineLoop.StopCoroutines(this, routine);
-        }
-
         public void StopAllCoroutines()
         {
             EngineLoop.StopCoroutines(this, null);

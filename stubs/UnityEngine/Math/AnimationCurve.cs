@@ -38,8 +38,6 @@ namespace UnityEngine
 
         public int length => m_Keys.Count;
 
-        public Keyframe this[int index] => m_Keys[index];
-
         public float Evaluate(float time)
         {
             int count = m_Keys.Count;
@@ -96,6 +94,5 @@ namespace UnityEngine
         {
             return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
         }
-
     }
 }

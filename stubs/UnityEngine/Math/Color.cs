@@ -43,34 +43,9 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        public static Color operator +(Color a, Color b)
-        {
-            return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        }
-
-        public static Color operator -(Color a, Color b)
-        {
-            return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        }
-
-        public static Color operator *(Color a, Color b)
-        {
-            return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        }
-
         public static Color operator *(Color a, float d)
         {
             return new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        }
-
-        public static Color operator *(float d, Color a)
-        {
-            return new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        }
-
-        public static Color operator /(Color a, float d)
-        {
-            return new Color(a.r / d, a.g / d, a.b / d, a.a / d);
         }
 
         /// <summary>True when the two are closer than 1e-5 as four-component vectors, as in the engine.</summary>

@@ -9,18 +9,6 @@ namespace UnityEngine
         private GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         private GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public GradientColorKey[] colorKeys
-        {
-            get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-            set { m_ColorKeys = Sorted(value, k => k.time); }
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-            set { m_AlphaKeys = Sorted(value, k => k.time); }
-        }
-
         public Color Evaluate(float time)
         {
             Color color = Color.white;
@@ -73,13 +61,6 @@ namespace UnityEngine
             }
             color.a = alpha;
             return color;
-        }
-
-        private static T[] Sorted<T>(T[] keys, Func<T, float> time)
-        {
-            T[] copy = keys == null ? new T[0] : (T[])keys.Clone();
-            Array.Sort(copy, (a, b) => time(a).CompareTo(time(b)));
-            return copy;
         }
     }
 }

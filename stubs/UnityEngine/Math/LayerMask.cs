@@ -1,26 +1,7 @@
-// Stand-in for the game engine: a bit mask of physics layers, interchangeable with its int value.
+// Stand-in for the game engine: a bit mask of physics layers; the game only holds fields of it.
 namespace UnityEngine
 {
     public struct LayerMask
     {
-        private int m_Mask;
-
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.m_Mask;
-        }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask mask;
-            mask.m_Mask = intVal;
-            return mask;
-        }
     }
 }

@@ -18,21 +18,6 @@ namespace UnityEngine
         public static Vector2Int one => new Vector2Int(1, 1);
         public static Vector2Int up => new Vector2Int(0, 1);
 
-        public static bool operator ==(Vector2Int lhs, Vector2Int rhs)
-        {
-            return lhs.x == rhs.x && lhs.y == rhs.y;
-        }
-
-        public static bool operator !=(Vector2Int lhs, Vector2Int rhs)
-        {
-            return !(lhs == rhs);
-        }
-
-        public static implicit operator Vector2(Vector2Int v)
-        {
-            return new Vector2(v.x, v.y);
-        }
-
         public override bool Equals(object other)
         {
             return other is Vector2Int v && Equals(v);

@@ -6,9 +6,5 @@ namespace UnityEngine.UI
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
         }
-
-        public static void MarkLayoutForRebuild(RectTransform rect)
-        {
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the game engine: a UI slider whose value stays within its bounds and raises onValueChanged.
+// Stand-in for the game engine: a UI slider whose value stays within 0..1 (its default bounds) and raises onValueChanged.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -9,66 +9,21 @@ namespace UnityEngine.UI
         {
         }
 
-        private float minimum;
-        private float maximum = 1f;
-        private bool whole;
         private float current;
 
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float minValue
-        {
-            get => minimum;
-            set
-            {
-                minimum = value;
-                Set(current, true);
-            }
-        }
-
-        public float maxValue
-        {
-            get => maximum;
-            set
-            {
-                maximum = value;
-                Set(current, true);
-            }
-        }
-
-        public bool wholeNumbers
-        {
-            get => whole;
-            set
-            {
-                whole = value;
-                Set(current, true);
-            }
-        }
-
         public float value
         {
             get => current;
-            set => Set(value, true);
-        }
-
-        public void SetValueWithoutNotify(float input) => Set(input, false);
-
-        private void Set(float input, bool notify)
-        {
-            float clamped = Mathf.Clamp(input, Mathf.Min(minimum, maximum), Mathf.Max(minimum, maximum));
-            if (whole)
+            set
             {
-                clamped = Mathf.Round(clamped);
-            }
-            if (current == clamped)
-            {
-                return;
-            }
-            current = clamped;
-            if (notify)
-            {
-                onValueChanged.Invoke(current);
+                float clamped = Mathf.Clamp01(value);
+                if (current != clamped)
+                {
+                    current = clamped;
+                    onValueChanged.Invoke(current);
+                }
             }
         }
     }

@@ -19,8 +19,6 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
-
         private void Set(bool value, bool notify)
         {
             if (on == value)

@@ -14,17 +14,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => SceneManager.Record(handle)?.name;
 
-        public string path => SceneManager.Record(handle)?.path;
-
-        public int buildIndex => SceneManager.Record(handle)?.buildIndex ?? -1;
-
-        public bool isLoaded => SceneManager.Record(handle)?.loaded ?? false;
-
-        public bool IsValid()
-        {
-            return SceneManager.Record(handle) != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             List<GameObject> roots = new List<GameObject>();
@@ -46,16 +35,6 @@ namespace UnityEngine.SceneManagement
         public override bool Equals(object other)
         {
             return other is Scene scene && scene.handle == handle;
-        }
-
-        public static bool operator ==(Scene lhs, Scene rhs)
-        {
-            return lhs.handle == rhs.handle;
-        }
-
-        public static bool operator !=(Scene lhs, Scene rhs)
-        {
-            return lhs.handle != rhs.handle;
         }
     }
 }

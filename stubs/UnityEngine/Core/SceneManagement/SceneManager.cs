@@ -37,8 +37,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount => loadedScenes.Count;
-
         /// <summary>Registers what builds the scene of that name; the order of registration gives the build index.</summary>
         public static void RegisterScene(string name, Action build)
         {
@@ -52,27 +50,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene()
         {
             return new Scene(active.handle);
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            SceneRecord record = Record(scene.handle);
-            if (record == null || !record.loaded || record.handle == DontDestroyOnLoadHandle)
-            {
-                return false;
-            }
-            SceneRecord old = active;
-            active = record;
-            if (old != record)
-            {
-                activeSceneChanged?.Invoke(new Scene(old.handle), scene);
-            }
-            return true;
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(loadedScenes[index].handle);
         }
 
         public static Scene GetSceneByName(string name)
@@ -92,11 +69,6 @@ namespace UnityEngine.SceneManagement
             LoadSceneAsync(sceneName, mode);
         }
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadSceneAsync(buildOrder[sceneBuildIndex], mode);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             AsyncOperation operation = new AsyncOperation();
@@ -114,11 +86,6 @@ namespace UnityEngine.SceneManagement
             };
             pending.Add(load);
             return operation;
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            return LoadSceneAsync(buildOrder[sceneBuildIndex], mode);
         }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)

@@ -7,10 +7,6 @@ namespace UnityEngine.AddressableAssets
     [Serializable]
     public class AssetReferenceT<TObject> : AssetReference where TObject : Object
     {
-        public AssetReferenceT(string guid) : base(guid)
-        {
-        }
-
         public virtual AsyncOperationHandle<TObject> LoadAssetAsync() => LoadAssetAsync<TObject>();
     }
 }

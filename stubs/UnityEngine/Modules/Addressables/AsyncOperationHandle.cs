@@ -12,7 +12,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public bool IsValid() => operation != null && !operation.released;
         public bool IsDone => IsValid() && operation.status != AsyncOperationStatus.None;
-        public AsyncOperationStatus Status => IsValid() ? operation.status : AsyncOperationStatus.None;
         public object Result => IsValid() ? operation.result : null;
 
         internal void Release()

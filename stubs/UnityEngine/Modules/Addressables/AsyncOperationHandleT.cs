@@ -23,14 +23,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             remove { }
         }
 
-        internal void Release()
-        {
-            if (operation != null)
-            {
-                operation.released = true;
-            }
-        }
-
         public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> handle) => new AsyncOperationHandle(handle.operation);
     }
 }

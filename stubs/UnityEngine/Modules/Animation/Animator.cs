@@ -63,12 +63,9 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => floats[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => floats[id] = value;
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
-        public float GetFloat(int id) => floats.TryGetValue(id, out float value) ? value : 0f;
 
         public void SetInteger(string name, int value) => integers[StringToHash(name)] = value;
         public void SetInteger(int id, int value) => integers[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => integers.TryGetValue(id, out int value) ? value : 0;
 
         public void SetBool(string name, bool value) => bools[StringToHash(name)] = value;
@@ -89,16 +86,6 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             EnterState(NameOf(stateNameHash), layer, normalizedTime);
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-        {
-            EnterState(stateName, layer, normalizedTimeOffset);
-        }
-
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-        {
-            EnterState(NameOf(stateHashName), layer, normalizedTimeOffset);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

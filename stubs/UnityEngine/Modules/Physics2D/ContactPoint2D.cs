@@ -1,9 +1,7 @@
-// Stand-in for the game engine: where two 2D colliders touch.
+// Stand-in for the game engine: where two 2D colliders touch; the game only passes it on.
 namespace UnityEngine
 {
     public struct ContactPoint2D
     {
-        public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
     }
 }

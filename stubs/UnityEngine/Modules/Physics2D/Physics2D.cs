@@ -32,44 +32,9 @@ namespace UnityEngine
             return ignored.Contains((collider1, collider2)) || ignored.Contains((collider2, collider1));
         }
 
-        public static Collider2D OverlapPoint(Vector2 point) => First(OverlapPointAll(point));
         public static Collider2D[] OverlapPointAll(Vector2 point) => Query(new Bounds(point, Vector3.zero));
 
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle) => First(OverlapBoxAll(point, size, angle));
         public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle) => Query(new Bounds(point, size));
-
-        public static Collider2D OverlapCircle(Vector2 point, float radius) => First(OverlapCircleAll(point, radius));
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) => Query(new Bounds(point, new Vector3(2f * radius, 2f * radius, 0f)));
-
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB) => First(OverlapAreaAll(pointA, pointB));
-
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB)
-        {
-            Vector3 center = new Vector3((pointA.x + pointB.x) / 2f, (pointA.y + pointB.y) / 2f, 0f);
-            return Query(new Bounds(center, new Vector3(Mathf.Abs(pointA.x - pointB.x), Mathf.Abs(pointA.y - pointB.y), 0f)));
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
-        {
-            RaycastHit2D[] hits = RaycastAll(origin, direction, distance);
-            return hits.Length > 0 ? hits[0] : default;
-        }
-
-        /// <summary>The hits along the ray, nearest first; a ray starting inside a box hits it at the origin.</summary>
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
-        {
-            Vector2 dir = direction.normalized;
-            List<RaycastHit2D> hits = new List<RaycastHit2D>();
-            foreach (Collider2D collider in Colliders(queriesHitTriggers))
-            {
-                if (Enter(collider.bounds, origin, dir, out float entry, out Vector2 normal) && entry <= distance)
-                {
-                    hits.Add(new RaycastHit2D { collider = collider, distance = entry, point = origin + dir * entry, normal = normal });
-                }
-            }
-            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-            return hits.ToArray();
-        }
 
         [ModuleInitializer]
         internal static void JoinPlayerLoop() => EngineLoop.AfterFixedUpdate += SimulateTriggers;
@@ -113,8 +78,6 @@ namespace UnityEngine
             return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
         }
 
-        private static Collider2D First(Collider2D[] colliders) => colliders.Length > 0 ? colliders[0] : null;
-
         private static Collider2D[] Query(Bounds area)
         {
             List<Collider2D> found = new List<Collider2D>();
@@ -140,39 +103,6 @@ namespace UnityEngine
                 }
             }
             return colliders.ToArray();
-        }
-
-        /// <summary>Slab test of a ray against a box in x and y.</summary>
-        private static bool Enter(Bounds box, Vector2 origin, Vector2 dir, out float entry, out Vector2 normal)
-        {
-            entry = 0f;
-            normal = -dir;
-            float exit = float.PositiveInfinity;
-            for (int axis = 0; axis < 2; axis++)
-            {
-                float o = axis == 0 ? origin.x : origin.y;
-                float d = axis == 0 ? dir.x : dir.y;
-                float min = axis == 0 ? box.min.x : box.min.y;
-                float max = axis == 0 ? box.max.x : box.max.y;
-                if (Mathf.Abs(d) < 1e-8f)
-                {
-                    if (o < min || o > max)
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (min - o) / d;
-                float t2 = (max - o) / d;
-                float near = Mathf.Min(t1, t2);
-                exit = Mathf.Min(exit, Mathf.Max(t1, t2));
-                if (near > entry)
-                {
-                    entry = near;
-                    normal = axis == 0 ? new Vector2(-Mathf.Sign(d), 0f) : new Vector2(0f, -Mathf.Sign(d));
-                }
-            }
-            return entry <= exit;
         }
 
         /// <summary>Calls the named handler, private ones included, on every script of the collider's object, as the engine does.</summary>

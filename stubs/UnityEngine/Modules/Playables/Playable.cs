@@ -21,7 +21,6 @@ namespace UnityEngine.Playables
 
         internal PlayableBehaviour Behaviour => node?.behaviour;
 
-        public bool IsValid() => node != null && node.graph.IsValid();
         public PlayableGraph GetGraph() => node != null ? node.graph : default;
         public double GetSpeed() => node != null ? node.speed : 0d;
 

@@ -22,16 +22,6 @@ namespace UnityEngine.Playables
         public void SetGenericBinding(Object key, Object value) => bindings[key] = value;
         public Object GetGenericBinding(Object key) => key != null && bindings.TryGetValue(key, out Object value) ? value : null;
 
-        public void Play(PlayableAsset asset)
-        {
-            if (asset != playableAsset)
-            {
-                Stop();
-                playableAsset = asset;
-            }
-            Play();
-        }
-
         /// <summary>Builds the graph on the first play; after a pause, resumes.</summary>
         public void Play()
         {
@@ -51,15 +41,6 @@ namespace UnityEngine.Playables
             played?.Invoke(this);
         }
 
-        public void Pause()
-        {
-            if (state == PlayState.Playing)
-            {
-                state = PlayState.Paused;
-                playing.Remove(this);
-            }
-        }
-
         public void Stop()
         {
             if (!playableGraph.IsValid())
@@ -74,9 +55,6 @@ namespace UnityEngine.Playables
             time = 0d;
             stopped?.Invoke(this);
         }
-
-        /// <summary>Runs the graph at the current time without advancing it.</summary>
-        public void Evaluate() => Process(0f);
 
         [ModuleInitializer]
         internal static void JoinPlayerLoop() => EngineLoop.AfterFixedUpdate += UpdateDirectors;

@@ -8,6 +8,5 @@ namespace UnityEngine
         public bool useWorldSpace { get; set; } = true;
 
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
     }
 }

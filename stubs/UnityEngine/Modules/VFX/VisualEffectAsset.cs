@@ -7,11 +7,6 @@ namespace UnityEngine.VFX
     {
         private readonly HashSet<string> exposed;
 
-        public VisualEffectAsset(params string[] exposedProperties)
-        {
-            exposed = new HashSet<string>(exposedProperties);
-        }
-
         internal bool Exposes(string name) => exposed.Contains(name);
     }
 }

@@ -9,11 +9,5 @@ namespace UnityEngine.EventSystems
         }
 
         public EventSystem eventSystem { get; }
-
-        public GameObject selectedObject
-        {
-            get => eventSystem.currentSelectedGameObject;
-            set => eventSystem.SetSelectedGameObject(value, this);
-        }
     }
 }

@@ -21,8 +21,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool sendNavigationEvents = true;
-
         public GameObject firstSelectedGameObject;
 
         public bool alreadySelecting { get; private set; }

@@ -5,8 +5,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
 
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
-
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in Calls)

@@ -16,11 +16,6 @@ namespace UnityEngine.Events
             }
         }
 
-        protected void RemoveCall(Delegate call)
-        {
-            listeners.Remove(call);
-        }
-
         /// <summary>A copy, so that listeners may add or remove listeners while the event runs.</summary>
         protected Delegate[] Calls => listeners.ToArray();
 

@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using Magic.Helpers;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+
+namespace Host
+{
+    /// <summary>
+    /// Room objects of the anima and loot jobs: the anima fountain that sells a charge, the weapon
+    /// lying in the world, and the stand that offers a choice of pickables.
+    /// </summary>
+    public static class EconomyMore
+    {
+        public const string WeaponPickupKey = "WeaponPickup";
+
+        /// <summary>A fountain whose use, paid in the main currency, gives charges of anima.</summary>
+        public static GPEAnimaFountainBehaviour Fountain(Vector3 position, int startingPrice, int priceIncrease, int anima)
+        {
+            InputListener listener = WorldElements.Interactable("AnimaFountain", position);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            AddAnimaAction gain = ScriptableObject.CreateInstance<AddAnimaAction>();
+            gain.animaAmount = anima;
+            gain.chanceToLoot = 100f;
+            gain.onAnimaSpawn = new GameAction[0];
+            gain.onRareAnimaSpawn = new GameAction[0];
+            GPEAnimaFountainBehaviour fountain = root.AddComponent<GPEAnimaFountainBehaviour>();
+            fountain.inputListener = listener;
+            fountain.data = ScriptableObject.CreateInstance<GPEAnimaFountainData>();
+            fountain.data.startingPrice = startingPrice;
+            fountain.data.priceIncrease = priceIncrease;
+            fountain.data.toDoOnBuy = new GameAction[] { gain };
+            fountain.data.toDoOnBuyAfterTimer = new GameAction[0];
+            fountain.data.toDoOnCannotBuy = new GameAction[0];
+            fountain.priceText = FirstScene.UI("Price", root.transform).AddComponent<TextMeshProUGUI>();
+            fountain.infoUI = FirstScene.Module<AnimaFountainInfoUI>("FountainInfo", root.transform);
+            fountain.infoUI.anim = fountain.infoUI.gameObject.AddComponent<Animator>();
+            fountain.infoUI.price = FirstScene.UI("InfoPrice", fountain.infoUI.transform).AddComponent<TextMeshProUGUI>();
+            root.SetActive(true);
+            return fountain;
+        }
+
+        /// <summary>
+        /// The pooled weapon pickup, registered under WeaponPickupKey: taken by pressing interact
+        /// near it; whoever spawns it gives it its weapon.
+        /// </summary>
+        public static MagicAsset WeaponPickup()
+        {
+            if (ResourceLoader.Load(new MagicAsset(WeaponPickupKey)) == null)
+            {
+                GameObject root = new GameObject(WeaponPickupKey);
+                root.SetActive(false);
+                root.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
+                root.AddComponent<MagicCustomController>().controllerType = "Pickable";
+                GenericGravityHandler gravity = root.AddComponent<GenericGravityHandler>();
+                GroundControllerMovement movement = root.AddComponent<GroundControllerMovement>();
+                movement.allData.SetDefaultData(ScriptableObject.CreateInstance<ControllerMovementData>());
+                GroundCheck ground = root.AddComponent<GroundCheck>();
+                EjectionManager ejection = root.AddComponent<EjectionManager>();
+                GameObject zone = new GameObject("InputListener");
+                zone.transform.SetParent(root.transform, false);
+                InputListener listener = zone.AddComponent<InputListener>();
+                listener.inputType = DA_InputType.Interact;
+                listener.inputIcon = new GameObject("InputIcon");
+                listener.inputIcon.transform.SetParent(zone.transform, false);
+                listener.inputIcon.SetActive(false);
+
+                WeaponCollectibleBehavior weapon = root.AddComponent<WeaponCollectibleBehavior>();
+                weapon.data = ScriptableObject.CreateInstance<WeaponCollectibleData>();
+                weapon.data.name = WeaponPickupKey;
+                weapon.data.pickUpType = PickableObjectData.EPickUpType.INTERACTABLE;
+                weapon.data.ejectionOnTakeData = new EjectionData();
+                weapon.listenerTrigger = listener;
+                weapon.ejectionManager = ejection;
+                weapon.groundCheck = ground;
+                weapon.gravityHandler = gravity;
+                weapon.movement = movement;
+                Object.DontDestroyOnLoad(root);
+                Addressables.Register(WeaponPickupKey, root);
+            }
+            return new MagicAsset(WeaponPickupKey);
+        }
+
+        /// <summary>
+        /// A stand offering one pickable at each position, of the assets listed; a spawned weapon
+        /// pickup gets one of the weapons; maxPick of them taken, the others go.
+        /// </summary>
+        public static PickableChooserGPE Chooser(IList<Vector3> positions, IList<MagicAsset> offered, IEnumerable<Flag> weapons, int maxPick)
+        {
+            GameObject root = new GameObject("PickableChooser");
+            root.SetActive(false);
+            root.AddComponent<MagicCustomController>();
+            PickableChooserGPE chooser = root.AddComponent<PickableChooserGPE>();
+            chooser.data = ScriptableObject.CreateInstance<PickableChooserGPEData>();
+            chooser.data.pickableType = PickableChooserGPEData.EPickableType.LIST;
+            chooser.data.possiblesPicakablesList.AddRange(offered);
+            chooser.data.maxPick = maxPick;
+            chooser.data.allWeaponsRandomList.randomL = ScriptableObject.CreateInstance<RandomList>();
+            foreach (Flag weapon in weapons)
+            {
+                chooser.data.allWeaponsRandomList.randomL.allAssets.allAssets.Add(new FlagAndWeight { flag = weapon });
+            }
+            foreach (Vector3 position in positions)
+            {
+                GameObject spot = new GameObject("PickablePosition");
+                spot.transform.SetParent(root.transform, false);
+                spot.transform.position = position;
+                chooser.possiblesPickablePositions.Add(spot.transform);
+            }
+            root.SetActive(true);
+            return chooser;
+        }
+    }
+}
