@@ -19,6 +19,7 @@ namespace Host
             MoneyManager money = managers.GetComponent<MoneyManager>();
             money.data.uniqueMoneyPrefab = Pickable(SoulKey, 1);
             money.data.differentMoneyGPEs.Add(new MoneyManagerData.MoneyGPE { prefabToLoad = Pickable(SoulBagKey, SoulBagValue), moneyValue = SoulBagValue });
+            money.data.moneyPerWorlds.Add(new MoneyManagerData.MoneyPerWorld { levelIndex = 1 });
             if (!managers.GetComponent<RewardManager>())
             {
                 managers.AddComponent<RewardManager>().data = ScriptableObject.CreateInstance<RewardManagerData>();

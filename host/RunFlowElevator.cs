@@ -87,7 +87,8 @@ namespace Host
                 navigation.selectOnDown = i < buttons.Length - 1 ? buttons[i + 1] : null;
                 buttons[i].navigation = navigation;
             }
-            root.SetActive(true);
+            // Inactive until shown and again once hidden, as in the room: its Update reads cancel unchecked.
+            menu.destroyDisableAfterTime = 0.01f;
             return menu;
         }
 
