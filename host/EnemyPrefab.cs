@@ -9,14 +9,17 @@ namespace Host
     /// gravity, ground and wall checks, player detector, the state machine with the enemy states,
     /// the combat behaviour that walks to the player, a fight component with one attack, health,
     /// death, damage receiver, stun and statuses; plain data values. A flying enemy flies instead
-    /// (no gravity), roams around where it started and circles the player in combat.
+    /// (no gravity), roams around where it started and circles the player in combat. A keep-away
+    /// enemy holds the player between KeepAwayMin and KeepAwayMax in combat.
     /// </summary>
     public static class EnemyPrefab
     {
         public const string AttackState = "Attack1";
+        public const float KeepAwayMin = 3f;
+        public const float KeepAwayMax = 5f;
 
         /// <summary>An active enemy standing at the position, its attack dealing damage to players.</summary>
-        public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f, bool flying = false)
+        public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f, bool flying = false, bool keepAway = false)
         {
             GameObject root = new GameObject("Enemy");
             root.SetActive(false);
@@ -57,7 +60,16 @@ namespace Host
             else
             {
                 root.AddComponent<GroundRoamingHandler>();
-                root.AddComponent<GoTowardsPlayerCombatBehavior>().stopMovingWhenAtDistance = 1.5f;
+                if (keepAway)
+                {
+                    StayAwayFromPlayerCombatBehavior away = root.AddComponent<StayAwayFromPlayerCombatBehavior>();
+                    away.minDistance = KeepAwayMin;
+                    away.maxDistance = KeepAwayMax;
+                }
+                else
+                {
+                    root.AddComponent<GoTowardsPlayerCombatBehavior>().stopMovingWhenAtDistance = 1.5f;
+                }
             }
             root.AddComponent<DAStunHandler>().allData.SetDefaultData(Data<StunHandlerData>());
             root.AddComponent<EjectionManager>();

@@ -110,7 +110,7 @@ namespace Host
                 UniqueFlag scythe = Asset<UniqueFlag>("Scythe" + i);
                 scythe.category = PlayerPrefab.WeaponCategory;
                 Scythes.Add(scythe);
-                upgrades.weaponsUpgrades.Add(scythe, Weapon(CursesList.CurseDescriptor.CurseRarity.Common));
+                upgrades.weaponsUpgrades.Add(scythe, Weapon(CursesList.CurseDescriptor.CurseRarity.Common, scythe.name));
                 upgrades.weaponTransformationData.weaponInfo.Add(new WeaponTransformationData.WeaponTransformationInfo { weaponFlag = scythe, nextLevelTransform = Transforms(scythe.name, 2) });
                 if (i > 0)
                 {
@@ -123,17 +123,19 @@ namespace Host
                 UniqueFlag spell = Asset<UniqueFlag>("Spell" + i);
                 spell.category = PlayerPrefab.SpellCategory;
                 Spells.Add(spell);
-                upgrades.weaponsUpgrades.Add(spell, Weapon((CursesList.CurseDescriptor.CurseRarity)i));
+                upgrades.weaponsUpgrades.Add(spell, Weapon((CursesList.CurseDescriptor.CurseRarity)i, spell.name));
             }
             forge.currentUpgradeList = upgrades;
             forge.weaponRecyclePrices = Asset<WeaponRecycleData>("WeaponRecycleData");
         }
 
-        private static WeaponUpgradesList.WeaponInfo Weapon(CursesList.CurseDescriptor.CurseRarity rarity)
+        /// <summary>A weapon's upgrades, its drop entries in random lists tagged with its name.</summary>
+        private static WeaponUpgradesList.WeaponInfo Weapon(CursesList.CurseDescriptor.CurseRarity rarity, string randomListTag)
         {
             return new WeaponUpgradesList.WeaponInfo
             {
                 rarity = rarity,
+                associatedRandomListTag = randomListTag,
                 upgrades = new[] { new WeaponUpgradesList.UpgradeInfo(), new WeaponUpgradesList.UpgradeInfo(), new WeaponUpgradesList.UpgradeInfo() },
             };
         }

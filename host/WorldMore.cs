@@ -18,6 +18,17 @@ namespace Host
         public static DashListenerTrapBehaviour DashTrap(Vector3 position, float damage)
         {
             GameObject root = Controller("DashTrap", position, "GPE");
+            DashListenerTrapBehaviour trap = root.AddComponent<DashListenerTrapBehaviour>();
+            trap.fight = Striker(root, damage);
+            trap.data = ScriptableObject.CreateInstance<DashListenerTrapData>();
+            root.SetActive(true);
+            trap.Activate(true);
+            return trap;
+        }
+
+        /// <summary>The fight of a trap: one attack of the given damage, striking the box above it while its clip plays.</summary>
+        public static ClassicFightComponent Striker(GameObject root, float damage)
+        {
             ClassicFightComponent fight = root.AddComponent<ClassicFightComponent>();
             Attack attack = ScriptableObject.CreateInstance<Attack>();
             Attack.AttackData data = ScriptableObject.CreateInstance<Attack.AttackData>();
@@ -49,13 +60,7 @@ namespace Host
             strike.keyedObjects = new[] { box.gameObject };
             fight.fightCol = fightCol;
             fight.fightAnimator = animator;
-
-            DashListenerTrapBehaviour trap = root.AddComponent<DashListenerTrapBehaviour>();
-            trap.fight = fight;
-            trap.data = ScriptableObject.CreateInstance<DashListenerTrapData>();
-            root.SetActive(true);
-            trap.Activate(true);
-            return trap;
+            return fight;
         }
 
         /// <summary>A bumper that throws the player up when the player hits it.</summary>
@@ -178,7 +183,7 @@ namespace Host
             return root;
         }
 
-        private static GameObject Controller(string name, Vector3 position, string type)
+        public static GameObject Controller(string name, Vector3 position, string type)
         {
             GameObject root = new GameObject(name);
             root.SetActive(false);
@@ -187,7 +192,7 @@ namespace Host
             return root;
         }
 
-        private static GameObject Child(string name, GameObject parent)
+        public static GameObject Child(string name, GameObject parent)
         {
             GameObject child = new GameObject(name);
             child.transform.SetParent(parent.transform, false);

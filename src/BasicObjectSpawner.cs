@@ -102,6 +102,10 @@ public class BasicObjectSpawner : MagicBehavior, IOnAwake, ILevelSaved
             return null;
         }
         SpawnedObj.Add(spawned);
+        // The spawned controller knows its spawner, as the reward drops read it back.
+        MagicCustomController spawnedController = spawned.GetComponentInChildren<MagicCustomController>();
+        if (spawnedController != null)
+            spawnedController.Spawner = controller;
         ToDoOnSpawned?.Invoke(spawned);
         Action<BasicObjectSpawner, GameObject> once = ToDoOnSpawnedOnce;
         ToDoOnSpawnedOnce = null;

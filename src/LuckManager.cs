@@ -36,6 +36,7 @@ public class LuckManager : MonoBehaviour
             questData = luckIncreaseData.questData;
             increaseValue = luckIncreaseData.luckIncreaseValue;
             quest = luckIncreaseData.questData.CreateInstance();
+            quest.OnEnable();
             quest.RegisterOnFinishedListener(OnQuestDone);
         }
 
@@ -47,6 +48,7 @@ public class LuckManager : MonoBehaviour
         {
             Destroy();
             quest = questData.CreateInstance();
+            quest.OnEnable();
             quest.RegisterOnFinishedListener(OnQuestDone);
         }
 
@@ -55,6 +57,7 @@ public class LuckManager : MonoBehaviour
             if (quest != null)
             {
                 quest.RegisterOnFinishedListener(OnQuestDone, false);
+                quest.OnDisable();
                 quest = null;
             }
         }

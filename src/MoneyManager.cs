@@ -549,9 +549,7 @@ public class MoneyManager : MonoBehaviour
         }
         else
         {
-            // The int upper bound is used as exclusive here, unlike the other GetRandomInt calls,
-            // which match a Count-sized index.
-            int randomMoneyGPEIndex = random.GetRandomInt(0, possibleGPEs.Count);
+            int randomMoneyGPEIndex = random.GetRandomInt(0, possibleGPEs.Count - 1);
             moneyGPEToSpawn = possibleGPEs[randomMoneyGPEIndex];
         }
 

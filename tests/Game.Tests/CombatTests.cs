@@ -152,4 +152,45 @@ public class CombatTests
         Assert.InRange(left, -3.5f, -0.3f);
         Assert.InRange(right, 0.3f, 4.5f);
     }
+
+    [Fact]
+    public void AKeepAwayEnemyBacksOffFromAClosePlayer()
+    {
+        Boot();
+        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
+        MagicCustomController enemy = EnemyPrefab.Build(new Vector3(4f, 0f, 0f), 0f, 30f, false, true);
+        GameHost.Frames(20);
+        Assert.True(enemy.GetComponent<StateMachine>().IsStateActive("Combat"));
+
+        player.transform.position = new Vector3(2.5f, 0f, 0f);
+        GameHost.Frames(60);
+
+        Assert.True(enemy.transform.position.x > 4f);
+        Assert.True(enemy.transform.position.x - player.transform.position.x >= EnemyPrefab.KeepAwayMin);
+    }
+
+    [Fact]
+    public void AFightZoneStrikesAfterItsDelayForItsTimeThenRestsThroughItsCooldown()
+    {
+        Boot();
+        ActivatableFightCollider zone = FightZone.Build(new Vector3(10f, 0f, 0f), 10f, 0.5f, 0.5f, 2f);
+        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
+        ClassicHealthManager life = player.GetComponent<ClassicHealthManager>();
+        float full = life.CurrentLife;
+        GameHost.Frames(5);
+
+        player.transform.position = new Vector3(10f, 0f, 0f);
+        GameHost.Frames(15);
+        Assert.False(zone.fightColliderGO.activeSelf);
+        GameHost.Frames(25);
+        Assert.True(zone.fightColliderGO.activeSelf && zone.attackVFX.activeSelf);
+        Assert.Equal(full - 10f, life.CurrentLife);
+        GameHost.Frames(30);
+        Assert.False(zone.fightColliderGO.activeSelf);
+
+        // Triggered again while cooling down, it stays off.
+        zone.Activate(true);
+        GameHost.Frames(60);
+        Assert.False(zone.fightColliderGO.activeSelf);
+    }
 }

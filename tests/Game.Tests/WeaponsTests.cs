@@ -115,4 +115,93 @@ public class WeaponsTests
         pause.DisablePauseMenu();
         Assert.True(transformed);
     }
+
+    [Fact]
+    public void TheShowRoomListsTheUnlockedSpellsByRarityAndGivesTheChosenOne()
+    {
+        PlayerMeleeFightComponent fight = Boot();
+        WeaponShowRoom_NPC npc = WeaponsShowRoom.Build(new Vector3(0f, 0f, 0f));
+        // Unlocked since the last visit: the showroom reads the unlock list again when it opens.
+        ((Magic.Helpers.FlagAndWeight)WeaponsShowRoom.Unlockable.allAssets.allAssets[6]).isInactive = false;
+        GameHost.Frames(2);
+        GameHost.Press("Interact");
+        WeaponShowRoomUI menu = npc.showRoomUI;
+        Assert.True(menu.IsDisplay);
+        Assert.Equal("1/4", menu.tabs[0].counterText.text);
+
+        GameHost.Press("UINext");
+        Assert.Equal("2/3", menu.tabs[1].counterText.text);
+        WeaponShowRoomSlot[] shown = menu.content.GetComponentsInChildren<WeaponShowRoomSlot>();
+        Assert.Equal(new[] { ProgressionData.Spells[0], ProgressionData.Spells[2] }, shown.Select(s => s.WeaponFlag));
+        Rewired.ReInput.SetAxis(RewiredActions.UIVertical, -1f);
+        GameHost.Frame();
+        Rewired.ReInput.SetAxis(RewiredActions.UIVertical, 0f);
+        GameHost.Press("UIValidate");
+
+        Assert.Same(ProgressionData.Spells[2], fight.CurrentAdditionalWeapon1.weaponFlag);
+        GameHost.Press("UICancel");
+        Assert.False(menu.IsDisplay);
+        Assert.True(npc.inputListener.enabled);
+    }
+
+    [Fact]
+    public void ADroppedWeaponWeighsMoreInItsTaggedListsForTwoRunsAndASeededDrawRepeats()
+    {
+        Boot();
+        RandomList drops = ScriptableObject.CreateInstance<RandomList>();
+        foreach (Flag spell in ProgressionData.Spells)
+        {
+            drops.allAssets.allAssets.Add(new Magic.Helpers.FlagAndWeight { flag = spell, randomListTags = { spell.name } });
+        }
+        int Draws(Flag spell)
+        {
+            drops.RefreshRandomList();
+            return Enumerable.Range(0, 400).Count(seed => ((Magic.Helpers.FlagAndWeight)Draw(drops, seed)).flag == spell);
+        }
+        Flag dropped = ProgressionData.Spells[1];
+        Assert.InRange(Draws(dropped), 90, 180);
+
+        RunModelerManager.singleton.OnWeaponDropped(dropped);
+        // Its weight 1 + 5 against 1 and 1.
+        Assert.InRange(Draws(dropped), 260, 340);
+        Assert.Same(Draw(drops, 11), Draw(drops, 11));
+        RunModelerManager.singleton.weaponOddsModeler.OnRunEnd();
+        Assert.InRange(Draws(dropped), 260, 340);
+        RunModelerManager.singleton.weaponOddsModeler.OnRunEnd();
+        Assert.InRange(Draws(dropped), 90, 180);
+    }
+
+    [Fact]
+    public void RunsWithoutADropRaiseTheOddsOfTheRarityUntilOneDrops()
+    {
+        Boot();
+        WeaponOddsModeler odds = RunModelerManager.singleton.weaponOddsModeler;
+        odds.weaponOddsData.modifyOnNoDropsByRunsNumber.Add(new WeaponOddsModelerData.ModifyByNoRunDrop { runNumber = 2, modifyWeightValue = 3 });
+        odds.weaponOddsData.overrideByRarities.Add(new WeaponOddsModelerData.OverrideByRarity { rarity = CursesList.CurseDescriptor.CurseRarity.Uncommon, randomListModifierTag = "Uncommon", overrideOnDrop = true, overrideModifyWeightValueOnDrop = 0 });
+        odds.ApplySavedData();
+        Magic.Helpers.FlagAndWeight rare = new Magic.Helpers.FlagAndWeight { flag = ProgressionData.Spells[1], randomListTags = { "Uncommon" } };
+        RandomList drops = ScriptableObject.CreateInstance<RandomList>();
+        drops.allAssets.allAssets.Add(rare);
+        float Weight()
+        {
+            drops.RefreshRandomList();
+            return rare.CurrentWeight;
+        }
+
+        odds.OnRunStart();
+        odds.OnRunEnd();
+        Assert.Equal(1f, Weight());
+        odds.OnRunStart();
+        odds.OnRunEnd();
+        Assert.Equal(4f, Weight());
+        // A drop of that rarity ends the boost and, its drop value 0, adds none.
+        odds.OnWeaponDropped(ProgressionData.Spells[1]);
+        Assert.Equal(1f, Weight());
+    }
+
+    private static ObjectAndWeight Draw(RandomList list, int seed)
+    {
+        list.GetAssetToSpawn(new System.Random(seed), out System.Collections.Generic.List<ObjectAndWeight> drawn);
+        return Assert.Single(drawn);
+    }
 }

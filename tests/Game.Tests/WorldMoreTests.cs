@@ -121,4 +121,131 @@ public class WorldMoreTests
         prop.ApplyDamage(4f, true);
         Assert.Equal(6f, prop.CurrentLife);
     }
+
+    [Fact]
+    public void ShortcutsUnlockedOnTheWayArePickedFromTheRadialMenuAndTravelledTo()
+    {
+        GameObject player = BootInRoom();
+        UserControllableSimple user = player.GetComponent<UserControllableSimple>();
+        ShortcutManager manager = WorldElementsMore.Shortcuts(player);
+        WorldElementsMore.Shortcut("West", new Vector3(-10f, 0f, 0f));
+        WorldElementsMore.Shortcut("East", new Vector3(10f, 0f, 0f));
+        foreach (float x in new[] { -10f, 10f, 0f })
+        {
+            player.transform.position = new Vector3(x, 0f, 0f);
+            GameHost.Frames(20);
+        }
+        Assert.Equal(new[] { "West", "East" }, manager.ShortcutList.ConvertAll(s => s.teleporterName));
+
+        ReInput.Press(RewiredActions.OpenShortcut);
+        GameHost.Frames(30);
+        Assert.True(manager.IsMenuDisplayed);
+        Assert.Equal("West", manager.RadialMenu.centralText.text);
+        ReInput.SetAxis(RewiredActions.Vertical, -1f);
+        GameHost.Frames(2);
+        ReInput.SetAxis(RewiredActions.Vertical, 0f);
+        Assert.Equal("East", manager.RadialMenu.centralText.text);
+        GameHost.Press("Validate");
+        ReInput.Release(RewiredActions.OpenShortcut);
+
+        Assert.Equal(10f, player.transform.position.x, 2);
+        Assert.True(user.Statemachine.IsStateActive("Wait"));
+        Assert.False(manager.IsMenuDisplayed);
+        GameHost.Frames(70);
+        Assert.True(user.Statemachine.IsStateActive("NormalMovement"));
+        Assert.Equal("BACK", manager.ShortcutList[2].teleporterName);
+    }
+
+    [Fact]
+    public void FastDoorTakesThePlayerThroughAFadeToItsPartner()
+    {
+        GameObject player = BootInRoom();
+        UserControllableSimple user = player.GetComponent<UserControllableSimple>();
+        WorldElementsMore.FastDoor(3, new Vector3(1f, 0f, 0f));
+        FastDoorBehaviour other = WorldElementsMore.FastDoor(3, new Vector3(15f, 0f, 0f));
+        GameHost.Frames(2);
+
+        GameHost.Press("Interact");
+        Assert.True(user.Statemachine.IsStateActive("Wait"));
+        Assert.False(other.inputListener.enabled);
+        GameHost.Frames(120);
+        Assert.Equal(15f, player.transform.position.x, 2);
+        Assert.True(user.Statemachine.IsStateActive("NormalMovement"));
+        Assert.True(other.inputListener.enabled);
+    }
+
+    [Fact]
+    public void TimedOneWayPlatformDropsThePlayerWhenItTurnsOff()
+    {
+        GameObject player = BootInRoom();
+        TimedPlatformBehaviour platform = WorldElementsMore.TimedPlatform(new Vector3(8f, 3f, 0f), 1f, 1f);
+        RoomData room = Object.FindObjectOfType<RoomData>();
+        player.transform.position = new Vector3(6f, 3.6f, 0f);
+        GameHost.Frames(30);
+        Assert.Equal(TileType.EFFECTOR, room.GetTile(room.WorldToCell(new Vector3(6f, 3f, 0f))));
+        Assert.InRange(player.transform.position.y, 3f, 4f);
+
+        GameHost.Frames(60);
+        Assert.False(platform.platformCollider.enabled);
+        Assert.NotEqual(TileType.EFFECTOR, room.GetTile(room.WorldToCell(new Vector3(6f, 3f, 0f))));
+        Assert.InRange(player.transform.position.y, -0.1f, 0.5f);
+        GameHost.Frames(60);
+        Assert.True(platform.platformCollider.enabled);
+    }
+
+    [Fact]
+    public void ShootTrapStrikesAtOnceWhenThePlayerEntersItsZoneAfterItsCooldown()
+    {
+        GameObject player = BootInRoom();
+        ClassicHealthManager health = player.GetComponent<ClassicHealthManager>();
+        WorldElementsMore.ShootTrap(new Vector3(10f, 0f, 0f), 5f, 1.5f);
+        GameHost.Frames(100);
+        float full = health.CurrentLife;
+
+        player.transform.position = new Vector3(10f, 0f, 0f);
+        GameHost.Frames(20);
+        Assert.Equal(full - 5f, health.CurrentLife);
+        player.transform.position = new Vector3(0f, 0f, 0f);
+        GameHost.Frames(200);
+        Assert.Equal(full - 5f, health.CurrentLife);
+        player.transform.position = new Vector3(10f, 0f, 0f);
+        GameHost.Frames(20);
+        Assert.Equal(full - 10f, health.CurrentLife);
+    }
+
+    [Fact]
+    public void SpikesRiseEachCooldownAndGoDownAtTheEndOfTheirAttackClip()
+    {
+        GameHost.Boot(StartTests.NewDataPath());
+        PeriodicDamageTrigger spikes = WorldElementsMore.Spikes(Vector3.zero, 1f, 0.5f);
+        Animator animator = spikes.GetComponent<Animator>();
+
+        GameHost.Frames(34);
+        Assert.True(animator.GetBool("AttackPrep"));
+        Assert.False(spikes.colliderGO.activeSelf);
+        GameHost.Frames(31);
+        Assert.True(spikes.colliderGO.activeSelf);
+        GameHost.Frames(40);
+        Assert.False(spikes.colliderGO.activeSelf);
+        GameHost.Frames(30);
+        Assert.False(spikes.colliderGO.activeSelf);
+        GameHost.Frames(25);
+        Assert.True(spikes.colliderGO.activeSelf);
+    }
+
+    [Fact]
+    public void EnemyEjectedIntoAWallIsCrushedOncePerEjection()
+    {
+        BootInRoom();
+        WallCrushBehaviour crush = WorldElementsMore.CrushableEnemy(new Vector3(19f, 0f, 0f), 10f);
+        ClassicHealthManager health = crush.healthManager;
+        GameHost.Frames(10);
+        float full = health.CurrentLife;
+
+        crush.ejectionManager.basicEjection(Vector2.right, 10f, 0.5f, AnimationCurve.Linear(0f, 1f, 1f, 1f), 0f, 0);
+        GameHost.Frames(20);
+        Assert.Equal(full - 3f, health.CurrentLife);
+        GameHost.Frames(60);
+        Assert.Equal(full - 3f, health.CurrentLife);
+    }
 }

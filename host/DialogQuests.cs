@@ -1,0 +1,196 @@
+using System.Reflection;
+using I2.Loc;
+using Magic.Gameplay.GameRunEvents;
+using Magic.Gameplay.GameRunEvents.Actions;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using TMPro;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The lobby's and levels' NPCs that quests and spots drive, as their scenes hold them: the
+    /// contractor who opens the contractor menu and may tell a quest dialog after it, an NPC spot
+    /// that places an NPC with the dialog it chose, an NPC that talks in bubbles in its zone; and
+    /// the quest assets they read.
+    /// </summary>
+    public static class DialogQuests
+    {
+        public const string SpotNpcKey = "NPC/SpotNpc";
+        public const string BubbleKey = "UI/DialogBubble";
+
+        /// <summary>The contractor: interacting opens the contractor menu; after it one of afterMenuDialogs may be told.</summary>
+        public static ContractorNPC Contractor(Vector3 position, params QuestDialogData[] afterMenuDialogs)
+        {
+            GameObject root = TalkingNpc("ContractorNPC", NPCDialogManagerBehaviour.ActivationType.GameplayNPC).gameObject;
+            root.transform.position = position;
+            ContractorNPC npc = root.AddComponent<ContractorNPC>();
+            GameplayNPCData data = ScriptableObject.CreateInstance<GameplayNPCData>();
+            data.nearUiModuleName = "";
+            data.menuModuleName = "ContractorUI";
+            data.afterMenuQuestDialogs.AddRange(afterMenuDialogs);
+            typeof(GameplayNPC<GameplayNPCData>).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(npc, data);
+            npc.inputListener = root.GetComponentInChildren<InputListener>();
+            npc.dialogManagerBehaviour = root.GetComponent<NPCDialogManagerBehaviour>();
+            npc.possiblesSentences.Add(ContractsData.Term("NPC/Contractor_Hello", "Contracts!"));
+            npc.TMPContractorNPCText = FirstScene.UI("Sentence", root.transform).AddComponent<TextMeshProUGUI>();
+            npc.animator = root.AddComponent<Animator>();
+            root.SetActive(true);
+            return npc;
+        }
+
+        /// <summary>A quest dialog of one line, told once the player holds more than minGold gold (a check quest).</summary>
+        public static QuestDialogData GoldQuestDialog(string name, CharacterDialogData speaker, string line, int minGold)
+        {
+            QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
+            CheckQuestContractData quest = ScriptableObject.CreateInstance<CheckQuestContractData>();
+            quest.name = name + "_Gold";
+            CollectibleCheck gold = new CollectibleCheck { collectibleType = CollectibleType.GOLD };
+            gold.collectibleCountCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;
+            gold.collectibleCountCheck.wantedCount = minGold;
+            quest.toCheck.Add(gold);
+            dialog.conditionsQuestsContainer.questsData.Add(quest);
+            return dialog;
+        }
+
+        /// <summary>The dialog manager's read actions send the dialog read event, as the first scene's manager holds them.</summary>
+        public static void SendReadEvents()
+        {
+            SendGameRunEventAction send = ScriptableObject.CreateInstance<SendGameRunEventAction>();
+            send.creator = ScriptableObject.CreateInstance<DialogReadGameRunEventCreator>();
+            DialogManager.singleton.onReadDialog.Add(send);
+        }
+
+        /// <summary>A quest dialog of one line, unlocked by a dialog read once every dialog of chatter is read.</summary>
+        public static QuestDialogData AfterAllRead(string name, CharacterDialogData speaker, string line, params DialogData[] chatter)
+        {
+            QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
+            RandomList list = ScriptableObject.CreateInstance<RandomList>();
+            foreach (DialogData read in chatter)
+            {
+                list.allAssets.allAssets.Add(new DialogDataAndWeight { item = read });
+            }
+            DialogReadGameRunEventFilterData filter = ScriptableObject.CreateInstance<DialogReadGameRunEventFilterData>();
+            filter.checkDialogRandomList.randomLists.Add(list);
+            EventBasedQuestContractData quest = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
+            quest.name = name + "_AllRead";
+            ContractsData.Set(quest, "limitNumber", 1);
+            quest.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DialogReadGameRunEvent), filters = { filter } });
+            dialog.unlockQuestsContainer.questsData.Add(quest);
+            return dialog;
+        }
+
+        /// <summary>A level unlock quest on a timer of the given seconds from its start; shouldComplete says whether the timer's end is a success.</summary>
+        public static UnlockLevelQuestData TimerUnlock(string name, float seconds, bool shouldComplete)
+        {
+            TimerQuestContractData timer = ScriptableObject.CreateInstance<TimerQuestContractData>();
+            timer.name = name + "_Timer";
+            timer.time = seconds;
+            timer.timeBehavior = GameRunManager.TimeAction.EBehavior.FROM_REGISTRATION;
+            UnlockLevelQuestData unlock = ScriptableObject.CreateInstance<UnlockLevelQuestData>();
+            unlock.name = name;
+            ContractsData.Set(unlock, "questContract", timer);
+            ContractsData.Set(unlock, "shouldCompleteQuest", shouldComplete);
+            return unlock;
+        }
+
+        /// <summary>
+        /// A spot at the position that may show one of dialogs, each placing the spot NPC prefab;
+        /// the spot data joins the spot manager's list.
+        /// </summary>
+        public static NPCSpotBehavior Spot(Vector3 position, params SelectableDialogData[] dialogs)
+        {
+            if (ResourceLoader.Load(new MagicAsset(SpotNpcKey)) == null)
+            {
+                ContractsScene.Prefab(SpotNpcKey, TalkingNpc("SpotNpc", NPCDialogManagerBehaviour.ActivationType.InputListener).gameObject);
+            }
+            NPCSpotData data = ScriptableObject.CreateInstance<NPCSpotData>();
+            data.name = "Spot" + position;
+            ContractsData.Set(data, "guid", data.name);
+            data.chanceToDisplayNothing = 0f;
+            foreach (SelectableDialogData dialog in dialogs)
+            {
+                dialog.toSpawnOnSlot = new MagicAsset(SpotNpcKey);
+                data.authorizedDialogs.Add(dialog);
+            }
+            ObjectSpotManager.singleton.spotDataList.all.Add(data);
+            ObjectSpotManager.singleton.ApplySavedNPCSpots();
+
+            GameObject root = new GameObject("NPCSpot");
+            root.SetActive(false);
+            root.transform.position = position;
+            root.AddComponent<MagicCustomController>();
+            NPCSpotBehavior spot = root.AddComponent<NPCSpotBehavior>();
+            ContractsData.Set(spot, "data", data);
+            root.SetActive(true);
+            return spot;
+        }
+
+        /// <summary>
+        /// An NPC that tells dialog in bubbles over it while the player stands in its zone, each
+        /// bubble shown for bubbleSeconds (Validate skips one).
+        /// </summary>
+        public static NPCDialogManagerBehaviour BubbleNpc(Vector3 position, DialogData dialog, float bubbleSeconds)
+        {
+            if (ResourceLoader.Load(new MagicAsset(BubbleKey)) == null)
+            {
+                ContractsScene.Prefab(BubbleKey, Bubble());
+            }
+            NPCDialogManagerBehaviour npc = TalkingNpc("BubbleNpc", NPCDialogManagerBehaviour.ActivationType.CollidingEnumerator);
+            GameObject root = npc.gameObject;
+            root.transform.position = position;
+            BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = new Vector2(6f, 4f);
+            npc.enumerator = root.AddComponent<CollidingEnumerator>();
+            npc.enumerator.zone = zone;
+            npc.enumerator.controllerTypes.Add("Player");
+            npc.closeOnLeaveActivation = true;
+
+            BubbleDialogBehaviour bubbles = root.AddComponent<BubbleDialogBehaviour>();
+            bubbles.dialogManager = npc;
+            bubbles.bubblePrefab = new MagicAsset(BubbleKey);
+            bubbles.bubblesHolder = FirstScene.UI("Bubbles", root.transform, typeof(Canvas));
+            bubbles.defaultBubbleDuration = bubbleSeconds;
+            bubbles.delayBeforeCloseDialog = bubbleSeconds;
+            bubbles.onOpenBubbleAction = new GameAction[0];
+            CharacterDialogData speaker = dialog.dialogLinesData.dialogLines[0].speaker.speakerData;
+            bubbles.speakersPositions.Add(new BubbleDialogBehaviour.SpeakerPosition { speakerData = speaker, position = root.transform });
+            npc.bubbleDialogBehaviour = bubbles;
+            root.SetActive(true);
+            npc.SetDialog(dialog);
+            return npc;
+        }
+
+        private static GameObject Bubble()
+        {
+            GameObject go = FirstScene.UI("DialogBubble", null);
+            BubbleDialogUI bubble = go.AddComponent<BubbleDialogUI>();
+            bubble.myRectTransform = (RectTransform)go.transform;
+            bubble.bubbleVisualTransform = (RectTransform)FirstScene.UI("Visual", go.transform).transform;
+            bubble.bubbleTransform = (RectTransform)FirstScene.UI("Bubble", bubble.bubbleVisualTransform).transform;
+            bubble.textTransform = (RectTransform)FirstScene.UI("Text", bubble.bubbleTransform).transform;
+            bubble.dialogText = bubble.textTransform.gameObject.AddComponent<Localize>();
+            bubble.skipButton = FirstScene.UI("Skip", go.transform);
+            bubble.appendice = (RectTransform)FirstScene.UI("Appendice", bubble.bubbleVisualTransform).transform;
+            return go;
+        }
+
+        /// <summary>An inactive NPC root with its interaction point and the dialog manager with the dialog box behaviour.</summary>
+        private static NPCDialogManagerBehaviour TalkingNpc(string name, NPCDialogManagerBehaviour.ActivationType activation)
+        {
+            InputListener listener = WorldElements.Interactable(name, Vector3.zero);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            NPCDialogManagerBehaviour npc = root.AddComponent<NPCDialogManagerBehaviour>();
+            npc.activationType = activation;
+            npc.inputListener = listener;
+            npc.nextDialogActionIndex = DA_InputType.Validate;
+            npc.openDialogActions = new GameAction[0];
+            npc.endDialogActions = new GameAction[0];
+            npc.classicDialogBehavior = root.AddComponent<ClassicDialogBehavior>();
+            npc.classicDialogBehavior.dialogManager = npc;
+            return npc;
+        }
+    }
+}
