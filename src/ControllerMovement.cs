@@ -4,7 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// Moves its controller's transform each fixed step: the wanted velocity of NormalMovement (or
-/// the one set), the movements added for this step and the instant ones. The controller's shape
+/// the one set), the movements added for this step and the instant ones. A velocity asked for
+/// holds for that step only: in a step where nothing asks, the speed NormalMovement drives eases
+/// to rest through the data's inertia (at once while inertia is off). The controller's shape
 /// is the union of its physic colliders' bounds (the transform's position when it has none).
 /// </summary>
 public abstract class ControllerMovement : MagicBehavior, IOnFixedUpdate
@@ -32,6 +34,7 @@ public abstract class ControllerMovement : MagicBehavior, IOnFixedUpdate
     public int CanPerformNormalMovement { get; set; }
 
     private Vector2 instantMovement;
+    private bool velocityAsked;
     private readonly Vector2[] lastMoves = new Vector2[5];
     private int lastMoveIndex;
 
@@ -83,6 +86,7 @@ public abstract class ControllerMovement : MagicBehavior, IOnFixedUpdate
             }
         }
         Velocity = wanted;
+        velocityAsked = true;
     }
 
     private static float MoveTowards(float current, float target, float maxDelta)
@@ -107,6 +111,7 @@ public abstract class ControllerMovement : MagicBehavior, IOnFixedUpdate
     public void SetMovement(Vector2 movement)
     {
         Velocity = movement;
+        velocityAsked = true;
     }
 
     public void SetVerticalMovement(float y)
@@ -167,6 +172,12 @@ public abstract class ControllerMovement : MagicBehavior, IOnFixedUpdate
     protected void ApplyCurrentFrameMove()
     {
         float dt = Time.fixedDeltaTime;
+        if (!velocityAsked)
+        {
+            float step = IntertiaActive && allData.CurrentData.acceleration > 0f ? allData.CurrentData.acceleration * dt : float.MaxValue;
+            Velocity = new Vector2(MoveTowards(Velocity.x, 0f, step), UsesVerticalInput ? MoveTowards(Velocity.y, 0f, step) : Velocity.y);
+        }
+        velocityAsked = false;
         Vector2 move = (Velocity + NextMovementToAdd) * dt + instantMovement;
         NextMovementToAdd = Vector2.zero;
         instantMovement = Vector2.zero;

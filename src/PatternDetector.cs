@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Reads the blocs (cells of a world unit) around its controller: a bloc is what its room's tile
 /// grid holds there, or, where the grid holds nothing, what solid collider stands there (one
-/// used by an effector being a one-way platform). Front and back follow the controller's facing.
+/// used by an effector being a one-way platform; a character's body is none). Front and back
+/// follow the controller's facing.
 /// </summary>
 public class PatternDetector : MagicBehavior
 {
@@ -53,7 +54,9 @@ public class PatternDetector : MagicBehavior
         }
         foreach (Collider2D col in Physics2D.OverlapPointAll(position))
         {
-            if (col.isTrigger || (movement != null && movement.physicColComps.Contains(col)) || col.GetComponentInParent<MagicCustomController>() == controller)
+            MagicCustomController owner = col.GetComponentInParent<MagicCustomController>();
+            if (col.isTrigger || (movement != null && movement.physicColComps.Contains(col)) || owner == controller
+                || (owner != null && owner.GetComponentInChildren<ControllerMovement>() != null))
             {
                 continue;
             }

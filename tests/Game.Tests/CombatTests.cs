@@ -166,7 +166,13 @@ public class CombatTests
         GameHost.Frames(60);
 
         Assert.True(enemy.transform.position.x > 4f);
-        Assert.True(enemy.transform.position.x - player.transform.position.x >= EnemyPrefab.KeepAwayMin);
+        float settled = enemy.transform.position.x;
+        GameHost.Frames(60);
+
+        // Once in range it stops asking to move and holds there, drifting neither way.
+        Assert.Equal(settled, enemy.transform.position.x, 3);
+        float gap = settled - player.transform.position.x;
+        Assert.InRange(gap, EnemyPrefab.KeepAwayMin, EnemyPrefab.KeepAwayMax);
     }
 
     [Fact]
