@@ -71,7 +71,8 @@ public static class LoadScheduler
         }
         foreach (string sceneKey in toUnload)
         {
-            UnityEngine.AsyncOperation operation = SceneManager.UnloadSceneAsync(sceneKey);
+            // A scene may have unloaded itself since (the splash scene does once a room loads).
+            UnityEngine.AsyncOperation operation = SceneManager.GetSceneByName(sceneKey).isLoaded ? SceneManager.UnloadSceneAsync(sceneKey) : null;
             if (operation == null)
             {
                 if (--left == 0)

@@ -14,6 +14,8 @@ namespace UnityEngine.SceneManagement
 
         public string name => SceneManager.Record(handle)?.name;
 
+        public bool isLoaded => SceneManager.Record(handle)?.loaded == true;
+
         public GameObject[] GetRootGameObjects()
         {
             List<GameObject> roots = new List<GameObject>();
