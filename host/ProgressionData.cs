@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Core;
 using Magic.Helpers;
 using UnityEngine;
@@ -103,13 +104,10 @@ namespace Host
             upgrades.weaponTransformationData = Asset<WeaponTransformationData>("WeaponTransformationData");
             upgrades.weaponTransformationData.weaponInfo = new List<WeaponTransformationData.WeaponTransformationInfo>();
             forge.alternativeScytheList = Asset<RandomList>("AlternativeScythes");
-            Scythes = new List<Flag>();
-            Spells = new List<Flag>();
+            WeaponFlags();
             for (int i = 0; i < 4; i++)
             {
-                UniqueFlag scythe = Asset<UniqueFlag>("Scythe" + i);
-                scythe.category = PlayerPrefab.WeaponCategory;
-                Scythes.Add(scythe);
+                Flag scythe = Scythes[i];
                 upgrades.weaponsUpgrades.Add(scythe, Weapon(CursesList.CurseDescriptor.CurseRarity.Common, scythe.name));
                 upgrades.weaponTransformationData.weaponInfo.Add(new WeaponTransformationData.WeaponTransformationInfo { weaponFlag = scythe, nextLevelTransform = Transforms(scythe.name, 2) });
                 if (i > 0)
@@ -120,13 +118,43 @@ namespace Host
             forge.defaultScythe = Scythes[0];
             for (int i = 0; i < 3; i++)
             {
-                UniqueFlag spell = Asset<UniqueFlag>("Spell" + i);
-                spell.category = PlayerPrefab.SpellCategory;
-                Spells.Add(spell);
+                Flag spell = Spells[i];
                 upgrades.weaponsUpgrades.Add(spell, Weapon((CursesList.CurseDescriptor.CurseRarity)i, spell.name));
             }
             forge.currentUpgradeList = upgrades;
             forge.weaponRecyclePrices = Asset<WeaponRecycleData>("WeaponRecycleData");
+        }
+
+        /// <summary>
+        /// The weapon flags are made once, as a build holds them, and put in the save database, so
+        /// a save names them by ID and finds these same flags again in that boot or the next.
+        /// </summary>
+        private static void WeaponFlags()
+        {
+            if (Scythes == null)
+            {
+                Scythes = new List<Flag>();
+                Spells = new List<Flag>();
+                for (int i = 0; i < 4; i++)
+                {
+                    UniqueFlag scythe = Asset<UniqueFlag>("Scythe" + i);
+                    scythe.category = PlayerPrefab.WeaponCategory;
+                    Scythes.Add(scythe);
+                }
+                for (int i = 0; i < 3; i++)
+                {
+                    UniqueFlag spell = Asset<UniqueFlag>("Spell" + i);
+                    spell.category = PlayerPrefab.SpellCategory;
+                    Spells.Add(spell);
+                }
+            }
+            foreach (Flag flag in Scythes.Concat(Spells))
+            {
+                if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(flag))
+                {
+                    ScriptableSaveDatabase.Instance.savedObjects.Add(flag);
+                }
+            }
         }
 
         /// <summary>A weapon's upgrades, its drop entries in random lists tagged with its name.</summary>

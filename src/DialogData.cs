@@ -60,23 +60,9 @@ public class DialogData : SerializedGameData, IDatabaseSaved
     }
 
     /// <summary>
-    /// FNV-1a of the guid, so it is the same in every run, unlike string.GetHashCode.
+    /// A hash of the guid, so it is the same in every run, unlike string.GetHashCode.
     /// </summary>
-    public int UniqueID
-    {
-        get
-        {
-            unchecked
-            {
-                uint hash = 2166136261;
-                foreach (char c in GetGuid())
-                {
-                    hash = (hash ^ c) * 16777619;
-                }
-                return (int)hash;
-            }
-        }
-    }
+    public int UniqueID => Flag.StableHash(GetGuid());
 
     /// <summary>
     /// Takes the content of otherDialog; the guid stays this asset's own.

@@ -25,21 +25,23 @@ public class Flag : GameData
     }
 
     /// <summary>
-    /// A hash of the guid (FNV-1a), so it is the same in every run, unlike string.GetHashCode.
+    /// A hash of the guid, so it is the same in every run, unlike string.GetHashCode.
     /// </summary>
-    public int UniqueID
+    public int UniqueID => StableHash(GetGuid());
+
+    /// <summary>
+    /// FNV-1a of the text: the same in every run.
+    /// </summary>
+    public static int StableHash(string text)
     {
-        get
+        unchecked
         {
-            unchecked
+            uint hash = 2166136261;
+            foreach (char c in text)
             {
-                uint hash = 2166136261;
-                foreach (char c in GetGuid())
-                {
-                    hash = (hash ^ c) * 16777619;
-                }
-                return (int)hash;
+                hash = (hash ^ c) * 16777619;
             }
+            return (int)hash;
         }
     }
 }

@@ -40,7 +40,8 @@ public static class LoadScheduler
         UnityEngine.AsyncOperation operation = SceneManager.LoadSceneAsync(sceneKey, mode);
         operation.completed += _ =>
         {
-            loadedScenes.Add(sceneKey);
+            if (!loadedScenes.Contains(sceneKey))
+                loadedScenes.Add(sceneKey);
             LoadSchedulerNotifier.NotifyPrepoolEnd();
             onProgress?.Invoke(1f);
             callback?.Invoke(new List<Scene> { SceneManager.GetSceneByName(sceneKey) });

@@ -10,20 +10,6 @@ using Xunit;
 
 public class DeathAndBossTests
 {
-    /// <summary>Title screen, Play, the first (empty) slot: the run's first room with the player in it.</summary>
-    private static GameObject StartRun(System.Action beforeRun = null)
-    {
-        SplashScreen.justLaunch = false;
-        GameHost.Boot(StartTests.NewDataPath());
-        beforeRun?.Invoke();
-        GameHost.Press("Jump");
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 2);
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 16);
-        return PlayerSpawner.GetFirstPlayer().gameObject;
-    }
-
     private static void PressAction(int id)
     {
         ReInput.Press(id);
@@ -79,7 +65,7 @@ public class DeathAndBossTests
     /// <summary>A run whose end scores 250 and 0 points, with reward gauges of 100, 200 and 10 points.</summary>
     private static GameObject StartScoredRun()
     {
-        return StartRun(() =>
+        return StartTests.StartRun(() =>
         {
             // An experience table without levels: no level-up popup before leaving.
             Magic.Core.PermanentUpgradeListData noLevels = ScriptableObject.CreateInstance<Magic.Core.PermanentUpgradeListData>();
@@ -147,7 +133,7 @@ public class DeathAndBossTests
     [Fact]
     public void TheLastElevatorPlaysTheEndingItsCreditsAndItsSecondPartThenTheRunEndsWon()
     {
-        GameObject player = StartRun();
+        GameObject player = StartTests.StartRun();
         PersistentGameData.instance.allData.hasSeenNormalEnding = false;
         LevelTransitionBehaviour elevator = Object.FindObjectOfType<LevelTransitionBehaviour>();
         elevator.endVideo = WorldCinematics.EndVideo(2f, 2f);
@@ -172,22 +158,10 @@ public class DeathAndBossTests
         Assert.True(UIModuleManager.singleton.GetModule(DeathAndBoss.DeathScreenKey).IsDisplay);
     }
 
-    private static GameObject BootWithPlayer()
-    {
-        PlayerSpawner.SpawnedPlayers.Clear();
-        GameHost.Boot(StartTests.NewDataPath());
-        GameObject floor = new GameObject("Floor", typeof(BoxCollider2D));
-        floor.GetComponent<BoxCollider2D>().size = new Vector2(60f, 1f);
-        floor.transform.position = new Vector3(0f, -0.5f, 0f);
-        GameObject player = PoolManager.InstantiateAtPos(PlayerPrefab.Asset(), Vector3.zero).Item1;
-        GameHost.Frames(2);
-        return player;
-    }
-
     /// <summary>A dummy whose attack (no damage) stuns the player; the player hits it twice in a combo.</summary>
     private static (GameObject player, float damage) TwoHitsOnADummy(GenericStatusData globalStatus)
     {
-        GameObject player = BootWithPlayer();
+        GameObject player = StartTests.BootWithPlayer();
         MagicCustomController dummy = EnemyPrefab.Build(new Vector3(1.5f, 0f, 0f), 0f, 1000f);
         PlayerStunOnHit stun = ScriptableObject.CreateInstance<PlayerStunOnHit>();
         stun.onEffectiveHit = new GameAction[0];
@@ -236,7 +210,7 @@ public class DeathAndBossTests
     [Fact]
     public void TheBossFightClosesItsDoorsItsLifeBarFollowsTheBossAndItsDeathOpensThemAndLeavesTheReward()
     {
-        GameObject player = BootWithPlayer();
+        GameObject player = StartTests.BootWithPlayer();
         BossFightBehaviour arena = DeathAndBoss.BossArena(new Vector3(6f, 0f, 0f), 40f);
         GameHost.Frames(5);
         Assert.True(arena.doors.TrueForAll(d => d.IsDoorOpen));

@@ -9,18 +9,6 @@ using Xunit;
 
 public class RunFlowTests
 {
-    /// <summary>Title screen, Play, the first (empty) slot: the run's first room.</summary>
-    private static void StartRun()
-    {
-        SplashScreen.justLaunch = false;
-        GameHost.Boot(StartTests.NewDataPath());
-        GameHost.Press("Jump");
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 2);
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 16);
-    }
-
     /// <summary>The player interacts with the first room's elevator and waits for the floor menu.</summary>
     private static ElevatorLevelSelectionUI EnterElevator()
     {
@@ -41,7 +29,7 @@ public class RunFlowTests
     [Fact]
     public void TheElevatorTakesThePlayerThroughTheFadeToTheChunkChosenForTheNextFloor()
     {
-        StartRun();
+        StartTests.StartRun();
         ElevatorLevelSelectionUI menu = EnterElevator();
         Assert.True(menu.IsDisplay);
         Assert.Equal(new[] { "Arena", "Fight" }, menu.availableCards.Where(c => c.gameObject.activeSelf).Select(c => c.title.Term).OrderBy(t => t));
@@ -71,7 +59,7 @@ public class RunFlowTests
     [Fact]
     public void AnArenaCentredOnItsStartRunsItsWavesThenGivesItsReward()
     {
-        StartRun();
+        StartTests.StartRun();
         LevelChunkData arenaChunk = DALevelManager.Instance.data.levelList[0].subLevels[1].chunkList.allAssets.allAssets
             .Select(a => ((DALevelChunkManager.LevelChunkAndWeight)a).chunkData).First(c => c.category == "Arena");
         DALevelManager.Instance.LoadNextSubLevel(arenaChunk);
@@ -102,7 +90,7 @@ public class RunFlowTests
     [Fact]
     public void TheRichPresenceShowsTheWorldAndRunTimeAndAChunkChoiceIsCountedByAnalytics()
     {
-        StartRun();
+        StartTests.StartRun();
         Discord.ActivityManager presence = (Discord.ActivityManager)typeof(DiscordManager)
             .GetField("activityManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DiscordManager.singleton);
         Assert.Equal(RunData.WorldName, presence.CurrentActivity.Value.State);

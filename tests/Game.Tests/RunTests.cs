@@ -7,22 +7,10 @@ using Xunit;
 
 public class RunTests
 {
-    /// <summary>Title screen, Play, the first (empty) slot: its intro, the fade, then the run's first level.</summary>
-    private static void StartRunFromFirstSlot()
-    {
-        SplashScreen.justLaunch = false;
-        GameHost.Boot(StartTests.NewDataPath());
-        GameHost.Press("Jump");
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 2);
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 16);
-    }
-
     [Fact]
     public void AnEmptySlotStartsARunInTheFirstWorldWithThePlayerInItsRoom()
     {
-        StartRunFromFirstSlot();
+        StartTests.StartRun();
 
         DALevelManager levels = DALevelManager.singleton;
         Assert.Equal(RunData.WorldName, DeathApPlayerData.Instance.GetCurrentLevel(0));
@@ -38,7 +26,7 @@ public class RunTests
     public void TheRunStartEventUnlocksItsAchievementOnSteamAndInTheSystemSave()
     {
         SteamUserStats.ResetAll(true);
-        StartRunFromFirstSlot();
+        StartTests.StartRun();
 
         Assert.True(new Steamworks.Data.Achievement(RunAchievements.StartRunSteamId).State);
         Assert.True(SaveManager.GetSystemSavedData().AchievementData.achievementsActivated[RunAchievements.StartRun]);

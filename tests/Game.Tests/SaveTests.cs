@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Host;
 using Magic.Gameplay.GameRunEvents;
+using Magic.RoomEditor;
 using Magic.UI;
 using Rewired;
 using UnityEngine;
@@ -69,6 +71,41 @@ public class SaveTests
         Assert.Equal(0, SaveManager.GetAllSavedData().CurrentSlot);
         Assert.Equal(1, PersistentGameData.instance.allData.runCount);
         Assert.Equal(RunData.WorldName, DeathApPlayerData.Instance.GetCurrentLevel());
+    }
+
+    [Fact]
+    public void QuittingARunToTheTitleUnloadsItsRoomAndItsSlotLoadsItAgain()
+    {
+        NewGameInSlot0();
+        RoomData oldRoom = UnityEngine.Object.FindObjectOfType<RoomData>();
+        // The start elevator's ShowPlayer gives the pause input back; the host's room has none.
+        ((PauseMenu)UIModuleManager.singleton.GetModule("PauseMenu")).DisableInput = false;
+        GameHost.Press("Pause");
+        GameHost.Frames(2);
+        GameMenu menu = UnityEngine.Object.FindObjectOfType<GameMenu>();
+        EventSystem.current.SetSelectedGameObject(menu.quitButton.gameObject);
+        GameHost.Press("UIValidate");
+        EventSystem.current.SetSelectedGameObject(UnityEngine.Object.FindObjectOfType<ConfirmWindow>().confirmButton);
+        GameHost.Press("UIValidate");
+        GameHost.Frames(60 * 3);
+        Assert.True(oldRoom == null);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<RoomData>());
+
+        GameHost.Press("Jump");
+        GameHost.Press("UIValidate");
+        GameHost.Frames(30);
+        SaveSlotSelectorUI slots = UnityEngine.Object.FindObjectOfType<SaveSlotSelectorUI>();
+        Assert.False(slots.saveSlots[0].IsEmpty);
+        GameHost.Press("UIValidate");
+        GameHost.Frames(60 * 6);
+        Assert.Equal(0, SaveManager.GetAllSavedData().CurrentSlot);
+        Assert.Equal(1, PersistentGameData.instance.allData.runCount);
+        Assert.Equal(RunData.WorldName, DeathApPlayerData.Instance.GetCurrentLevel());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<RoomData>());
+        // The weapon odds saves name their weapons by ID and get the forge's own flags back.
+        List<SpecificWeaponOddsModelerSave> odds = SingletonNoEdit<RunModelerManager>.singleton.weaponOddsModeler.allWeaponOddsSave.OfType<SpecificWeaponOddsModelerSave>().ToList();
+        Assert.NotEmpty(odds);
+        Assert.All(odds, save => Assert.NotNull(ForgeSettings.Instance.currentUpgradeList.GetWeaponInfo(save.weaponFlag)));
     }
 
     [Fact]

@@ -7,35 +7,10 @@ using Xunit;
 
 public class TimelineTests
 {
-    private static GameObject BootWithPlayer()
-    {
-        PlayerSpawner.SpawnedPlayers.Clear();
-        GameHost.Boot(StartTests.NewDataPath());
-        GameObject floor = new GameObject("Floor", typeof(BoxCollider2D));
-        floor.GetComponent<BoxCollider2D>().size = new Vector2(60f, 1f);
-        floor.transform.position = new Vector3(0f, -0.5f, 0f);
-        GameObject player = PoolManager.InstantiateAtPos(PlayerPrefab.Asset(), Vector3.zero).Item1;
-        GameHost.Frames(2);
-        return player;
-    }
-
-    /// <summary>Title screen, Play, the first (empty) slot: the run's first room with the player in it.</summary>
-    private static GameObject StartRun()
-    {
-        SplashScreen.justLaunch = false;
-        GameHost.Boot(StartTests.NewDataPath());
-        GameHost.Press("Jump");
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 2);
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 16);
-        return PlayerSpawner.GetFirstPlayer().gameObject;
-    }
-
     [Fact]
     public void TheEndOfDemoCinematicHidesThePlayerPlaysItsAnimShowsItAgainThenItsEndScreen()
     {
-        GameObject player = BootWithPlayer();
+        GameObject player = StartTests.BootWithPlayer();
         CinematicManager manager = WorldCinematics.EnsureCinematicManager();
         DA_CustomTimelineCinematic cinematic = TimelineCinematics.EndOfDemo("Idle", null);
         GameHost.Frame();
@@ -61,7 +36,7 @@ public class TimelineTests
     [Fact]
     public void TheEarlyAccessEndKillsThePlayerAsAWarSuccessAndRunsItsDeathScreenActions()
     {
-        GameObject player = StartRun();
+        GameObject player = StartTests.StartRun();
         PersistentGameData.instance.allData.hasBeattenWarBoss = false;
         PlayableDirector director = TimelineCinematics.EndOfEarlyAccess(ScriptableObject.CreateInstance<BeatWarBossGameAction>());
 
@@ -78,7 +53,7 @@ public class TimelineTests
     [Fact]
     public void TheBackToLobbySignalLeavesTheRunForTheLobby()
     {
-        StartRun();
+        StartTests.StartRun();
         Assert.NotEqual("Lobby", DeathApPlayerData.Instance.GetCurrentLevel(0));
         PlayableDirector director = TimelineCinematics.BackToLobby();
 
@@ -113,7 +88,7 @@ public class TimelineTests
     [Fact]
     public void ALinkedTimelinePlaysOnceTheEnemiesOfItsAreaAreGone()
     {
-        BootWithPlayer();
+        StartTests.BootWithPlayer();
         MagicCustomController enemy = EnemyPrefab.Build(new Vector3(10f, 0f, 0f), 0f, 10f);
         ActivateTimeline linked = TimelineCinematics.LinkedTimeline(new Vector3(10f, 1f, 0f), new Vector2(8f, 4f), 2d);
         GameHost.Frames(60);
@@ -131,7 +106,7 @@ public class TimelineTests
     [Fact]
     public void TheBossIntroDoesNotStartForADeadPlayer()
     {
-        GameObject player = BootWithPlayer();
+        GameObject player = StartTests.BootWithPlayer();
         player.GetComponent<ClassicHealthManager>().ApplyDamage(10000f, true);
         GameHost.Frames(2);
         BossFightBehaviour arena = DeathAndBoss.BossArena(new Vector3(6f, 0f, 0f), 40f);

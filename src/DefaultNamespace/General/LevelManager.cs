@@ -13,9 +13,9 @@ namespace DefaultNamespace.General
 {
     /// <summary>
     /// Loads a level: its descriptor by address, its layout generated with the level seed, then
-    /// each room scene additively, raising onChangeLevel, then for each room runs its generators and
-    /// raises onRoomLoaded, and last onAllRoomsLoaded. The rooms of the previous level are unloaded
-    /// first.
+    /// each room scene additively through LoadScheduler (so UnloadAll unloads it), raising
+    /// onChangeLevel, then for each room runs its generators and raises onRoomLoaded, and last
+    /// onAllRoomsLoaded. The rooms of the previous level are unloaded first.
     /// </summary>
     public class LevelManager : SingletonMagic<LevelManager>
     {
@@ -128,7 +128,8 @@ namespace DefaultNamespace.General
             EventManager.SendMessage(LevelData.LEVEL_EXIT);
             foreach (string sceneName in loadedRoomScenes)
             {
-                AsyncOperation unload = SceneManager.UnloadSceneAsync(sceneName);
+                // LoadScheduler.UnloadAll (quit, death) may have unloaded them already.
+                AsyncOperation unload = SceneManager.GetSceneByName(sceneName).isLoaded ? SceneManager.UnloadSceneAsync(sceneName) : null;
                 while (unload != null && !unload.isDone)
                     yield return null;
             }
@@ -158,8 +159,9 @@ namespace DefaultNamespace.General
             for (int i = 0; i < currentLevelLayout.rooms.Count; i++)
             {
                 string sceneName = currentLevelLayout.rooms[i].sceneName;
-                AsyncOperation load = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
-                while (!load.isDone)
+                bool loaded = false;
+                LoadScheduler.LoadScene(sceneName, _ => loaded = true, LoadSceneMode.Additive, null, null);
+                while (!loaded)
                     yield return null;
                 loadedRoomScenes.Add(sceneName);
                 foreach (GameObject root in SceneManager.GetSceneByName(sceneName).GetRootGameObjects())
