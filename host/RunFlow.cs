@@ -28,11 +28,16 @@ namespace Host
             LocalizationManager.AddSource(terms);
         }
 
-        /// <summary>The run's first room, with the elevator to the next floor at its right end.</summary>
+        /// <summary>
+        /// The run's first room: the elevator the player arrives by at the player spawner, and the
+        /// elevator to the next floor at its right end.
+        /// </summary>
         public static void BuildStartRoom()
         {
             RunScene.BuildRoom(StartRoom);
-            RunFlowElevator.Build(GameObject.Find(StartRoom).transform, new Vector3(12f, 0f, 0f));
+            Transform room = GameObject.Find(StartRoom).transform;
+            RunFlowElevator.BuildArrival(room, new Vector3(2f, 0f, 0f), room.GetComponentInChildren<DAPlayerSpawner>());
+            RunFlowElevator.Build(room, new Vector3(12f, 0f, 0f));
         }
 
         /// <summary>An arena room: its arena, which the room's generator centres on its start.</summary>

@@ -5,26 +5,68 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// The elevator at the end of a floor, as a room scene holds it: the interaction point, the
+    /// The elevators a room scene holds. The one at the end of a floor: the interaction point, the
     /// elevator's animator whose digging clip ends with the level-transition event, the fake
     /// player's double and its way in, the camera lock, and the floor-choice menu with its cards.
+    /// The one the player arrives by: on the spawned player's emerging trigger its clip starts the
+    /// level (shows the double), and the double's clip ends by spawning the real player.
     /// </summary>
     public static class RunFlowElevator
     {
         public const string DiggingState = "Digging";
         public const float DiggingLength = 1f;
+        public const string EmergingState = "StartEmerging";
+        public const string PlayerEmergingState = "PlayerEmerging";
+        public const float EmergingLength = 0.5f;
 
         public static LevelTransitionBehaviour Build(Transform room, Vector3 position)
         {
-            GameObject root = new GameObject("Elevator");
+            LevelTransitionBehaviour elevator = Elevator("Elevator", room, position, LevelTransitionBehaviour.TransitionType.NextSubLevel,
+                new AnimationClip { name = DiggingState, length = DiggingLength });
+            elevator.ElevatorAnimDiggingToPlay = DiggingState;
+            AttackAnimation digging = elevator.animCtrl.gameObject.AddComponent<AttackAnimation>();
+            digging.animator = elevator.animCtrl.animator;
+            digging.stateName = DiggingState;
+            digging.endEvent = nameof(LevelTransitionEventHandler.LevelTransition);
+            elevator.selectChunkUI = Menu(room);
+            elevator.gameObject.SetActive(true);
+            return elevator;
+        }
+
+        /// <summary>The elevator the player arrives by, tied to the room's player spawner.</summary>
+        public static LevelTransitionBehaviour BuildArrival(Transform room, Vector3 position, BasicObjectSpawner spawner)
+        {
+            LevelTransitionBehaviour elevator = Elevator("ArrivalElevator", room, position, LevelTransitionBehaviour.TransitionType.Start,
+                new AnimationClip { name = EmergingState, length = EmergingLength }, new AnimationClip { name = PlayerEmergingState, length = EmergingLength });
+            elevator.playerspawner = spawner;
+            elevator.PlayerAnimToPlay = PlayerEmergingState;
+            UIStateAnimation emerging = elevator.animCtrl.gameObject.AddComponent<UIStateAnimation>();
+            emerging.animator = elevator.animCtrl.animator;
+            emerging.parameter = elevator.startEmergingAnimToPlay;
+            emerging.state = EmergingState;
+            emerging.length = EmergingLength;
+            emerging.endEvent = nameof(LevelTransitionEventHandler.StartLevel);
+            elevator.fakePlayer.AddComponent<FakePlayer_LevelTransitionEventHandler>().levelTransition = elevator;
+            AttackAnimation playerEmerging = elevator.fakePlayer.AddComponent<AttackAnimation>();
+            playerEmerging.animator = elevator.fakePlayerAnimCtrl.animator;
+            playerEmerging.stateName = PlayerEmergingState;
+            playerEmerging.endEvent = nameof(FakePlayer_LevelTransitionEventHandler.SpawnRealPlayer);
+            elevator.gameObject.SetActive(true);
+            return elevator;
+        }
+
+        /// <summary>What every elevator holds; left inactive for the caller to finish.</summary>
+        private static LevelTransitionBehaviour Elevator(string name, Transform room, Vector3 position, LevelTransitionBehaviour.TransitionType type,
+            AnimationClip elevatorClip, AnimationClip playerClip = null)
+        {
+            GameObject root = new GameObject(name);
             root.SetActive(false);
             root.transform.SetParent(room, false);
             root.transform.position = position;
             MagicCustomController controller = root.AddComponent<MagicCustomController>();
             LevelTransitionBehaviour elevator = root.AddComponent<LevelTransitionBehaviour>();
             elevator.controller = controller;
-            elevator.transitionType = LevelTransitionBehaviour.TransitionType.NextSubLevel;
-            elevator.ElevatorAnimDiggingToPlay = DiggingState;
+            elevator.transitionType = type;
 
             InputListener listener = Child("InputListener", root).AddComponent<InputListener>();
             listener.inputIcon = Child("InputIcon", listener.gameObject);
@@ -32,15 +74,11 @@ namespace Host
             elevator.inputListener = listener;
 
             GameObject visual = Child("Visual", root);
-            elevator.animCtrl = Animated(visual, new AnimationClip { name = DiggingState, length = DiggingLength });
+            elevator.animCtrl = Animated(visual, elevatorClip);
             visual.AddComponent<LevelTransitionEventHandler>().levelTransition = elevator;
-            AttackAnimation digging = visual.AddComponent<AttackAnimation>();
-            digging.animator = elevator.animCtrl.animator;
-            digging.stateName = DiggingState;
-            digging.endEvent = nameof(LevelTransitionEventHandler.LevelTransition);
 
             elevator.fakePlayer = Child("FakePlayer", root);
-            elevator.fakePlayerAnimCtrl = Animated(elevator.fakePlayer);
+            elevator.fakePlayerAnimCtrl = playerClip != null ? Animated(elevator.fakePlayer, playerClip) : Animated(elevator.fakePlayer);
             elevator.fakePlayer.SetActive(false);
             elevator.endPositionBeforeElevator = Child("EndPositionBeforeElevator", root, new Vector3(-1f, 0f, 0f));
             elevator.endPositionInElevator = Child("EndPositionInElevator", root, new Vector3(0f, 0.5f, 0f));
@@ -50,8 +88,6 @@ namespace Host
             elevator.mask = Child("Mask", root);
             elevator.mask.SetActive(false);
             elevator.influenceTarget = Child("CameraLock", root).AddComponent<LockCameraActivable>();
-            elevator.selectChunkUI = Menu(room);
-            root.SetActive(true);
             return elevator;
         }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// One transition of a UI animator controller asset: once the parameter (trigger or bool) turns
+    /// One transition of an animator controller asset (a UI's, the arrival elevator's): once the parameter (trigger or bool) turns
     /// on, the animator goes to the state; after its clip (unscaled time) it goes on to the next
     /// state and sends the clip's end event to the object, as an animation event would.
     /// </summary>

@@ -12,7 +12,7 @@ public class RunFlowTests
     /// <summary>The player interacts with the first room's elevator and waits for the floor menu.</summary>
     private static ElevatorLevelSelectionUI EnterElevator()
     {
-        LevelTransitionBehaviour elevator = Object.FindObjectOfType<LevelTransitionBehaviour>();
+        LevelTransitionBehaviour elevator = Object.FindObjectsOfType<LevelTransitionBehaviour>().First(e => e.selectChunkUI != null);
         PlayerSpawner.GetFirstPlayer().controller.transform.position = elevator.transform.position;
         GameHost.Frames(2);
         GameHost.Press("Interact");

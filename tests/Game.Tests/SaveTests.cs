@@ -78,8 +78,6 @@ public class SaveTests
     {
         NewGameInSlot0();
         RoomData oldRoom = UnityEngine.Object.FindObjectOfType<RoomData>();
-        // The start elevator's ShowPlayer gives the pause input back; the host's room has none.
-        ((PauseMenu)UIModuleManager.singleton.GetModule("PauseMenu")).DisableInput = false;
         GameHost.Press("Pause");
         GameHost.Frames(2);
         GameMenu menu = UnityEngine.Object.FindObjectOfType<GameMenu>();
