@@ -5,7 +5,6 @@ namespace Articy.Unity.Constants { }
 namespace BehaviorDesigner.Runtime { }
 namespace CYVATRA.InspectorDisplay { }
 namespace CYVATRA.MagicDebug { }
-namespace CYVATRA.MagicDialogue { }
 namespace CYVATRA.MagicSaveSystem { }
 namespace CYVATRA.Text { }
 namespace CYVATRAMultiplatform { }
@@ -73,9 +72,6 @@ namespace Magic.GameElements { }
 namespace Magic.Gameplay.BalanceSystem { }
 namespace Magic.Gameplay.DropTable { }
 namespace Magic.Gameplay.Extensions { }
-namespace Magic.Gameplay.GameRun { }
-namespace Magic.Gameplay.GameRun.Challenges { }
-namespace Magic.Gameplay.GameRunEvents.Actions { }
 namespace Magic.Gameplay.Generator { }
 namespace Magic.Gameplay.In_Game { }
 namespace Magic.Gameplay.Interface { }
