@@ -35,21 +35,21 @@ namespace Host
             };
             for (int i = 0; i < 3; i++)
             {
-                ui.tabsText.Add(Text("Tab" + i, ui.transform));
+                ui.tabsText.Add(FirstScene.Text("Tab" + i, ui.transform));
             }
             ui.previousTabInput = FirstScene.UI("PreviousTab", ui.transform);
             ui.nextTabInput = FirstScene.UI("NextTab", ui.transform);
-            ui.selectedContractTitle = Text("Title", ui.transform);
+            ui.selectedContractTitle = FirstScene.Text("Title", ui.transform);
             ui.categoryDesc = FirstScene.UI("CategoryDesc", ui.transform).AddComponent<Localize>();
             ui.selectedContractDesc = FirstScene.UI("Desc", ui.transform).AddComponent<Localize>();
-            ui.selectedContractDescText = Text("DescText", ui.transform);
+            ui.selectedContractDescText = FirstScene.Text("DescText", ui.transform);
             ui.scrollRect = FirstScene.UI("Scroll", ui.transform).AddComponent<ScrollRect>();
             ui.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", ui.scrollRect.transform).transform;
             ui.scrollRect.content = (RectTransform)FirstScene.UI("Content", ui.scrollRect.viewport).transform;
             ui.contractsFolder = ui.scrollRect.content;
             ui.topArrow = FirstScene.UI("TopArrow", ui.transform);
             ui.botArrow = FirstScene.UI("BottomArrow", ui.transform);
-            ui.currencyNumberText = Text("Currency", ui.transform);
+            ui.currencyNumberText = FirstScene.Text("Currency", ui.transform);
             ui.currencyImage = FirstScene.UI("CurrencyIcon", ui.transform).AddComponent<Image>();
             ui.buyConfirmationPopup = false;
             ui.destroyDisableAfterTime = 0.01f;
@@ -69,22 +69,22 @@ namespace Host
             ui.rewardFrameOff = FirstScene.UI("FrameOff", row.transform).AddComponent<Image>();
             ui.newFeedbackPart = FirstScene.UI("New", row.transform);
             ui.lockAndTeaseFolder = FirstScene.UI("Locked", row.transform);
-            ui.lockRewardTitleText = Text("LockedTitle", ui.lockAndTeaseFolder.transform);
+            ui.lockRewardTitleText = FirstScene.Text("LockedTitle", ui.lockAndTeaseFolder.transform);
             ui.unlockedFolder = FirstScene.UI("Unlocked", row.transform);
-            ui.rewardDescText = Text("QuestText", ui.unlockedFolder.transform);
+            ui.rewardDescText = FirstScene.Text("QuestText", ui.unlockedFolder.transform);
             ui.thresholdFolder = (RectTransform)FirstScene.UI("Thresholds", ui.unlockedFolder.transform).transform;
             ui.rewardGauge = FirstScene.UI("Gauge", ui.unlockedFolder.transform).AddComponent<Image>();
             ui.rewardCurrencyImage = FirstScene.UI("CurrencyIcon", ui.unlockedFolder.transform).AddComponent<Image>();
             ui.titleRewardLoc = FirstScene.UI("RewardTitle", ui.unlockedFolder.transform).AddComponent<Localize>();
-            ui.basePriceText = Text("BasePrice", ui.unlockedFolder.transform);
-            ui.currentPriceText = Text("Price", ui.unlockedFolder.transform);
-            ui.currentDiscountText = Text("Discount", ui.unlockedFolder.transform);
+            ui.basePriceText = FirstScene.Text("BasePrice", ui.unlockedFolder.transform);
+            ui.currentPriceText = FirstScene.Text("Price", ui.unlockedFolder.transform);
+            ui.currentDiscountText = FirstScene.Text("Discount", ui.unlockedFolder.transform);
             ui.buyedFolder = FirstScene.UI("Bought", row.transform);
             ui.lockedSprite = new Sprite { name = "Locked" };
 
             GameObject threshold = FirstScene.UI("Threshold", null);
             ContractorContractThresholdUI thresholdUI = threshold.AddComponent<ContractorContractThresholdUI>();
-            thresholdUI.discountText = Text("Discount", threshold.transform);
+            thresholdUI.discountText = FirstScene.Text("Discount", threshold.transform);
             thresholdUI.thresholdImage = threshold.AddComponent<Image>();
             ui.thresholdPrefab = Prefab(ThresholdKey, threshold);
             return row;
@@ -97,11 +97,6 @@ namespace Host
             Object.DontDestroyOnLoad(prefab);
             Addressables.Register(key, prefab);
             return new MagicAsset(key);
-        }
-
-        public static TextMeshProUGUI Text(string name, Transform parent)
-        {
-            return FirstScene.UI(name, parent).AddComponent<TextMeshProUGUI>();
         }
     }
 }

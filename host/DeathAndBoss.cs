@@ -242,7 +242,7 @@ namespace Host
             return root;
         }
 
-        private static GameObject Child(string name, GameObject parent, Vector3 position)
+        public static GameObject Child(string name, GameObject parent, Vector3 position)
         {
             GameObject child = new GameObject(name);
             child.transform.SetParent(parent.transform, false);

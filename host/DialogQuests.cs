@@ -22,8 +22,7 @@ namespace Host
         /// <summary>The contractor: interacting opens the contractor menu; after it one of afterMenuDialogs may be told.</summary>
         public static ContractorNPC Contractor(Vector3 position, params QuestDialogData[] afterMenuDialogs)
         {
-            GameObject root = TalkingNpc("ContractorNPC", NPCDialogManagerBehaviour.ActivationType.GameplayNPC).gameObject;
-            root.transform.position = position;
+            GameObject root = WorldDialogs.TalkingNpc("ContractorNPC", position, NPCDialogManagerBehaviour.ActivationType.GameplayNPC).gameObject;
             ContractorNPC npc = root.AddComponent<ContractorNPC>();
             GameplayNPCData data = ScriptableObject.CreateInstance<GameplayNPCData>();
             data.nearUiModuleName = "";
@@ -102,7 +101,7 @@ namespace Host
         {
             if (ResourceLoader.Load(new MagicAsset(SpotNpcKey)) == null)
             {
-                ContractsScene.Prefab(SpotNpcKey, TalkingNpc("SpotNpc", NPCDialogManagerBehaviour.ActivationType.InputListener).gameObject);
+                ContractsScene.Prefab(SpotNpcKey, WorldDialogs.TalkingNpc("SpotNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.InputListener).gameObject);
             }
             NPCSpotData data = ScriptableObject.CreateInstance<NPCSpotData>();
             data.name = "Spot" + position;
@@ -136,7 +135,7 @@ namespace Host
             {
                 ContractsScene.Prefab(BubbleKey, Bubble());
             }
-            NPCDialogManagerBehaviour npc = TalkingNpc("BubbleNpc", NPCDialogManagerBehaviour.ActivationType.CollidingEnumerator);
+            NPCDialogManagerBehaviour npc = WorldDialogs.TalkingNpc("BubbleNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.CollidingEnumerator);
             GameObject root = npc.gameObject;
             root.transform.position = position;
             BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
@@ -177,20 +176,5 @@ namespace Host
         }
 
         /// <summary>An inactive NPC root with its interaction point and the dialog manager with the dialog box behaviour.</summary>
-        private static NPCDialogManagerBehaviour TalkingNpc(string name, NPCDialogManagerBehaviour.ActivationType activation)
-        {
-            InputListener listener = WorldElements.Interactable(name, Vector3.zero);
-            GameObject root = listener.transform.parent.gameObject;
-            root.SetActive(false);
-            NPCDialogManagerBehaviour npc = root.AddComponent<NPCDialogManagerBehaviour>();
-            npc.activationType = activation;
-            npc.inputListener = listener;
-            npc.nextDialogActionIndex = DA_InputType.Validate;
-            npc.openDialogActions = new GameAction[0];
-            npc.endDialogActions = new GameAction[0];
-            npc.classicDialogBehavior = root.AddComponent<ClassicDialogBehavior>();
-            npc.classicDialogBehavior.dialogManager = npc;
-            return npc;
-        }
     }
 }

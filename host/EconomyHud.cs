@@ -37,7 +37,7 @@ namespace Host
             life.lowLifeEffect = FirstScene.UI("LowLife", life.transform);
             life.enlargeVFX = FirstScene.UI("Enlarge", life.transform);
             life.enlargeAction = new GameAction[0];
-            life.textToFillTMP = Text("LifeText", life.transform);
+            life.textToFillTMP = FirstScene.Text("LifeText", life.transform);
             link.lifeBartolink = life;
 
             DeathApprenticeManaBarUI mana = Bar<DeathApprenticeManaBarUI>("ManaBar", bars.transform);
@@ -46,7 +46,7 @@ namespace Host
             mana.enlargeAction = new GameAction[0];
             link.manaBartolink = mana;
 
-            link.currencyInfoLink = Currencies(root.transform);
+            link.currencyInfoLink = Currencies("HUD_Currency", root.transform, 0.05f);
             link.uiAnima = Anima(root.transform);
             link.statuUIManager = FirstScene.Module<EffectFeedbackUIManager>("StatusRow", root.transform);
             link.additionnalHUDElements = new GameObject[0];
@@ -66,7 +66,7 @@ namespace Host
 
             InGameNotificationUI notification = FirstScene.Module<InGameNotificationUI>("InGameNotificationUI", canvas);
             notification.notificationImage = FirstScene.UI("Image", notification.transform, typeof(Image)).GetComponent<Image>();
-            notification.notificationText = Text("Message", notification.transform);
+            notification.notificationText = FirstScene.Text("Message", notification.transform);
 
             root.SetActive(true);
             return link;
@@ -79,7 +79,7 @@ namespace Host
             display.weaponImage = FirstScene.UI("Weapon", display.transform, typeof(Image)).GetComponent<Image>();
             display.backgroundFillImage = FirstScene.UI("Fill", display.transform, typeof(Image)).GetComponent<Image>();
             display.chargeCountGO = FirstScene.UI("Charges", display.transform);
-            display.chargeCountText = Text("Count", display.chargeCountGO.transform);
+            display.chargeCountText = FirstScene.Text("Count", display.chargeCountGO.transform);
             display.animator = display.gameObject.AddComponent<Animator>();
             display.baseCanvas = (RectTransform)canvas;
             return display;
@@ -94,30 +94,25 @@ namespace Host
             return bar;
         }
 
-        private static TextMeshProUGUI Text(string name, Transform parent)
+        /// <summary>A counter of the main currency and the run timer (the HUD's, shown while it changes, and the pause menu's own).</summary>
+        public static DeathApprenticeCurrencyUI Currencies(string name, Transform parent, float increaseTickRate)
         {
-            return FirstScene.UI(name, parent, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-        }
-
-        /// <summary>The counter of the main currency, shown while it changes.</summary>
-        private static DeathApprenticeCurrencyUI Currencies(Transform parent)
-        {
-            DeathApprenticeCurrencyUI ui = FirstScene.Module<DeathApprenticeCurrencyUI>("HUD_Currency", parent);
+            DeathApprenticeCurrencyUI ui = FirstScene.Module<DeathApprenticeCurrencyUI>(name, parent);
             GameObject part = FirstScene.UI("Gold", ui.transform);
             ui.currencies.Add(new DeathApprenticeCurrencyUI.CurrencyUI
             {
                 currency = CollectibleType.GOLD,
                 uiParts = new[] { part },
-                currencyText = Text("Count", part.transform),
+                currencyText = FirstScene.Text("Count", part.transform),
                 currencyAnim = new[] { part.AddComponent<Animator>() },
                 fadeGroup = new[] { part.GetComponent<CanvasGroup>() },
             });
-            ui.increaseTickRate = 0.05f;
+            ui.increaseTickRate = increaseTickRate;
             ui.stepSpeed = AnimationCurve.Linear(0f, 1f, 1000f, 100f);
             GameObject timer = FirstScene.UI("Timer", ui.transform);
             ui.timerHolder = new[] { timer };
-            ui.timerText = Text("Time", timer.transform);
-            ui.milliTimerText = Text("Milli", timer.transform);
+            ui.timerText = FirstScene.Text("Time", timer.transform);
+            ui.milliTimerText = FirstScene.Text("Milli", timer.transform);
             return ui;
         }
 

@@ -137,6 +137,11 @@ namespace Host
             return go;
         }
 
+        public static TextMeshProUGUI Text(string name, Transform parent)
+        {
+            return UI(name, parent).AddComponent<TextMeshProUGUI>();
+        }
+
         public static T Module<T>(string name, Transform parent) where T : Component
         {
             return UI(name, parent).AddComponent<T>();

@@ -60,7 +60,7 @@ namespace Host
             PauseMenu pause = FirstScene.Module<PauseMenu>("PauseMenu", canvas);
             pause.enterPauseGameActions = new GameAction[0];
             pause.exitPauseGameActions = new GameAction[0];
-            pause.currencyUI = PauseCurrencies(pause.transform);
+            pause.currencyUI = EconomyHud.Currencies("PauseCurrencies", pause.transform, 0f);
             pause.tabsHandler = FirstScene.UI("Tabs", pause.transform);
             pause.tabLink = new PauseMenu.TabLink[3];
             for (int i = 0; i < pause.tabLink.Length; i++)
@@ -84,27 +84,6 @@ namespace Host
             return pause;
         }
 
-        /// <summary>The pause menu's own gold counter and run timer.</summary>
-        private static DeathApprenticeCurrencyUI PauseCurrencies(Transform pause)
-        {
-            DeathApprenticeCurrencyUI ui = FirstScene.Module<DeathApprenticeCurrencyUI>("PauseCurrencies", pause);
-            GameObject gold = FirstScene.UI("Gold", ui.transform);
-            ui.currencies.Add(new DeathApprenticeCurrencyUI.CurrencyUI
-            {
-                currency = CollectibleType.GOLD,
-                uiParts = new[] { gold },
-                currencyText = Text("Count", gold.transform),
-                currencyAnim = new[] { gold.AddComponent<Animator>() },
-                fadeGroup = new[] { gold.GetComponent<CanvasGroup>() },
-            });
-            ui.stepSpeed = AnimationCurve.Linear(0f, 1f, 1000f, 100f);
-            GameObject timer = FirstScene.UI("Timer", ui.transform);
-            ui.timerHolder = new[] { timer };
-            ui.timerText = Text("Time", timer.transform);
-            ui.milliTimerText = Text("Milli", timer.transform);
-            return ui;
-        }
-
         private static GameMenu BuildGameMenu(PauseMenu pause)
         {
             GameMenu menu = FirstScene.Module<GameMenu>("GameMenu", pause.transform);
@@ -124,12 +103,12 @@ namespace Host
                 buttons[i].navigation = navigation;
             }
 
-            menu.levelText = Text("Level", menu.transform);
+            menu.levelText = FirstScene.Text("Level", menu.transform);
             menu.levelProgressBar = FirstScene.Module<ProgressBarUI>("LevelProgress", menu.transform);
             menu.levelProgressBar.mainBar = FirstScene.UI("Bar", menu.levelProgressBar.transform).AddComponent<Image>();
-            menu.levelprogressBarText = Text("LevelProgressText", menu.transform);
-            menu.lifeText = Text("Life", menu.transform);
-            menu.manaText = Text("Mana", menu.transform);
+            menu.levelprogressBarText = FirstScene.Text("LevelProgressText", menu.transform);
+            menu.lifeText = FirstScene.Text("Life", menu.transform);
+            menu.manaText = FirstScene.Text("Mana", menu.transform);
             menu.currencies = new List<GameMenu.CurrencyInfo>();
             menu.difficultyText = FirstScene.UI("Difficulty", menu.transform).AddComponent<Localize>();
             menu.beforeElevator = FirstScene.UI("Contracts", menu.transform).AddComponent<BeforeElevatorPauseUI>();
@@ -171,9 +150,9 @@ namespace Host
             map.mapContent = (RectTransform)FirstScene.UI("MapContent", map.transform).transform;
             map.fullMapVisual = FirstScene.UI("FullMap", map.transform);
             map.miniMapVisual = FirstScene.UI("MiniMap", map.transform);
-            map.levelName = Text("LevelName", map.transform);
-            map.runTimer = Text("RunTimer", map.transform);
-            map.runTimerMilli = Text("RunTimerMilli", map.transform);
+            map.levelName = FirstScene.Text("LevelName", map.transform);
+            map.runTimer = FirstScene.Text("RunTimer", map.transform);
+            map.runTimerMilli = FirstScene.Text("RunTimerMilli", map.transform);
             map.allTextAndImages = map.GetComponent<CanvasGroup>();
             map.onZoomAction = new UpdatableGameActionGroup();
             map.onCenterPlayer = new GameAction[0];
@@ -191,10 +170,6 @@ namespace Host
             icon.AddComponent<BasicMapIcon>().icon = new Sprite { name = "RoomIcon" };
         }
 
-        private static TextMeshProUGUI Text(string name, Transform parent)
-        {
-            return FirstScene.UI(name, parent).AddComponent<TextMeshProUGUI>();
-        }
         /// <summary>
         /// The options menu, module "OptionsMenu": tabs video, sound, game, language and controls,
         /// each with the entries its panel reads.

@@ -7,7 +7,8 @@ namespace Host
     /// <summary>
     /// The run's flow after its first room: the platform services on the managers object (the
     /// Discord rich presence, the analytics), the arena enemy asset, the world's name term, and
-    /// the rooms that hold an elevator or an arena.
+    /// the run's rooms: each holds the elevator the player arrives by, some also the elevator to the
+    /// next floor or an arena.
     /// </summary>
     public static class RunFlow
     {
@@ -29,24 +30,29 @@ namespace Host
         }
 
         /// <summary>
-        /// The run's first room: the elevator the player arrives by at the player spawner, and the
-        /// elevator to the next floor at its right end.
+        /// A room the player is spawned into: the elevator the player arrives by at the player
+        /// spawner, whose ShowPlayer makes the player playable and gives the pause menu its input back.
         /// </summary>
+        public static Transform BuildRoom(string name)
+        {
+            RunScene.BuildRoom(name);
+            Transform room = GameObject.Find(name).transform;
+            RunFlowElevator.BuildArrival(room, new Vector3(2f, 0f, 0f), room.GetComponentInChildren<DAPlayerSpawner>());
+            return room;
+        }
+
+        /// <summary>The run's first room: also the elevator to the next floor at its right end.</summary>
         public static void BuildStartRoom()
         {
-            RunScene.BuildRoom(StartRoom);
-            Transform room = GameObject.Find(StartRoom).transform;
-            RunFlowElevator.BuildArrival(room, new Vector3(2f, 0f, 0f), room.GetComponentInChildren<DAPlayerSpawner>());
-            RunFlowElevator.Build(room, new Vector3(12f, 0f, 0f));
+            RunFlowElevator.Build(BuildRoom(StartRoom), new Vector3(12f, 0f, 0f));
         }
 
         /// <summary>An arena room: its arena, which the room's generator centres on its start.</summary>
         public static void BuildArenaRoom()
         {
-            RunScene.BuildRoom(ArenaRoom);
-            GameObject room = GameObject.Find(ArenaRoom);
-            room.AddComponent<CenterArenaGenerator>();
-            RunFlowArena.Build(room.transform, new Vector3(10f, 0f, 0f));
+            Transform room = BuildRoom(ArenaRoom);
+            room.gameObject.AddComponent<CenterArenaGenerator>();
+            RunFlowArena.Build(room, new Vector3(10f, 0f, 0f));
         }
     }
 }

@@ -20,16 +20,16 @@ namespace Host
             root.AddComponent<MagicCustomController>();
             DA_GPEArenaManager arena = root.AddComponent<DA_GPEArenaManager>();
 
-            BoxCollider2D zone = Child("ArenaStart", root, start).AddComponent<BoxCollider2D>();
+            BoxCollider2D zone = DeathAndBoss.Child("ArenaStart", root, start).AddComponent<BoxCollider2D>();
             zone.isTrigger = true;
             zone.size = new Vector2(2f, 6f);
             zone.offset = new Vector2(0f, 3f);
             arena.StartColliders.Add(zone);
-            arena.SpawnersGround.Add(Child("SpawnerLeft", root, start + new Vector3(-5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
-            arena.SpawnersGround.Add(Child("SpawnerRight", root, start + new Vector3(5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
-            arena.cameraFrame = Child("CameraFrame", root, start);
+            arena.SpawnersGround.Add(DeathAndBoss.Child("SpawnerLeft", root, start + new Vector3(-5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
+            arena.SpawnersGround.Add(DeathAndBoss.Child("SpawnerRight", root, start + new Vector3(5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
+            arena.cameraFrame = DeathAndBoss.Child("CameraFrame", root, start);
             arena.cameraFrame.SetActive(false);
-            arena.rewardSpawnPosition = Child("RewardSpot", root, start + new Vector3(0f, 1f, 0f)).transform;
+            arena.rewardSpawnPosition = DeathAndBoss.Child("RewardSpot", root, start + new Vector3(0f, 1f, 0f)).transform;
 
             arena.arenaData = ScriptableObject.CreateInstance<ArenaSeed>();
             arena.arenaData.wavesData.Add(Wave(1));
@@ -61,14 +61,6 @@ namespace Host
             root.AddComponent<SimpleDeathManager>();
             root.AddComponent<DamageReceiver>();
             return root;
-        }
-
-        private static GameObject Child(string name, GameObject parent, Vector3 position)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            child.transform.position = position;
-            return child;
         }
     }
 }

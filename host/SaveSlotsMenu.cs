@@ -58,9 +58,9 @@ namespace Host
             slot.emptySlot = FirstScene.UI("Empty", go.transform);
             slot.filledSlot = FirstScene.UI("Filled", go.transform);
             slot.lastLocationText = FirstScene.UI("LastLocation", slot.filledSlot.transform).AddComponent<Localize>();
-            slot.lastPlayedText = Text("LastPlayed", slot.filledSlot.transform);
-            slot.playTimeText = Text("PlayTime", slot.filledSlot.transform);
-            slot.runCountText = Text("RunCount", slot.filledSlot.transform);
+            slot.lastPlayedText = FirstScene.Text("LastPlayed", slot.filledSlot.transform);
+            slot.playTimeText = FirstScene.Text("PlayTime", slot.filledSlot.transform);
+            slot.runCountText = FirstScene.Text("RunCount", slot.filledSlot.transform);
             slot.deleteSaveVisual = FirstScene.UI("DeleteHint", go.transform);
             return slot;
         }
@@ -82,8 +82,8 @@ namespace Host
         {
             GameObject prefab = Prefab("ConfirmWindow");
             ConfirmWindow window = prefab.AddComponent<ConfirmWindow>();
-            window.titleText = Text("Title", prefab.transform);
-            window.descriptionText = Text("Description", prefab.transform);
+            window.titleText = FirstScene.Text("Title", prefab.transform);
+            window.descriptionText = FirstScene.Text("Description", prefab.transform);
             window.confirmButton = FirstScene.UI("Yes", prefab.transform, typeof(Button));
             window.cancelButton = FirstScene.UI("No", prefab.transform, typeof(Button));
             return prefab;
@@ -96,8 +96,8 @@ namespace Host
             window.localToggle = FirstScene.UI("Local", prefab.transform, typeof(Toggle)).GetComponent<Toggle>();
             window.cloudToggle = FirstScene.UI("Cloud", prefab.transform, typeof(Toggle)).GetComponent<Toggle>();
             window.localToggle.isOn = true;
-            window.localDateTime = Text("LocalDate", prefab.transform);
-            window.cloudDateTime = Text("CloudDate", prefab.transform);
+            window.localDateTime = FirstScene.Text("LocalDate", prefab.transform);
+            window.cloudDateTime = FirstScene.Text("CloudDate", prefab.transform);
             FirstScene.UI("Ok", prefab.transform, typeof(Button), typeof(SaveConflictOkButton));
             return prefab;
         }
@@ -108,11 +108,6 @@ namespace Host
             prefab.SetActive(false);
             Object.DontDestroyOnLoad(prefab);
             return prefab;
-        }
-
-        private static TextMeshProUGUI Text(string name, Transform parent)
-        {
-            return FirstScene.UI(name, parent).AddComponent<TextMeshProUGUI>();
         }
     }
 }

@@ -11,10 +11,10 @@ namespace Host
         public static void RegisterAll()
         {
             SceneManager.RegisterScene("Room_Lobby", RunSummary.BuildLobby);
-            SceneManager.RegisterScene("Room_RestRoom", () => RunScene.BuildRoom("Room_RestRoom"));
-            SceneManager.RegisterScene("Room_Backup", () => RunScene.BuildRoom("Room_Backup"));
+            SceneManager.RegisterScene("Room_RestRoom", () => RunFlow.BuildRoom("Room_RestRoom"));
+            SceneManager.RegisterScene("Room_Backup", () => RunFlow.BuildRoom("Room_Backup"));
             SceneManager.RegisterScene("Room_W1_Start", RunFlow.BuildStartRoom);
-            SceneManager.RegisterScene("Room_W1_Fight", () => RunScene.BuildRoom("Room_W1_Fight"));
+            SceneManager.RegisterScene("Room_W1_Fight", () => RunFlow.BuildRoom("Room_W1_Fight"));
             SceneManager.RegisterScene("A_W1_Arena", RunFlow.BuildArenaRoom);
         }
     }

@@ -58,19 +58,26 @@ namespace Host
         /// <summary>An NPC at the position that tells dialog in the dialog box when the player interacts with it.</summary>
         public static NPCDialogManagerBehaviour Npc(string name, Vector3 position, DialogData dialog)
         {
+            NPCDialogManagerBehaviour npc = TalkingNpc(name, position, NPCDialogManagerBehaviour.ActivationType.InputListener);
+            npc.gameObject.SetActive(true);
+            npc.SetDialog(dialog);
+            return npc;
+        }
+
+        /// <summary>An interactable NPC, still inactive, that tells its dialogs in the dialog box.</summary>
+        public static NPCDialogManagerBehaviour TalkingNpc(string name, Vector3 position, NPCDialogManagerBehaviour.ActivationType activation)
+        {
             InputListener listener = WorldElements.Interactable(name, position);
             GameObject root = listener.transform.parent.gameObject;
             root.SetActive(false);
             NPCDialogManagerBehaviour npc = root.AddComponent<NPCDialogManagerBehaviour>();
-            npc.activationType = NPCDialogManagerBehaviour.ActivationType.InputListener;
+            npc.activationType = activation;
             npc.inputListener = listener;
             npc.nextDialogActionIndex = DA_InputType.Validate;
             npc.openDialogActions = new GameAction[0];
             npc.endDialogActions = new GameAction[0];
             npc.classicDialogBehavior = root.AddComponent<ClassicDialogBehavior>();
             npc.classicDialogBehavior.dialogManager = npc;
-            root.SetActive(true);
-            npc.SetDialog(dialog);
             return npc;
         }
     }

@@ -8,19 +8,10 @@ using Xunit;
 
 public class CodexTests
 {
-    private static void BootInRoom()
-    {
-        SplashScreen.justLaunch = false;
-        GameHost.Boot(StartTests.NewDataPath());
-        TestRoom.Build();
-        EconomyPlayer.Spawn(Vector3.zero);
-        GameHost.Frames(3);
-    }
-
     [Fact]
     public void TheInsightOpensTheGuideOnItsEntryAndBrowsingSkipsTheLockedOne()
     {
-        BootInRoom();
+        ContractsTests.Boot();
         WorkerGuideManager.singleton.ApplySavedData();
         GameRunManager.singleton.SendGameRunEvent(new DA_StartRunGameRunEvent(1, 0, false));
         GameHost.Frames(2);
@@ -45,7 +36,7 @@ public class CodexTests
     [Fact]
     public void TheEncyclopediaNPCOpensTheCurseCardsWithLockedOnesShownLockedAndClosesBackToThePlayer()
     {
-        BootInRoom();
+        ContractsTests.Boot();
         EncyclopediaNPC npc = CodexScene.EncyclopediaKeeper(Vector3.zero);
         CursesList.CursesSubGroup branch = CursesSettings.Instance.currentCursesList.branchesCurses[0];
         UnlockedItemManager.singleton.AddUnlockedCurse(branch.bonusCurses[0].CurseDescriptorIndex);

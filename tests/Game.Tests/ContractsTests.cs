@@ -6,21 +6,11 @@ using Xunit;
 
 public class ContractsTests
 {
-    private static int Gold => PlayerData.instance.GetCollectibleCount(0, CollectibleType.GOLD);
-
-    private static void SetGold(int value)
-    {
-        PlayerData.instance.IncrementCollectibleCount(0, CollectibleType.GOLD, value - Gold);
-    }
-
     /// <summary>Boots with the player in a room: buying spends the spawned player's currency.</summary>
-    private static void Boot()
+    internal static void Boot()
     {
         SplashScreen.justLaunch = false;
-        GameHost.Boot(StartTests.NewDataPath());
-        TestRoom.Build();
-        EconomyPlayer.Spawn(UnityEngine.Vector3.zero);
-        GameHost.Frames(3);
+        EconomyTests.StartWithPlayer();
     }
 
     [Fact]
@@ -35,13 +25,13 @@ public class ContractsTests
         Assert.Equal(ContractsData.ContractPrice, contract.GetCurrentDiscountPrice());
 
         ContractorUI menu = (ContractorUI)UIModuleManager.singleton.GetModule("ContractorUI");
-        SetGold(ContractsData.ContractPrice - 1);
+        EconomyTests.SetGold(ContractsData.ContractPrice - 1);
         menu.DisplayUI();
         GameHost.Frame();
         Assert.Same(ContractsData.Weapon, menu.GetSelectedContractData());
         GameHost.Press("Interact");
         Assert.False(contract.IsBuyed);
-        Assert.Equal(ContractsData.ContractPrice - 1, Gold);
+        Assert.Equal(ContractsData.ContractPrice - 1, EconomyTests.Gold);
 
         // One cleared run of two reaches the 50% threshold: half price.
         GameRunManager.singleton.SendGameRunEvent(new DA_ClearRunGameRunEvent(1, 0, false, 0f, true));
@@ -49,7 +39,7 @@ public class ContractsTests
         GameHost.Press("Interact");
 
         Assert.True(contract.IsBuyed);
-        Assert.Equal(ContractsData.ContractPrice / 2 - 1, Gold);
+        Assert.Equal(ContractsData.ContractPrice / 2 - 1, EconomyTests.Gold);
         Assert.Contains(ContractsData.WeaponReward, GlobalDataModifierManager.singleton.CurrentModifiers);
         Assert.Equal(1, ContractorManager.singleton.GetAllBoughtContractsAmount());
     }
@@ -76,13 +66,13 @@ public class ContractsTests
         Assert.True(renovator.CheckRenovatorDataActive(ContractsData.DefaultRenovation));
         Assert.True(bought.IsUnlocked);
 
-        SetGold(ContractsData.RenovationPrice - 1);
+        EconomyTests.SetGold(ContractsData.RenovationPrice - 1);
         bought.BuyContract();
         Assert.False(bought.IsBuyed);
-        SetGold(ContractsData.RenovationPrice);
+        EconomyTests.SetGold(ContractsData.RenovationPrice);
         bought.BuyContract();
         bought.SetSelected(true);
-        Assert.Equal(0, Gold);
+        Assert.Equal(0, EconomyTests.Gold);
         SaveManager.SaveNormalSave();
 
         PlaySlot0(dataPath, 60 * 6);
@@ -123,7 +113,7 @@ public class ContractsTests
 
         Contract contract = ContractorManager.singleton.Contracts.Single(c => c.Data == ContractsData.Weapon);
         GameRunManager.singleton.SendGameRunEvent(new DA_StartRunGameRunEvent(1, 0, false));
-        SetGold(ContractsData.ContractPrice);
+        EconomyTests.SetGold(ContractsData.ContractPrice);
         contract.BuyContract();
         gallery.gameObject.SetActive(false);
         gallery.gameObject.SetActive(true);

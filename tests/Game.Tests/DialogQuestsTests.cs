@@ -6,8 +6,6 @@ using Xunit;
 
 public class DialogQuestsTests
 {
-    private static int Gold => PlayerData.instance.GetCollectibleCount(0, CollectibleType.GOLD);
-
     private static GameObject BootInRoom()
     {
         SplashScreen.justLaunch = false;
@@ -31,7 +29,7 @@ public class DialogQuestsTests
         ContractorUI menu = (ContractorUI)UIModuleManager.singleton.GetModule("ContractorUI");
         PauseMenu pause = (PauseMenu)UIModuleManager.singleton.GetModule("PauseMenu");
         DialogManagerUI box = DialogManagerUI.singleton;
-        PlayerData.instance.IncrementCollectibleCount(0, CollectibleType.GOLD, 5 - Gold);
+        EconomyTests.SetGold(5);
         GameHost.Frames(2);
 
         GameHost.Press("Interact");

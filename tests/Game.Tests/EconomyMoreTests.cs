@@ -8,29 +8,15 @@ using Xunit;
 
 public class EconomyMoreTests
 {
-    private static GameObject StartWithPlayer()
-    {
-        GameHost.Boot(StartTests.NewDataPath());
-        TestRoom.Build();
-        GameObject player = EconomyPlayer.Spawn(Vector3.zero);
-        GameHost.Frames(3);
-        return player;
-    }
-
     private static int Gold => DeathApPlayerData.Instance.GetCollectibleCount(0, CollectibleType.GOLD);
-
-    private static void SetGold(int value)
-    {
-        PlayerData.instance.IncrementCollectibleCount(0, CollectibleType.GOLD, value - Gold);
-    }
 
     [Fact]
     public void FountainSellsAnimaAndItsPriceGrowsWithEachUse()
     {
-        GameObject player = StartWithPlayer();
+        GameObject player = EconomyTests.StartWithPlayer();
         AnimaManager anima = player.GetComponent<AnimaManager>();
         GPEAnimaFountainBehaviour fountain = EconomyMore.Fountain(new Vector3(1f, 0f, 0f), 30, 20, 1);
-        SetGold(60);
+        EconomyTests.SetGold(60);
         GameHost.Frames(2);
         Assert.Equal("30", fountain.priceText.text);
 
@@ -50,7 +36,7 @@ public class EconomyMoreTests
     [Fact]
     public void ChooserOffersWeaponsAndTakingOneEquipsItAndRemovesTheOther()
     {
-        GameObject player = StartWithPlayer();
+        GameObject player = EconomyTests.StartWithPlayer();
         PlayerMeleeFightComponent fight = player.GetComponent<PlayerMeleeFightComponent>();
         Magic.Packages.MagicLoading.Runtime.Loading.MagicAsset pickup = EconomyMore.WeaponPickup();
         EconomyMore.Chooser(new[] { new Vector3(1f, 0.5f, 0f), new Vector3(6f, 0.5f, 0f) }, new[] { pickup, pickup }, ProgressionData.Spells, 1);
@@ -89,9 +75,9 @@ public class EconomyMoreTests
     [Fact]
     public void RouletteRefusesWithoutAnimaThenSpendsAChargeAndPaysTheWeightedReward()
     {
-        GameObject player = StartWithPlayer();
+        GameObject player = EconomyTests.StartWithPlayer();
         AnimaManager anima = player.GetComponent<AnimaManager>();
-        SetGold(0);
+        EconomyTests.SetGold(0);
         EconomyExtras.Roulette(new Vector3(1f, 0f, 0f), EconomyExtras.Reward(0, GoldGain(1000)), EconomyExtras.Reward(1, GoldGain(7)));
         GameHost.Frames(2);
         GameHost.Press("Interact");
@@ -109,7 +95,7 @@ public class EconomyMoreTests
     [Fact]
     public void CoolerFailsAtFirstThenSucceedsAsFailuresRaiseTheChanceAndOnlyTakesInputWhileAnimaIsHeld()
     {
-        GameObject player = StartWithPlayer();
+        GameObject player = EconomyTests.StartWithPlayer();
         AnimaManager anima = player.GetComponent<AnimaManager>();
         DeathApPlayerData.Instance.ResetAnimaTransformFailed();
         GiveAnima(anima, 2);
@@ -168,8 +154,8 @@ public class EconomyMoreTests
     [Fact]
     public void AWorldEnemyDropsItsRewardTowardThePlayerButAnArenaEnemyDropsNone()
     {
-        StartWithPlayer();
-        SetGold(0);
+        EconomyTests.StartWithPlayer();
+        EconomyTests.SetGold(0);
         Rewards(EconomyExtras.RewardPossibility(1, 3, 1f, AnimationCurve.Constant(0f, 1f, 0f), new MagicAsset(EconomyScene.SoulBagKey)));
         ClassicHealthManager arenaEnemy = Spawned(EconomyExtras.RewardSpawner(new Vector3(-4f, 0f, 0f), 3, true));
         arenaEnemy.ApplyDamage(RunFlowArena.EnemyLife);
@@ -190,7 +176,7 @@ public class EconomyMoreTests
     [Fact]
     public void EachDeathWithoutADropRaisesTheChanceUntilOneDropsThenItStartsOver()
     {
-        StartWithPlayer();
+        EconomyTests.StartWithPlayer();
         AnimationCurve overMisses = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0f), new Keyframe(2f, 1f));
         RewardManager rewards = Rewards(EconomyExtras.RewardPossibility(2, 4, 0f, overMisses, new MagicAsset(EconomyScene.SoulKey)));
         BasicObjectSpawner spawner = EconomyExtras.RewardSpawner(new Vector3(4f, 0f, 0f), 4, false);
@@ -212,7 +198,7 @@ public class EconomyMoreTests
         TestRoom.Build();
         EconomyExtras.Carrier(Vector3.zero);
         GameHost.Frames(3);
-        SetGold(0);
+        EconomyTests.SetGold(0);
         TemporaryItemData item = ScriptableObject.CreateInstance<TemporaryItemData>();
         item.winBehavior = TemporaryItemData.EWinBehavior.ELEVATOR_INTERACT;
         item.onObtainItem.Add(GoldGain(1));

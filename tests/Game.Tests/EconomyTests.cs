@@ -9,7 +9,7 @@ using Xunit;
 
 public class EconomyTests
 {
-    private static GameObject StartWithPlayer()
+    public static GameObject StartWithPlayer()
     {
         GameHost.Boot(StartTests.NewDataPath());
         TestRoom.Build();
@@ -18,9 +18,9 @@ public class EconomyTests
         return player;
     }
 
-    private static int Gold => PlayerData.instance.GetCollectibleCount(0, CollectibleType.GOLD);
+    public static int Gold => PlayerData.instance.GetCollectibleCount(0, CollectibleType.GOLD);
 
-    private static void SetGold(int value)
+    internal static void SetGold(int value)
     {
         PlayerData.instance.IncrementCollectibleCount(0, CollectibleType.GOLD, value - Gold);
     }

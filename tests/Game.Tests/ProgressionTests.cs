@@ -15,6 +15,27 @@ public class ProgressionTests
         GameHost.Frame();
     }
 
+    internal static void AddLevelManagerIfMissing()
+    {
+        if (DALevelManager.singleton == null)
+        {
+            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
+        }
+    }
+
+    private static GameObject BootWithPlayerAndRunManagers()
+    {
+        Boot();
+        AddLevelManagerIfMissing();
+        if (RunModelerManager.singleton == null)
+        {
+            new GameObject("RunModeler").AddComponent<RunModelerManager>();
+        }
+        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
+        GameHost.Frame();
+        return player;
+    }
+
     private static string Shape(CursesManager curses)
     {
         return string.Join(";", curses.CurseTreeNodes.SelectMany(b => b).Select(n =>
@@ -110,10 +131,7 @@ public class ProgressionTests
     public void ScytheTransformTreeFromTheLevelSeedAndItsTransformRules()
     {
         Boot();
-        if (DALevelManager.singleton == null)
-        {
-            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
-        }
+        AddLevelManagerIfMissing();
         ForgeSettings forge = ForgeSettings.Instance;
         Flag chosen = ProgressionData.Scythes[0];
 
@@ -144,17 +162,7 @@ public class ProgressionTests
     [Fact]
     public void CurseCardsDrawnFromASeedAreTheSameAndSpendTheirQuantity()
     {
-        Boot();
-        if (DALevelManager.singleton == null)
-        {
-            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
-        }
-        if (RunModelerManager.singleton == null)
-        {
-            new GameObject("RunModeler").AddComponent<RunModelerManager>();
-        }
-        PlayerPrefab.Spawn(Vector3.zero);
-        GameHost.Frame();
+        BootWithPlayerAndRunManagers();
         CursesManager curses = CursesManager.singleton;
         Random.InitState(7);
         curses.GenerateTrees();
@@ -188,17 +196,7 @@ public class ProgressionTests
     [Fact]
     public void CurseTabTakesTheSelectedDangerCardThenItsPenalty()
     {
-        Boot();
-        if (DALevelManager.singleton == null)
-        {
-            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
-        }
-        if (RunModelerManager.singleton == null)
-        {
-            new GameObject("RunModeler").AddComponent<RunModelerManager>();
-        }
-        PlayerPrefab.Spawn(Vector3.zero);
-        GameHost.Frame();
+        BootWithPlayerAndRunManagers();
         CursesManager curses = CursesManager.singleton;
         Random.InitState(42);
         curses.GenerateTrees();
@@ -232,17 +230,7 @@ public class ProgressionTests
     [Fact]
     public void CurseGiverOpensTheCurseTabAndABonusWithoutPenaltyCloses()
     {
-        Boot();
-        if (DALevelManager.singleton == null)
-        {
-            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
-        }
-        if (RunModelerManager.singleton == null)
-        {
-            new GameObject("RunModeler").AddComponent<RunModelerManager>();
-        }
-        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
-        GameHost.Frame();
+        GameObject player = BootWithPlayerAndRunManagers();
         CursesManager curses = CursesManager.singleton;
         Random.InitState(42);
         curses.GenerateTrees();

@@ -54,6 +54,10 @@ public class RunFlowTests
         RoomData room = Object.FindObjectOfType<RoomData>();
         Assert.Equal(chosen == "Arena" ? "A_W1_Arena" : "Room_W1_Fight", room.gameObject.scene.name);
         Assert.True(room.Contains(PlayerSpawner.GetFirstPlayer().controller.transform.position));
+        // The floor's arrival elevator has brought the player out and given the pause menu its input back.
+        Assert.True(PlayerSpawner.GetFirstPlayer().Statemachine.IsStateActive("NormalMovement"));
+        GameHost.Press("Pause");
+        Assert.True(((PauseMenu)UIModuleManager.singleton.GetModule("PauseMenu")).IsPaused);
     }
 
     [Fact]

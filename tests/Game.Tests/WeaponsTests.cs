@@ -9,10 +9,7 @@ public class WeaponsTests
     {
         SplashScreen.justLaunch = false;
         GameHost.Boot(StartTests.NewDataPath());
-        if (DALevelManager.singleton == null)
-        {
-            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
-        }
+        ProgressionTests.AddLevelManagerIfMissing();
         GameObject player = PlayerPrefab.Spawn(Vector3.zero);
         GameHost.Frame();
         return player.GetComponent<PlayerMeleeFightComponent>();
