@@ -1,32 +1,7 @@
-using UnityEngine;
-
 /// <summary>
-/// SingletonMagic for components whose fields the editor serializes in full: the live T,
-/// registered when it wakes and cleared when it is destroyed, else the first T found in the
-/// loaded scenes.
+/// SingletonMagic for components whose fields the editor serializes in full; the same registry of
+/// the live T.
 /// </summary>
-public class SerializedSingletonMagic<T> : MonoBehaviour where T : MonoBehaviour
+public class SerializedSingletonMagic<T> : SingletonNoEdit<T> where T : UnityEngine.MonoBehaviour
 {
-    private static T instance;
-
-    public static T singleton
-    {
-        get
-        {
-            if (instance == null)
-                instance = FindObjectOfType<T>();
-            return instance;
-        }
-    }
-
-    public virtual void Awake()
-    {
-        instance = this as T;
-    }
-
-    protected virtual void OnDestroy()
-    {
-        if (instance == this)
-            instance = null;
-    }
 }

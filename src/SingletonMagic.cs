@@ -1,33 +1,8 @@
-using UnityEngine;
-
 /// <summary>
-/// The live component of type T: registered when it wakes, cleared when it is destroyed.
-/// singleton falls back on the first T found in the loaded scenes; singletonNoGet does not look.
+/// The live component of type T, as SingletonNoEdit holds it; singletonNoGet does not look for
+/// one in the loaded scenes.
 /// </summary>
-public class SingletonMagic<T> : MonoBehaviour where T : MonoBehaviour
+public class SingletonMagic<T> : SingletonNoEdit<T> where T : UnityEngine.MonoBehaviour
 {
-    private static T instance;
-
-    public static T singleton
-    {
-        get
-        {
-            if (instance == null)
-                instance = FindObjectOfType<T>();
-            return instance;
-        }
-    }
-
     public static T singletonNoGet => instance == null ? null : instance;
-
-    public virtual void Awake()
-    {
-        instance = this as T;
-    }
-
-    protected virtual void OnDestroy()
-    {
-        if (instance == this)
-            instance = null;
-    }
 }

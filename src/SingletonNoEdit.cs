@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class SingletonNoEdit<T> : MonoBehaviour where T : MonoBehaviour
 {
-    private static T instance;
+    protected static T instance;
 
     public static T singleton
     {
