@@ -56,7 +56,7 @@ namespace Host
 
         /// <summary>
         /// One typed line: an action name of RewiredActions is pressed for a frame and released the
-        /// next; "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
+        /// next ("Jump 30" holds it 30 frames, "-Horizontal" pushes the axis the other way); "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
         /// runs a command of the cheat console.
         /// </summary>
         public static void Input(string line)
@@ -86,28 +86,33 @@ namespace Host
                     Frame();
                     return;
             }
-            if (ReInput.mapping.GetAction(words[0]) == null)
+            bool negative = words[0].StartsWith("-");
+            string action = negative ? words[0].Substring(1) : words[0];
+            if (ReInput.mapping.GetAction(action) == null)
             {
                 Console.WriteLine("unknown input: " + words[0]);
                 return;
             }
-            Press(words[0]);
+            Press(action, words.Length > 1 && int.TryParse(words[1], out int frames) ? frames : 1, negative ? -1f : 1f);
         }
 
-        /// <summary>Presses an action for one frame and releases it the next.</summary>
-        public static void Press(string action)
+        /// <summary>
+        /// Holds an action for some frames and releases it the next; an axis is pushed to
+        /// <paramref name="direction"/> (-1 is left or down).
+        /// </summary>
+        public static void Press(string action, int frames = 1, float direction = 1f)
         {
             InputAction input = ReInput.mapping.GetAction(action);
             bool axis = action.Contains("Horizontal") || action.Contains("Vertical");
             if (axis)
             {
-                ReInput.SetAxis(input.id, 1f);
+                ReInput.SetAxis(input.id, direction);
             }
             else
             {
                 ReInput.Press(input.id);
             }
-            Frame();
+            Frames(Math.Max(frames, 1));
             if (axis)
             {
                 ReInput.SetAxis(input.id, 0f);

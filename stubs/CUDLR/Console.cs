@@ -41,7 +41,15 @@ namespace CUDLR
                 return;
             }
             string[] args = words.Skip(1).ToArray();
-            method.Invoke(null, method.GetParameters().Length == 0 ? null : new object[] { args });
+            try
+            {
+                method.Invoke(null, method.GetParameters().Length == 0 ? null : new object[] { args });
+            }
+            catch (TargetInvocationException e)
+            {
+                // As the engine's console does: the command's exception is logged and the game goes on.
+                Log(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+            }
         }
 
         private static Dictionary<string, MethodInfo> Commands()
