@@ -7,7 +7,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        private readonly List<Keyframe> m_Keys = new List<Keyframe>();
+        private List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve(params Keyframe[] keys)
         {

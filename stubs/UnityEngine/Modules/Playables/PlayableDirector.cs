@@ -8,7 +8,7 @@ namespace UnityEngine.Playables
     public class PlayableDirector : Behaviour
     {
         private static readonly List<PlayableDirector> playing = new List<PlayableDirector>();
-        private readonly Dictionary<Object, Object> bindings = new Dictionary<Object, Object>();
+        private Dictionary<Object, Object> bindings = new Dictionary<Object, Object>();
 
         public PlayableAsset playableAsset { get; set; }
         public PlayableGraph playableGraph { get; private set; }

@@ -1,0 +1,32 @@
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class InputTests
+{
+    [Fact]
+    public void HeldJumpWalkingLeftAndAThrowingCommandFromTheStart()
+    {
+        string data = StartTests.NewDataPath();
+        SplashScreen.justLaunch = false;
+        GameHost.Boot(data);
+        foreach (string line in new[] { "Jump", "UIValidate", "wait 120", "UIValidate", "wait 960" })
+        {
+            GameHost.Input(line);
+        }
+        Transform player = PlayerSpawner.GetFirstPlayer().transform;
+        Vector3 start = player.position;
+
+        GameHost.Input("Jump 20");
+        Assert.True(player.position.y > start.y + 1f);
+        GameHost.Input("wait 120");
+        Assert.Equal(start.y, player.position.y, 1);
+        GameHost.Input("-Horizontal 20");
+        Assert.True(player.position.x < start.x - 1f);
+        GameHost.Input("cheat GiveRandomWeapons");
+        GameHost.Input("Horizontal 20");
+        Assert.True(player.position.x > start.x - 1f);
+        Directory.Delete(data, true);
+    }
+}
