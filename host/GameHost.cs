@@ -31,6 +31,8 @@ namespace Host
             Scenes.RegisterAll();
             SceneManager.LoadScene(FirstSceneName);
             Frame();
+            ScreenPrinter.Reset();
+            ScreenPrinter.Print();
         }
 
         /// <summary>The store ids of the game's achievements, as its achievement list holds them.</summary>
@@ -57,9 +59,15 @@ namespace Host
         /// <summary>
         /// One typed line: an action name of RewiredActions is pressed for a frame and released the
         /// next ("Jump 30" holds it 30 frames, "-Horizontal" pushes the axis the other way); "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
-        /// runs a command of the cheat console.
+        /// runs a command of the cheat console. Then what changed on the screen is printed.
         /// </summary>
         public static void Input(string line)
+        {
+            Run(line);
+            ScreenPrinter.Print();
+        }
+
+        private static void Run(string line)
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)

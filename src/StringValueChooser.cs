@@ -1,10 +1,11 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
-/// Picks one of a list of texts; the menu's arrows step through them.
+/// Picks one of a list of texts; the menu's arrows and left/right moves step through them.
 /// </summary>
-public class StringValueChooser : MonoBehaviour
+public class StringValueChooser : MonoBehaviour, IMoveHandler
 {
     public string[] allPossibleValues = new string[0];
     public string currentValue;
@@ -72,5 +73,13 @@ public class StringValueChooser : MonoBehaviour
         currentIndex = index;
         currentValue = allPossibleValues[index];
         onValueChanged?.Invoke();
+    }
+
+    public void OnMove(AxisEventData eventData)
+    {
+        if (eventData.moveDir == MoveDirection.Left || eventData.moveDir == MoveDirection.Right)
+        {
+            Step(eventData.moveDir == MoveDirection.Left ? -1 : 1);
+        }
     }
 }

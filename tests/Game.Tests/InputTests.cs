@@ -29,4 +29,25 @@ public class InputTests
         Assert.True(player.position.x > start.x - 1f);
         Directory.Delete(data, true);
     }
+
+    [Fact]
+    public void LeftAndRightStepTheSelectedSliderAndValueChooser()
+    {
+        string data = StartTests.NewDataPath();
+        SplashScreen.justLaunch = false;
+        I2.Loc.LocalizationManager.CurrentLanguage = "English";
+        GameHost.Boot(data);
+        foreach (string line in new[] { "Jump", "-UIVertical", "UIValidate", "UINext", "-UIHorizontal", "-UIHorizontal" })
+        {
+            GameHost.Input(line);
+        }
+        Assert.Equal(0.8f, GameOption.GetGeneralVolume(), 3);
+
+        GameHost.Input("UINext");
+        GameHost.Input("UINext");
+        GameHost.Input("UIHorizontal");
+        Assert.Equal("French", I2.Loc.LocalizationManager.CurrentLanguage);
+        I2.Loc.LocalizationManager.CurrentLanguage = "English";
+        Directory.Delete(data, true);
+    }
 }

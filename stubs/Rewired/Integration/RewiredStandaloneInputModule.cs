@@ -1,4 +1,4 @@
-// Stand-in for Rewired: the UI input module that moves the event system's selection with player 0's UI axes and submits the selected control.
+// Stand-in for Rewired: the UI input module that sends player 0's UI axes to the selected control as moves and submits it.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -26,23 +26,24 @@ namespace Rewired.Integration.UnityUI
             float horizontal = Axis(player, horizontalAxis);
             float vertical = Axis(player, verticalAxis);
             GameObject selected = eventSystem.currentSelectedGameObject;
+            MoveDirection direction = MoveDirection.None;
+            if (vertical > 0.5f && lastVertical <= 0.5f) direction = MoveDirection.Up;
+            else if (vertical < -0.5f && lastVertical >= -0.5f) direction = MoveDirection.Down;
+            else if (horizontal > 0.5f && lastHorizontal <= 0.5f) direction = MoveDirection.Right;
+            else if (horizontal < -0.5f && lastHorizontal >= -0.5f) direction = MoveDirection.Left;
             Selectable current = selected ? selected.GetComponent<Selectable>() : null;
-            if (current != null)
+            if (direction != MoveDirection.None)
             {
-                Selectable next = null;
-                if (vertical > 0.5f && lastVertical <= 0.5f) next = current.FindSelectableOnUp();
-                else if (vertical < -0.5f && lastVertical >= -0.5f) next = current.FindSelectableOnDown();
-                else if (horizontal > 0.5f && lastHorizontal <= 0.5f) next = current.FindSelectableOnRight();
-                else if (horizontal < -0.5f && lastHorizontal >= -0.5f) next = current.FindSelectableOnLeft();
-                if (next != null)
+                AxisEventData move = new AxisEventData(eventSystem) { moveDir = direction };
+                foreach (IMoveHandler handler in EventSystem.Handlers<IMoveHandler>(selected))
                 {
-                    next.Select();
+                    handler.OnMove(move);
                 }
-                else if (ActionDown(player, submitButton) && current.IsInteractable())
-                {
-                    if (current is Button button) button.Press();
-                    else if (current is Toggle toggle) toggle.isOn = !toggle.isOn;
-                }
+            }
+            else if (current != null && ActionDown(player, submitButton) && current.IsInteractable())
+            {
+                if (current is Button button) button.Press();
+                else if (current is Toggle toggle) toggle.isOn = !toggle.isOn;
             }
             lastHorizontal = horizontal;
             lastVertical = vertical;

@@ -1,10 +1,10 @@
-// Stand-in for the game engine: a UI control that can be selected, made non-interactable and navigated from.
+// Stand-in for the game engine: a UI control that can be selected, made non-interactable and navigated from by moves.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler, IMoveHandler
     {
         private static readonly List<Selectable> enabledSelectables = new List<Selectable>();
 
@@ -64,6 +64,23 @@ namespace UnityEngine.UI
 
         public virtual void OnDeselect(BaseEventData eventData)
         {
+        }
+
+        /// <summary>Selects the neighbour in the move's direction, if there is one.</summary>
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            Selectable next = eventData.moveDir switch
+            {
+                MoveDirection.Up => FindSelectableOnUp(),
+                MoveDirection.Down => FindSelectableOnDown(),
+                MoveDirection.Left => FindSelectableOnLeft(),
+                MoveDirection.Right => FindSelectableOnRight(),
+                _ => null,
+            };
+            if (next != null && next.isActiveAndEnabled)
+            {
+                next.Select();
+            }
         }
 
         public virtual Selectable FindSelectableOnUp() => FindOn(navigation.selectOnUp, Navigation.Mode.Vertical, Vector3.up);

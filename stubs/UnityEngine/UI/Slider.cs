@@ -1,4 +1,5 @@
-// Stand-in for the game engine: a UI slider whose value stays within 0..1 (its default bounds) and raises onValueChanged.
+// Stand-in for the game engine: a horizontal UI slider whose value stays within 0..1 (its default bounds), steps a tenth on a left or right move and raises onValueChanged.
+using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -8,6 +9,8 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float>
         {
         }
+
+        private const float StepSize = 0.1f;
 
         private float current;
 
@@ -25,6 +28,16 @@ namespace UnityEngine.UI
                     onValueChanged.Invoke(current);
                 }
             }
+        }
+
+        public override void OnMove(AxisEventData eventData)
+        {
+            if (!IsInteractable() || (eventData.moveDir != MoveDirection.Left && eventData.moveDir != MoveDirection.Right))
+            {
+                base.OnMove(eventData);
+                return;
+            }
+            value += eventData.moveDir == MoveDirection.Left ? -StepSize : StepSize;
         }
     }
 }

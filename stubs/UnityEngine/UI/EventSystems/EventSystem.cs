@@ -82,7 +82,7 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>The handlers of an active object, enabled behaviours only, as the engine sends events.</summary>
-        private static List<T> Handlers<T>(GameObject target) where T : class, IEventSystemHandler
+        internal static List<T> Handlers<T>(GameObject target) where T : class, IEventSystemHandler
         {
             List<T> found = new List<T>();
             if (target == null || !target.activeInHierarchy)
