@@ -51,7 +51,8 @@ namespace Host
 
             GameObject canvas = UI("Canvas", null, typeof(Canvas));
             UIModuleManager moduleManager = canvas.AddComponent<UIModuleManager>();
-            Module<LoadingScreen>("LoadingScreen", canvas.transform).canvasGroup = canvas.GetComponent<CanvasGroup>();
+            LoadingScreen loading = Module<LoadingScreen>("LoadingScreen", canvas.transform);
+            loading.canvasGroup = loading.GetComponent<CanvasGroup>();
             FadeTransitionManager fade = UI("Fade", canvas.transform).AddComponent<FadeTransitionManager>();
             fade.fadeGroup = fade.GetComponent<CanvasGroup>();
 
@@ -79,6 +80,9 @@ namespace Host
             splash.menuFolder.SetActive(false);
             splash.soundPrefab = new GameObject("UI Sound");
             splash.soundPrefab.SetActive(false);
+            UpdateVersionNumberText version = root.AddComponent<UpdateVersionNumberText>();
+            version.versionNumberText = Text("Version", root.transform);
+            version.versionNumberFile = new TextAsset(typeof(FirstScene).Assembly.GetName().Version.ToString(3));
             splash.creditUI = Menus.BuildCredits(canvas);
             splash.saveSlotUI = SaveSlotsMenu.Build(splash);
 

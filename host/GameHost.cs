@@ -57,7 +57,7 @@ namespace Host
         /// <summary>
         /// One typed line: an action name of RewiredActions is pressed for a frame and released the
         /// next ("Jump 30" holds it 30 frames, "-Horizontal" pushes the axis the other way); "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
-        /// runs a command of the cheat console.
+        /// runs a command of the cheat console; "type ..." types the text into the selected text field.
         /// </summary>
         public static void Input(string line)
         {
@@ -83,6 +83,17 @@ namespace Host
                     {
                         Console.WriteLine(output);
                     }
+                    Frame();
+                    return;
+                case "type":
+                    GameObject selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
+                    UnityEngine.UI.InputField field = selected ? selected.GetComponent<UnityEngine.UI.InputField>() : null;
+                    if (field == null)
+                    {
+                        Console.WriteLine("no text field selected");
+                        return;
+                    }
+                    field.text += line.Trim().Substring(words[0].Length).Trim();
                     Frame();
                     return;
             }

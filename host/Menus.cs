@@ -42,16 +42,53 @@ namespace Host
             return credits;
         }
 
-        /// <summary>The bug report form: summary and description fields, submit and cancel.</summary>
+        /// <summary>The bug report form: summary and description fields, submit and cancel; Back cancels.</summary>
         public static void BuildReportForm(Transform canvas, UserReportingScript reporting)
         {
             GameObject form = FirstScene.UI("UserReportForm", canvas);
             form.SetActive(false);
             reporting.form = form;
-            reporting.formFirstSelected = FirstScene.UI("Summary", form.transform, typeof(Selectable)).GetComponent<Selectable>();
-            FirstScene.UI("Description", form.transform, typeof(Selectable));
-            FirstScene.UI("Submit", form.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(reporting.SubmitUserReport);
-            FirstScene.UI("Cancel", form.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(reporting.CancelUserReport);
+            InputField summary = FirstScene.UI("Summary", form.transform, typeof(InputField)).GetComponent<InputField>();
+            summary.onValueChanged.AddListener(reporting.SetSummary);
+            InputField description = FirstScene.UI("Description", form.transform, typeof(InputField)).GetComponent<InputField>();
+            description.onValueChanged.AddListener(reporting.SetDescription);
+            Button submit = FirstScene.UI("Submit", form.transform, typeof(Button)).GetComponent<Button>();
+            submit.onClick.AddListener(reporting.SubmitUserReport);
+            Button cancel = FirstScene.UI("Cancel", form.transform, typeof(Button)).GetComponent<Button>();
+            cancel.onClick.AddListener(reporting.CancelUserReport);
+            form.AddComponent<ReportFormBack>().reporting = reporting;
+            reporting.formFirstSelected = summary;
+            Column(summary, description, submit);
+            Row(submit, cancel);
+            cancel.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = description, selectOnLeft = submit };
+        }
+
+        /// <summary>Explicit navigation down the controls, in order; left and right stay as they are.</summary>
+        private static void Column(params Selectable[] controls)
+        {
+            for (int i = 0; i < controls.Length; i++)
+            {
+                Navigation navigation = controls[i].navigation;
+                navigation.mode = Navigation.Mode.Explicit;
+                navigation.selectOnUp = i > 0 ? controls[i - 1] : null;
+                navigation.selectOnDown = i + 1 < controls.Length ? controls[i + 1] : null;
+                controls[i].navigation = navigation;
+            }
+        }
+
+        private static Selectable[] Controls(params OptionsEntryUI[] entries)
+        {
+            return System.Array.ConvertAll(entries, entry => entry.GetComponent<Selectable>());
+        }
+
+        private static void Row(Selectable left, Selectable right)
+        {
+            Navigation navigation = left.navigation;
+            navigation.selectOnRight = right;
+            left.navigation = navigation;
+            navigation = right.navigation;
+            navigation.selectOnLeft = left;
+            right.navigation = navigation;
         }
 
         /// <summary>The pause menu, module "PauseMenu": the game menu tab and the map tab.</summary>
@@ -93,8 +130,9 @@ namespace Host
             menu.restartButton = MenuButton("Restart", menu, menu.Restart);
             menu.optionsButton = MenuButton("Options", menu, menu.OpenOptions);
             menu.quitButton = MenuButton("Quit", menu, menu.Quit);
+            Button report = MenuButton("Report", menu, pause.MakeReport);
             menu.firstButton = menu.resumeButton;
-            Button[] buttons = { menu.resumeButton, menu.restartButton, menu.optionsButton, menu.quitButton };
+            Button[] buttons = { menu.resumeButton, menu.restartButton, menu.optionsButton, report, menu.quitButton };
             for (int i = 0; i < buttons.Length; i++)
             {
                 Navigation navigation = new Navigation { mode = Navigation.Mode.Explicit };
@@ -195,6 +233,7 @@ namespace Host
             video.fullScreenEntry = Entry("FullScreen", video.transform, OptionsEntryUI.EntryType.Toggle);
             video.vSync = Entry("VSync", video.transform, OptionsEntryUI.EntryType.Toggle);
             video.firstSelectedEntry = video.resolutionEntry.gameObject;
+            Column(Controls(video.resolutionEntry, video.fullScreenEntry, video.vSync));
 
             OptionsSubMenuPanelSound sound = Panel<OptionsSubMenuPanelSound>("OptionsSound", options);
             sound.generalVolume = Entry("GeneralVolume", sound.transform, OptionsEntryUI.EntryType.Slider);
@@ -205,6 +244,7 @@ namespace Host
             sound.musicSliderUpdatable = new UpdatableGameActionGroup();
             sound.voiceSliderUpdatable = new UpdatableGameActionGroup();
             sound.firstSelectedEntry = sound.generalVolume.gameObject;
+            Column(Controls(sound.generalVolume, sound.musicVolume, sound.sfxVolume, sound.voiceVolume));
 
             OptionsSubMenuPanelGame game = Panel<OptionsSubMenuPanelGame>("OptionsGame", options);
             game.firstSelectedEntry = FirstScene.UI("Empty", game.transform, typeof(Selectable));
@@ -218,6 +258,7 @@ namespace Host
             language.displayTimerEntry = Entry("DisplayTimer", language.transform, OptionsEntryUI.EntryType.Toggle);
             language.displayDamagesEntry = Entry("DisplayDamages", language.transform, OptionsEntryUI.EntryType.Toggle);
             language.firstSelectedEntry = language.textLanguageEntry.gameObject;
+            Column(Controls(language.textLanguageEntry, language.vibration, language.autoFlipEntry, language.dashHelperEntry, language.displayTimerEntry, language.displayDamagesEntry));
 
             OptionsSubMenuPanelControls controls = Panel<OptionsSubMenuPanelControls>("OptionsControls", options);
             controls.scrollRect = (RectTransform)FirstScene.UI("Viewport", controls.transform).transform;
@@ -283,6 +324,10 @@ namespace Host
             bindings.keyboardButton.button = FirstScene.UI("Keyboard", holder.transform, typeof(Button)).GetComponent<Button>();
             bindings.joypadButton.button = FirstScene.UI("Joypad", holder.transform, typeof(Button)).GetComponent<Button>();
             bindings.resetButton = FirstScene.UI("Reset", holder.transform, typeof(Button)).GetComponent<Button>();
+            Column(bindings.keyboardButton.button);
+            Column(bindings.joypadButton.button);
+            Column(bindings.resetButton);
+            Row(bindings.keyboardButton.button, bindings.joypadButton.button);
             bindings.chooseKeyDialog = FirstScene.Module<UIModule>("ChooseKeyDialog", holder.transform);
             bindings.conflictVisual = FirstScene.UI("Conflict", bindings.chooseKeyDialog.transform);
             return bindings;
@@ -295,6 +340,7 @@ namespace Host
             Object.DontDestroyOnLoad(prefab);
             DAKeyBindingElement row = prefab.AddComponent<DAKeyBindingElement>();
             row.selectable = prefab.GetComponent<Button>();
+            row.selectable.navigation = new Navigation { mode = Navigation.Mode.Explicit };
             row.actionText = FirstScene.UI("Action", prefab.transform).AddComponent<TextMeshProUGUI>();
             row.keyText = FirstScene.UI("Key", prefab.transform).AddComponent<TextMeshProUGUI>();
             prefab.SetActive(true);

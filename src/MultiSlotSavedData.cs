@@ -69,6 +69,8 @@ public abstract class MultiSlotSavedData
         Slots[slot] = null;
         if (deleteFile && File.Exists(SlotFilePath(slot)))
             File.Delete(SlotFilePath(slot));
+        if (deleteFile)
+            Steamworks.SteamRemoteStorage.FileDelete(Path.GetFileName(SlotFilePath(slot)));
     }
 
     /// <summary>
@@ -178,6 +180,14 @@ public abstract class MultiSlotSavedData
         return Path.Combine(UnityEngine.Application.persistentDataPath, "slot" + slot + ".sav");
     }
 
+    /// <summary>The system file, then each slot's file.</summary>
+    public IEnumerable<string> FilePaths()
+    {
+        yield return SystemFilePath;
+        for (int slot = 0; slot < SlotCount; slot++)
+            yield return SlotFilePath(slot);
+    }
+
     public static string SystemFilePath => Path.Combine(UnityEngine.Application.persistentDataPath, "system.sav");
 
     /// <summary>
@@ -229,7 +239,8 @@ public abstract class MultiSlotSavedData
     }
 
     /// <summary>
-    /// Written to a temporary file first, so a failed write leaves the last save whole.
+    /// Written to a temporary file first, so a failed write leaves the last save whole; the
+    /// platform's cloud gets a copy.
     /// </summary>
     private void WriteContainer(string path)
     {
@@ -252,6 +263,7 @@ public abstract class MultiSlotSavedData
         }
         File.Move(temporaryPath, path, true);
         container.Clear();
+        Steamworks.SteamRemoteStorage.FileWrite(Path.GetFileName(path), File.ReadAllBytes(path));
     }
 
     private bool ReadContainer(string path)

@@ -15,6 +15,7 @@ public class OptionsSubMenuPanelControls : OptionsSubMenuPanel
     private GameObject previouslySelected;
     protected override void InitPanel()
     {
+        keyBinding.RefreshElements();
         GameObject firstElement = keyBinding.GetFirstKeyElement();
         if (firstElement)
         {

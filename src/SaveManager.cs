@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Steamworks;
 using UnityEngine;
 
 /// <summary>
@@ -51,7 +55,10 @@ public abstract class SaveManager : SingletonNoEdit<SaveManager>
     public virtual void Start()
     {
         if (!firstLoadDone)
+        {
             LoadNormalSave();
+            CheckCloudSave();
+        }
     }
 
     /// <summary>
@@ -101,7 +108,37 @@ public abstract class SaveManager : SingletonNoEdit<SaveManager>
     }
 
     /// <summary>
-    /// Called by the platform's cloud save when its copy and the local one differ: the player
+    /// The local files whose cloud copy differs are a conflict, dated by the latest of each side:
+    /// the copy the player picks is written over the other, and a picked cloud copy is read and
+    /// applied again.
+    /// </summary>
+    private void CheckCloudSave()
+    {
+        List<string> differing = AllSavedData.FilePaths().Where(path => File.Exists(path) && SteamRemoteStorage.FileExists(Path.GetFileName(path))
+            && !SteamRemoteStorage.FileRead(Path.GetFileName(path)).SequenceEqual(File.ReadAllBytes(path))).ToList();
+        if (differing.Count == 0)
+            return;
+        DateTime localDate = differing.Max(path => File.GetLastWriteTime(path));
+        DateTime cloudDate = differing.Max(path => SteamRemoteStorage.FileTime(Path.GetFileName(path)));
+        ReportCloudSaveConflict(localDate, cloudDate, choice =>
+        {
+            foreach (string path in differing)
+            {
+                if (choice == SaveType.REMOTE)
+                    File.WriteAllBytes(path, SteamRemoteStorage.FileRead(Path.GetFileName(path)));
+                else
+                    SteamRemoteStorage.FileWrite(Path.GetFileName(path), File.ReadAllBytes(path));
+            }
+            if (choice == SaveType.REMOTE)
+            {
+                LoadNormalSave();
+                GameOption.LoadAllOptions();
+            }
+        });
+    }
+
+    /// <summary>
+    /// Called when the platform's cloud copy and the local one differ: the player
     /// picks one in the conflict window and onChosen gets the choice.
     /// </summary>
     public void ReportCloudSaveConflict(DateTime localSaveDate, DateTime cloudSaveDate, Action<SaveType> onChosen)

@@ -30,6 +30,7 @@ namespace Magic.UI
 
         private Action onConfirm;
         private Action onCancel;
+        private GameObject selectedBefore;
 
         public ConfirmWindowType WindowType { get; private set; }
 
@@ -55,6 +56,24 @@ namespace Magic.UI
                 yes.onClick.AddListener(Confirm);
             if (cancelButton && cancelButton.GetComponent<Button>() is Button no)
                 no.onClick.AddListener(Cancel);
+            // Yes and No hand the selection to each other, whichever way the window lays them out.
+            if (confirmButton && cancelButton && confirmButton.GetComponent<Selectable>() is Selectable confirm && cancelButton.GetComponent<Selectable>() is Selectable cancel)
+            {
+                confirm.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnRight = cancel, selectOnDown = cancel };
+                cancel.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnLeft = confirm, selectOnUp = confirm };
+            }
+        }
+
+        /// <summary>Takes the selection on the confirm button; the answer gives it back to the control selected before.</summary>
+        public override void DisplayUI(bool instant = true)
+        {
+            base.DisplayUI(instant);
+            UnityEngine.EventSystems.EventSystem events = UnityEngine.EventSystems.EventSystem.current;
+            if (events == null)
+                return;
+            if (events.currentSelectedGameObject != confirmButton && events.currentSelectedGameObject != cancelButton)
+                selectedBefore = events.currentSelectedGameObject;
+            events.SetSelectedGameObject(confirmButton);
         }
 
         public void SetText(string titleTerm, string descriptionTerm)
@@ -89,6 +108,9 @@ namespace Magic.UI
             onCancel = null;
             HideUI();
             PoolManager.Release(gameObject);
+            if (UnityEngine.EventSystems.EventSystem.current && selectedBefore)
+                UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(selectedBefore);
+            selectedBefore = null;
             answer?.Invoke();
         }
     }
