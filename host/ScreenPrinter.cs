@@ -12,19 +12,22 @@ namespace Host
     /// <summary>
     /// The renderer's plain stand-in: writes what changed on the screen since it last looked, one
     /// line each: the UI modules shown or hidden, the selected control, each visible text whose
-    /// content changed (a text that comes into view counts as changed from empty).
+    /// content changed (a text that comes into view counts as changed from empty), where the player
+    /// stands.
     /// </summary>
     public static class ScreenPrinter
     {
         private static HashSet<string> shownModules = new HashSet<string>();
         private static Dictionary<Graphic, string> visibleTexts = new Dictionary<Graphic, string>();
         private static GameObject selected;
+        private static string player;
 
         public static void Reset()
         {
             shownModules.Clear();
             visibleTexts.Clear();
             selected = null;
+            player = null;
         }
 
         public static void Print()
@@ -75,6 +78,13 @@ namespace Host
                 }
             }
             visibleTexts = texts;
+
+            string nowPlayer = PlayerSpawner.AtLeastOneSpawnedPlayer() ? "player: " + ((Vector2)PlayerSpawner.GetFirstPlayer().transform.position).ToString("F1") : null;
+            if (nowPlayer != null && nowPlayer != player)
+            {
+                Console.WriteLine(nowPlayer);
+            }
+            player = nowPlayer;
         }
 
         /// <summary>No enabled canvas group at alpha 0 above it, up to one that ignores its parents.</summary>

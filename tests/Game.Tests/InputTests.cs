@@ -31,16 +31,23 @@ public class InputTests
     }
 
     [Fact]
-    public void LeftAndRightStepTheSelectedSliderAndValueChooser()
+    public void TheScreenShowsMenusAndSelectionAndLeftAndRightStepTheSelectedSliderAndValueChooser()
     {
         string data = StartTests.NewDataPath();
         SplashScreen.justLaunch = false;
         I2.Loc.LocalizationManager.CurrentLanguage = "English";
+        StringWriter screen = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(screen);
         GameHost.Boot(data);
         foreach (string line in new[] { "Jump", "-UIVertical", "UIValidate", "UINext", "-UIHorizontal", "-UIHorizontal" })
         {
             GameHost.Input(line);
         }
+        System.Console.SetOut(console);
+        string shown = screen.ToString().Replace("\r", "");
+        Assert.Contains("text Version: V.1.0.0\nselected: Play\nselected: Options\nshown: OptionsMenu", shown);
+        Assert.Contains("hidden: OptionsVideo\nshown: OptionsSound\nselected: GeneralVolume", shown);
         Assert.Equal(0.8f, GameOption.GetGeneralVolume(), 3);
 
         GameHost.Input("UINext");
