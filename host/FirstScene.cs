@@ -19,7 +19,20 @@ namespace Host
         /// <summary>The title screen of the scene last built.</summary>
         public static SplashScreen Splash { get; private set; }
 
+        /// <summary>
+        /// The title screen; the first load also builds the objects that outlive it, which the
+        /// title's later loads (quitting a run) find in place.
+        /// </summary>
         public static void Build()
+        {
+            if (GameObject.Find("Managers") == null)
+            {
+                BuildPersistent();
+            }
+            Splash = BuildSplash(UI("TitleCanvas", null, typeof(Canvas)).transform);
+        }
+
+        private static void BuildPersistent()
         {
             GameObject camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
@@ -68,7 +81,6 @@ namespace Host
             {
                 Object.DontDestroyOnLoad(persistent);
             }
-            Splash = BuildSplash(UI("TitleCanvas", null, typeof(Canvas)).transform);
         }
 
         private static SplashScreen BuildSplash(Transform canvas)

@@ -57,7 +57,7 @@ namespace Host
         /// <summary>
         /// One typed line: an action name of RewiredActions is pressed for a frame and released the
         /// next ("Jump 30" holds it 30 frames, "-Horizontal" pushes the axis the other way); "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
-        /// runs a command of the cheat console; "type ..." types the text into the selected text field.
+        /// runs a command of the cheat console; "type ..." types the text on the keyboard.
         /// </summary>
         public static void Input(string line)
         {
@@ -86,15 +86,7 @@ namespace Host
                     Frame();
                     return;
                 case "type":
-                    GameObject selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
-                    UnityEngine.UI.InputField field = selected ? selected.GetComponent<UnityEngine.UI.InputField>() : null;
-                    if (field == null)
-                    {
-                        Console.WriteLine("no text field selected");
-                        return;
-                    }
-                    field.text += line.Trim().Substring(words[0].Length).Trim();
-                    Frame();
+                    TypeText(line.Trim().Substring(words[0].Length).Trim());
                     return;
             }
             bool negative = words[0].StartsWith("-");
@@ -105,6 +97,33 @@ namespace Host
                 return;
             }
             Press(action, words.Length > 1 && int.TryParse(words[1], out int frames) ? frames : 1, negative ? -1f : 1f);
+        }
+
+        /// <summary>
+        /// The keyboard types the text: into the selected text field, or else each letter's key is
+        /// pressed (a key-binding row waiting for a key takes it).
+        /// </summary>
+        private static void TypeText(string text)
+        {
+            GameObject selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
+            UnityEngine.UI.InputField field = selected ? selected.GetComponent<UnityEngine.UI.InputField>() : null;
+            if (field != null)
+            {
+                field.text += text;
+                Frame();
+                return;
+            }
+            foreach (char letter in text)
+            {
+                if (letter < 128 && char.IsLetter(letter))
+                {
+                    KeyCode key = (KeyCode)char.ToLowerInvariant(letter);
+                    ReInput.PressKey(key);
+                    Frame();
+                    ReInput.ReleaseKey(key);
+                    Frame();
+                }
+            }
         }
 
         /// <summary>

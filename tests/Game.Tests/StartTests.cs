@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Host;
 using Magic.Packages.MagicLoading.Runtime.Loading;
@@ -7,24 +8,37 @@ using Xunit;
 
 public class StartTests
 {
+    /// <summary>The data folders of this test run (and their cloud folders beside them), removed when it ends.</summary>
+    private static readonly string Root = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+
+    static StartTests()
+    {
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Root, true);
+    }
+
     public static string NewDataPath()
     {
-        string path = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+        string path = Path.Combine(Root, Path.GetRandomFileName());
         Directory.CreateDirectory(path);
         return path;
     }
 
+    /// <summary>Types the lines one after the other.</summary>
+    public static void Inputs(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            GameHost.Input(line);
+        }
+    }
+
     /// <summary>Title screen, Play, the first (empty) slot: the run's first room with the player in it.</summary>
-    public static GameObject StartRun(System.Action beforeRun = null)
+    public static GameObject StartRun(Action beforeRun = null)
     {
         SplashScreen.justLaunch = false;
         GameHost.Boot(NewDataPath());
         beforeRun?.Invoke();
-        GameHost.Press("Jump");
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 2);
-        GameHost.Press("UIValidate");
-        GameHost.Frames(60 * 16);
+        Inputs("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960");
         return PlayerSpawner.GetFirstPlayer().gameObject;
     }
 
@@ -42,21 +56,23 @@ public class StartTests
     }
 
     [Fact]
-    public void LogosThenAnyButtonLeadToTheMainMenu()
+    public void LogosThenAnyButtonLeadToTheMainMenuWithTheVersion()
     {
         SplashScreen.justLaunch = true;
         GameHost.Boot(NewDataPath());
         SplashScreen splash = FirstScene.Splash;
 
-        GameHost.Press("Jump");
+        GameHost.Input("Jump");
         Assert.False(splash.menuFolder.activeSelf);
 
-        GameHost.Frames(60 * 6);
+        Inputs("wait 360", "Jump");
         Assert.False(SplashScreen.justLaunch);
-        GameHost.Press("Jump");
-
         Assert.True(splash.menuFolder.activeSelf);
         Assert.False(splash.pressAnyButtonFolder.activeSelf);
         Assert.Same(splash.menuButtons[0].gameObject, EventSystem.current.currentSelectedGameObject);
+        Assert.Equal("V." + typeof(GameHost).Assembly.GetName().Version.ToString(3), splash.GetComponent<UpdateVersionNumberText>().versionNumberText.text);
+
+        GameHost.Input("-UIVertical");
+        Assert.Same(splash.menuButtons[1].gameObject, EventSystem.current.currentSelectedGameObject);
     }
 }
