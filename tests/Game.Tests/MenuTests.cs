@@ -43,6 +43,10 @@ public class MenuTests
         GameHost.Input("UIValidate");
         Assert.IsType<OptionsSubMenuPanelSound>(options.CurrentSubMenuInfo.panel);
         Assert.NotEqual(vSync, QualitySettings.vSyncCount);
+        float volume = GameOption.GetGeneralVolume();
+        GameHost.Input("-UIHorizontal");
+        Assert.True(GameOption.GetGeneralVolume() < volume);
+        volume = GameOption.GetGeneralVolume();
 
         // Vibration on the language tab, then Jump rebound to K (Attack special's key, which Validate moves) on the controls tab.
         bool vibration = GameOption.GetVibration();
@@ -60,6 +64,7 @@ public class MenuTests
         Assert.Equal("K", jumpRow.keyText.text);
         Assert.NotEqual(vibration, GameOption.GetVibration());
         Assert.NotEqual(vSync, QualitySettings.vSyncCount);
+        Assert.Equal(volume, GameOption.GetGeneralVolume());
     }
 
     [Fact]

@@ -30,6 +30,7 @@ public class SaveTests
         // The pause menu's quit asks first; Yes goes back to the title, unloading the run's room.
         StartTests.Inputs("Pause", "wait 2", "UIVertical", "UIValidate", "UIValidate", "wait 180");
         Assert.Null(Object.FindObjectOfType<RoomData>());
+        Assert.NotNull(Object.FindObjectOfType<SplashScreen>());
         StartTests.Inputs("Jump", "UIValidate", "wait 30", "UIHorizontal", "UIValidate", "wait 1200");
         Assert.Equal(1, SaveManager.GetAllSavedData().CurrentSlot);
 
