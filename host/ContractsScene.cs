@@ -20,6 +20,7 @@ namespace Host
         public static void Build(GameObject managers, Transform canvas)
         {
             ContractsData.Register(managers);
+            DialogQuests.Register(managers);
             BuildContractor(canvas);
             CodexScene.Build(managers, canvas);
         }

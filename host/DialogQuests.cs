@@ -19,6 +19,51 @@ namespace Host
         public const string SpotNpcKey = "NPC/SpotNpc";
         public const string BubbleKey = "UI/DialogBubble";
 
+        /// <summary>The lobby keeper's dialog, told when the player interacts with it.</summary>
+        public static SelectableDialogData KeeperTalk { get; private set; }
+        /// <summary>The lobby spot's dialogs: its chatter, and the quest dialog that it chooses once the keeper's and its chatter are read.</summary>
+        public static SelectableDialogData SpotTalk { get; private set; }
+        public static QuestDialogData AllHeard { get; private set; }
+        public static SelectableDialogData BubbleTalk { get; private set; }
+        /// <summary>The contractor's dialog after its menu, once the player holds more than 5 gold.</summary>
+        public static QuestDialogData ContractorRich { get; private set; }
+        public static NPCSpotData LobbySpot { get; private set; }
+
+        /// <summary>
+        /// The first scene's part of dialogs: the run's dialog list, the spots' list and the dialog
+        /// manager's read action that sends the dialog read event. The assets are made once, as a
+        /// build holds them, so a save made in one boot reads back the same dialogs in the next.
+        /// </summary>
+        public static void Register(GameObject managers)
+        {
+            if (KeeperTalk == null)
+            {
+                CharacterDialogData keeper = WorldDialogs.Speaker("Keeper");
+                KeeperTalk = WorldDialogs.Dialog<SelectableDialogData>("Keeper_Talk", keeper, "Hello", "Goodbye");
+                SpotTalk = WorldDialogs.Dialog<SelectableDialogData>("Spot_Talk", keeper, "Welcome back");
+                AllHeard = AfterAllRead("Spot_AllHeard", keeper, "All heard", KeeperTalk, SpotTalk);
+                AllHeard.priority = 1;
+                BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", keeper, "One", "Two");
+                BubbleTalk.dialogFormat = DialogData.EDialogFormat.Bubble;
+                ContractorRich = GoldQuestDialog("Contractor_Rich", WorldDialogs.Speaker("Contractor"), "Rich now", 5);
+                LobbySpot = SpotData("LobbySpot", SpotTalk, AllHeard);
+            }
+            DialogManager dialogs = managers.GetComponent<DialogManager>();
+            dialogs.allDialogData.all.AddRange(new DialogData[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich });
+            SendGameRunEventAction send = ScriptableObject.CreateInstance<SendGameRunEventAction>();
+            send.creator = ScriptableObject.CreateInstance<DialogReadGameRunEventCreator>();
+            dialogs.onReadDialog.Add(send);
+            managers.GetComponent<ObjectSpotManager>().spotDataList.all.Add(LobbySpot);
+            if (ResourceLoader.Load(new MagicAsset(SpotNpcKey)) == null)
+            {
+                ContractsScene.Prefab(SpotNpcKey, WorldDialogs.TalkingNpc("SpotNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.InputListener).gameObject);
+            }
+            if (ResourceLoader.Load(new MagicAsset(BubbleKey)) == null)
+            {
+                ContractsScene.Prefab(BubbleKey, Bubble());
+            }
+        }
+
         /// <summary>The contractor: interacting opens the contractor menu; after it one of afterMenuDialogs may be told.</summary>
         public static ContractorNPC Contractor(Vector3 position, params QuestDialogData[] afterMenuDialogs)
         {
@@ -50,14 +95,6 @@ namespace Host
             quest.toCheck.Add(gold);
             dialog.conditionsQuestsContainer.questsData.Add(quest);
             return dialog;
-        }
-
-        /// <summary>The dialog manager's read actions send the dialog read event, as the first scene's manager holds them.</summary>
-        public static void SendReadEvents()
-        {
-            SendGameRunEventAction send = ScriptableObject.CreateInstance<SendGameRunEventAction>();
-            send.creator = ScriptableObject.CreateInstance<DialogReadGameRunEventCreator>();
-            DialogManager.singleton.onReadDialog.Add(send);
         }
 
         /// <summary>A quest dialog of one line, unlocked by a dialog read once every dialog of chatter is read.</summary>
@@ -93,18 +130,11 @@ namespace Host
             return unlock;
         }
 
-        /// <summary>
-        /// A spot at the position that may show one of dialogs, each placing the spot NPC prefab;
-        /// the spot data joins the spot manager's list.
-        /// </summary>
-        public static NPCSpotBehavior Spot(Vector3 position, params SelectableDialogData[] dialogs)
+        /// <summary>A spot's data: it may show one of dialogs, each placing the spot NPC prefab.</summary>
+        private static NPCSpotData SpotData(string name, params SelectableDialogData[] dialogs)
         {
-            if (ResourceLoader.Load(new MagicAsset(SpotNpcKey)) == null)
-            {
-                ContractsScene.Prefab(SpotNpcKey, WorldDialogs.TalkingNpc("SpotNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.InputListener).gameObject);
-            }
             NPCSpotData data = ScriptableObject.CreateInstance<NPCSpotData>();
-            data.name = "Spot" + position;
+            data.name = name;
             ContractsData.Set(data, "guid", data.name);
             data.chanceToDisplayNothing = 0f;
             foreach (SelectableDialogData dialog in dialogs)
@@ -112,9 +142,12 @@ namespace Host
                 dialog.toSpawnOnSlot = new MagicAsset(SpotNpcKey);
                 data.authorizedDialogs.Add(dialog);
             }
-            ObjectSpotManager.singleton.spotDataList.all.Add(data);
-            ObjectSpotManager.singleton.ApplySavedNPCSpots();
+            return data;
+        }
 
+        /// <summary>A spot at the position that places the spot NPC with the dialog it chose.</summary>
+        public static NPCSpotBehavior Spot(Vector3 position, NPCSpotData data)
+        {
             GameObject root = new GameObject("NPCSpot");
             root.SetActive(false);
             root.transform.position = position;
@@ -131,10 +164,6 @@ namespace Host
         /// </summary>
         public static NPCDialogManagerBehaviour BubbleNpc(Vector3 position, DialogData dialog, float bubbleSeconds)
         {
-            if (ResourceLoader.Load(new MagicAsset(BubbleKey)) == null)
-            {
-                ContractsScene.Prefab(BubbleKey, Bubble());
-            }
             NPCDialogManagerBehaviour npc = WorldDialogs.TalkingNpc("BubbleNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.CollidingEnumerator);
             GameObject root = npc.gameObject;
             root.transform.position = position;
@@ -174,7 +203,5 @@ namespace Host
             bubble.appendice = (RectTransform)FirstScene.UI("Appendice", bubble.bubbleVisualTransform).transform;
             return go;
         }
-
-        /// <summary>An inactive NPC root with its interaction point and the dialog manager with the dialog box behaviour.</summary>
     }
 }

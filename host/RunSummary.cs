@@ -12,8 +12,8 @@ namespace Host
     {
         public static void BuildLobby()
         {
-            RunScene.BuildRoom("Room_Lobby");
-            Npc(new Vector3(8f, 0f, 0f));
+            Lobby.Build();
+            Npc(new Vector3(Lobby.RunSummaryX, 0f, 0f));
         }
 
         public static RunSummaryNPC Npc(Vector3 position)

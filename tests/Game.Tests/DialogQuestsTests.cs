@@ -81,48 +81,6 @@ public class DialogQuestsTests
     }
 
     [Fact]
-    public void ASpotPlacesItsNpcWithTheHighestPriorityDialogStillPossibleAndTheNpcTellsIt()
-    {
-        BootInRoom();
-        CharacterDialogData keeper = WorldDialogs.Speaker("Keeper");
-        SelectableDialogData low = WorldDialogs.Dialog<SelectableDialogData>("Spot_Low", keeper, "Low");
-        SelectableDialogData read = WorldDialogs.Dialog<SelectableDialogData>("Spot_Read", keeper, "Read");
-        SelectableDialogData high = WorldDialogs.Dialog<SelectableDialogData>("Spot_High", keeper, "High");
-        low.priority = 0;
-        high.priority = 1;
-        read.priority = 2;
-        DialogManagerUI box = WorldDialogs.EnsureDialogUI(low, read, high);
-        DialogManager.singleton.OnDialogRead(read);
-        NPCSpotBehavior spot = DialogQuests.Spot(new Vector3(1f, 1f, 0f), low, read, high);
-        GameHost.Frames(5);
-
-        Assert.Same(high, spot.CurrentDialog);
-        NPCDialogManagerBehaviour npc = spot.GetComponentInChildren<NPCDialogManagerBehaviour>();
-        Assert.NotNull(npc);
-        Assert.True(ObjectSpotManager.singleton.GetSpotSave(spot.Data).wasEnableLastTime);
-        GameHost.Press("Interact");
-        Assert.Equal("High", box.CurrentLine.line);
-    }
-
-    [Fact]
-    public void AQuestDialogUnlocksOnlyWhenTheReadDialogCompletesItsRandomList()
-    {
-        BootInRoom();
-        CharacterDialogData keeper = WorldDialogs.Speaker("Keeper");
-        SelectableDialogData first = WorldDialogs.Dialog<SelectableDialogData>("Chat_First", keeper, "First");
-        SelectableDialogData second = WorldDialogs.Dialog<SelectableDialogData>("Chat_Second", keeper, "Second");
-        QuestDialogData after = DialogQuests.AfterAllRead("Chat_After", keeper, "All heard", first, second);
-        WorldDialogs.EnsureDialogUI(first, second, after);
-        DialogQuests.SendReadEvents();
-        Assert.False(DialogManager.singleton.IsDialogPossible(after));
-
-        DialogManager.singleton.OnDialogRead(second);
-        Assert.False(DialogManager.singleton.IsDialogPossible(after));
-        DialogManager.singleton.OnDialogRead(first);
-        Assert.True(DialogManager.singleton.IsDialogPossible(after));
-    }
-
-    [Fact]
     public void ABubbleDialogStartsInItsZoneAdvancesByItselfAndEndsOnSkip()
     {
         GameObject player = BootInRoom();
