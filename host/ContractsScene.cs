@@ -21,6 +21,7 @@ namespace Host
         {
             ContractsData.Register(managers);
             DialogQuests.Register(managers);
+            WeaponsShowRoom.Register(managers);
             BuildContractor(canvas);
             CodexScene.Build(managers, canvas);
         }

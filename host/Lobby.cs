@@ -15,6 +15,8 @@ namespace Host
         public const float RunSummaryX = 10f;
         public const float EncyclopediaX = -2f;
         public const float ShowRoomX = -6f;
+        public const float RecycleX = -10f;
+        public const float ScytheX = -14f;
         public const float KeeperX = -18f;
         public const float SpotX = -22f;
         public const float BubbleX = -28f;
@@ -22,14 +24,67 @@ namespace Host
 
         public static void Build()
         {
-            Transform room = Room("Room_Lobby");
-            DialogQuests.Contractor(At(ContractorX), DialogQuests.ContractorRich).transform.SetParent(room);
-            CodexScene.EncyclopediaKeeper(At(EncyclopediaX)).transform.SetParent(room);
-            WeaponsShowRoom.Build(At(ShowRoomX)).transform.SetParent(room);
-            WorldDialogs.Npc("Keeper", At(KeeperX), DialogQuests.KeeperTalk).transform.SetParent(room);
-            DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot).transform.SetParent(room);
-            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f).transform.SetParent(room);
-            CodexScene.Gallery(At(GalleryX), ContractsData.Weapon).transform.SetParent(room);
+            Room("Room_Lobby");
+            DialogQuests.Contractor(At(ContractorX), DialogQuests.ContractorRich);
+            CodexScene.EncyclopediaKeeper(At(EncyclopediaX));
+            WeaponsShowRoom.Build(At(ShowRoomX));
+            Recycler();
+            ScytheChoice();
+            WorldDialogs.Npc("Keeper", At(KeeperX), DialogQuests.KeeperTalk);
+            DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
+            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f);
+            CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
+        }
+
+        /// <summary>The recycle NPC: near it the recycle menu shows; interacting lets the player pick a weapon to recycle.</summary>
+        private static void Recycler()
+        {
+            RecycleNPC npc = Npc<RecycleNPC>("RecycleNPC", RecycleX);
+            npc.recycleMenuUI = WeaponsScreens.Recycle;
+            npc.isCloseCollider = Zone("NearZone", npc.transform, 3f);
+            npc.gameObject.SetActive(true);
+        }
+
+        /// <summary>The scythe choice NPC, shown from the fourth run: touching it opens the choice the first time, the interaction after.</summary>
+        private static void ScytheChoice()
+        {
+            ScytheSelNPC npc = Npc<ScytheSelNPC>("ScytheSelNPC", ScytheX);
+            npc.scytheUI = WeaponsScreens.ScytheSelection;
+            npc.artAnimator = npc.gameObject.AddComponent<Animator>();
+            npc.isCloseCollider = Zone("NearZone", npc.transform, 3f);
+            npc.autoInputCollider = Zone("AutoInput", npc.transform, 2f);
+            npc.inputListener.gameObject.SetActive(false);
+            npc.gameObject.SetActive(true);
+        }
+
+        /// <summary>An NPC of the lobby, still inactive, with its interaction point and no prompt module.</summary>
+        private static T Npc<T>(string name, float x) where T : GameplayNPC<GameplayNPCData>
+        {
+            InputListener listener = WorldElements.Interactable(name, At(x));
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            T npc = root.AddComponent<T>();
+            GameplayNPCData data = ScriptableObject.CreateInstance<GameplayNPCData>();
+            data.nearUiModuleName = "";
+            data.menuModuleName = "";
+            ContractsData.Set(npc, "data", data);
+            npc.inputListener = listener;
+            return npc;
+        }
+
+        /// <summary>A zone of the given width around the parent that tells when the player enters and leaves it.</summary>
+        private static CollidingEnumerator Zone(string name, Transform parent, float width)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            BoxCollider2D zone = go.AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = new Vector2(width, 3f);
+            zone.offset = new Vector2(0f, 1.5f);
+            CollidingEnumerator enumerator = go.AddComponent<CollidingEnumerator>();
+            enumerator.zone = zone;
+            enumerator.controllerTypes.Add("Player");
+            return enumerator;
         }
 
         private static Vector3 At(float x)

@@ -17,19 +17,27 @@ namespace Host
     {
         public static RandomList Unlockable { get; private set; }
 
-        /// <summary>Unlocked: the default scythe and the first spell; the others locked.</summary>
-        public static WeaponShowRoom_NPC Build(Vector3 position, WeaponShowRoom_NPC.EBehaviour behaviour = WeaponShowRoom_NPC.EBehaviour.NORMAL)
+        /// <summary>The first scene's unlock list: the default scythe and the first spell unlocked, the others locked.</summary>
+        public static void Register(GameObject managers)
         {
-            List<Flag> weapons = new List<Flag>(ProgressionData.Scythes);
-            weapons.AddRange(ProgressionData.Spells);
             Unlockable = ScriptableObject.CreateInstance<RandomList>();
             Unlockable.name = "UnlockableWeapons";
-            foreach (Flag weapon in weapons)
+            foreach (Flag weapon in Weapons())
             {
                 Unlockable.allAssets.allAssets.Add(new FlagAndWeight { flag = weapon, isInactive = weapon != ProgressionData.Scythes[0] && weapon != ProgressionData.Spells[0] });
             }
-            UnlockedItemManager.singleton.data.allItemsRandomLists.Add(Unlockable);
+            managers.GetComponent<UnlockedItemManager>().data.allItemsRandomLists.Add(Unlockable);
+        }
 
+        private static List<Flag> Weapons()
+        {
+            List<Flag> weapons = new List<Flag>(ProgressionData.Scythes);
+            weapons.AddRange(ProgressionData.Spells);
+            return weapons;
+        }
+
+        public static WeaponShowRoom_NPC Build(Vector3 position, WeaponShowRoom_NPC.EBehaviour behaviour = WeaponShowRoom_NPC.EBehaviour.NORMAL)
+        {
             InputListener listener = WorldElements.Interactable("WeaponShowRoomNPC", position);
             GameObject root = listener.transform.parent.gameObject;
             root.SetActive(false);
@@ -48,7 +56,7 @@ namespace Host
             npc.weaponVisual.weaponImage = new GameObject("WeaponImage").AddComponent<SpriteRenderer>();
             npc.weaponVisual.weaponImage.transform.SetParent(visual.transform, false);
             visual.SetActive(false);
-            npc.showRoomUI = Menu(root.transform, weapons);
+            npc.showRoomUI = Menu(root.transform, Weapons());
             root.SetActive(true);
             return npc;
         }
@@ -86,6 +94,9 @@ namespace Host
             menu.slotPrefab = Slot();
             DeathAndBoss.Filled(menu);
             go.SetActive(true);
+            // Hidden, it is switched off, as the menu reads the pad only while it is open.
+            menu.destroyDisableAfterTime = 0.01f;
+            go.SetActive(false);
             return menu;
         }
 

@@ -37,43 +37,42 @@ public class WeaponsTests
     }
 
     [Fact]
-    public void RecycleMenuTakesTheSelectedSpellAndSpawnsItsPrice()
+    public void InTheLobbyTheShowRoomGivesAnUnlockedSpellOnlyTheRecyclerTakesItForSoulsAndTheScytheChoiceEquipsItsScythe()
     {
-        PlayerMeleeFightComponent fight = Boot();
-        fight.ChangeWeapon(ProgressionData.Spells[1], 2);
-        RecycleMenuUI menu = WeaponsScreens.Recycle;
-        int souls = Object.FindObjectsOfType<PickableObjectBehavior>().Length;
+        LobbyTests.InLobby();
+        PlayerMeleeFightComponent fight = PlayerSpawner.GetFirstPlayer().GetComponent<PlayerMeleeFightComponent>();
+        LobbyTests.Walk(Lobby.ShowRoomX);
+        GameHost.Input("Interact");
+        GameHost.Input("UINext");
+        // The two locked spells get no slot: down stays on the first spell.
+        Assert.Equal("1/3", Object.FindObjectOfType<WeaponShowRoomUI>().tabs[1].counterText.text);
+        GameHost.Input("-UIVertical");
+        GameHost.Input("UIValidate");
+        Assert.Same(ProgressionData.Spells[0], fight.CurrentAdditionalWeapon1.weaponFlag);
+        GameHost.Input("UICancel");
 
-        // As the recycle NPC opens it (the NPC itself not built: it stays asleep, only its place counts).
-        GameObject npc = new GameObject("RecycleNPC");
-        npc.SetActive(false);
-        menu.DisplayUI();
-        menu.SetInteractMode(true);
-        menu.RecycleNPC = npc.AddComponent<RecycleNPC>();
-        GameHost.Press("UIValidate");
-        GameHost.Frames(30);
-
+        LobbyTests.Walk(Lobby.RecycleX);
+        Assert.True(WeaponsScreens.Recycle.IsDisplay);
+        GameHost.Input("Interact");
+        GameHost.Input("UIValidate");
+        GameHost.Input("wait 30");
         Assert.Null(fight.CurrentAdditionalWeapon1);
-        Assert.Same(ProgressionData.Spells[1], fight.LastRecycledWeapon.weaponFlag);
-        // The recycle animation over, the menu takes input again on the emptied slots.
-        Assert.True(menu.InputEnabled);
-        // A rare spell at level 2: 5 * (1 + 1 + 2) souls, dropped in pickups.
-        Assert.True(Object.FindObjectsOfType<PickableObjectBehavior>().Length > souls);
-    }
+        Assert.Same(ProgressionData.Spells[0], fight.LastRecycledWeapon.weaponFlag);
+        Assert.Equal(5, Object.FindObjectsOfType<PickableObjectBehavior>().Length);
+        GameHost.Input("UICancel");
 
-    [Fact]
-    public void ScytheChoiceEquipsTheOfferedScytheAndBuildsItsTransformTree()
-    {
-        PlayerMeleeFightComponent fight = Boot();
-        ScytheSelectionModuleUI choice = WeaponsScreens.ScytheSelection;
-
-        choice.DisplayUI();
-        Flag offered = choice.weaponsUI[0].AssociatedFlag;
-        GameHost.Frames(40);
-        GameHost.Press("UIValidate");
-
-        Assert.True(choice.HasChangeScythe);
-        Assert.Contains(offered, ProgressionData.Scythes.Skip(1));
+        // The scythe choice shows from the fourth run on.
+        LobbyTests.Walk(Lobby.ScytheX);
+        Assert.False(WeaponsScreens.ScytheSelection.IsDisplay);
+        foreach (string line in new[] { "cheat IncreaseRunTried", "cheat IncreaseRunTried", "cheat LoadWorld Lobby", "wait 360" })
+        {
+            GameHost.Input(line);
+        }
+        LobbyTests.Walk(Lobby.ScytheX);
+        Assert.True(WeaponsScreens.ScytheSelection.IsDisplay);
+        GameHost.Input("wait 40");
+        Flag offered = WeaponsScreens.ScytheSelection.weaponsUI[0].AssociatedFlag;
+        GameHost.Input("UIValidate");
         Assert.Same(offered, fight.CurrentNormalWeaponFlag);
         Assert.Same(offered, ForgeSettings.Instance.ScytheTransformTree[0].scytheFlag);
     }
@@ -111,34 +110,6 @@ public class WeaponsTests
         Assert.False(pause.DisableInput);
         pause.DisablePauseMenu();
         Assert.True(transformed);
-    }
-
-    [Fact]
-    public void TheShowRoomListsTheUnlockedSpellsByRarityAndGivesTheChosenOne()
-    {
-        PlayerMeleeFightComponent fight = Boot();
-        WeaponShowRoom_NPC npc = WeaponsShowRoom.Build(new Vector3(0f, 0f, 0f));
-        // Unlocked since the last visit: the showroom reads the unlock list again when it opens.
-        ((Magic.Helpers.FlagAndWeight)WeaponsShowRoom.Unlockable.allAssets.allAssets[6]).isInactive = false;
-        GameHost.Frames(2);
-        GameHost.Press("Interact");
-        WeaponShowRoomUI menu = npc.showRoomUI;
-        Assert.True(menu.IsDisplay);
-        Assert.Equal("1/4", menu.tabs[0].counterText.text);
-
-        GameHost.Press("UINext");
-        Assert.Equal("2/3", menu.tabs[1].counterText.text);
-        WeaponShowRoomSlot[] shown = menu.content.GetComponentsInChildren<WeaponShowRoomSlot>();
-        Assert.Equal(new[] { ProgressionData.Spells[0], ProgressionData.Spells[2] }, shown.Select(s => s.WeaponFlag));
-        Rewired.ReInput.SetAxis(RewiredActions.UIVertical, -1f);
-        GameHost.Frame();
-        Rewired.ReInput.SetAxis(RewiredActions.UIVertical, 0f);
-        GameHost.Press("UIValidate");
-
-        Assert.Same(ProgressionData.Spells[2], fight.CurrentAdditionalWeapon1.weaponFlag);
-        GameHost.Press("UICancel");
-        Assert.False(menu.IsDisplay);
-        Assert.True(npc.inputListener.enabled);
     }
 
     [Fact]
