@@ -22,6 +22,7 @@ namespace Host
             ContractsData.Register(managers);
             DialogQuests.Register(managers);
             WeaponsShowRoom.Register(managers);
+            LobbyElevator.Register(managers);
             BuildContractor(canvas);
             CodexScene.Build(managers, canvas);
         }

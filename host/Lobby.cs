@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.VFX;
 
 namespace Host
 {
@@ -13,6 +15,10 @@ namespace Host
     {
         public const float ContractorX = 6f;
         public const float RunSummaryX = 10f;
+        public const float DifficultyX = 18f;
+        public const float PermaUpgradesX = 22f;
+        /// <summary>The elevator into a run; its kiosk stands four steps before it.</summary>
+        public const float ElevatorX = 34f;
         public const float EncyclopediaX = -2f;
         public const float ShowRoomX = -6f;
         public const float RecycleX = -10f;
@@ -24,7 +30,10 @@ namespace Host
 
         public static void Build()
         {
-            Room("Room_Lobby");
+            Transform room = Room("Room_Lobby");
+            Difficulty();
+            PermaUpgrades();
+            LobbyElevator.Build(room, ElevatorX);
             DialogQuests.Contractor(At(ContractorX), DialogQuests.ContractorRich);
             CodexScene.EncyclopediaKeeper(At(EncyclopediaX));
             WeaponsShowRoom.Build(At(ShowRoomX));
@@ -55,6 +64,60 @@ namespace Host
             npc.autoInputCollider = Zone("AutoInput", npc.transform, 2f);
             npc.inputListener.gameObject.SetActive(false);
             npc.gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// The difficulty NPC: near it the current difficulty's title shows; interacting lets the
+        /// player pick another unlocked difficulty (left and right), chosen on leaving (cancel).
+        /// </summary>
+        private static void Difficulty()
+        {
+            DifficultyNPC npc = Npc<DifficultyNPC>("DifficultyNPC", DifficultyX);
+            npc.isCloseCollider = Zone("NearZone", npc.transform, 3f);
+            npc.frameRenderer = npc.gameObject.AddComponent<SpriteRenderer>();
+            foreach (DifficultySystemData.Difficulty difficulty in DifficultySystemManager.singleton.data.difficulties)
+            {
+                npc.spriteDifficulties.Add(new Sprite { name = "Difficulty" + difficulty.ID });
+            }
+            GameObject effect = new GameObject("DifficultyEffect");
+            effect.transform.SetParent(npc.transform, false);
+            npc.difficultyEffect = effect.AddComponent<VisualEffect>();
+            npc.onOpenMenuAction = new GameAction[0];
+            npc.onDifficultyChange = new GameAction[0];
+            Transform canvas = FirstScene.UI("DifficultyCanvas", npc.transform, typeof(Canvas)).transform;
+            npc.nearDifficultyModuleUI = DeathAndBoss.Filled(FirstScene.Module<DifficultySmallUI>("DifficultySmall", canvas));
+            DifficultyMenuUI menu = FirstScene.Module<DifficultyMenuUI>("DifficultyMenu", canvas);
+            menu.moduleName = "DifficultyMenu";
+            npc.difficultyModuleUI = DeathAndBoss.Filled(menu);
+            npc.gameObject.SetActive(true);
+        }
+
+        /// <summary>The permanent upgrades' machine: interacting shows the player's level and the upgrade of each level.</summary>
+        private static void PermaUpgrades()
+        {
+            GPE_PermaUpgrade gpe = Npc<GPE_PermaUpgrade>("GPE_PermaUpgrade", PermaUpgradesX);
+            gpe.influenceTarget = gpe.gameObject.AddComponent<LockCameraActivable>();
+            GameObject go = FirstScene.UI("PermaUpgrades", FirstScene.UI("PermaUpgradesCanvas", gpe.transform, typeof(Canvas)).transform);
+            go.SetActive(false);
+            PermaUpgradesUI menu = go.AddComponent<PermaUpgradesUI>();
+            menu.moduleName = "PermaUpgrades";
+            menu.levelTerm = ContractsData.Term("UI/PermaUpgrades/Level", "Level {0}");
+            menu.scrollRect = FirstScene.UI("Scroll", go.transform).AddComponent<ScrollRect>();
+            menu.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", menu.scrollRect.transform).transform;
+            menu.scrollRect.content = (RectTransform)FirstScene.UI("Content", menu.scrollRect.viewport).transform;
+            menu.contentTransform = menu.scrollRect.content;
+            GameObject slot = FirstScene.UI("PermaUpgradeSlot", null);
+            slot.SetActive(false);
+            Object.DontDestroyOnLoad(slot);
+            slot.AddComponent<PermanentUpgradeUISlot>().lvlTerm = menu.levelTerm;
+            DeathAndBoss.Filled(slot.GetComponent<PermanentUpgradeUISlot>());
+            menu.slotPrefab = slot;
+            menu.parent = gpe;
+            DeathAndBoss.Filled(menu);
+            // Inactive until shown and again once hidden: its Update reads cancel unchecked.
+            menu.destroyDisableAfterTime = 0.01f;
+            gpe.permaUpgradeUI = menu;
+            gpe.gameObject.SetActive(true);
         }
 
         /// <summary>An NPC of the lobby, still inactive, with its interaction point and no prompt module.</summary>

@@ -215,7 +215,8 @@ namespace Host
                 DifficultySystemData.DifficultyEffect effect = new DifficultySystemData.DifficultyEffect();
                 effect.actionsToLaunch.Add(add);
                 effect.onUnselectActions.Add(remove);
-                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, effects = new List<DifficultySystemData.DifficultyEffect> { effect } });
+                // The first difficulty is the base one: it changes nothing.
+                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, difficultyTitleTerm = ContractsData.Term("Difficulty/" + i, "Difficulty " + i), effects = new List<DifficultySystemData.DifficultyEffect>(i == 0 ? new DifficultySystemData.DifficultyEffect[0] : new[] { effect }) });
             }
             return data;
         }

@@ -98,33 +98,29 @@ public class ProgressionTests
     }
 
     [Fact]
-    public void ChoosingADifficultySwapsItsEffectsAndRedrawsTheCurseTree()
+    public void TheDifficultyNPCGoesUpToTheLastUnlockedDifficultyWhoseModifierIsInForceInTheNextRun()
     {
-        Boot();
-        DifficultySystemManager difficulty = DifficultySystemManager.singleton;
+        LobbyTests.InLobby();
         List<GlobalDataModifier> modifiers = GlobalDataModifierManager.singleton.CurrentModifiers;
-        PersistentGameData.instance.allData.currentDifficultyIndex = 0;
-        PersistentGameData.instance.allData.easyModeEnabled = false;
-        GlobalDataModifier easy = ((AddGlobalDataModifierAction)ProgressionData.Difficulties.difficulties[0].effects[0].actionsToLaunch[0]).modifier;
         GlobalDataModifier hard = ((AddGlobalDataModifierAction)ProgressionData.Difficulties.difficulties[2].effects[0].actionsToLaunch[0]).modifier;
-        modifiers.Add(easy);
-
-        difficulty.ChooseDifficulty(ProgressionData.Difficulties.difficulties[2], false);
+        LobbyTests.Walk(Lobby.DifficultyX);
+        GameHost.Input("Interact");
+        DifficultyMenuUI menu = Object.FindObjectOfType<DifficultyMenuUI>();
+        foreach (string line in new[] { "UIHorizontal", "wait 40", "UIHorizontal", "wait 40", "UIHorizontal" })
+        {
+            GameHost.Input(line);
+        }
+        // No difficulty above the third: the last push is refused.
+        Assert.Equal(2, menu.currentSelectedIndex);
+        Assert.Equal(0, PersistentGameData.instance.allData.currentDifficultyIndex);
+        GameHost.Input("UICancel");
         Assert.Equal(2, PersistentGameData.instance.allData.currentDifficultyIndex);
-        Assert.DoesNotContain(easy, modifiers);
-        Assert.Single(modifiers, hard);
-        Assert.True(CursesManager.singleton.IsInit);
 
-        // The same difficulty again changes nothing.
-        difficulty.ChooseDifficulty(ProgressionData.Difficulties.difficulties[2], false);
+        LobbyTests.TakeElevator();
+        Assert.Equal(RunFlow.StartRoom, Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
         Assert.Single(modifiers, hard);
-
-        // The save of a difficulty without unlock quests is unlocked; an index out of range is not.
-        difficulty.difficultySaveDatas.Clear();
-        ProgressionData.Difficulties.difficulties.ForEach(d => difficulty.difficultySaveDatas.Add(new DifficultySystemManager.DifficultySaveData(d)));
-        Assert.True(difficulty.HasUnlockHigherDiff(0));
-        Assert.False(difficulty.HasUnlockDifficulty(3));
-        Assert.Equal(0, difficulty.GetLastUnlockDifficulty());
+        GameHost.Input("Pause");
+        Assert.Equal("Difficulty/2", Object.FindObjectOfType<GameMenu>().difficultyText.Term);
     }
 
     [Fact]

@@ -1,0 +1,70 @@
+using System.Linq;
+using Host;
+using Magic.UI;
+using UnityEngine;
+using Xunit;
+
+public class LobbyTests
+{
+    /// <summary>Title screen, Play, the first slot, then the lobby through the cheat console.</summary>
+    internal static void InLobby(string dataPath = null)
+    {
+        SplashScreen.justLaunch = false;
+        GameHost.Boot(dataPath ?? StartTests.NewDataPath());
+        foreach (string line in new[] { "Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat LoadWorld Lobby", "wait 360" })
+        {
+            GameHost.Input(line);
+        }
+    }
+
+    /// <summary>Walks the player to x with typed moves, ten frames a typed line.</summary>
+    internal static void Walk(float x)
+    {
+        Transform player = PlayerSpawner.GetFirstPlayer().transform;
+        while (Mathf.Abs(player.position.x - x) > 0.5f)
+        {
+            GameHost.Input((player.position.x < x ? "" : "-") + "Horizontal 10");
+        }
+        GameHost.Input("wait 10");
+    }
+
+    /// <summary>At the elevator's kiosk: the first contract offered, Pause to validate, and the elevator takes the player to the run's first room.</summary>
+    internal static void TakeElevator()
+    {
+        Walk(Lobby.ElevatorX - 4f);
+        foreach (string line in new[] { "Interact", "UIValidate", "wait 30", "Pause", "wait 720" })
+        {
+            GameHost.Input(line);
+        }
+    }
+
+    [Fact]
+    public void ALevelGainedShowsItsUpgradeUnlockedAndTheNextLockedThenTheElevatorsKioskStartsARunWithTheUpgradeApplied()
+    {
+        InLobby();
+        PermanentUpgradesManager upgrades = PermanentUpgradesManager.singleton;
+        GameHost.Input("cheat LevelUp");
+        Walk(Lobby.PermaUpgradesX);
+        GameHost.Input("Interact");
+        PermaUpgradesUI menu = Object.FindObjectOfType<PermaUpgradesUI>();
+        Assert.Equal("Level 1", menu.lvlText.text);
+        Assert.Equal(new[] { true, false, false }, menu.contentTransform.GetComponentsInChildren<PermanentUpgradeUISlot>(true).Select(s => s.IsUnlock));
+        GameHost.Input("UICancel");
+        Assert.Equal(0f, upgrades.BonusGoldPercentage);
+
+        Walk(Lobby.ElevatorX - 4f);
+        GameHost.Input("Interact");
+        BeforeElevatorUI kiosk = Object.FindObjectOfType<BeforeElevatorUI>();
+        Assert.True(kiosk.IsDisplay);
+        // Not one contract picked yet: Pause does not validate.
+        GameHost.Input("Pause");
+        Assert.True(kiosk.IsDisplay);
+        GameHost.Input("UICancel");
+        TakeElevator();
+
+        Assert.Equal(10f, upgrades.BonusGoldPercentage);
+        Assert.Equal(RunData.WorldName, DeathApPlayerData.Instance.GetCurrentLevel(0));
+        Assert.Equal(RunFlow.StartRoom, Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
+        Assert.Single(BeforeElevatorManager.singleton.CurrentContracts);
+    }
+}
