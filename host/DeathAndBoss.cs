@@ -47,7 +47,7 @@ namespace Host
             Resources.Register(nameof(ArenaRewardSettings), rewards);
             // The room categories that the run statistics show, those of the run's level data.
             ChunkCategoryList categories = ScriptableObject.CreateInstance<ChunkCategoryList>();
-            foreach (string category in new[] { "Start", "Fight", "Arena", "Restroom" })
+            foreach (string category in RunData.Categories)
             {
                 categories.all.Add(new ChunkCategoryList.ChunkInfo { name = category, ingameName = category });
             }

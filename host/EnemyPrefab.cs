@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Magic.StateMachine;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 
 namespace Host
 {
@@ -21,9 +22,27 @@ namespace Host
         /// <summary>An active enemy standing at the position, its attack dealing damage to players.</summary>
         public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f, bool flying = false, bool keepAway = false)
         {
-            GameObject root = new GameObject("Enemy");
-            root.SetActive(false);
+            GameObject root = Make("Enemy", damage, life, flying, keepAway, new GameAction[0]);
             root.transform.position = position;
+            root.SetActive(true);
+            return root.GetComponent<MagicCustomController>();
+        }
+
+        /// <summary>
+        /// An enemy asset (inactive, as a prefab is) registered at its key for the rooms' spawners;
+        /// its attack's hit runs onHit on the player it hits.
+        /// </summary>
+        public static void Register(string key, float damage, float life, bool flying, params GameAction[] onHit)
+        {
+            GameObject root = Make(key, damage, life, flying, false, onHit);
+            Object.DontDestroyOnLoad(root);
+            Addressables.Register(key, root);
+        }
+
+        private static GameObject Make(string name, float damage, float life, bool flying, bool keepAway, GameAction[] onHit)
+        {
+            GameObject root = new GameObject(name);
+            root.SetActive(false);
             BoxCollider2D body = root.AddComponent<BoxCollider2D>();
             body.size = new Vector2(0.8f, 1.6f);
             body.offset = new Vector2(0f, 0.8f);
@@ -92,16 +111,15 @@ namespace Host
             ComplexFightComponent fight = root.AddComponent<ComplexFightComponent>();
             fight.allData.SetDefaultData(Data<ComplexFightData>());
             fight.animContr = anim;
-            fight.allAttackSetGroups = Weapon(damage);
+            fight.allAttackSetGroups = Weapon(damage, onHit);
             BuildFightCollider(root, fight, visual);
 
             machine.states = States(flying ? new State_FlyRoaming() : new State_GroundRoaming());
             // A flyer patrols from the start; a ground enemy waits to see a player.
             machine.defaultState = flying ? "Roaming" : "Waiting";
-            // The prefab's death event sends the machine to its dead state.
-            death.OnDeath += _ => machine.TransitionTo("Dead", null, true);
-            root.SetActive(true);
-            return controller;
+            // The prefab's death action sends the machine to its dead state.
+            death.onDeathActions.Add(ScriptableObject.CreateInstance<DeadStateAction>());
+            return root;
         }
 
         /// <summary>The fight collider, its attack box in front of the enemy and the animator whose attack clip turns the box on.</summary>
@@ -136,7 +154,7 @@ namespace Host
         }
 
         /// <summary>The enemy's weapon: a normal attack set of one attack.</summary>
-        private static ASG_Group Weapon(float damage)
+        private static ASG_Group Weapon(float damage, GameAction[] onHit)
         {
             Attack attack = Data<Attack>();
             Attack.AttackData data = Data<Attack.AttackData>();
@@ -145,6 +163,8 @@ namespace Host
             data.cooldown = 0.5f;
             data.colsAnimationStateName = AttackState;
             data.visualAnimationStateName = AttackState;
+            data.actionsToAdd = Data<OnReceiveDamageActionGroup>();
+            data.actionsToAdd.actions.AddRange(onHit);
             attack.allData.SetDefaultData(data);
             AttackSetGroup group = Data<AttackSetGroup>();
             group.allAttackSetsData[AttackSetTypeList.GetType("Normal")] = new AttackSet { allAttacks = new[] { attack } };

@@ -93,8 +93,6 @@ namespace Host
             MagicCustomController controller = root.AddComponent<MagicCustomController>();
             controller.controllerType = "Player";
             controller.allCollidersHandler = colliders;
-            PlayerDeathApprenticeControllableController player = root.AddComponent<PlayerDeathApprenticeControllableController>();
-            player.DAallData.SetDefaultData(Data<PlayerDeathApprenticeControllableControllerData>());
 
             // Order of the fixed step: states ask for a velocity, gravity pulls, the movement
             // moves, then the checks read where the body stands.
@@ -123,6 +121,7 @@ namespace Host
             root.AddComponent<DeathManager>();
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
+            root.AddComponent<StatusBehavior>();
             root.AddComponent<RoomChangeDetector>();
 
             GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
@@ -131,8 +130,21 @@ namespace Host
             anim.rendererObjects.Add(renderer);
             anim.playerVFXFolder = new GameObject("VFX");
             anim.playerVFXFolder.transform.SetParent(root.transform, false);
-            player.playerRenderer = renderer;
 
+            root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
+            root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(Data<RestingWeaponBehaviorData>());
+            root.AddComponent<CornerTriggerHandler>();
+            root.AddComponent<DashHelperHandler>().Data = Data<DashHelperHandlerData>();
+            root.AddComponent<PlayerUIBehavior>();
+            root.AddComponent<StatusFeedbackHandler>();
+            AnimaManager anima = root.AddComponent<AnimaManager>();
+            anima.data = EconomyPlayer.AnimaData();
+            anima.data.allActionsOnAnimaSpawn = new GameAction[0];
+            anima.data.allActionsOnRareAnimaSpawn = new GameAction[0];
+            // The controller applies the saved run data once the HUD is linked, before the fight reads its ground check.
+            PlayerDeathApprenticeControllableController player = root.AddComponent<PlayerDeathApprenticeControllableController>();
+            player.DAallData.SetDefaultData(Data<PlayerDeathApprenticeControllableControllerData>());
+            player.playerRenderer = renderer;
             PlayerMeleeFightComponent fight = root.AddComponent<PlayerMeleeFightComponent>();
             UniqueFlag scythe = Data<UniqueFlag>();
             scythe.name = "Scythe";
@@ -155,16 +167,6 @@ namespace Host
             fight.allManaComboData.SetDefaultData(Data<ComboSetData>());
             fight.allAttackSetGroups = Weapons(scythe, spell);
             BuildFightCollider(root, fight, renderer.GetComponent<Animator>());
-            root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
-            root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(Data<RestingWeaponBehaviorData>());
-            root.AddComponent<CornerTriggerHandler>();
-            root.AddComponent<DashHelperHandler>().Data = Data<DashHelperHandlerData>();
-            root.AddComponent<PlayerUIBehavior>();
-            root.AddComponent<StatusFeedbackHandler>();
-            AnimaManager anima = root.AddComponent<AnimaManager>();
-            anima.data = EconomyPlayer.AnimaData();
-            anima.data.allActionsOnAnimaSpawn = new GameAction[0];
-            anima.data.allActionsOnRareAnimaSpawn = new GameAction[0];
             WeaponHolderData holder = Data<WeaponHolderData>();
             holder.defaultWeapon = scythe;
             root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);

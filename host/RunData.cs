@@ -7,13 +7,23 @@ using UnityEngine.AddressableAssets;
 namespace Host
 {
     /// <summary>
-    /// The plainest level data of a run (the game ships it as assets): one world of two sub-levels,
-    /// each sub-level a chunk of one room, plus the lobby, the rest room and the backup room. Each
+    /// The plainest level data of a run (the game ships it as assets): one world of three sub-levels
+    /// (the start; the fights, the arena and the traps; the forge and the mini boss), each chunk a
+    /// level of one room drawn from its candidates, plus the lobby, the rest room and the backup room. Each
     /// level descriptor is registered by its address, as the engine's addressables would hold it.
     /// </summary>
     public static class RunData
     {
         public const string WorldName = "World 1";
+        public const string StartRoom = "Room_W1_Start";
+        public static readonly string[] FightRooms = { "Room_W1_Fight", "Room_W1_FightB" };
+        public const string ArenaRoom = "A_W1_Arena";
+        public const string TrapRoom = "Room_W1_Traps";
+        public const string ForgeRoom = "Room_W1_Forge";
+        public const string MiniBossRoom = "Room_W1_MiniBoss";
+
+        /// <summary>The chunk categories of the level data, as the category list shows them.</summary>
+        public static readonly string[] Categories = { "Start", "Fight", "Arena", "Traps", "Forge", "MiniBoss", "Restroom" };
 
         public static DALevelManagerData Build()
         {
@@ -29,7 +39,7 @@ namespace Host
                 levelName = WorldName,
                 localizeLevelName = WorldName,
                 levelDepth = 1,
-                descriptor = Descriptor("W1", "Room_W1_Start"),
+                descriptor = Descriptor("W1", StartRoom),
                 iconicSettings = new DALevelManagerData.IconicChunkSettings { appearSubLevelIndex = new int[0] },
                 mandatoryChunks = new DALevelManagerData.MandatoryChunk[0],
                 categoryStatus = new DALevelManagerData.CategoryStatusInfo[0],
@@ -40,10 +50,13 @@ namespace Host
             };
             // Entering the world sends the run-start event, which the achievements listen for.
             ((SendGameRunEventAction)world.startLevelAction[0]).creator = ScriptableObject.CreateInstance<DA_StartRunGameRunEventCreator>();
+            // Each floor (sub-level) offers its chunks in the elevator's menu, drawn by the run's seed;
+            // each chunk's room is drawn from its candidates by the same seed.
             world.subLevels = new[]
             {
-                SubLevel(Chunk("W1_Start", "Start", "Room_W1_Start")),
-                SubLevel(Chunk("W1_Fight", "Fight", "Room_W1_Fight"), Chunk("W1_Arena", "Arena", "A_W1_Arena")),
+                SubLevel(1, Chunk("W1_Start", "Start", StartRoom)),
+                SubLevel(3, Chunk("W1_Fight", "Fight", FightRooms), Chunk("W1_Arena", "Arena", ArenaRoom), Chunk("W1_Traps", "Traps", TrapRoom)),
+                SubLevel(2, Chunk("W1_Forge", "Forge", ForgeRoom), Chunk("W1_MiniBoss", "MiniBoss", MiniBossRoom)),
             };
             data.levelList.Add(world);
             data.proofOfConceptLevel = WorldName;
@@ -51,35 +64,39 @@ namespace Host
             return data;
         }
 
-        private static DALevelManagerData.DASubLevelInfo SubLevel(params LevelChunkData[] chunks)
+        /// <summary>A floor whose elevator menu offers <paramref name="offered"/> of its chunks.</summary>
+        private static DALevelManagerData.DASubLevelInfo SubLevel(int offered, params LevelChunkData[] chunks)
         {
             RandomList list = ScriptableObject.CreateInstance<RandomList>();
             foreach (LevelChunkData chunk in chunks)
             {
                 list.allAssets.allAssets.Add(new DALevelChunkManager.LevelChunkAndWeight { chunkData = chunk });
             }
-            return new DALevelManagerData.DASubLevelInfo { chunkList = list, chunkCount = new Vector2Int(chunks.Length, chunks.Length) };
+            return new DALevelManagerData.DASubLevelInfo { chunkList = list, chunkCount = new Vector2Int(offered, offered) };
         }
 
-        /// <summary>A chunk whose one generator builds a level of one room.</summary>
-        public static LevelChunkData Chunk(string name, string category, string roomScene)
+        /// <summary>A chunk whose one generator builds a level of one room, drawn from the candidates.</summary>
+        public static LevelChunkData Chunk(string name, string category, params string[] roomScenes)
         {
             LevelChunkData chunk = ScriptableObject.CreateInstance<LevelChunkData>();
             chunk.name = name;
             chunk.chunkName = name;
             chunk.category = category;
-            chunk.descriptorList = new[] { new LevelChunkData.GenDescriptorInfo { genDescriptor = Descriptor(name, roomScene), ID = 0 } };
+            chunk.descriptorList = new[] { new LevelChunkData.GenDescriptorInfo { genDescriptor = Descriptor(name, roomScenes), ID = 0 } };
             chunk.iconicDescriptorList = new LevelChunkData.GenDescriptorInfo[0];
             return chunk;
         }
 
         /// <summary>A level descriptor of one room slot, registered at its address.</summary>
-        public static AssetReferenceLevelGenDescriptor Descriptor(string name, string roomScene)
+        public static AssetReferenceLevelGenDescriptor Descriptor(string name, params string[] roomScenes)
         {
             LevelDescriptor descriptor = ScriptableObject.CreateInstance<LevelDescriptor>();
             descriptor.name = name;
             LevelDescriptor.RoomSlot slot = new LevelDescriptor.RoomSlot { isFinishRoom = true };
-            slot.candidates.Add(new LevelDescriptor.RoomCandidate { sceneName = roomScene });
+            foreach (string roomScene in roomScenes)
+            {
+                slot.candidates.Add(new LevelDescriptor.RoomCandidate { sceneName = roomScene });
+            }
             descriptor.slots.Add(slot);
             string guid = "level/" + name;
             Addressables.Register(guid, descriptor);

@@ -1,27 +1,21 @@
 using I2.Loc;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 
 namespace Host
 {
     /// <summary>
     /// The run's flow after its first room: the platform services on the managers object (the
-    /// Discord rich presence, the analytics), the arena enemy asset, the world's name term, and
+    /// Discord rich presence, the analytics), the enemy assets, the world's name term, and
     /// the run's rooms: each holds the elevator the player arrives by, some also the elevator to the
     /// next floor or an arena.
     /// </summary>
     public static class RunFlow
     {
-        public const string StartRoom = "Room_W1_Start";
-        public const string ArenaRoom = "A_W1_Arena";
-
         public static void AddManagers(GameObject managers)
         {
             managers.AddComponent<DiscordManager>();
             managers.AddComponent<DAAnalytics>();
-            GameObject enemy = RunFlowArena.EnemyAsset();
-            Object.DontDestroyOnLoad(enemy);
-            Addressables.Register(enemy.name, enemy);
+            RunRooms.RegisterEnemies();
             // The world's shown name; its words are not part of the scripts.
             LanguageSourceData terms = new LanguageSourceData();
             terms.AddLanguage("English", "en");
@@ -44,15 +38,16 @@ namespace Host
         /// <summary>The run's first room: also the elevator to the next floor at its right end.</summary>
         public static void BuildStartRoom()
         {
-            RunFlowElevator.Build(BuildRoom(StartRoom), new Vector3(12f, 0f, 0f));
+            RunFlowElevator.Build(BuildRoom(RunData.StartRoom), new Vector3(12f, 0f, 0f));
         }
 
         /// <summary>An arena room: its arena, which the room's generator centres on its start.</summary>
         public static void BuildArenaRoom()
         {
-            Transform room = BuildRoom(ArenaRoom);
+            Transform room = BuildRoom(RunData.ArenaRoom);
             room.gameObject.AddComponent<CenterArenaGenerator>();
             RunFlowArena.Build(room, new Vector3(10f, 0f, 0f));
+            RunFlowElevator.Build(room, new Vector3(17f, 0f, 0f));
         }
     }
 }

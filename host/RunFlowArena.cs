@@ -9,7 +9,6 @@ namespace Host
     /// </summary>
     public static class RunFlowArena
     {
-        public const string EnemyKey = "ArenaEnemy";
         public const float EnemyLife = 20f;
 
         public static DA_GPEArenaManager Build(Transform room, Vector3 start)
@@ -43,15 +42,15 @@ namespace Host
             DA_WavesData wave = ScriptableObject.CreateInstance<DA_WavesData>();
             for (int i = 0; i < enemies; i++)
             {
-                wave.groundEnemies.Add(new MagicAsset(EnemyKey));
+                wave.groundEnemies.Add(new MagicAsset(RunRooms.GroundEnemy));
             }
             return wave;
         }
 
-        /// <summary>The arena's enemy asset: a body with its health, death and damage receiver.</summary>
+        /// <summary>An enemy's body: its health, death and damage receiver.</summary>
         public static GameObject EnemyAsset()
         {
-            GameObject root = new GameObject(EnemyKey, typeof(BoxCollider2D));
+            GameObject root = new GameObject("ArenaEnemy", typeof(BoxCollider2D));
             root.SetActive(false);
             MagicCustomController controller = root.AddComponent<MagicCustomController>();
             controller.controllerType = "Enemy";

@@ -13,9 +13,13 @@ namespace Host
             SceneManager.RegisterScene("Room_Lobby", RunSummary.BuildLobby);
             SceneManager.RegisterScene("Room_RestRoom", () => RunFlow.BuildRoom("Room_RestRoom"));
             SceneManager.RegisterScene("Room_Backup", () => RunFlow.BuildRoom("Room_Backup"));
-            SceneManager.RegisterScene("Room_W1_Start", RunFlow.BuildStartRoom);
-            SceneManager.RegisterScene("Room_W1_Fight", () => RunFlow.BuildRoom("Room_W1_Fight"));
-            SceneManager.RegisterScene("A_W1_Arena", RunFlow.BuildArenaRoom);
+            SceneManager.RegisterScene(RunData.StartRoom, RunFlow.BuildStartRoom);
+            SceneManager.RegisterScene(RunData.FightRooms[0], RunRooms.BuildFightRoom);
+            SceneManager.RegisterScene(RunData.FightRooms[1], RunRooms.BuildFightRoomB);
+            SceneManager.RegisterScene(RunData.ArenaRoom, RunFlow.BuildArenaRoom);
+            SceneManager.RegisterScene(RunData.TrapRoom, RunRooms.BuildTrapRoom);
+            SceneManager.RegisterScene(RunData.ForgeRoom, RunRooms.BuildForgeRoom);
+            SceneManager.RegisterScene(RunData.MiniBossRoom, RunRooms.BuildMiniBossRoom);
         }
     }
 }

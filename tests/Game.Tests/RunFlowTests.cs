@@ -32,7 +32,7 @@ public class RunFlowTests
         StartTests.StartRun();
         ElevatorLevelSelectionUI menu = EnterElevator();
         Assert.True(menu.IsDisplay);
-        Assert.Equal(new[] { "Arena", "Fight" }, menu.availableCards.Where(c => c.gameObject.activeSelf).Select(c => c.title.Term).OrderBy(t => t));
+        Assert.Equal(new[] { "Arena", "Fight", "Traps" }, menu.availableCards.Where(c => c.gameObject.activeSelf).Select(c => c.title.Term).OrderBy(t => t));
 
         int down = Rewired.ReInput.mapping.GetAction("UIVertical").id;
         Rewired.ReInput.SetAxis(down, -1f);
@@ -52,7 +52,7 @@ public class RunFlowTests
         Assert.Equal(1, DeathApPlayerData.Instance.GetCurrentSubLevelIndex(0));
         Assert.Equal(chosen, DeathApPlayerData.Instance.GetSubLevelChunkData(0).category);
         RoomData room = Object.FindObjectOfType<RoomData>();
-        Assert.Equal(chosen == "Arena" ? "A_W1_Arena" : "Room_W1_Fight", room.gameObject.scene.name);
+        Assert.Equal(DALevelManager.singleton.currentLevelLayout.rooms[0].sceneName, room.gameObject.scene.name);
         Assert.True(room.Contains(PlayerSpawner.GetFirstPlayer().controller.transform.position));
         // The floor's arrival elevator has brought the player out and given the pause menu its input back.
         Assert.True(PlayerSpawner.GetFirstPlayer().Statemachine.IsStateActive("NormalMovement"));
@@ -81,7 +81,7 @@ public class RunFlowTests
             List<ClassicHealthManager> enemies = Object.FindObjectsOfType<ClassicHealthManager>().Where(h => h.controller.controllerType == "Enemy" && h.CurrentLife > 0f).ToList();
             Assert.Equal(waveSize, enemies.Count);
             Assert.Null(Object.FindObjectOfType<DA_ArenaReward>());
-            enemies.ForEach(e => e.ApplyDamage(RunFlowArena.EnemyLife));
+            enemies.ForEach(e => e.ApplyDamage(RunRooms.EnemyLife));
             GameHost.Frames(10);
         }
 

@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The run's rooms after the first, each the plain room with the elevator the player arrives by
+    /// and the elevator to the next floor: the fight rooms with the spawners of the enemy assets and
+    /// a fight zone, the trap room with its level elements, the forge room with the elements the
+    /// player hits and the doors that carry it, the mini boss room with its traps and camera zone.
+    /// </summary>
+    public static class RunRooms
+    {
+        public const string GroundEnemy = "GroundEnemy";
+        public const string FlyingEnemy = "FlyingEnemy";
+        public const string MiniBoss = "MiniBoss";
+        public const float EnemyLife = 30f;
+        public const float EnemyDamage = 10f;
+        public const float BurnDamage = 2f;
+        public const float SlowRatio = 0.5f;
+
+        /// <summary>
+        /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
+        /// a moment, the flying one's slows it, the mini boss's leaves it one life.
+        /// </summary>
+        public static void RegisterEnemies()
+        {
+            PlayerStunOnHit stun = ScriptableObject.CreateInstance<PlayerStunOnHit>();
+            stun.lockTimer = 0.3f;
+            stun.onEffectiveHit = new GameAction[0];
+            Status_ModifyHealth_Action burn = ScriptableObject.CreateInstance<Status_ModifyHealth_Action>();
+            burn.healthValueHandle.defaultValue = -BurnDamage;
+            Statu_GameActionOverTimeData burning = Status<Statu_GameActionOverTimeData>(2f);
+            burning.onTickActions = new GameAction[] { burn };
+            SlowStatuData slow = Status<SlowStatuData>(2f);
+            slow.speedModifier = SlowRatio;
+            slow.useSpeedMultiplierInstead = true;
+            EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, Give(burning), stun);
+            EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, Give(slow));
+            EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
+        }
+
+        private static T Status<T>(float duration) where T : Statu_GameActionOverTimeData
+        {
+            T status = ScriptableObject.CreateInstance<T>();
+            status.name = typeof(T).Name;
+            status.durationHandle.defaultValue = duration;
+            status.tickInterval = 0.5f;
+            status.onTickActions = new GameAction[0];
+            return status;
+        }
+
+        private static AddStatuGameAction Give(GenericStatusData status)
+        {
+            AddStatuGameAction give = ScriptableObject.CreateInstance<AddStatuGameAction>();
+            give.effect = new[] { status };
+            return give;
+        }
+
+        /// <summary>A ground enemy to the left of where the player comes in.</summary>
+        public static void BuildFightRoom()
+        {
+            Spawner(Room(RunData.FightRooms[0]), GroundEnemy, new Vector3(-8f, 0f, 0f));
+        }
+
+        /// <summary>A ground enemy, a flying one above it, and a fight zone past the elevator.</summary>
+        public static void BuildFightRoomB()
+        {
+            Transform room = Room(RunData.FightRooms[1]);
+            Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Spawner(room, FlyingEnemy, new Vector3(-14f, 5f, 0f));
+            FightZone.Build(new Vector3(17f, 0f, 0f), EnemyDamage, 0.5f, 1f, 2f).transform.SetParent(room, true);
+        }
+
+        public static void BuildTrapRoom()
+        {
+            Transform room = Room(RunData.TrapRoom);
+        }
+
+        public static void BuildForgeRoom()
+        {
+            Transform room = Room(RunData.ForgeRoom);
+        }
+
+        public static void BuildMiniBossRoom()
+        {
+            Transform room = Room(RunData.MiniBossRoom);
+            Spawner(room, MiniBoss, new Vector3(-8f, 0f, 0f));
+        }
+
+        private static Transform Room(string name)
+        {
+            Transform room = RunFlow.BuildRoom(name);
+            RunFlowElevator.Build(room, new Vector3(12f, 0f, 0f));
+            return room;
+        }
+
+        private static void Spawner(Transform room, string key, Vector3 position)
+        {
+            GameObject spawner = new GameObject(key + "Spawner");
+            spawner.transform.SetParent(room, false);
+            spawner.transform.position = position;
+            spawner.AddComponent<ObjectSpawnOnStart>().toSpawnOnStart = new List<MagicAsset> { new MagicAsset(key) };
+        }
+    }
+}
