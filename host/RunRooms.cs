@@ -19,6 +19,10 @@ namespace Host
         public const float EnemyDamage = 10f;
         public const float BurnDamage = 2f;
         public const float SlowRatio = 0.5f;
+        public const float LeverX = 5f;
+        public const float KeyDoorX = 8f;
+        public const float ZipLineX = -3f;
+        public const float TimedPlatformX = -14f;
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
@@ -73,9 +77,22 @@ namespace Host
             FightZone.Build(new Vector3(17f, 0f, 0f), EnemyDamage, 0.5f, 1f, 2f).transform.SetParent(room, true);
         }
 
+        /// <summary>
+        /// Right of where the player comes in: a lever and the door it unlocks, past the elevator
+        /// spikes under a platform that flips on each jump, and a timed door; to its left a zip
+        /// line up to the ceiling, a trap that strikes a dash, and a timed one-way platform.
+        /// </summary>
         public static void BuildTrapRoom()
         {
             Transform room = Room(RunData.TrapRoom);
+            In(room, WorldElements.Lever(new Vector3(LeverX, 0f, 0f), 1));
+            In(room, WorldElements.KeyDoor(new Vector3(KeyDoorX, 0f, 0f), 1));
+            In(room, WorldElementsMore.Spikes(new Vector3(15f, 0f, 0f), 2f, 0.5f));
+            In(room, WorldMore.JumpPlatform(new Vector3(16f, 2.5f, 0f), true));
+            In(room, WorldElements.TimedDoor(new Vector3(19f, 1f, 0f), 1f, 2f, true));
+            In(room, WorldElements.ZipLine(new Vector3(ZipLineX, 0f, 0f), new Vector3(ZipLineX, 9f, 0f)));
+            In(room, WorldMore.DashTrap(new Vector3(-10f, 0f, 0f), EnemyDamage));
+            In(room, WorldElementsMore.TimedPlatform(new Vector3(TimedPlatformX, 1f, 0f), 3f, 1f));
         }
 
         public static void BuildForgeRoom()
@@ -87,6 +104,11 @@ namespace Host
         {
             Transform room = Room(RunData.MiniBossRoom);
             Spawner(room, MiniBoss, new Vector3(-8f, 0f, 0f));
+        }
+
+        private static void In(Transform room, Component element)
+        {
+            element.transform.SetParent(room, true);
         }
 
         private static Transform Room(string name)

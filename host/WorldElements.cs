@@ -7,7 +7,7 @@ namespace Host
 {
     /// <summary>
     /// A level room's elements as its scene holds them: a lever whose press sends its lever event,
-    /// the door whose lock listens for that lever, a timed door; and the run manager the room's
+    /// the door whose lock listens for that lever, a timed door, a zip line; and the run manager the room's
     /// events go through, when the first scene has none.
     /// </summary>
     public static class WorldElements
@@ -92,6 +92,20 @@ namespace Host
             door.startingState = startingState;
             root.SetActive(true);
             return door;
+        }
+
+        /// <summary>A zip line from its starting point up to its end point, which the player rides holding up.</summary>
+        public static GPEZipLineHandler ZipLine(Vector3 bottom, Vector3 top)
+        {
+            GameObject root = WorldMore.Controller("ZipLine", bottom, null);
+            GameObject end = WorldMore.Child("ZipLineEnd", root);
+            end.transform.position = top;
+            GPEZipLineHandler zipLine = root.AddComponent<GPEZipLineHandler>();
+            zipLine.zipLineData = ScriptableObject.CreateInstance<GPEZipLineHandlerData>();
+            zipLine.isStartingPoint = true;
+            zipLine.linkedPoint = end;
+            root.SetActive(true);
+            return zipLine;
         }
     }
 }

@@ -117,12 +117,9 @@ namespace Host
             return door;
         }
 
-        /// <summary>A one-way platform, four cells wide to its left, on and off in turn.</summary>
+        /// <summary>A one-way platform, four cells wide to its left, on and off in turn, in the room's cells.</summary>
         public static TimedPlatformBehaviour TimedPlatform(Vector3 position, float on, float off)
         {
-            GameObject room = new GameObject("PlatformRoom");
-            RoomData roomData = room.AddComponent<RoomData>();
-            roomData.area = new Rect(position.x - 10f, position.y - 10f, 20f, 20f);
             GameObject root = WorldMore.Controller("TimedPlatform", position, "GPE");
             TimedPlatformBehaviour platform = root.AddComponent<TimedPlatformBehaviour>();
             BoxCollider2D box = root.AddComponent<BoxCollider2D>();

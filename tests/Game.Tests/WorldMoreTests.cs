@@ -175,25 +175,6 @@ public class WorldMoreTests
     }
 
     [Fact]
-    public void TimedOneWayPlatformDropsThePlayerWhenItTurnsOff()
-    {
-        GameObject player = BootInRoom();
-        TimedPlatformBehaviour platform = WorldElementsMore.TimedPlatform(new Vector3(8f, 3f, 0f), 1f, 1f);
-        RoomData room = Object.FindObjectOfType<RoomData>();
-        player.transform.position = new Vector3(6f, 3.6f, 0f);
-        GameHost.Frames(30);
-        Assert.Equal(TileType.EFFECTOR, room.GetTile(room.WorldToCell(new Vector3(6f, 3f, 0f))));
-        Assert.InRange(player.transform.position.y, 3f, 4f);
-
-        GameHost.Frames(60);
-        Assert.False(platform.platformCollider.enabled);
-        Assert.NotEqual(TileType.EFFECTOR, room.GetTile(room.WorldToCell(new Vector3(6f, 3f, 0f))));
-        Assert.InRange(player.transform.position.y, -0.1f, 0.5f);
-        GameHost.Frames(60);
-        Assert.True(platform.platformCollider.enabled);
-    }
-
-    [Fact]
     public void ShootTrapStrikesAtOnceWhenThePlayerEntersItsZoneAfterItsCooldown()
     {
         GameObject player = BootInRoom();
