@@ -23,6 +23,7 @@ namespace Host
         public const float KeyDoorX = 8f;
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
+        public const float MiniBossX = -8f;
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
@@ -95,15 +96,34 @@ namespace Host
             In(room, WorldElementsMore.TimedPlatform(new Vector3(TimedPlatformX, 1f, 0f), 3f, 1f));
         }
 
+        /// <summary>
+        /// A bumper and a breakable left of where the player comes in, a prop kept whole while its
+        /// secret room is not entered; a pair of fast doors and a pair of elevator doors that each
+        /// take the player from one end of the room to the other.
+        /// </summary>
         public static void BuildForgeRoom()
         {
             Transform room = Room(RunData.ForgeRoom);
+            In(room, WorldMore.Bumper(new Vector3(-4f, 0f, 0f), 15f));
+            In(room, WorldMore.Breakable(new Vector3(-7f, 0f, 0f), 20f));
+            In(room, WorldMore.SecretRoomProp(new Vector3(-18f, 0f, 0f), 20f));
+            In(room, WorldElementsMore.FastDoor(1, new Vector3(6f, 0f, 0f)));
+            In(room, WorldElementsMore.FastDoor(1, new Vector3(-14f, 0f, 0f)));
+            In(room, WorldMore.ElevatorDoor("Forge", new Vector3(-11f, 0f, 0f)));
+            In(room, WorldMore.ElevatorDoor("Forge", new Vector3(16f, 0f, 0f)));
         }
 
+        /// <summary>
+        /// The mini boss at its post left of where the player comes in, a trap that shoots at the
+        /// player past the elevator, and the camera zone: once the room's right part has been clear
+        /// of enemies for a second, the camera is drawn toward the mini boss's post.
+        /// </summary>
         public static void BuildMiniBossRoom()
         {
             Transform room = Room(RunData.MiniBossRoom);
-            Spawner(room, MiniBoss, new Vector3(-8f, 0f, 0f));
+            Spawner(room, MiniBoss, new Vector3(MiniBossX, 0f, 0f));
+            In(room, WorldElementsMore.ShootTrap(new Vector3(17f, 0f, 0f), EnemyDamage, 1f));
+            In(room, WorldCamera.Zone(new Vector3(10f, 3f, 0f), new Vector2(20f, 6f), WorldCamera.BossInfluence(new Vector3(MiniBossX, 0f, 0f), 1f)));
         }
 
         private static void In(Transform room, Component element)

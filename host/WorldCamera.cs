@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Magic.GPE.Link;
 using UnityEngine;
 
@@ -5,7 +6,7 @@ namespace Host
 {
     /// <summary>
     /// The camera part of a boss room: the trigger that draws the game camera toward the boss
-    /// while the fight is on.
+    /// while the fight is on, and the zone whose link switches it.
     /// </summary>
     public static class WorldCamera
     {
@@ -26,6 +27,30 @@ namespace Host
         public static MagicEvent Activation()
         {
             return new MagicEvent { eventName = MagicEventName.activableEvent, canSendEvent = true };
+        }
+
+        /// <summary>
+        /// A camera zone: an area watched for enemies, linked to the camera influence, which it
+        /// switches once the area has been clear of enemies for a second.
+        /// </summary>
+        public static CheckEnemyInTrigger Zone(Vector3 center, Vector2 size, BossInfluenceCamOnTrigger influence)
+        {
+            GameObject area = new GameObject("CameraZone", typeof(BoxCollider2D));
+            area.SetActive(false);
+            area.transform.position = center;
+            BoxCollider2D zone = area.GetComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = size;
+            CollidingEnumerator colliding = area.AddComponent<CollidingEnumerator>();
+            colliding.controllerTypes.Add("Enemy");
+            CheckEnemyInTrigger check = area.AddComponent<CheckEnemyInTrigger>();
+            check.collidingCol = colliding;
+            influence.transform.SetParent(area.transform, true);
+            LevelLink link = area.AddComponent<LevelLink>();
+            link.sender = check;
+            link.receivers = new List<MonoBehaviour> { influence };
+            area.SetActive(true);
+            return check;
         }
     }
 }
