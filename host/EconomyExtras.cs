@@ -86,14 +86,15 @@ namespace Host
         }
 
         /// <summary>
-        /// A spawner of the category holding the enemy asset whose death tries to drop a reward;
-        /// an arena spawner waits for its queue to be spawned.
+        /// A spawner of the category holding the enemy asset whose death tries to drop a reward,
+        /// spawning it on start; an arena spawner waits for its queue to be spawned.
         /// </summary>
         public static BasicObjectSpawner RewardSpawner(Vector3 position, int category, bool arena)
         {
             if (ResourceLoader.Load(new MagicAsset(RewardEnemyKey)) == null)
             {
-                GameObject enemy = RunFlowArena.EnemyAsset();
+                GameObject enemy = EnemyPrefab.Build(Vector3.zero).gameObject;
+                enemy.SetActive(false);
                 enemy.name = RewardEnemyKey;
                 enemy.GetComponent<SimpleDeathManager>().onDeathActions.Add(ScriptableObject.CreateInstance<TryToLootRewardAction>());
                 Object.DontDestroyOnLoad(enemy);
@@ -103,9 +104,9 @@ namespace Host
             root.SetActive(false);
             root.transform.position = position;
             root.AddComponent<MagicCustomController>();
-            BasicObjectSpawner spawner = arena ? root.AddComponent<GPEArenaSpawnEnnemies>() : root.AddComponent<BasicObjectSpawner>();
+            BasicObjectSpawner spawner = arena ? root.AddComponent<GPEArenaSpawnEnnemies>() : root.AddComponent<ObjectSpawnOnStart>();
             spawner.category = category;
-            spawner.toSpawn.Add(new MagicAsset(RewardEnemyKey));
+            spawner.ToSpawn = new List<MagicAsset> { new MagicAsset(RewardEnemyKey) };
             root.SetActive(true);
             return spawner;
         }
@@ -142,7 +143,8 @@ namespace Host
             return player;
         }
 
-        private static CheapControllerAnimation Animation(GameObject root)
+        /// <summary>The animation of a room object or pickable, on an animator of its renderer.</summary>
+        public static CheapControllerAnimation Animation(GameObject root)
         {
             GameObject renderer = Child("Renderer", root.transform);
             CheapControllerAnimation anim = root.AddComponent<CheapControllerAnimation>();

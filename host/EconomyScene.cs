@@ -24,6 +24,7 @@ namespace Host
             {
                 managers.AddComponent<RewardManager>().data = ScriptableObject.CreateInstance<RewardManagerData>();
             }
+            EconomyRoom.Loot(managers);
             EconomyHud.Build(canvas);
         }
 
@@ -41,6 +42,7 @@ namespace Host
             root.AddComponent<GroundControllerMovement>().allData.SetDefaultData(ScriptableObject.CreateInstance<ControllerMovementData>());
             root.AddComponent<GroundCheck>();
             root.AddComponent<EjectionManager>();
+            EconomyExtras.Animation(root);
 
             ChangeCollectibleAction gain = ScriptableObject.CreateInstance<ChangeCollectibleAction>();
             gain.collectibleType = CollectibleType.GOLD;

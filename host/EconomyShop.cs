@@ -33,8 +33,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The in-run shop: one slot a metre apart for each list of items, a slot drawing one
-        /// item of its list (the same list at every shop level); slotsOnStart of them shown.
+        /// The in-run shop: one slot three metres apart for each list of items, a slot drawing one
+        /// item of its list (the same list at every shop level); slotsOnStart of them shown. A
+        /// slot of weapons is a weapon slot.
         /// </summary>
         public static DAInGameShop Shop(int id, Vector3 position, int slotsOnStart, params BuyableItem[][] slotItems)
         {
@@ -61,7 +62,7 @@ namespace Host
                 DAInGameShopData.ShopSlot slot = new DAInGameShopData.ShopSlot();
                 slot.itemsDependingOnShopLevel.Add(list);
                 shop.shopData.shopSlots.Add(slot);
-                Slot(null, position + new Vector3(i, 0f, 0f), root.transform);
+                Slot(null, position + new Vector3(3f * i, 0f, 0f), root.transform, slotItems[i][0] is DAWeaponBuyableItem);
             }
             root.SetActive(true);
             return shop;
@@ -103,14 +104,24 @@ namespace Host
             return upgrade;
         }
 
-        public static DAShopItemTrigger Slot(BuyableItem item, Vector3 position, Transform shop = null)
+        public static DAShopItemTrigger Slot(BuyableItem item, Vector3 position, Transform shop = null, bool weapon = false)
         {
             GameObject root = new GameObject("ShopSlot");
             root.SetActive(false);
             root.transform.SetParent(shop, false);
             root.transform.position = position;
             root.AddComponent<MagicCustomController>();
-            DAShopItemTrigger slot = root.AddComponent<DAShopItemTrigger>();
+            DAShopItemTrigger slot;
+            if (weapon)
+            {
+                DAShopWeaponTrigger weaponSlot = root.AddComponent<DAShopWeaponTrigger>();
+                weaponSlot.randomFlag = root.AddComponent<RandomFlagBehaviour>();
+                slot = weaponSlot;
+            }
+            else
+            {
+                slot = root.AddComponent<DAShopItemTrigger>();
+            }
             slot.itemVisual = Child("ItemVisual", root.transform);
             slot.selectionVFX = Child("Selection", root.transform);
             slot.selectionVFX.SetActive(false);
@@ -125,10 +136,17 @@ namespace Host
             panel.nameText = FirstScene.UI("Name", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             panel.discountVisual = FirstScene.UI("Discount", panel.transform);
             panel.onCannotBuy = new GameAction[0];
+            if (weapon)
+            {
+                panel.weaponDisplay = WeaponsScreens.Badges(DeathAndBoss.Filled(FirstScene.Module<WeaponComparisonUI>("WeaponDisplay", panel.transform)));
+            }
             slot.uiInfo = panel;
 
             root.SetActive(true);
-            slot.AssociatedBuyableItem = item;
+            if (item != null)
+            {
+                slot.AssociatedBuyableItem = item;
+            }
             return slot;
         }
 

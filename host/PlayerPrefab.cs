@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.StateMachine;
 using UnityEngine;
@@ -18,14 +19,14 @@ namespace Host
         public const string AssetKey = "Player";
 
         /// <summary>The flag category of the normal (scythe) weapons.</summary>
-        public const string WeaponCategory = "NormalWeapon";
+        public const string WeaponCategory = "NormalAttack";
 
         /// <summary>The flag category of the additional weapons (spells), held in two slots and a trash slot.</summary>
-        public const string SpellCategory = "Spell";
+        public const string SpellCategory = "SpecialAttack";
 
-        /// <summary>The animator states of the scythe's two combo attacks and of the spell's cast, their damage and length.</summary>
-        public static readonly string[] AttackStates = { "Scythe_Attack1", "Scythe_Attack2", "Spell_Cast" };
-        public static readonly float[] AttackDamages = { 10f, 15f, 20f };
+        /// <summary>The animator states of the scythe's two combo attacks, of the spell's cast and of the scythe's charged attack, their damage and length.</summary>
+        public static readonly string[] AttackStates = { "Scythe_Attack1", "Scythe_Attack2", "Spell_Cast", "Scythe_Charged" };
+        public static readonly float[] AttackDamages = { 10f, 15f, 20f, 30f };
         public const float AttackLength = 0.4f;
 
         /// <summary>The mana a spell cast costs, of the player's 100.</summary>
@@ -134,9 +135,9 @@ namespace Host
             player.playerRenderer = renderer;
 
             PlayerMeleeFightComponent fight = root.AddComponent<PlayerMeleeFightComponent>();
-            UniqueFlag scythe = Data<UniqueFlag>();
-            scythe.name = "Scythe";
-            scythe.category = WeaponCategory;
+            // The forge's weapons, as the save database holds them.
+            ProgressionData.WeaponFlags();
+            UniqueFlag scythe = (UniqueFlag)ProgressionData.Scythes[0];
             PlayerMeleeFightData meleeData = Data<PlayerMeleeFightData>();
             meleeData.defaultNormalFlag = scythe;
             fight.playerMeleeData.SetDefaultData(meleeData);
@@ -145,15 +146,12 @@ namespace Host
             fight.allData.SetDefaultData(Data<ComplexFightData>());
             fight.animContr = anim;
             fight.allNormalComboData.SetDefaultData(Combos());
-            UniqueFlag spell = Data<UniqueFlag>();
-            spell.name = "Spell";
-            spell.category = SpellCategory;
             ComboSetData spellCombos = SpellCombos();
             fight.allAdditionalAtk.SetDefaultData(spellCombos);
-            fight.allAdditionalAtk.flagToDataCouples = new[] { new PlayerMeleeFightComponent.ComboSetDataCouple { flag = spell, data = spellCombos } };
+            fight.allAdditionalAtk.flagToDataCouples = ProgressionData.Spells.Select(spell => new PlayerMeleeFightComponent.ComboSetDataCouple { flag = spell, data = spellCombos }).ToArray();
             fight.allSpecialComboData.SetDefaultData(Data<ComboSetData>());
             fight.allManaComboData.SetDefaultData(Data<ComboSetData>());
-            fight.allAttackSetGroups = Weapons(scythe, spell);
+            fight.allAttackSetGroups = Weapons();
             BuildFightCollider(root, fight, renderer.GetComponent<Animator>());
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
             root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(Data<RestingWeaponBehaviorData>());
@@ -189,13 +187,25 @@ namespace Host
 
         /// <summary>
         /// The scythe's combos, on the ground and in the air: the attack input in any direction
-        /// gives the first attack, and a second press soon after it the second attack.
+        /// gives the first attack, and a second press soon after it the second attack; the attack
+        /// held on the ground charges, and its release gives the charged attack.
         /// </summary>
         private static ComboSetData Combos()
         {
             ComboSetData combos = Data<ComboSetData>();
             combos.groundCombo = Combo();
             combos.airCombo = Combo();
+            combos.hasChargeAttack = true;
+            combos.charge = Data<ComboChargeData>();
+            combos.charge.onBeginChargeActions = new GameAction[0];
+            combos.charge.onChargeAttackCancel = new GameAction[0];
+            combos.charge.toDoDuringChargeGlobal = new UpdatableGameActionGroup();
+            combos.charge.attacks = new List<ComboChargeData.ChargeAttack>
+            {
+                // Released before half a second: a plain attack; after: the charged attack.
+                new ComboChargeData.ChargeAttack { maxWaitingTime = 0.5f, toDoDuringCharge = new UpdatableGameActionGroup(), associatedAttack = Element(0) },
+                new ComboChargeData.ChargeAttack { maxWaitingTime = 1f, toDoDuringCharge = new UpdatableGameActionGroup(), associatedAttack = Element(2) },
+            };
             return combos;
         }
 
@@ -232,18 +242,15 @@ namespace Host
             return combos;
         }
 
-        /// <summary>The attack set groups: the scythe's normal set of the two attacks of its combo (the default), the spell's of its cast.</summary>
-        private static ASG_Group Weapons(Flag scythe, Flag spell)
+        /// <summary>The attack set groups: each scythe's normal set of the two attacks of its combo and its charged attack (the default), each spell's of its cast.</summary>
+        private static ASG_Group Weapons()
         {
-            AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]));
+            AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]), Attack(AttackStates[3], AttackDamages[3]));
             AttackSetGroup spellGroup = Group(Attack(AttackStates[2], AttackDamages[2]));
             ASG_Group weapons = Data<ASG_Group>();
             weapons.allData.SetDefaultData(scytheGroup);
-            weapons.allData.flagToDataCouples = new[]
-            {
-                new ASG_Group.Couple { flag = scythe, data = scytheGroup },
-                new ASG_Group.Couple { flag = spell, data = spellGroup },
-            };
+            weapons.allData.flagToDataCouples = ProgressionData.Scythes.Select(scythe => new ASG_Group.Couple { flag = scythe, data = scytheGroup })
+                .Concat(ProgressionData.Spells.Select(spell => new ASG_Group.Couple { flag = spell, data = spellGroup })).ToArray();
             return weapons;
         }
 

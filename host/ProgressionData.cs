@@ -31,6 +31,13 @@ namespace Host
 
             Forge(ForgeSettings.Instance);
             Resources.Register(nameof(ForgeSettings), ForgeSettings.Instance);
+            // The flags that the cheat console finds by name.
+            FlagToPooledList flags = Asset<FlagToPooledList>(nameof(FlagToPooledList));
+            foreach (Flag flag in Scythes.Concat(Spells))
+            {
+                flags.allFlagData.Add(new FlagToPooledList.FlagAndAssets { flag = flag });
+            }
+            Resources.Register(nameof(FlagToPooledList), flags);
             Upgrades = PermanentUpgrades();
             Difficulties = Difficulty();
         }
@@ -129,7 +136,7 @@ namespace Host
         /// The weapon flags are made once, as a build holds them, and put in the save database, so
         /// a save names them by ID and finds these same flags again in that boot or the next.
         /// </summary>
-        private static void WeaponFlags()
+        public static void WeaponFlags()
         {
             if (Scythes == null)
             {

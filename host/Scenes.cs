@@ -16,6 +16,7 @@ namespace Host
             SceneManager.RegisterScene("Room_W1_Start", RunFlow.BuildStartRoom);
             SceneManager.RegisterScene("Room_W1_Fight", () => RunFlow.BuildRoom("Room_W1_Fight"));
             SceneManager.RegisterScene("A_W1_Arena", RunFlow.BuildArenaRoom);
+            SceneManager.RegisterScene(EconomyRoom.Room, EconomyRoom.Build);
         }
     }
 }

@@ -29,10 +29,20 @@ namespace Host
             tabs.Add(new PauseMenu.TabInfo { tabText = "UI/Pause/Curses", tabModule = Curses(pause) });
             pause.tabList = tabs.ToArray();
             RecyclePrices(ForgeSettings.Instance.weaponRecyclePrices);
-            Swap = Activated(DeathAndBoss.Filled(Inactive<SwapWeaponMenuUI>("SwapWeaponMenu", canvas)));
+            Swap = Activated(Badges(DeathAndBoss.Filled(Inactive<SwapWeaponMenuUI>("SwapWeaponMenu", canvas))));
             Recycle = Activated(RecycleMenu(canvas));
             // Stays inactive until shown: before its first display its input is open.
             ScytheSelection = Scythes(canvas);
+        }
+
+        /// <summary>Each weapon panel under the module with a badge for each weapon category: normal, special, mana.</summary>
+        public static T Badges<T>(T module) where T : Component
+        {
+            foreach (WeaponInfoUI info in module.GetComponentsInChildren<WeaponInfoUI>(true))
+            {
+                info.weaponType = new[] { FirstScene.UI("Normal", info.transform), FirstScene.UI("Special", info.transform), FirstScene.UI("Mana", info.transform) };
+            }
+            return module;
         }
 
         /// <summary>Souls for each rarity and level: 5 for a common weapon at level 0, 5 more a level and a rarity up.</summary>

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// A random list entry that gives a shop item.
@@ -18,4 +20,10 @@ public class BuyableItemAndWeight : ObjectAndWeight
     }
 
     public override string EditorDescription => item != null ? item.name : "<None>";
+
+    public override void FillAllAssetsAsScriptable(ref List<ScriptableObject> allGameData)
+    {
+        if (item != null)
+            allGameData.Add(item);
+    }
 }

@@ -70,6 +70,11 @@ namespace UnityEngine
                     Stop();
                     return;
                 }
+                if (done)
+                {
+                    // Stopped from inside its own step.
+                    return;
+                }
                 if (!moved)
                 {
                     stack.Pop();
