@@ -31,6 +31,13 @@ namespace Host
 
             Forge(ForgeSettings.Instance);
             Resources.Register(nameof(ForgeSettings), ForgeSettings.Instance);
+            // The flags that the cheat console finds by name.
+            FlagToPooledList flags = Asset<FlagToPooledList>(nameof(FlagToPooledList));
+            foreach (Flag flag in Scythes.Concat(Spells))
+            {
+                flags.allFlagData.Add(new FlagToPooledList.FlagAndAssets { flag = flag });
+            }
+            Resources.Register(nameof(FlagToPooledList), flags);
             Upgrades = PermanentUpgrades();
             Difficulties = Difficulty();
         }
@@ -129,7 +136,7 @@ namespace Host
         /// The weapon flags are made once, as a build holds them, and put in the save database, so
         /// a save names them by ID and finds these same flags again in that boot or the next.
         /// </summary>
-        private static void WeaponFlags()
+        public static void WeaponFlags()
         {
             if (Scythes == null)
             {
@@ -215,7 +222,8 @@ namespace Host
                 DifficultySystemData.DifficultyEffect effect = new DifficultySystemData.DifficultyEffect();
                 effect.actionsToLaunch.Add(add);
                 effect.onUnselectActions.Add(remove);
-                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, effects = new List<DifficultySystemData.DifficultyEffect> { effect } });
+                // The first difficulty is the base one: it changes nothing.
+                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, difficultyTitleTerm = ContractsData.Term("Difficulty/" + i, "Difficulty " + i), effects = new List<DifficultySystemData.DifficultyEffect>(i == 0 ? new DifficultySystemData.DifficultyEffect[0] : new[] { effect }) });
             }
             return data;
         }
