@@ -324,6 +324,7 @@ namespace Host
             bindings.keyboardButton.button = FirstScene.UI("Keyboard", holder.transform, typeof(Button)).GetComponent<Button>();
             bindings.joypadButton.button = FirstScene.UI("Joypad", holder.transform, typeof(Button)).GetComponent<Button>();
             bindings.resetButton = FirstScene.UI("Reset", holder.transform, typeof(Button)).GetComponent<Button>();
+            // Explicit, as the scene sets them; the key-binding screen gives them their targets up and down.
             Column(bindings.keyboardButton.button);
             Column(bindings.joypadButton.button);
             Column(bindings.resetButton);
