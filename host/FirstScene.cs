@@ -121,6 +121,8 @@ namespace Host
             logos.transform.SetParent(splash.companiesVideo.transform);
             logos.clip = Video("CompaniesLogos", 3f);
             splash.companiesVideo.videos = new[] { new CompaniesLogoVideoBehaviour.VideoInfo { type = CompaniesLogoVideoBehaviour.VideoType.Video, player = logos } };
+            // Inactive until the title shows it at the game's launch.
+            splash.companiesVideo.gameObject.SetActive(false);
             return splash;
         }
 
