@@ -48,9 +48,9 @@ namespace Host
             GameObject form = FirstScene.UI("UserReportForm", canvas);
             form.SetActive(false);
             reporting.form = form;
-            InputField summary = FirstScene.UI("Summary", form.transform, typeof(InputField)).GetComponent<InputField>();
+            InputField summary = TextField("Summary", form.transform);
             summary.onValueChanged.AddListener(reporting.SetSummary);
-            InputField description = FirstScene.UI("Description", form.transform, typeof(InputField)).GetComponent<InputField>();
+            InputField description = TextField("Description", form.transform);
             description.onValueChanged.AddListener(reporting.SetDescription);
             Button submit = FirstScene.UI("Submit", form.transform, typeof(Button)).GetComponent<Button>();
             submit.onClick.AddListener(reporting.SubmitUserReport);
@@ -61,6 +61,13 @@ namespace Host
             Column(summary, description, submit);
             Row(submit, cancel);
             cancel.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = description, selectOnLeft = submit };
+        }
+
+        private static InputField TextField(string name, Transform form)
+        {
+            InputField field = FirstScene.UI(name, form, typeof(InputField)).GetComponent<InputField>();
+            field.textComponent = FirstScene.UI(name + "Text", field.transform).AddComponent<Text>();
+            return field;
         }
 
         /// <summary>Explicit navigation down the controls, in order; left and right stay as they are.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game engine: a text field raising onValueChanged when its text changes.
+// Stand-in for the game engine: a text field showing its text in its text component and raising onValueChanged when the text changes.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -13,6 +13,8 @@ namespace UnityEngine.UI
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
+        public Text textComponent;
+
         public string text
         {
             get => value;
@@ -24,6 +26,10 @@ namespace UnityEngine.UI
                     return;
                 }
                 this.value = changed;
+                if (textComponent != null)
+                {
+                    textComponent.text = changed;
+                }
                 onValueChanged.Invoke(changed);
             }
         }
