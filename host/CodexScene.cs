@@ -30,12 +30,14 @@ namespace Host
             go.SetActive(false);
             WorkerGuideUI guide = go.AddComponent<WorkerGuideUI>();
             WorkerGuideGroupItemUI group = Row<WorkerGuideGroupItemUI>("GuideGroup");
+            group.gameObject.AddComponent<TextMeshProUGUI>();
             group.text = group.gameObject.AddComponent<Localize>();
             group.animator = group.gameObject.AddComponent<Animator>();
             group.button = group.gameObject.AddComponent<Button>();
             group.lockGroupTerm = LockedEntryTerm;
             guide.groupItemPrefab = group.gameObject;
             WorkerGuideEntryItemUI entry = Row<WorkerGuideEntryItemUI>("GuideEntry");
+            entry.gameObject.AddComponent<TextMeshProUGUI>();
             entry.text = entry.gameObject.AddComponent<Localize>();
             entry.animator = entry.gameObject.AddComponent<Animator>();
             entry.button = entry.gameObject.AddComponent<Button>();
@@ -47,7 +49,7 @@ namespace Host
             guide.entriesListContent = guide.entriesScrollRect.content;
             guide.itemListHolder = guide.entriesScrollRect.content;
             guide.descriptionScrollRect = Scroll("Description", guide.transform);
-            guide.itemsDescription = new List<WorkerGuideUI.DescriptionInfo> { new WorkerGuideUI.DescriptionInfo { text = FirstScene.UI("Text", guide.descriptionScrollRect.content).AddComponent<Localize>() } };
+            guide.itemsDescription = new List<WorkerGuideUI.DescriptionInfo> { new WorkerGuideUI.DescriptionInfo { text = FirstScene.Text("Text", guide.descriptionScrollRect.content).gameObject.AddComponent<Localize>() } };
             guide.moreText = FirstScene.UI("More", guide.descriptionScrollRect.content).AddComponent<TextMeshProUGUI>();
             guide.onSelectGroup = new GameAction[0];
             guide.onSelectEntry = new GameAction[0];
@@ -123,8 +125,8 @@ namespace Host
         private static InsightElement Insight(string name, Transform canvas)
         {
             InsightElement insight = FirstScene.Module<InsightElement>(name, canvas);
-            insight.titleText = FirstScene.UI("Title", insight.transform).AddComponent<Localize>();
-            insight.descriptionText = FirstScene.UI("Description", insight.transform).AddComponent<Localize>();
+            insight.titleText = FirstScene.Text("Title", insight.transform).gameObject.AddComponent<Localize>();
+            insight.descriptionText = FirstScene.Text("Description", insight.transform).gameObject.AddComponent<Localize>();
             insight.inputUI = FirstScene.UI("OpenGuideInput", insight.transform);
             return insight;
         }

@@ -16,6 +16,8 @@ namespace Host
     {
         public const string ContractRowKey = "UI/ContractRow";
         public const string ThresholdKey = "UI/ContractThreshold";
+        public const string RenovationRowKey = "UI/RenovationRow";
+        public const string RenovationSlotKey = "UI/RenovationSlot";
 
         public static void Build(GameObject managers, Transform canvas)
         {
@@ -58,6 +60,40 @@ namespace Host
             ui.destroyDisableAfterTime = 0.01f;
             ui.contractPrefab = Prefab(ContractRowKey, ContractRow());
             ui.gameObject.SetActive(false);
+            return ui;
+        }
+
+        /// <summary>The renovator's menu: the names of the previous, current and next categories, and a row for each slot and one for each item of the slot.</summary>
+        public static RenovatorUI BuildRenovator(Transform canvas)
+        {
+            GameObject go = FirstScene.UI("RenovatorUI", canvas);
+            go.SetActive(false);
+            RenovatorUI ui = go.AddComponent<RenovatorUI>();
+            ui.moduleName = "RenovatorUI";
+            for (int i = 0; i < 3; i++)
+            {
+                ui.tabsText.Add(FirstScene.UI("Tab" + i, go.transform).AddComponent<Localize>());
+            }
+            ui.scrollRect = FirstScene.UI("Scroll", go.transform).AddComponent<ScrollRect>();
+            ui.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", ui.scrollRect.transform).transform;
+            ui.scrollRect.content = (RectTransform)FirstScene.UI("Content", ui.scrollRect.viewport).transform;
+            ui.contractsFolder = ui.scrollRect.content;
+            ui.buyConfirmationPopup = false;
+            if (ResourceLoader.Load(new MagicAsset(RenovationRowKey)) == null)
+            {
+                GameObject row = FirstScene.UI("RenovationRow", null, typeof(Animator));
+                RenovatorContractElementUI rowUI = row.AddComponent<RenovatorContractElementUI>();
+                rowUI.animator = row.GetComponent<Animator>();
+                rowUI.thresholdPrefab = new MagicAsset(ThresholdKey);
+                Prefab(RenovationRowKey, DeathAndBoss.Filled(rowUI).gameObject);
+                GameObject slot = FirstScene.UI("RenovationSlot", null);
+                Prefab(RenovationSlotKey, DeathAndBoss.Filled(slot.AddComponent<RenovatorSlotElementUI>()).gameObject);
+            }
+            ui.contractPrefab = new MagicAsset(RenovationRowKey);
+            ui.slotPrefab = new MagicAsset(RenovationSlotKey);
+            DeathAndBoss.Filled(ui);
+            // Inactive until shown and again once hidden: its Update reads the pad unchecked.
+            ui.destroyDisableAfterTime = 0.01f;
             return ui;
         }
 

@@ -116,20 +116,6 @@ namespace Host
             return dialog;
         }
 
-        /// <summary>A level unlock quest on a timer of the given seconds from its start; shouldComplete says whether the timer's end is a success.</summary>
-        public static UnlockLevelQuestData TimerUnlock(string name, float seconds, bool shouldComplete)
-        {
-            TimerQuestContractData timer = ScriptableObject.CreateInstance<TimerQuestContractData>();
-            timer.name = name + "_Timer";
-            timer.time = seconds;
-            timer.timeBehavior = GameRunManager.TimeAction.EBehavior.FROM_REGISTRATION;
-            UnlockLevelQuestData unlock = ScriptableObject.CreateInstance<UnlockLevelQuestData>();
-            unlock.name = name;
-            ContractsData.Set(unlock, "questContract", timer);
-            ContractsData.Set(unlock, "shouldCompleteQuest", shouldComplete);
-            return unlock;
-        }
-
         /// <summary>A spot's data: it may show one of dialogs, each placing the spot NPC prefab.</summary>
         private static NPCSpotData SpotData(string name, params SelectableDialogData[] dialogs)
         {

@@ -97,6 +97,7 @@ namespace Host
                 navigation.selectOnDown = splash.menuButtons[(i + 1) % splash.menuButtons.Length];
                 splash.menuButtons[i].navigation = navigation;
             }
+            WorldLinks.Community(splash);
 
             splash.companiesVideo = Module<CompaniesLogoVideoBehaviour>("CompaniesLogo", canvas);
             splash.companiesVideo.videoScreen = UI("VideoScreen", splash.companiesVideo.transform);

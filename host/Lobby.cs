@@ -15,6 +15,7 @@ namespace Host
     {
         public const float ContractorX = 6f;
         public const float RunSummaryX = 10f;
+        public const float RenovatorX = 14f;
         public const float DifficultyX = 18f;
         public const float PermaUpgradesX = 22f;
         /// <summary>The elevator into a run; its kiosk stands four steps before it.</summary>
@@ -31,6 +32,7 @@ namespace Host
         public static void Build()
         {
             Transform room = Room("Room_Lobby");
+            Renovator();
             Difficulty();
             PermaUpgrades();
             LobbyElevator.Build(room, ElevatorX);
@@ -63,6 +65,21 @@ namespace Host
             npc.isCloseCollider = Zone("NearZone", npc.transform, 3f);
             npc.autoInputCollider = Zone("AutoInput", npc.transform, 2f);
             npc.inputListener.gameObject.SetActive(false);
+            npc.gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// The renovator: interacting opens its menu (module "RenovatorUI"), a slot per lobby spot
+        /// with its items, up and down to pick, Validate to buy or choose one, Pause to leave.
+        /// </summary>
+        private static void Renovator()
+        {
+            RenovatorNPC npc = Npc<RenovatorNPC>("RenovatorNPC", RenovatorX);
+            npc.isCloseCollider = Zone("NearZone", npc.transform, 3f);
+            npc.possiblesSentences.Add(ContractsData.Term("NPC/Renovator_Hello", "Renovations!"));
+            npc.TMPRenovatorNPCText = FirstScene.Text("Sentence", npc.transform);
+            npc.animator = npc.gameObject.AddComponent<Animator>();
+            npc.renovatorModuleUI = ContractsScene.BuildRenovator(FirstScene.UI("RenovatorCanvas", npc.transform, typeof(Canvas)).transform);
             npc.gameObject.SetActive(true);
         }
 

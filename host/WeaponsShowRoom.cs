@@ -15,18 +15,16 @@ namespace Host
     /// </summary>
     public static class WeaponsShowRoom
     {
-        public static RandomList Unlockable { get; private set; }
-
         /// <summary>The first scene's unlock list: the default scythe and the first spell unlocked, the others locked.</summary>
         public static void Register(GameObject managers)
         {
-            Unlockable = ScriptableObject.CreateInstance<RandomList>();
-            Unlockable.name = "UnlockableWeapons";
+            RandomList unlockable = ScriptableObject.CreateInstance<RandomList>();
+            unlockable.name = "UnlockableWeapons";
             foreach (Flag weapon in Weapons())
             {
-                Unlockable.allAssets.allAssets.Add(new FlagAndWeight { flag = weapon, isInactive = weapon != ProgressionData.Scythes[0] && weapon != ProgressionData.Spells[0] });
+                unlockable.allAssets.allAssets.Add(new FlagAndWeight { flag = weapon, isInactive = weapon != ProgressionData.Scythes[0] && weapon != ProgressionData.Spells[0] });
             }
-            managers.GetComponent<UnlockedItemManager>().data.allItemsRandomLists.Add(Unlockable);
+            managers.GetComponent<UnlockedItemManager>().data.allItemsRandomLists.Add(unlockable);
         }
 
         private static List<Flag> Weapons()

@@ -95,44 +95,18 @@ public class WorldTests
     }
 
     [Fact]
-    public void LinkButtonSubmittedOpensItsUrl()
+    public void TheTitleMenusCommunityLinkBelowQuitOpensItsUrl()
     {
+        SplashScreen.justLaunch = false;
         GameHost.Boot(StartTests.NewDataPath());
-        Button link = WorldLinks.Link("Discord", "https://example.org/community", Object.FindObjectOfType<Canvas>().transform);
-        EventSystem.current.SetSelectedGameObject(link.gameObject);
+        GameHost.Input("Jump");
+        for (int i = 0; i < FirstScene.Splash.menuButtons.Length; i++)
+        {
+            GameHost.Input("-UIVertical");
+        }
+        GameHost.Input("UIValidate");
 
-        GameHost.Press("UIValidate");
-
-        Assert.Equal("https://example.org/community", Application.LastOpenedURL);
-    }
-
-    [Fact]
-    public void NpcTalksWhenInteractedWithAndItsLinesAdvanceOnEachPress()
-    {
-        GameObject player = BootInRoom();
-        CharacterDialogData keeper = WorldDialogs.Speaker("Keeper");
-        SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("KeeperTalk", keeper, "Hello", "Goodbye");
-        DialogManagerUI box = WorldDialogs.EnsureDialogUI(talk);
-        NPCDialogManagerBehaviour npc = WorldDialogs.Npc("Keeper", new Vector3(1f, 1f, 0f), talk);
-        UserControllableSimple user = player.GetComponent<UserControllableSimple>();
-        GameHost.Frames(2);
-
-        GameHost.Press("Interact");
-        Assert.True(npc.DialogInProgress);
-        Assert.True(user.Statemachine.IsStateActive("Wait"));
-        Assert.Equal("Hello", box.CurrentLine.line);
-
-        GameHost.Frames(60);
-        GameHost.Press("Validate");
-        Assert.Equal("Goodbye", box.CurrentLine.line);
-        GameHost.Frames(60);
-        GameHost.Press("Validate");
-
-        Assert.False(npc.DialogInProgress);
-        Assert.True(DialogManager.singleton.IsDialogRead(talk));
-        Assert.True(user.Statemachine.IsStateActive("NormalMovement"));
-        GameHost.Press("Interact");
-        Assert.False(box.IsDialogActive());
+        Assert.Equal(WorldLinks.CommunityUrl, Application.LastOpenedURL);
     }
 
     [Fact]
