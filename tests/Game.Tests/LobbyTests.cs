@@ -64,7 +64,7 @@ public class LobbyTests
 
         Assert.Equal(10f, upgrades.BonusGoldPercentage);
         Assert.Equal(RunData.WorldName, DeathApPlayerData.Instance.GetCurrentLevel(0));
-        Assert.Equal(RunFlow.StartRoom, Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
+        Assert.Equal(RunData.StartRoom, Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
         Assert.Single(BeforeElevatorManager.singleton.CurrentContracts);
     }
 }

@@ -117,7 +117,7 @@ public class ProgressionTests
         Assert.Equal(2, PersistentGameData.instance.allData.currentDifficultyIndex);
 
         LobbyTests.TakeElevator();
-        Assert.Equal(RunFlow.StartRoom, Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
+        Assert.Equal(RunData.StartRoom, Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
         Assert.Single(modifiers, hard);
         GameHost.Input("Pause");
         Assert.Equal("Difficulty/2", Object.FindObjectOfType<GameMenu>().difficultyText.Term);
