@@ -453,6 +453,8 @@ public class SaveSlotSelectorUI : UIModule
             DALevelManager.Instance.LoadLevelGenerator(levelToLoad, true, levelSoundDataToLoad);
         }, loadDelay);
 
-        LootManager.singleton.OnNewWorldTransition();
+        // The rest room and the lobby are no world: as when they are entered in play, no loot is set up.
+        if (!DALevelManager.singleton.IsInRestRoom() && !DALevelManager.singleton.IsInLobby())
+            LootManager.singleton.OnNewWorldTransition();
     }
 }
