@@ -24,6 +24,8 @@ namespace Host
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
         public const float MiniBossX = -8f;
+        public const float BreakableX = -6f;
+        public const float BreakableLife = 30f;
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
@@ -97,19 +99,19 @@ namespace Host
         }
 
         /// <summary>
-        /// A bumper and a breakable left of where the player comes in, a prop kept whole while its
+        /// A breakable and a bumper left of where the player comes in, a prop kept whole while its
         /// secret room is not entered; a pair of fast doors and a pair of elevator doors that each
         /// take the player from one end of the room to the other.
         /// </summary>
         public static void BuildForgeRoom()
         {
             Transform room = Room(RunData.ForgeRoom);
-            In(room, WorldMore.Bumper(new Vector3(-4f, 0f, 0f), 15f));
-            In(room, WorldMore.Breakable(new Vector3(-7f, 0f, 0f), 20f));
-            In(room, WorldMore.SecretRoomProp(new Vector3(-18f, 0f, 0f), 20f));
+            In(room, WorldMore.Breakable(new Vector3(BreakableX, 0f, 0f), BreakableLife));
+            In(room, WorldMore.Bumper(new Vector3(-9f, 0f, 0f), 15f));
+            In(room, WorldMore.ElevatorDoor("Forge", new Vector3(-13f, 0f, 0f)));
+            In(room, WorldElementsMore.FastDoor(1, new Vector3(-16f, 0f, 0f)));
+            In(room, WorldMore.SecretRoomProp(new Vector3(-19f, 0f, 0f), 20f));
             In(room, WorldElementsMore.FastDoor(1, new Vector3(6f, 0f, 0f)));
-            In(room, WorldElementsMore.FastDoor(1, new Vector3(-14f, 0f, 0f)));
-            In(room, WorldMore.ElevatorDoor("Forge", new Vector3(-11f, 0f, 0f)));
             In(room, WorldMore.ElevatorDoor("Forge", new Vector3(16f, 0f, 0f)));
         }
 

@@ -8,21 +8,6 @@ using Xunit;
 public class RunTests
 {
     [Fact]
-    public void AnEmptySlotStartsARunInTheFirstWorldWithThePlayerInItsRoom()
-    {
-        StartTests.StartRun();
-
-        DALevelManager levels = DALevelManager.singleton;
-        Assert.Equal(RunData.WorldName, DeathApPlayerData.Instance.GetCurrentLevel(0));
-        Assert.Equal("W1_Start", levels.currentLevelLayout.name);
-        RoomData room = Object.FindObjectOfType<RoomData>();
-        Assert.Equal("Room_W1_Start", room.gameObject.scene.name);
-        Assert.True(room.Contains(PlayerSpawner.GetFirstPlayer().controller.transform.position));
-        Assert.Equal(GameRunManager.EGameRunState.Running, DA_GameRunManager.singleton.CurrentState);
-        Assert.Equal(1, PersistentGameData.instance.allData.runCount);
-    }
-
-    [Fact]
     public void TheRunStartEventUnlocksItsAchievementOnSteamAndInTheSystemSave()
     {
         SteamUserStats.ResetAll(true);

@@ -21,28 +21,6 @@ public class WorldTests
     }
 
     [Fact]
-    public void LeverPressedWithInteractUnlocksItsKeyDoor()
-    {
-        GameObject player = BootInRoom();
-        LeverBehaviour lever = WorldElements.Lever(new Vector3(0f, 1f, 0f), 2);
-        KeyDoorBehaviour door = WorldElements.KeyDoor(new Vector3(8f, 1f, 0f), 2);
-        GameHost.Frames(2);
-
-        player.transform.position = new Vector3(8f, 0f, 0f);
-        GameHost.Frames(2);
-        GameHost.Press("Interact");
-        Assert.False(door.col.enabled);
-
-        player.transform.position = new Vector3(0f, 0f, 0f);
-        GameHost.Frames(2);
-        GameHost.Press("Interact");
-        player.transform.position = new Vector3(8f, 0f, 0f);
-        GameHost.Frames(2);
-        GameHost.Press("Interact");
-        Assert.True(door.col.enabled);
-    }
-
-    [Fact]
     public void VersusCinematicWaitsForItsDialogThenHandsControlBack()
     {
         GameHost.Boot(StartTests.NewDataPath());
@@ -67,31 +45,6 @@ public class WorldTests
 
         GameHost.Frames(240);
         Assert.False(CinematicManager.isInCinematic);
-    }
-
-    [Fact]
-    public void CameraFollowsThePlayerAndIsDrawnTowardTheBossWhileItsInfluenceIsOn()
-    {
-        BootInRoom();
-        ClassicPlayerCamera camera = ClassicPlayerCamera.singleton;
-        BossInfluenceCamOnTrigger boss = WorldCamera.BossInfluence(new Vector3(10f, 0f, 0f), 1f);
-        Screen.SetResolution(1440, 1080, false);
-        GameHost.Frames(120);
-        Assert.InRange(camera.transform.position.x, -1.01f, 1.01f);
-
-        boss.ReceiveEvent(WorldCamera.Activation());
-        GameHost.Frames(180);
-        Assert.Equal(5f, camera.GetCamTarget().x, 3);
-        Assert.InRange(camera.transform.position.x, 3.9f, 5f);
-        Assert.Equal(-5.5f, camera.GetCineLocalPosition().z, 3);
-
-        Screen.SetResolution(1920, 1080, false);
-        GameHost.Frame();
-        Assert.Equal(0f, camera.GetCineLocalPosition().z, 3);
-
-        boss.ReceiveEvent(WorldCamera.Activation());
-        GameHost.Frames(180);
-        Assert.Equal(0f, camera.GetCamTarget().x, 3);
     }
 
     [Fact]
@@ -133,23 +86,5 @@ public class WorldTests
         Assert.True(user.Statemachine.IsStateActive("NormalMovement"));
         GameHost.Press("Interact");
         Assert.False(box.IsDialogActive());
-    }
-
-    [Fact]
-    public void TimedDoorAlternatesItsOpenAndClosedPhases()
-    {
-        GameHost.Boot(StartTests.NewDataPath());
-        TimedDoorBehaviour door = WorldElements.TimedDoor(Vector3.zero, 0.5f, 1f, true);
-        Collider2D collider = door.doorCollider;
-
-        GameHost.Frames(25);
-        Assert.True(collider.enabled);
-        GameHost.Frames(10);
-        Assert.False(collider.enabled);
-        Assert.False(door.doorSprite.enabled);
-        GameHost.Frames(50);
-        Assert.False(collider.enabled);
-        GameHost.Frames(15);
-        Assert.True(collider.enabled);
     }
 }

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// A test that plays from the start by typed lines only, with its own data folder (removed at the
+/// end): the title, the first slot, and the elevators to the run's floors.
+/// </summary>
+public abstract class RunPlay : IDisposable
+{
+    private readonly string data = StartTests.NewDataPath();
+
+    public void Dispose()
+    {
+        Directory.Delete(data, true);
+    }
+
+    protected static void Type(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            GameHost.Input(line);
+        }
+    }
+
+    protected static PlayerDeathApprenticeControllableController Player => (PlayerDeathApprenticeControllableController)PlayerSpawner.GetFirstPlayer();
+
+    /// <summary>Title screen, Play, the first (empty) slot: the run's first room.</summary>
+    protected PlayerDeathApprenticeControllableController StartRun()
+    {
+        Boot();
+        Type("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960");
+        return Player;
+    }
+
+    protected void Boot()
+    {
+        SplashScreen.justLaunch = false;
+        GameHost.Boot(data);
+    }
+
+    /// <summary>Walks from the arrival to the room's elevator and opens its floor menu.</summary>
+    protected static void OpenElevator()
+    {
+        Type("Horizontal 105", "Interact", "wait 90");
+    }
+
+    protected static string SelectedCard()
+    {
+        return EventSystem.current.currentSelectedGameObject.GetComponent<ElevatorSelectionCardUI>().title.Term;
+    }
+
+    /// <summary>Takes the elevator to the card of the category, shown on the menu, and comes out on the next floor.</summary>
+    protected static PlayerDeathApprenticeControllableController ToFloor(string category)
+    {
+        OpenElevator();
+        for (int i = 0; i < 3 && SelectedCard() != category; i++)
+        {
+            Type("-UIVertical");
+        }
+        Type("UIValidate", "wait 600");
+        return Player;
+    }
+}
