@@ -32,9 +32,9 @@ namespace Host
         /// An enemy asset (inactive, as a prefab is) registered at its key for the rooms' spawners;
         /// its attack's hit runs onHit on the player it hits.
         /// </summary>
-        public static void Register(string key, float damage, float life, bool flying, params GameAction[] onHit)
+        public static void Register(string key, float damage, float life, bool flying, bool keepAway, params GameAction[] onHit)
         {
-            GameObject root = Make(key, damage, life, flying, false, onHit);
+            GameObject root = Make(key, damage, life, flying, keepAway, onHit);
             Object.DontDestroyOnLoad(root);
             Addressables.Register(key, root);
         }

@@ -60,6 +60,7 @@ namespace Host
             Menus.Build(canvas.transform);
             WeaponsScreens.Build(canvas.transform);
             EconomyScene.Build(managers, canvas.transform);
+            WorldElementsMore.AddShortcuts(managers, canvas.transform);
             ContractsScene.Build(managers, canvas.transform);
 
             // The cameras, the event system, the managers and the game's UI outlive the title

@@ -122,6 +122,7 @@ namespace Host
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
             root.AddComponent<StatusBehavior>();
+            root.AddComponent<AddStunBehavior>().stunDamage = 10f;
             root.AddComponent<RoomChangeDetector>();
 
             GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
@@ -171,6 +172,7 @@ namespace Host
             holder.defaultWeapon = scythe;
             root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);
 
+            WorldElementsMore.Shortcuts(root);
             machine.states = States();
             machine.defaultState = "NormalMovement";
             return root;

@@ -14,6 +14,7 @@ namespace Host
     {
         public const string GroundEnemy = "GroundEnemy";
         public const string FlyingEnemy = "FlyingEnemy";
+        public const string KeepAwayEnemy = "KeepAwayEnemy";
         public const string MiniBoss = "MiniBoss";
         public const float EnemyLife = 30f;
         public const float EnemyDamage = 10f;
@@ -29,7 +30,8 @@ namespace Host
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
-        /// a moment, the flying one's slows it, the mini boss's leaves it one life.
+        /// a moment, the flying one's slows it, the keep-away one holds its distance, the mini
+        /// boss's hit leaves the player one life.
         /// </summary>
         public static void RegisterEnemies()
         {
@@ -43,9 +45,10 @@ namespace Host
             SlowStatuData slow = Status<SlowStatuData>(2f);
             slow.speedModifier = SlowRatio;
             slow.useSpeedMultiplierInstead = true;
-            EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, Give(burning), stun);
-            EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, Give(slow));
-            EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
+            EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, false, Give(burning), stun);
+            EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, false, Give(slow));
+            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
+            EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
         }
 
         private static T Status<T>(float duration) where T : Statu_GameActionOverTimeData
@@ -83,7 +86,7 @@ namespace Host
         /// <summary>
         /// Right of where the player comes in: a lever and the door it unlocks, past the elevator
         /// spikes under a platform that flips on each jump, and a timed door; to its left a zip
-        /// line up to the ceiling, a trap that strikes a dash, and a timed one-way platform.
+        /// line up to the ceiling, a trap that strikes a dash, a timed one-way platform and a shortcut statue.
         /// </summary>
         public static void BuildTrapRoom()
         {
@@ -96,12 +99,14 @@ namespace Host
             In(room, WorldElements.ZipLine(new Vector3(ZipLineX, 0f, 0f), new Vector3(ZipLineX, 9f, 0f)));
             In(room, WorldMore.DashTrap(new Vector3(-10f, 0f, 0f), EnemyDamage));
             In(room, WorldElementsMore.TimedPlatform(new Vector3(TimedPlatformX, 1f, 0f), 3f, 1f));
+            In(room, WorldElementsMore.Shortcut("Traps", new Vector3(-19f, 0f, 0f)));
         }
 
         /// <summary>
         /// A breakable and a bumper left of where the player comes in, a prop kept whole while its
         /// secret room is not entered; a pair of fast doors and a pair of elevator doors that each
-        /// take the player from one end of the room to the other.
+        /// take the player from one end of the room to the other, a shortcut statue on the way to the elevator
+        /// and a keep-away enemy past it.
         /// </summary>
         public static void BuildForgeRoom()
         {
@@ -112,19 +117,23 @@ namespace Host
             In(room, WorldElementsMore.FastDoor(1, new Vector3(-16f, 0f, 0f)));
             In(room, WorldMore.SecretRoomProp(new Vector3(-19f, 0f, 0f), 20f));
             In(room, WorldElementsMore.FastDoor(1, new Vector3(6f, 0f, 0f)));
+            In(room, WorldElementsMore.Shortcut("Forge", new Vector3(9f, 0f, 0f)));
+            Spawner(room, KeepAwayEnemy, new Vector3(18f, 0f, 0f));
             In(room, WorldMore.ElevatorDoor("Forge", new Vector3(16f, 0f, 0f)));
         }
 
         /// <summary>
-        /// The mini boss at its post left of where the player comes in, a trap that shoots at the
-        /// player past the elevator, and the camera zone: once the room's right part has been clear
-        /// of enemies for a second, the camera is drawn toward the mini boss's post.
+        /// The mini boss at its post left of where the player comes in, an enemy that walls crush at
+        /// the far left, a trap that shoots at the player past the elevator, and the camera zone:
+        /// once the room's right part has been clear of enemies for a second, the camera is drawn
+        /// toward the mini boss's post.
         /// </summary>
         public static void BuildMiniBossRoom()
         {
             Transform room = Room(RunData.MiniBossRoom);
             Spawner(room, MiniBoss, new Vector3(MiniBossX, 0f, 0f));
             In(room, WorldElementsMore.ShootTrap(new Vector3(17f, 0f, 0f), EnemyDamage, 1f));
+            In(room, WorldElementsMore.CrushableEnemy(new Vector3(-17f, 0f, 0f), 0.5f));
             In(room, WorldCamera.Zone(new Vector3(10f, 3f, 0f), new Vector2(20f, 6f), WorldCamera.BossInfluence(new Vector3(MiniBossX, 0f, 0f), 1f)));
         }
 

@@ -23,12 +23,6 @@ namespace Host
             return trigger;
         }
 
-        /// <summary>What the room's link sends the trigger when the fight starts or ends.</summary>
-        public static MagicEvent Activation()
-        {
-            return new MagicEvent { eventName = MagicEventName.activableEvent, canSendEvent = true };
-        }
-
         /// <summary>
         /// A camera zone: an area watched for enemies, linked to the camera influence, which it
         /// switches once the area has been clear of enemies for a second.

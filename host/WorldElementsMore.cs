@@ -21,28 +21,22 @@ namespace Host
         public const string SpikeState = "Attack";
 
         /// <summary>
-        /// What the player prefab and the canvas hold for shortcuts: the player's shortcut manager
-        /// (its return point asset) and the radial menu module of six slices.
+        /// What the first scene holds for shortcuts: the controllers' register on the managers, the
+        /// return point asset, and the canvas's radial menu module of six slices.
         /// </summary>
-        public static ShortcutManager Shortcuts(GameObject player)
+        public static void AddShortcuts(GameObject managers, Transform canvas)
         {
-            if (RegisterControllerHandler.singleton == null)
-            {
-                new GameObject("RegisterControllerHandler").AddComponent<RegisterControllerHandler>();
-            }
-            if (TeleporterManager.singleton == null)
-            {
-                new GameObject("TeleporterManager").AddComponent<TeleporterManager>();
-            }
-            if (UIModuleManager.singleton.GetModule("ShortcutMenu") == null)
-            {
-                RadialMenu(Object.FindObjectOfType<Canvas>().transform);
-            }
-            GameObject back = Shortcut("BACK", Vector3.zero).controller.gameObject;
+            managers.AddComponent<RegisterControllerHandler>();
+            GameObject back = Shortcut("BACK", Vector3.zero).gameObject;
             back.SetActive(false);
             Object.DontDestroyOnLoad(back);
             Addressables.Register(BackShortcutKey, back);
+            RadialMenu(canvas);
+        }
 
+        /// <summary>The player prefab's shortcut manager, which teleports to its return point asset.</summary>
+        public static ShortcutManager Shortcuts(GameObject player)
+        {
             ShortcutManager manager = player.AddComponent<ShortcutManager>();
             manager.data = ScriptableObject.CreateInstance<ShortcutManagerData>();
             manager.data.enemyNearGameAction = new GameAction[0];
@@ -74,9 +68,13 @@ namespace Host
             return menu;
         }
 
-        /// <summary>A shortcut statue, unlocked when the player walks into it.</summary>
+        /// <summary>A shortcut statue, unlocked when the player walks into it; its room's teleporter register.</summary>
         public static GPE_Shortcut Shortcut(string name, Vector3 position)
         {
+            if (TeleporterManager.singleton == null)
+            {
+                new GameObject("TeleporterManager").AddComponent<TeleporterManager>();
+            }
             GameObject root = WorldMore.Controller("Shortcut" + name, position, "GPE");
             BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
             zone.isTrigger = true;

@@ -86,6 +86,10 @@ public class FightCollider : MagicBehavior, IOnFixedUpdate
         fight.OnAttackJustBeforeHit(receiver, this);
         float damage = fight.GetDamageWithModificator(CurrentDamage, receiver);
         receiver.OnTouch(this, damage, default, fight, data);
+        // A hit from a controller with stun damage wears down the stun shield of what it hits.
+        if (fight.controller != null && fight.controller.TryGetSpecificBehavior(out AddStunBehavior stun)
+            && receiver.controller != null && receiver.controller.TryGetSpecificBehavior(out StunHandler stunHandler))
+            stunHandler.GetStunHit(stun);
         fight.OnAttackHit(receiver, this);
     }
 }

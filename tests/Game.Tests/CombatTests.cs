@@ -16,7 +16,7 @@ public class CombatTests : RunPlay
     }
 
     [Fact]
-    public void TheFightRoomsEnemyWalksToThePlayerHitsItAndDiesToItsHits()
+    public void TheFightRoomsEnemyWalksToThePlayerHitsItIsStunnedAndDiesByItsHits()
     {
         ClassicHealthManager enemy = NearTheGroundEnemy();
         StateMachine machine = enemy.GetComponent<StateMachine>();
@@ -26,10 +26,13 @@ public class CombatTests : RunPlay
         Assert.True(enemy.transform.position.x > -7f);
         Assert.True(life.CurrentLife < life.CurrentMaxLife);
 
+        bool stunned = false;
         for (int i = 0; i < 10 && !enemy.IsDead; i++)
         {
             Type("Attack", "wait 20");
+            stunned |= machine.IsStateActive("Stun");
         }
+        Assert.True(stunned);
         Assert.True(machine.IsStateActive("Dead"));
     }
 
