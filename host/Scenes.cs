@@ -20,6 +20,7 @@ namespace Host
             SceneManager.RegisterScene(RunData.TrapRoom, RunRooms.BuildTrapRoom);
             SceneManager.RegisterScene(RunData.ForgeRoom, RunRooms.BuildForgeRoom);
             SceneManager.RegisterScene(RunData.MiniBossRoom, RunRooms.BuildMiniBossRoom);
+            SceneManager.RegisterScene(EconomyRoom.Room, EconomyRoom.Build);
         }
     }
 }

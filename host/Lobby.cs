@@ -1,0 +1,186 @@
+using System.Collections.Generic;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.RoomEditor;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.VFX;
+
+namespace Host
+{
+    /// <summary>
+    /// The lobby scene, "Room_Lobby": a long hall where the player comes out at x = 2, with the
+    /// lobby's NPCs along the floor, each at its own x, four steps apart.
+    /// </summary>
+    public static class Lobby
+    {
+        public const float ContractorX = 6f;
+        public const float RunSummaryX = 10f;
+        public const float DifficultyX = 18f;
+        public const float PermaUpgradesX = 22f;
+        /// <summary>The elevator into a run; its kiosk stands four steps before it.</summary>
+        public const float ElevatorX = 34f;
+        public const float EncyclopediaX = -2f;
+        public const float ShowRoomX = -6f;
+        public const float RecycleX = -10f;
+        public const float ScytheX = -14f;
+        public const float KeeperX = -18f;
+        public const float SpotX = -22f;
+        public const float BubbleX = -28f;
+        public const float GalleryX = -36f;
+
+        public static void Build()
+        {
+            Transform room = Room("Room_Lobby");
+            Difficulty();
+            PermaUpgrades();
+            LobbyElevator.Build(room, ElevatorX);
+            DialogQuests.Contractor(At(ContractorX), DialogQuests.ContractorRich);
+            CodexScene.EncyclopediaKeeper(At(EncyclopediaX));
+            WeaponsShowRoom.Build(At(ShowRoomX));
+            Recycler();
+            ScytheChoice();
+            WorldDialogs.Npc("Keeper", At(KeeperX), DialogQuests.KeeperTalk);
+            DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
+            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f);
+            CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
+        }
+
+        /// <summary>The recycle NPC: near it the recycle menu shows; interacting lets the player pick a weapon to recycle.</summary>
+        private static void Recycler()
+        {
+            RecycleNPC npc = Npc<RecycleNPC>("RecycleNPC", RecycleX);
+            npc.recycleMenuUI = WeaponsScreens.Recycle;
+            npc.isCloseCollider = Zone("NearZone", npc.transform, 3f);
+            npc.gameObject.SetActive(true);
+        }
+
+        /// <summary>The scythe choice NPC, shown from the fourth run: touching it opens the choice the first time, the interaction after.</summary>
+        private static void ScytheChoice()
+        {
+            ScytheSelNPC npc = Npc<ScytheSelNPC>("ScytheSelNPC", ScytheX);
+            npc.scytheUI = WeaponsScreens.ScytheSelection;
+            npc.artAnimator = npc.gameObject.AddComponent<Animator>();
+            npc.isCloseCollider = Zone("NearZone", npc.transform, 3f);
+            npc.autoInputCollider = Zone("AutoInput", npc.transform, 2f);
+            npc.inputListener.gameObject.SetActive(false);
+            npc.gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// The difficulty NPC: near it the current difficulty's title shows; interacting lets the
+        /// player pick another unlocked difficulty (left and right), chosen on leaving (cancel).
+        /// </summary>
+        private static void Difficulty()
+        {
+            DifficultyNPC npc = Npc<DifficultyNPC>("DifficultyNPC", DifficultyX);
+            npc.isCloseCollider = Zone("NearZone", npc.transform, 3f);
+            npc.frameRenderer = npc.gameObject.AddComponent<SpriteRenderer>();
+            foreach (DifficultySystemData.Difficulty difficulty in DifficultySystemManager.singleton.data.difficulties)
+            {
+                npc.spriteDifficulties.Add(new Sprite { name = "Difficulty" + difficulty.ID });
+            }
+            GameObject effect = new GameObject("DifficultyEffect");
+            effect.transform.SetParent(npc.transform, false);
+            npc.difficultyEffect = effect.AddComponent<VisualEffect>();
+            npc.onOpenMenuAction = new GameAction[0];
+            npc.onDifficultyChange = new GameAction[0];
+            Transform canvas = FirstScene.UI("DifficultyCanvas", npc.transform, typeof(Canvas)).transform;
+            npc.nearDifficultyModuleUI = DeathAndBoss.Filled(FirstScene.Module<DifficultySmallUI>("DifficultySmall", canvas));
+            DifficultyMenuUI menu = FirstScene.Module<DifficultyMenuUI>("DifficultyMenu", canvas);
+            menu.moduleName = "DifficultyMenu";
+            npc.difficultyModuleUI = DeathAndBoss.Filled(menu);
+            npc.gameObject.SetActive(true);
+        }
+
+        /// <summary>The permanent upgrades' machine: interacting shows the player's level and the upgrade of each level.</summary>
+        private static void PermaUpgrades()
+        {
+            GPE_PermaUpgrade gpe = Npc<GPE_PermaUpgrade>("GPE_PermaUpgrade", PermaUpgradesX);
+            gpe.influenceTarget = gpe.gameObject.AddComponent<LockCameraActivable>();
+            GameObject go = FirstScene.UI("PermaUpgrades", FirstScene.UI("PermaUpgradesCanvas", gpe.transform, typeof(Canvas)).transform);
+            go.SetActive(false);
+            PermaUpgradesUI menu = go.AddComponent<PermaUpgradesUI>();
+            menu.moduleName = "PermaUpgrades";
+            menu.levelTerm = ContractsData.Term("UI/PermaUpgrades/Level", "Level {0}");
+            menu.scrollRect = FirstScene.UI("Scroll", go.transform).AddComponent<ScrollRect>();
+            menu.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", menu.scrollRect.transform).transform;
+            menu.scrollRect.content = (RectTransform)FirstScene.UI("Content", menu.scrollRect.viewport).transform;
+            menu.contentTransform = menu.scrollRect.content;
+            GameObject slot = FirstScene.UI("PermaUpgradeSlot", null);
+            slot.SetActive(false);
+            Object.DontDestroyOnLoad(slot);
+            slot.AddComponent<PermanentUpgradeUISlot>().lvlTerm = menu.levelTerm;
+            DeathAndBoss.Filled(slot.GetComponent<PermanentUpgradeUISlot>());
+            menu.slotPrefab = slot;
+            menu.parent = gpe;
+            DeathAndBoss.Filled(menu);
+            // Inactive until shown and again once hidden: its Update reads cancel unchecked.
+            menu.destroyDisableAfterTime = 0.01f;
+            gpe.permaUpgradeUI = menu;
+            gpe.gameObject.SetActive(true);
+        }
+
+        /// <summary>An NPC of the lobby, still inactive, with its interaction point and no prompt module.</summary>
+        private static T Npc<T>(string name, float x) where T : GameplayNPC<GameplayNPCData>
+        {
+            InputListener listener = WorldElements.Interactable(name, At(x));
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            T npc = root.AddComponent<T>();
+            GameplayNPCData data = ScriptableObject.CreateInstance<GameplayNPCData>();
+            data.nearUiModuleName = "";
+            data.menuModuleName = "";
+            ContractsData.Set(npc, "data", data);
+            npc.inputListener = listener;
+            return npc;
+        }
+
+        /// <summary>A zone of the given width around the parent that tells when the player enters and leaves it.</summary>
+        private static CollidingEnumerator Zone(string name, Transform parent, float width)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            BoxCollider2D zone = go.AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = new Vector2(width, 3f);
+            zone.offset = new Vector2(0f, 1.5f);
+            CollidingEnumerator enumerator = go.AddComponent<CollidingEnumerator>();
+            enumerator.zone = zone;
+            enumerator.controllerTypes.Add("Player");
+            return enumerator;
+        }
+
+        private static Vector3 At(float x)
+        {
+            return new Vector3(x, 0f, 0f);
+        }
+
+        /// <summary>The hall: its area, floor and end walls, and the spawner of the player.</summary>
+        private static Transform Room(string name)
+        {
+            if (ResourceLoader.Load(PlayerPrefab.Asset()) == null)
+            {
+                Object.DontDestroyOnLoad(PlayerPrefab.Register());
+            }
+            GameObject room = new GameObject(name);
+            room.AddComponent<RoomData>().area = new Rect(-40f, -2f, 80f, 16f);
+            Menus.RoomIcon(room.transform, room.GetComponent<RoomData>().area);
+            Solid("Floor", room.transform, new Vector2(0f, -1f), new Vector2(80f, 2f));
+            Solid("WallLeft", room.transform, new Vector2(-41f, 5f), new Vector2(2f, 14f));
+            Solid("WallRight", room.transform, new Vector2(41f, 5f), new Vector2(2f, 14f));
+            GameObject spawnerObject = new GameObject("PlayerSpawner");
+            spawnerObject.transform.SetParent(room.transform);
+            spawnerObject.transform.position = new Vector3(2f, 2f, 0f);
+            spawnerObject.AddComponent<DAPlayerSpawner>().toSpawnOnStart = new List<MagicAsset> { PlayerPrefab.Asset() };
+            return room.transform;
+        }
+
+        private static void Solid(string name, Transform parent, Vector2 position, Vector2 size)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.position = position;
+            go.AddComponent<BoxCollider2D>().size = size;
+        }
+    }
+}
