@@ -56,11 +56,12 @@ namespace Host
             for (int branch = 0; branch < BranchCount; branch++)
             {
                 CursesList.CursesSubGroup group = new CursesList.CursesSubGroup { groupName = "Branch" + branch };
+                // Enough of each level for the branch's ten nodes, the deeper ones drawing lower levels.
                 for (int level = 1; level <= LevelCount; level++)
                 {
-                    group.bonusCurses.Add(Curse(group.groupName + " L" + level, level, 1, false));
+                    group.bonusCurses.Add(Curse(group.groupName + " L" + level, level, 3, false));
                 }
-                group.bonusCurses.Add(Curse(group.groupName + " Final", LevelCount, 1, true));
+                group.bonusCurses.Add(Curse(group.groupName + " Final", LevelCount, 3, true));
                 list.branchesCurses.Add(group);
             }
             list.dangerCurses = new CursesList.CursesSubGroup { groupName = "Danger" };
@@ -76,15 +77,23 @@ namespace Host
             return list;
         }
 
+        /// <summary>
+        /// A curse of the level: a bonus raises the heal of a charge of anima by the level, a
+        /// penalty lowers it by the level.
+        /// </summary>
         private static CursesList.CurseDescriptor Curse(string name, int level, int quantity, bool final)
         {
+            GlobalDataModifier effect = Asset<GlobalDataModifier>(name);
+            GlobalDataModifier.VariableModifier heal = new GlobalDataModifier.VariableModifier { touchedVariable = "AnimaManagerData/AnimaHealingAmount" };
+            heal.floatVariable.value = name.StartsWith("Danger") ? -level : level;
+            effect.modifiers.Add(heal);
             return new CursesList.CurseDescriptor
             {
                 name = name,
                 level = level,
                 quantity = quantity,
                 isFinalCurse = final,
-                modifiers = new GlobalDataModifier[0],
+                modifiers = new[] { effect },
                 globalStatus = new GlobalStatusManager.GlobalStatusAndFilter[0],
                 actions = new GameAction[0],
             };

@@ -6,7 +6,8 @@ namespace Host
 {
     /// <summary>
     /// What the weapon and curse screens hold besides their widgets: the art groups of a curse tree
-    /// item and the transformation tree's "Transform" clip with its two animation events.
+    /// item, the curse card's "Reroll" clip and the transformation tree's "Transform" clip, each
+    /// with its two animation events.
     /// </summary>
     public static class WeaponsMore
     {
@@ -35,6 +36,21 @@ namespace Host
             clip.state = "Transform";
             clip.middleEvent = "EffectiveSwitchStat";
             clip.endEvent = "EndSwitchAnimation";
+        }
+
+        /// <summary>The curse card's "Reroll" clip: it shows the card's new curse half way and gives the cards their input back at its end.</summary>
+        public static void RerollClip(CurseCardUI card)
+        {
+            UIStateAnimation start = card.gameObject.AddComponent<UIStateAnimation>();
+            start.animator = card.animator;
+            start.parameter = "Reroll";
+            start.state = "Reroll";
+            start.length = 1f;
+            UIPlayedAnimation clip = card.gameObject.AddComponent<UIPlayedAnimation>();
+            clip.animator = card.animator;
+            clip.state = "Reroll";
+            clip.middleEvent = nameof(CurseCardUI.OnRerollUpdateVisual);
+            clip.endEvent = nameof(CurseCardUI.OnRerollAnimEnd);
         }
 
         /// <summary>The curse item's normal and final art: each object and icon a child of the item.</summary>

@@ -17,6 +17,10 @@ namespace Host
         public const int TransformNodes = 7;
         public const int CurseCards = 6;
 
+        /// <summary>The collectibles that reroll a curse card and remove a curse, as the cheat console gives them.</summary>
+        public const int CurseRemoverType = 3;
+        public const int CurseRerollType = 4;
+
         public static SwapWeaponMenuUI Swap { get; private set; }
         public static RecycleMenuUI Recycle { get; private set; }
         public static ScytheSelectionModuleUI ScytheSelection { get; private set; }
@@ -45,11 +49,14 @@ namespace Host
             return module;
         }
 
-        /// <summary>Souls for each rarity and level: 5 for a common weapon at level 0, 5 more a level and a rarity up.</summary>
+        /// <summary>
+        /// Souls for each rarity and level: 5 for a common weapon at level 0, 5 more a level and a
+        /// rarity up; the collectibles' icons, souls to curse rerolls.
+        /// </summary>
         private static void RecyclePrices(WeaponRecycleData prices)
         {
             List<Sprite> sprites = SingletonSerializedScriptableObject<CollectibleSpritesList>.Instance.collectiblesSprites;
-            while (sprites.Count <= CollectibleModule.SoulIndex)
+            while (sprites.Count <= System.Math.Max(CollectibleModule.SoulIndex, CurseRerollType))
             {
                 sprites.Add(new Sprite { name = "Collectible" + sprites.Count });
             }
@@ -195,6 +202,11 @@ namespace Host
                 };
             }
             tree.cursesCardSelection = CardPanel(tree.transform);
+            // The tree's items and links, out of the navigation while the cards are up.
+            GameObject content = FirstScene.UI("TreeContent", tree.transform);
+            tree.curseTreeCanvasGrp = content.GetComponent<CanvasGroup>();
+            tree.curseItemFolder = FirstScene.UI("Items", content.transform).transform;
+            tree.curseLinkFolder = FirstScene.UI("Links", content.transform).transform;
             WeaponsMore.CurseTerms(tree);
             return Activated(DeathAndBoss.Filled(tree));
         }
@@ -215,10 +227,15 @@ namespace Host
                 choose.parameter = "Choose";
                 choose.state = "Choose";
                 choose.endEvent = nameof(CurseCardUI.OnChooseAnimEnd);
+                WeaponsMore.RerollClip(card);
+                // Side by side, so that left and right move between them.
+                card.transform.localPosition = new Vector3(i % CurseCards * 300f, 0f, 0f);
                 WeaponsSelection.On(DeathAndBoss.Filled(card), card.SelectCard, card.UnselectCard);
                 (i < CurseCards ? panel.allCards : panel.allDangerCards)[i % CurseCards] = card;
             }
             panel.cancelInput = FirstScene.UI("CancelInput", panel.transform);
+            panel.curseRerollCollectibleType = CurseRerollType;
+            panel.curseRemoverCollectibleType = CurseRemoverType;
             // Stays inactive until the curse tree opens it.
             return DeathAndBoss.Filled(panel);
         }

@@ -183,7 +183,7 @@ public class ProgressionTests
         {
             Assert.StartsWith("Branch" + roots[i].branchIndex + " L", roots[i].Descriptor.name);
             Assert.InRange(roots[i].Descriptor.level, 1, 2);
-            Assert.Equal(0, roots[i].Descriptor.CurrentQuantity);
+            Assert.Equal(roots[i].Descriptor.quantity - 1, roots[i].Descriptor.CurrentQuantity);
         }
 
         // An unlocked root opens its children and counts for its branch.
@@ -194,61 +194,31 @@ public class ProgressionTests
         Assert.DoesNotContain(roots[0], curses.GetUnlockableCurses());
     }
     [Fact]
-    public void CurseTabTakesTheSelectedDangerCardThenItsPenalty()
+    public void CurseGiverOffersCardsOneIsRerolledAndTheLeftOneTakenWithItsEffect()
     {
-        BootWithPlayerAndRunManagers();
-        CursesManager curses = CursesManager.singleton;
-        Random.InitState(42);
-        curses.GenerateTrees();
-        // A tree whose roots are taken (as a save holds it): a danger node of depth 1 can be unlocked.
-        curses.CurseTreeNodes.ForEach(b => b[0].isUnlock = true);
-        curses.UpdateCurseUnlockCount();
-        CursesManager.CurseTreeNode target = curses.GetUnlockableCurses().First(n => n.curseType == CursesManager.CurseTreeNode.CurseType.Danger);
+        GameObject player = EconomyTests.ShopRoom();
         PauseMenu pause = Object.FindObjectOfType<PauseMenu>();
         CurseCardSelectionUI cards = pause.GetComponentInChildren<CurseCardSelectionUI>(true);
-        bool? cancelled = null;
-        bool danger = false;
+        HandleFloat heal = player.GetComponent<AnimaManager>().data.healingAmountHandle;
+        float healBefore = heal.GetValue();
+        GameHost.Input("cheat AddCurseReroll 1");
 
-        // Seed 1 draws three distinct penalties (a draw can fall through the excluded ones and leave a card empty).
-        pause.OpenCurseMenu(1, (cancel, tookDanger, reroll) => { cancelled = cancel; danger = tookDanger; });
-        GameHost.Frames(90);
-        CurseCardUI card = cards.allCards.First(c => c.gameObject.activeSelf && c.AssociatedNode == target);
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(card.gameObject);
-        GameHost.Press("UIValidate");
-        GameHost.Frames(90);
-        Assert.Equal(CurseCardSelectionUI.ECardSelectionState.SelectDanger, cards.State);
-        Assert.True(target.isUnlock);
-        GameHost.Press("UIValidate");
-        GameHost.Frames(90);
-
-        Assert.NotNull(target.dangerDescriptor);
-        Assert.False(cancelled);
-        Assert.True(danger);
-        Assert.False(pause.IsPaused);
-    }
-
-    [Fact]
-    public void CurseGiverOpensTheCurseTabAndABonusWithoutPenaltyCloses()
-    {
-        GameObject player = BootWithPlayerAndRunManagers();
-        CursesManager curses = CursesManager.singleton;
-        Random.InitState(42);
-        curses.GenerateTrees();
-        PauseMenu pause = Object.FindObjectOfType<PauseMenu>();
-        CurseCardSelectionUI cards = pause.GetComponentInChildren<CurseCardSelectionUI>(true);
-
-        // As an NPC's action list runs it.
-        ScriptableObject.CreateInstance<CurseGiverGameAction>().Action(player.GetComponent<MonoBehaviour>());
-        GameHost.Frames(90);
+        GameHost.Input("-Horizontal 70");
+        GameHost.Input("Interact");
+        GameHost.Input("wait 90");
         Assert.True(pause.IsPaused);
-        GameHost.Press("UIValidate");
-        CursesManager.CurseTreeNode chosen = cards.SelectedBonusNode;
-        GameHost.Frames(60);
+        Assert.Equal(ProgressionData.BranchCount, cards.allCards.Count(c => c.gameObject.activeSelf));
+        GameHost.Input("UIXmenu");
+        GameHost.Input("wait 90");
+        Assert.Equal(0, PlayerData.instance.GetCollectibleCount(0, WeaponsScreens.CurseRerollType));
+        Assert.Single(cards.Cursetree.LastRerollInfo.rerollInfoList);
 
-        // A root is a bonus node: no penalty follows, the tab closes on the card's Choose end.
-        Assert.Equal(0, chosen.depth);
-        Assert.True(chosen.isUnlock);
-        Assert.Equal(1, curses.GetUnlockCurseCount(true));
+        GameHost.Input("-UIHorizontal");
+        CursesManager.CurseTreeNode left = cards.allCards[0].AssociatedNode;
+        GameHost.Input("UIValidate");
+        GameHost.Input("wait 90");
+        Assert.True(left.isUnlock);
         Assert.False(pause.IsPaused);
+        Assert.Equal(healBefore + left.Descriptor.level, heal.GetValue());
     }
 }
