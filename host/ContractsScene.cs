@@ -20,6 +20,9 @@ namespace Host
         public static void Build(GameObject managers, Transform canvas)
         {
             ContractsData.Register(managers);
+            DialogQuests.Register(managers);
+            WeaponsShowRoom.Register(managers);
+            LobbyElevator.Register(managers);
             BuildContractor(canvas);
             CodexScene.Build(managers, canvas);
         }
