@@ -107,7 +107,7 @@ namespace Host
             GroundControllerMovementClassic movement = root.AddComponent<GroundControllerMovementClassic>();
             movement.allData.SetDefaultData(Data<ControllerMovementData>());
             movement.allGroundData.SetDefaultData(Data<GroundControllerMovementClassicData>());
-            root.AddComponent<GroundCheck>();
+            GroundCheck groundCheck = root.AddComponent<GroundCheck>();
             root.AddComponent<WallCheckController>();
             root.AddComponent<UturnHandler>().allData.SetDefaultData(Data<UturnHandlerData>());
             root.AddComponent<DAJumpHandler>();
@@ -123,7 +123,7 @@ namespace Host
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
             root.AddComponent<StatusBehavior>();
-            root.AddComponent<AddStunBehavior>().stunDamage = 10f;
+            root.AddComponent<AddStunBehavior>().stunDamage = 5f;
             root.AddComponent<RoomChangeDetector>();
 
             GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
@@ -143,10 +143,6 @@ namespace Host
             anima.data = EconomyPlayer.AnimaData();
             anima.data.allActionsOnAnimaSpawn = new GameAction[0];
             anima.data.allActionsOnRareAnimaSpawn = new GameAction[0];
-            // The controller applies the saved run data once the HUD is linked, before the fight reads its ground check.
-            PlayerDeathApprenticeControllableController player = root.AddComponent<PlayerDeathApprenticeControllableController>();
-            player.DAallData.SetDefaultData(Data<PlayerDeathApprenticeControllableControllerData>());
-            player.playerRenderer = renderer;
             PlayerMeleeFightComponent fight = root.AddComponent<PlayerMeleeFightComponent>();
             // The forge's weapons, as the save database holds them.
             ProgressionData.WeaponFlags();
@@ -171,6 +167,12 @@ namespace Host
             root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);
 
             WorldElementsMore.Shortcuts(root);
+            // Last, so the saved run data it applies on enable finds the HUD linked and the fight
+            // awake; the fight reads its ground check before then.
+            PlayerDeathApprenticeControllableController player = root.AddComponent<PlayerDeathApprenticeControllableController>();
+            player.DAallData.SetDefaultData(Data<PlayerDeathApprenticeControllableControllerData>());
+            player.playerRenderer = renderer;
+            player.groundCheck = groundCheck;
             machine.states = States();
             machine.defaultState = "NormalMovement";
             return root;
@@ -180,7 +182,7 @@ namespace Host
         private static ClassicZiplineHandlerData Zipline()
         {
             ClassicZiplineHandlerData data = Data<ClassicZiplineHandlerData>();
-            data.speed = 10f;
+            data.speed = 5f;
             data.startingAccelerationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             data.ExitJumpCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
             data.allActionsAtStart = new GameAction[0];

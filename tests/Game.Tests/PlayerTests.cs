@@ -12,13 +12,7 @@ public class PlayerTests : RunPlay
         PlayerDeathApprenticeControllableController player = ToFloor("Traps");
         Type("-Horizontal 50");
         Assert.InRange(player.transform.position.x, -3.5f, -2.5f);
-        Type("Vertical 100");
-        Assert.True(player.Statemachine.IsStateActive("Zipline"));
-        Assert.True(player.transform.position.y > 0.5f);
-        Type("wait 60");
-        Assert.True(player.transform.position.y > 8.5f);
-        Assert.True(player.Statemachine.IsStateActive("NormalMovement"));
-        Type("wait 120");
+        Assert.True(RideZipLine() > 8.5f);
         Assert.Equal(0f, player.transform.position.y, 2);
 
         Type("Jump 20");

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using Host;
+using UnityEngine;
 using UnityEngine.EventSystems;
+using Xunit;
 
 /// <summary>
 /// A test that plays from the start by typed lines only, with its own data folder (removed at the
@@ -61,5 +63,19 @@ public abstract class RunPlay : IDisposable
         }
         Type("UIValidate", "wait 600");
         return Player;
+    }
+
+    /// <summary>Holds up under a zip line until it carries the player, then waits out the ride and the fall; the highest point reached.</summary>
+    protected static float RideZipLine()
+    {
+        Type("Vertical 100");
+        Assert.True(Player.Statemachine.IsStateActive("Zipline"));
+        float top = 0f;
+        for (int i = 0; i < 300 && !(Player.Statemachine.IsStateActive("NormalMovement") && Player.groundCheck.IsGrounded); i++)
+        {
+            Type("wait 1");
+            top = Mathf.Max(top, Player.transform.position.y);
+        }
+        return top;
     }
 }

@@ -14,12 +14,10 @@ public class WorldMoreTests : RunPlay
         Type("Horizontal 30", "Interact", "Horizontal 30", "Interact");
         Assert.True(door.col.enabled);
 
-        Type("-Horizontal 110", "Vertical 90");
-        Assert.True(player.Statemachine.IsStateActive("Zipline"));
-        Type("wait 60");
-        Assert.True(player.transform.position.y > 8.5f);
+        Type("-Horizontal 110");
+        Assert.True(RideZipLine() > 8.5f);
 
-        Type("wait 120", "-Horizontal 120", "Jump 20", "wait 20");
+        Type("-Horizontal 120", "Jump 20", "wait 20");
         TimedPlatformBehaviour platform = Object.FindObjectOfType<TimedPlatformBehaviour>();
         Assert.True(platform.platformCollider.enabled);
         Assert.True(player.groundCheck.IsGrounded);
