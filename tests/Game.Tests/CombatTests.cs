@@ -51,4 +51,17 @@ public class CombatTests : RunPlay
         Type("wait 40");
         Assert.Equal(Player.healthManager.CurrentMaxLife - RunRooms.EnemyDamage - RunRooms.BurnDamage, Player.healthManager.CurrentLife);
     }
+
+    [Fact]
+    public void ThePlayerLeftToTheEnemysHitsDiesAndReachesTheDeathScreen()
+    {
+        NearTheGroundEnemy();
+        for (int i = 0; i < 40 && !Player.healthManager.IsDead; i++)
+        {
+            Type("wait 60");
+        }
+        Assert.True(Player.healthManager.IsDead);
+        Type("wait 240");
+        Assert.True(Object.FindObjectsOfType<DeathScreenUI>().Any(screen => screen.IsDisplay));
+    }
 }
