@@ -61,6 +61,7 @@ namespace Host
             PlayerPrefab.AddManagers(managers);
             SaveSlotsManagers.AddManagers(managers);
             GameObject playerCamera = new GameObject("Player Camera", typeof(ClassicPlayerCamera));
+            WorldCamera.AddToCameras(camera, playerCamera);
 
             GameObject canvas = UI("Canvas", null, typeof(Canvas));
             UIModuleManager moduleManager = canvas.AddComponent<UIModuleManager>();

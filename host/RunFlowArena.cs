@@ -9,8 +9,6 @@ namespace Host
     /// </summary>
     public static class RunFlowArena
     {
-        public const float EnemyLife = 20f;
-
         public static DA_GPEArenaManager Build(Transform room, Vector3 start)
         {
             GameObject root = new GameObject("Arena");
@@ -45,21 +43,6 @@ namespace Host
                 wave.groundEnemies.Add(new MagicAsset(RunRooms.GroundEnemy));
             }
             return wave;
-        }
-
-        /// <summary>An enemy's body: its health, death and damage receiver.</summary>
-        public static GameObject EnemyAsset()
-        {
-            GameObject root = new GameObject("ArenaEnemy", typeof(BoxCollider2D));
-            root.SetActive(false);
-            MagicCustomController controller = root.AddComponent<MagicCustomController>();
-            controller.controllerType = "Enemy";
-            GenericHealthManagerData life = ScriptableObject.CreateInstance<GenericHealthManagerData>();
-            life.maxLifeHandle.defaultValue = EnemyLife;
-            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(life);
-            root.AddComponent<SimpleDeathManager>();
-            root.AddComponent<DamageReceiver>();
-            return root;
         }
     }
 }

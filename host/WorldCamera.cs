@@ -6,7 +6,7 @@ namespace Host
 {
     /// <summary>
     /// The camera part of a boss room: the trigger that draws the game camera toward the boss
-    /// while the fight is on, and the zone whose link switches it.
+    /// while the fight is on, and the zone whose link switches it; the first scene's camera parts.
     /// </summary>
     public static class WorldCamera
     {
@@ -45,6 +45,22 @@ namespace Host
             link.receivers = new List<MonoBehaviour> { influence };
             area.SetActive(true);
             return check;
+        }
+
+        /// <summary>
+        /// What the first scene's cameras hold besides the follow camera: the switching between the
+        /// game's and the cinematics' cameras on the player camera, and on the main camera its clip
+        /// planes kept at world depths (from the foreground on), with the particles' camera under it.
+        /// </summary>
+        public static void AddToCameras(GameObject camera, GameObject playerCamera)
+        {
+            playerCamera.AddComponent<CameraSwitching>();
+            CameraWorldClipPlanes planes = camera.AddComponent<CameraWorldClipPlanes>();
+            planes.particulesCam = WorldMore.Child("ParticlesCamera", camera).transform;
+            planes.clipPlaneWorldSpaces = new[]
+            {
+                new CameraWorldClipPlanes.ClipPlaneWorldSpace { camera = camera.GetComponent<Camera>(), near = planes.foreground, far = 100f },
+            };
         }
     }
 }

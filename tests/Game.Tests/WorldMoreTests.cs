@@ -37,5 +37,9 @@ public class WorldMoreTests : RunPlay
         Type("cheat GoToLevelMiniBoss", "wait 300");
         Assert.Equal(RunData.MiniBossRoom, Object.FindObjectOfType<RoomData>().gameObject.scene.name);
         Assert.Equal((player.transform.position.x + RunRooms.MiniBossX) / 2f, ClassicPlayerCamera.singleton.GetCamTarget().x, 2);
+        // The main camera's planes are kept at their world depths, from the foreground on.
+        Camera main = Camera.main;
+        Assert.Equal(Mathf.Max(0.1f, CameraWorldClipPlanes.singleton.foreground - main.transform.position.z) - 0.02f, main.nearClipPlane, 3);
+        Assert.Equal(100f - main.transform.position.z, main.farClipPlane, 3);
     }
 }
