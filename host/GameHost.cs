@@ -25,6 +25,7 @@ namespace Host
             Application.persistentDataPath = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
             Directory.CreateDirectory(Application.persistentDataPath);
             ReInput.RegisterActions(typeof(RewiredActions));
+            InputSetup.Register();
             RunAchievements.Register();
             SteamUserStats.RegisterAchievements(AchievementIds());
             SceneManager.RegisterScene(FirstSceneName, FirstScene.Build);

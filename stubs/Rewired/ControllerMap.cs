@@ -10,6 +10,8 @@ namespace Rewired
 
         public ControllerType controllerType { get; }
         public int categoryId { get; }
+        /// <summary>The input setup's layout the map comes from; its one layout is "Default", 0.</summary>
+        public int layoutId => 0;
         public bool enabled { get; set; } = true;
 
         public IList<ActionElementMap> AllMaps => elementMaps.AsReadOnly();

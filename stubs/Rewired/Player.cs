@@ -7,17 +7,29 @@ namespace Rewired
     {
         public class ControllerHelper
         {
-            /// <summary>The player's maps: one keyboard and one joystick map in category 0, empty until bound.</summary>
+            /// <summary>The player's maps: one keyboard and one joystick map in each map category of the input setup, empty until bound.</summary>
             public class MapHelper
             {
-                private readonly List<ControllerMap> maps = new List<ControllerMap>
-                {
-                    new ControllerMap(ControllerType.Keyboard, 0),
-                    new ControllerMap(ControllerType.Joystick, 0)
-                };
+                private readonly List<ControllerMap> maps = new List<ControllerMap>();
 
-                public ControllerMapEnabler mapEnabler { get; } = new ControllerMapEnabler();
-                public ControllerMapLayoutManager layoutManager { get; } = new ControllerMapLayoutManager();
+                public MapHelper()
+                {
+                    AddCategory(0);
+                    mapEnabler = new ControllerMapEnabler(maps);
+                    layoutManager = new ControllerMapLayoutManager(maps, mapEnabler);
+                }
+
+                public ControllerMapEnabler mapEnabler { get; }
+                public ControllerMapLayoutManager layoutManager { get; }
+
+                internal void AddCategory(int categoryId)
+                {
+                    if (!maps.Exists(m => m.categoryId == categoryId))
+                    {
+                        maps.Add(new ControllerMap(ControllerType.Keyboard, categoryId));
+                        maps.Add(new ControllerMap(ControllerType.Joystick, categoryId));
+                    }
+                }
 
                 public ControllerMap GetFirstMapInCategory(ControllerType controllerType, int controllerId, int categoryId)
                 {

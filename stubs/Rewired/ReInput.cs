@@ -40,6 +40,7 @@ namespace Rewired
         public class MappingHelper
         {
             private readonly List<InputAction> actions = new List<InputAction>();
+            internal readonly List<ControllerMapLayoutManager.RuleSet> layoutRuleSets = new List<ControllerMapLayoutManager.RuleSet>();
 
             public InputAction GetAction(int actionId)
             {
@@ -51,13 +52,17 @@ namespace Rewired
                 return actions.Find(a => a.name == actionName);
             }
 
-            /// <summary>
-            /// A new instance of the layout rule set with this tag; the rules themselves live in
-            /// the input setup, which is not part of the game.
-            /// </summary>
+            /// <summary>A new instance of the input setup's layout rule set with this tag; null when the setup has none.</summary>
             public ControllerMapLayoutManager.RuleSet GetControllerMapLayoutManagerRuleSetInstance(string tag)
             {
-                return new ControllerMapLayoutManager.RuleSet { tag = tag };
+                ControllerMapLayoutManager.RuleSet setup = layoutRuleSets.Find(r => r.tag == tag);
+                if (setup == null)
+                {
+                    return null;
+                }
+                ControllerMapLayoutManager.RuleSet instance = new ControllerMapLayoutManager.RuleSet { tag = tag };
+                instance.rules.AddRange(setup.rules);
+                return instance;
             }
 
             internal void Add(InputAction action)
@@ -93,6 +98,20 @@ namespace Rewired
                     mapping.Add(new InputAction((int)field.GetRawConstantValue(), field.Name, info.friendlyName, info.categoryName));
                 }
             }
+        }
+
+        /// <summary>A map category of the input setup: each player gets a keyboard and a joystick map in it.</summary>
+        public static void RegisterMapCategory(int categoryId)
+        {
+            foreach (Player player in players.Players)
+            {
+                player.controllers.maps.AddCategory(categoryId);
+            }
+        }
+
+        public static void RegisterLayoutRuleSet(ControllerMapLayoutManager.RuleSet ruleSet)
+        {
+            mapping.layoutRuleSets.Add(ruleSet);
         }
 
         /// <summary>Presses the action for player 0; GetButtonDown is true until EndFrame.</summary>
