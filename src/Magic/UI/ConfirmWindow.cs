@@ -69,7 +69,7 @@ namespace Magic.UI
         {
             base.DisplayUI(instant);
             UnityEngine.EventSystems.EventSystem events = UnityEngine.EventSystems.EventSystem.current;
-            if (events == null)
+            if (events == null || confirmButton == null)
                 return;
             if (events.currentSelectedGameObject != confirmButton && events.currentSelectedGameObject != cancelButton)
                 selectedBefore = events.currentSelectedGameObject;
