@@ -73,6 +73,7 @@ namespace Host
             Menus.Build(canvas.transform);
             WeaponsScreens.Build(canvas.transform);
             EconomyScene.Build(managers, canvas.transform);
+            WorldElementsMore.AddShortcuts(managers, canvas.transform);
             ContractsScene.Build(managers, canvas.transform);
 
             // The cameras, the event system, the managers and the game's UI outlive the title
@@ -113,6 +114,7 @@ namespace Host
                 navigation.selectOnDown = splash.menuButtons[(i + 1) % splash.menuButtons.Length];
                 splash.menuButtons[i].navigation = navigation;
             }
+            WorldLinks.Community(splash);
 
             splash.companiesVideo = Module<CompaniesLogoVideoBehaviour>("CompaniesLogo", canvas);
             splash.companiesVideo.videoScreen = UI("VideoScreen", splash.companiesVideo.transform);
@@ -121,6 +123,8 @@ namespace Host
             logos.transform.SetParent(splash.companiesVideo.transform);
             logos.clip = Video("CompaniesLogos", 3f);
             splash.companiesVideo.videos = new[] { new CompaniesLogoVideoBehaviour.VideoInfo { type = CompaniesLogoVideoBehaviour.VideoType.Video, player = logos } };
+            // Inactive until the title shows it at the game's launch.
+            splash.companiesVideo.gameObject.SetActive(false);
             return splash;
         }
 
