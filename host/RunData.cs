@@ -58,6 +58,8 @@ namespace Host
                 SubLevel(3, Chunk("W1_Fight", "Fight", FightRooms), Chunk("W1_Arena", "Arena", ArenaRoom), Chunk("W1_Traps", "Traps", TrapRoom)),
                 SubLevel(2, Chunk("W1_Forge", "Forge", ForgeRoom), Chunk("W1_MiniBoss", "MiniBoss", MiniBossRoom)),
             };
+            // The rest room's elevator leads on to the next world: the only one, again.
+            world.possibleLevelTransitions.Add(new DALevelManagerData.DALevelTransision { levelName = WorldName });
             data.levelList.Add(world);
             data.proofOfConceptLevel = WorldName;
             data.firstLevel = WorldName;

@@ -28,7 +28,7 @@ namespace Host
             digging.animator = elevator.animCtrl.animator;
             digging.stateName = DiggingState;
             digging.endEvent = nameof(LevelTransitionEventHandler.LevelTransition);
-            elevator.selectChunkUI = Menu(room);
+            elevator.selectChunkUI = Menu<ElevatorLevelSelectionUI>(room);
             elevator.gameObject.SetActive(true);
             return elevator;
         }
@@ -91,13 +91,13 @@ namespace Host
             return elevator;
         }
 
-        /// <summary>The floor-choice menu on the room's canvas: three cards, one above the other.</summary>
-        private static ElevatorLevelSelectionUI Menu(Transform room)
+        /// <summary>The floor- or world-choice menu on the room's canvas: three cards, one above the other.</summary>
+        public static T Menu<T>(Transform room) where T : ElevatorSelectionUI
         {
             GameObject canvas = FirstScene.UI("ElevatorCanvas", room, typeof(Canvas));
             GameObject root = FirstScene.UI("ElevatorLevelSelectionUI", canvas.transform, typeof(Animator));
             root.SetActive(false);
-            ElevatorLevelSelectionUI menu = root.AddComponent<ElevatorLevelSelectionUI>();
+            T menu = root.AddComponent<T>();
             menu.canvasGroup = root.GetComponent<CanvasGroup>();
             menu.fadeAnimator = root.GetComponent<Animator>();
             menu.availableCards = new ElevatorSelectionCardUI[3];

@@ -11,7 +11,7 @@ namespace Host
         public static void RegisterAll()
         {
             SceneManager.RegisterScene("Room_Lobby", RunSummary.BuildLobby);
-            SceneManager.RegisterScene("Room_RestRoom", () => RunFlow.BuildRoom("Room_RestRoom"));
+            SceneManager.RegisterScene("Room_RestRoom", RestRoom.Build);
             SceneManager.RegisterScene("Room_Backup", () => RunFlow.BuildRoom("Room_Backup"));
             SceneManager.RegisterScene(RunData.StartRoom, RunFlow.BuildStartRoom);
             SceneManager.RegisterScene(RunData.FightRooms[0], RunRooms.BuildFightRoom);

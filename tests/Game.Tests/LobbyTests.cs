@@ -67,4 +67,32 @@ public class LobbyTests
         Assert.Equal(RunData.StartRoom, Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
         Assert.Single(BeforeElevatorManager.singleton.CurrentContracts);
     }
+
+    [Fact]
+    public void ASlotSavedInTheRestRoomLoadsBackThereAndItsElevatorLeadsToTheNextWorld()
+    {
+        string dataPath = StartTests.NewDataPath();
+        SplashScreen.justLaunch = false;
+        GameHost.Boot(dataPath);
+        foreach (string line in new[] { "Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat LoadWorld Restroom", "wait 400" })
+        {
+            GameHost.Input(line);
+        }
+        SplashScreen.justLaunch = false;
+        GameHost.Boot(dataPath);
+        foreach (string line in new[] { "Jump", "UIValidate", "wait 120", "UIValidate", "wait 400" })
+        {
+            GameHost.Input(line);
+        }
+        Assert.Equal("Room_RestRoom", Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
+
+        Walk(RestRoom.ElevatorX);
+        GameHost.Input("Interact");
+        GameHost.Input("wait 120");
+        Assert.True(Object.FindObjectOfType<ElevatorWorldSelectionUI>().IsDisplay);
+        GameHost.Input("UIValidate");
+        GameHost.Input("wait 600");
+        Assert.Equal(RunData.WorldName, DeathApPlayerData.Instance.GetCurrentLevel(0));
+        Assert.Equal(RunData.StartRoom, Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
+    }
 }

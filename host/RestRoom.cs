@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The rest room between two worlds, "Room_RestRoom": the elevator the player arrives by and,
+    /// at the right end, the elevator whose menu offers the worlds that the last one leads to.
+    /// </summary>
+    public static class RestRoom
+    {
+        public const float ElevatorX = 12f;
+
+        public static void Build()
+        {
+            Transform room = RunFlow.BuildRoom("Room_RestRoom");
+            LevelTransitionBehaviour elevator = RunFlowElevator.Build(room, new Vector3(ElevatorX, 0f, 0f));
+            // Switched off and on again, so that it listens to its world menu instead of the floor menu.
+            elevator.gameObject.SetActive(false);
+            elevator.transitionType = LevelTransitionBehaviour.TransitionType.ChangeWorld;
+            elevator.selectChunkUI = RunFlowElevator.Menu<ElevatorWorldSelectionUI>(room);
+            elevator.gameObject.SetActive(true);
+        }
+    }
+}
