@@ -73,6 +73,7 @@ namespace Host
             Menus.Build(canvas.transform);
             WeaponsScreens.Build(canvas.transform);
             EconomyScene.Build(managers, canvas.transform);
+            WorldElementsMore.AddShortcuts(managers, canvas.transform);
             ContractsScene.Build(managers, canvas.transform);
 
             // The cameras, the event system, the managers and the game's UI outlive the title
@@ -122,6 +123,8 @@ namespace Host
             logos.transform.SetParent(splash.companiesVideo.transform);
             logos.clip = Video("CompaniesLogos", 3f);
             splash.companiesVideo.videos = new[] { new CompaniesLogoVideoBehaviour.VideoInfo { type = CompaniesLogoVideoBehaviour.VideoType.Video, player = logos } };
+            // Inactive until the title shows it at the game's launch.
+            splash.companiesVideo.gameObject.SetActive(false);
             return splash;
         }
 

@@ -23,7 +23,7 @@ namespace Host
         public const string MiniBossRoom = "Room_W1_MiniBoss";
 
         /// <summary>The chunk categories of the level data, as the category list shows them.</summary>
-        public static readonly string[] Categories = { "Start", "Fight", "Arena", "Traps", "Forge", "MiniBoss", "Restroom" };
+        public static readonly string[] Categories = { "Start", "Fight", "Arena", "Traps", "Forge", "MiniBoss", "Shop", "Restroom" };
 
         public static DALevelManagerData Build()
         {
@@ -57,6 +57,7 @@ namespace Host
                 SubLevel(1, Chunk("W1_Start", "Start", StartRoom)),
                 SubLevel(3, Chunk("W1_Fight", "Fight", FightRooms), Chunk("W1_Arena", "Arena", ArenaRoom), Chunk("W1_Traps", "Traps", TrapRoom)),
                 SubLevel(2, Chunk("W1_Forge", "Forge", ForgeRoom), Chunk("W1_MiniBoss", "MiniBoss", MiniBossRoom)),
+                SubLevel(1, Chunk("W1_Shop", "Shop", EconomyRoom.Room)),
             };
             // The rest room's elevator leads on to the next world: the only one, again.
             world.possibleLevelTransitions.Add(new DALevelManagerData.DALevelTransision { levelName = WorldName });
