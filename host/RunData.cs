@@ -59,6 +59,8 @@ namespace Host
                 SubLevel(2, Chunk("W1_Forge", "Forge", ForgeRoom), Chunk("W1_MiniBoss", "MiniBoss", MiniBossRoom)),
                 SubLevel(1, Chunk("W1_Shop", "Shop", EconomyRoom.Room)),
             };
+            // The rest room's elevator leads on to the next world: the only one, again.
+            world.possibleLevelTransitions.Add(new DALevelManagerData.DALevelTransision { levelName = WorldName });
             data.levelList.Add(world);
             data.proofOfConceptLevel = WorldName;
             data.firstLevel = WorldName;

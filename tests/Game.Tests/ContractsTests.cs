@@ -14,7 +14,7 @@ public class ContractsTests
         {
             GameHost.Input("cheat SpawnPickable " + EconomyScene.SoulBagKey);
         }
-        GameHost.Input("wait 120");
+        GameHost.Input("wait 420");
     }
 
     [Fact]
