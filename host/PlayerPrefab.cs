@@ -11,7 +11,8 @@ namespace Host
     /// The player's prefab as the game's player asset holds it: the character controller with its
     /// input, movement, gravity, ground and wall checks, jump, dash, stun, zip line and wall-stick
     /// handlers, the state machine with the player's states, animation, fight component with a
-    /// weapon, health and mana; and the data assets these read (plain values).
+    /// weapon and stun damage, health, statuses, mana and shortcuts; and the data assets these read
+    /// (plain values).
     /// </summary>
     public static class PlayerPrefab
     {
