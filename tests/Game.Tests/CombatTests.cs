@@ -64,4 +64,17 @@ public class CombatTests : RunPlay
         Type("wait 240");
         Assert.True(Object.FindObjectsOfType<DeathScreenUI>().Any(screen => screen.IsDisplay));
     }
+
+    [Fact]
+    public void TheMiniBosssHitLeavesThePlayerOneLife()
+    {
+        StartRun();
+        Type("cheat GoToLevelMiniBoss", "wait 300", "-Horizontal 50");
+        ClassicHealthManager life = Player.healthManager;
+        for (int i = 0; i < 180 && life.CurrentLife == life.CurrentMaxLife; i++)
+        {
+            Type("wait 1");
+        }
+        Assert.Equal(1f, life.CurrentLife);
+    }
 }
