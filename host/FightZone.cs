@@ -9,7 +9,8 @@ namespace Host
     /// </summary>
     public static class FightZone
     {
-        public static ActivatableFightCollider Build(Vector3 position, float damage, float startDelay, float timeStaysActive, float cooldown)
+        /// <summary>A zone hitting the controllers of the target type, its hits running onHit on them.</summary>
+        public static ActivatableFightCollider Build(Vector3 position, float damage, float startDelay, float timeStaysActive, float cooldown, string target, params GameAction[] onHit)
         {
             GameObject root = new GameObject("FightZone");
             root.SetActive(false);
@@ -20,6 +21,7 @@ namespace Host
             ClassicFightComponent fight = root.AddComponent<ClassicFightComponent>();
             fight.allAttackSetGroups = ScriptableObject.CreateInstance<ASG_Group>();
             fight.allAttackSetGroups.allData.SetDefaultData(ScriptableObject.CreateInstance<AttackSetGroup>());
+            fight.AdditionnalOnApplyDamageActions.AddRange(onHit);
 
             BoxCollider2D detector = root.AddComponent<BoxCollider2D>();
             detector.isTrigger = true;
@@ -31,7 +33,7 @@ namespace Host
             cols.transform.SetParent(root.transform, false);
             FightCollider fightCol = cols.AddComponent<FightCollider>();
             FightColliderData colData = ScriptableObject.CreateInstance<FightColliderData>();
-            colData.targetControllerTypes.Add("Player");
+            colData.targetControllerTypes.Add(target);
             colData.hitCooldown = 1f;
             fightCol.allData.SetDefaultData(colData);
             fightCol.CurrentDamage = damage;

@@ -25,6 +25,7 @@ namespace Host
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
         public const float MiniBossX = -8f;
+        public const float FrostTrapX = -4f;
         public const float BreakableX = -6f;
         public const float BreakableLife = 30f;
 
@@ -80,7 +81,7 @@ namespace Host
             Transform room = Room(RunData.FightRooms[1]);
             Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
             Spawner(room, FlyingEnemy, new Vector3(-14f, 5f, 0f));
-            FightZone.Build(new Vector3(17f, 0f, 0f), EnemyDamage, 0.5f, 1f, 2f).transform.SetParent(room, true);
+            In(room, FightZone.Build(new Vector3(17f, 0f, 0f), EnemyDamage, 0.5f, 1f, 2f, "Player"));
         }
 
         /// <summary>
@@ -123,8 +124,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The mini boss at its post left of where the player comes in, an enemy that walls crush at
-        /// the far left, a trap that shoots at the player past the elevator, and the camera zone:
+        /// The mini boss at its post left of where the player comes in, a frost trap on its way that
+        /// the player sets off and that freezes the enemies in it, an enemy that walls crush at the
+        /// far left, a trap that shoots at the player past the elevator, and the camera zone:
         /// once the room's right part has been clear of enemies for a second, the camera is drawn
         /// toward the mini boss's post.
         /// </summary>
@@ -134,6 +136,8 @@ namespace Host
             Spawner(room, MiniBoss, new Vector3(MiniBossX, 0f, 0f));
             In(room, WorldElementsMore.ShootTrap(new Vector3(17f, 0f, 0f), EnemyDamage, 1f));
             In(room, WorldElementsMore.CrushableEnemy(new Vector3(-17f, 0f, 0f), 0.5f));
+            FreezeStatuData freeze = Status<FreezeStatuData>(1f);
+            In(room, FightZone.Build(new Vector3(FrostTrapX, 0f, 0f), 1f, 0.5f, 1f, 2f, "Enemy", Give(freeze)));
             In(room, WorldCamera.Zone(new Vector3(10f, 3f, 0f), new Vector2(20f, 6f), WorldCamera.BossInfluence(new Vector3(MiniBossX, 0f, 0f), 1f)));
         }
 

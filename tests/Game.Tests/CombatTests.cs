@@ -66,15 +66,19 @@ public class CombatTests : RunPlay
     }
 
     [Fact]
-    public void TheMiniBosssHitLeavesThePlayerOneLife()
+    public void TheMiniBossLuredIntoTheFrostTrapFreezesThenItsHitLeavesThePlayerOneLife()
     {
         StartRun();
         Type("cheat GoToLevelMiniBoss", "wait 300", "-Horizontal 50");
+        StateMachine boss = Object.FindObjectsOfType<StateMachine>().Single(m => m.name.StartsWith(RunRooms.MiniBoss));
         ClassicHealthManager life = Player.healthManager;
-        for (int i = 0; i < 180 && life.CurrentLife == life.CurrentMaxLife; i++)
+        bool frozen = false;
+        for (int i = 0; i < 300 && life.CurrentLife == life.CurrentMaxLife; i++)
         {
             Type("wait 1");
+            frozen |= boss.IsStateActive("Freeze");
         }
+        Assert.True(frozen);
         Assert.Equal(1f, life.CurrentLife);
     }
 }
