@@ -17,7 +17,7 @@ namespace Host
         public const string WorldName = "World 1";
         public const string StartRoom = "Room_W1_Start";
         public static readonly string[] FightRooms = { "Room_W1_Fight", "Room_W1_FightB" };
-        public const string ArenaRoom = "A_W1_Arena";
+        public static readonly string[] ArenaRooms = { "A_W1_Arena", "A_W1_ArenaB" };
         public const string TrapRoom = "Room_W1_Traps";
         public const string ForgeRoom = "Room_W1_Forge";
         public const string MiniBossRoom = "Room_W1_MiniBoss";
@@ -55,7 +55,7 @@ namespace Host
             world.subLevels = new[]
             {
                 SubLevel(1, Chunk("W1_Start", "Start", StartRoom)),
-                SubLevel(3, Chunk("W1_Fight", "Fight", FightRooms), Chunk("W1_Arena", "Arena", ArenaRoom), Chunk("W1_Traps", "Traps", TrapRoom)),
+                SubLevel(3, Chunk("W1_Fight", "Fight", FightRooms), Chunk("W1_Arena", "Arena", ArenaRooms), Chunk("W1_Traps", "Traps", TrapRoom)),
                 SubLevel(2, Chunk("W1_Forge", "Forge", ForgeRoom), Chunk("W1_MiniBoss", "MiniBoss", MiniBossRoom)),
                 SubLevel(1, Chunk("W1_Shop", "Shop", EconomyRoom.Room)),
             };

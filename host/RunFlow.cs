@@ -41,12 +41,12 @@ namespace Host
             RunFlowElevator.Build(BuildRoom(RunData.StartRoom), new Vector3(12f, 0f, 0f));
         }
 
-        /// <summary>An arena room: its arena, which the room's generator centres on its start.</summary>
-        public static void BuildArenaRoom()
+        /// <summary>An arena room: its arena, starting at startX, which the room's generator centres on its start.</summary>
+        public static void BuildArenaRoom(string name, float startX)
         {
-            Transform room = BuildRoom(RunData.ArenaRoom);
+            Transform room = BuildRoom(name);
             room.gameObject.AddComponent<CenterArenaGenerator>();
-            RunFlowArena.Build(room, new Vector3(10f, 0f, 0f));
+            RunFlowArena.Build(room, new Vector3(startX, 0f, 0f));
             RunFlowElevator.Build(room, new Vector3(17f, 0f, 0f));
         }
     }

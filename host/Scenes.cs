@@ -16,7 +16,8 @@ namespace Host
             SceneManager.RegisterScene(RunData.StartRoom, RunFlow.BuildStartRoom);
             SceneManager.RegisterScene(RunData.FightRooms[0], RunRooms.BuildFightRoom);
             SceneManager.RegisterScene(RunData.FightRooms[1], RunRooms.BuildFightRoomB);
-            SceneManager.RegisterScene(RunData.ArenaRoom, RunFlow.BuildArenaRoom);
+            SceneManager.RegisterScene(RunData.ArenaRooms[0], () => RunFlow.BuildArenaRoom(RunData.ArenaRooms[0], 10f));
+            SceneManager.RegisterScene(RunData.ArenaRooms[1], () => RunFlow.BuildArenaRoom(RunData.ArenaRooms[1], -8f));
             SceneManager.RegisterScene(RunData.TrapRoom, RunRooms.BuildTrapRoom);
             SceneManager.RegisterScene(RunData.ForgeRoom, RunRooms.BuildForgeRoom);
             SceneManager.RegisterScene(RunData.MiniBossRoom, RunRooms.BuildMiniBossRoom);
