@@ -74,6 +74,8 @@ namespace Host
         {
             GameObject root = new GameObject("AnimaVial", typeof(BoxCollider2D));
             root.SetActive(false);
+            // Hit, but walked through.
+            root.GetComponent<BoxCollider2D>().isTrigger = true;
             root.transform.position = position;
             root.AddComponent<MagicCustomController>();
             root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(ScriptableObject.CreateInstance<GenericHealthManagerData>());

@@ -8,9 +8,10 @@ namespace Host
 {
     /// <summary>
     /// The run's shop room, left to right: an enemy spawner whose enemies drop rewards and anima,
-    /// the anima cooler and roulette, the curse giver, a spell lying on the floor, the anima
-    /// fountain, the player's arrival elevator, the shop's four slots (a life pod, a curse, a
-    /// spell, a random spell), its upgrade stand and an anima vial.
+    /// an anima vial, the anima cooler and roulette, the curse giver, a spell lying on the floor,
+    /// the anima fountain, the player's arrival elevator, the shop's four slots (a life pod, a
+    /// curse, a spell, a random spell), a soul container, the shop's upgrade stand and the forge;
+    /// the soul counter on the wall.
     /// </summary>
     public static class EconomyRoom
     {
@@ -28,9 +29,12 @@ namespace Host
             EconomyExtras.Cooler(new Vector3(-11f, 0f, 0f), chance).transform.SetParent(room, true);
             EconomyExtras.Roulette(new Vector3(-8f, 0f, 0f), EconomyExtras.Reward(1, Gold(25)), EconomyExtras.Reward(1, Gold(5))).transform.SetParent(room, true);
             CurseGiver(new Vector3(-5f, 0f, 0f)).transform.SetParent(room, true);
-            LyingWeapon(room, new Vector3(-2.5f, 0.5f, 0f), ProgressionData.Spells[2]);
+            LyingWeapon(new Vector3(-2.5f, 0.5f, 0f), ProgressionData.Spells[2]);
             EconomyMore.Fountain(new Vector3(0f, 0f, 0f), 30, 20, 1).transform.SetParent(room, true);
-            EconomyExtras.Vial(new Vector3(19.5f, 0f, 0f)).transform.parent.SetParent(room, true);
+            EconomyExtras.Vial(new Vector3(-14f, 0f, 0f)).transform.parent.SetParent(room, true);
+            Forge(new Vector3(19.5f, 0f, 0f)).transform.SetParent(room, true);
+            SoulContainer(new Vector3(16f, 0f, 0f)).transform.SetParent(room, true);
+            SoulCounter(room, new Vector3(2f, 6f, 0f));
 
             MagicAsset pickup = EconomyMore.WeaponPickup();
             DAWeaponBuyableItem spell = Item<DAWeaponBuyableItem>("Spell", SpellPrice);
@@ -105,31 +109,94 @@ namespace Host
         /// <summary>The curse giver: interacting opens the curse tab on a draw of the room.</summary>
         private static CurseGiverInputBehaviour CurseGiver(Vector3 position)
         {
-            InputListener listener = WorldElements.Interactable("CurseGiver", position);
-            GameObject root = listener.transform.parent.gameObject;
-            root.SetActive(false);
-            CurseGiverInputBehaviour giver = root.AddComponent<CurseGiverInputBehaviour>();
-            CurseGiverData data = ScriptableObject.CreateInstance<CurseGiverData>();
-            data.nearUiModuleName = "";
-            data.menuModuleName = "PauseMenu";
-            typeof(GameplayNPC<CurseGiverData>).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(giver, data);
-            giver.inputListener = listener;
-            giver.animator = root.AddComponent<Animator>();
+            CurseGiverInputBehaviour giver = Npc<CurseGiverInputBehaviour, CurseGiverData>("CurseGiver", position);
+            giver.animator = giver.gameObject.AddComponent<Animator>();
             giver.onGPEAppear = new GameAction[0];
             giver.onTriggerActions = new GameAction[0];
             giver.onCloseMenu = new GameAction[0];
             giver.onTakeCurse = new GameAction[0];
             giver.onTakeCurseWithMalus = new GameAction[0];
-            root.SetActive(true);
+            giver.gameObject.SetActive(true);
             return giver;
         }
 
-        /// <summary>A weapon pickup lying on the floor, giving the weapon when taken.</summary>
-        private static void LyingWeapon(Transform room, Vector3 position, Flag weapon)
+        /// <summary>The forge: interacting opens the pause menu's forge on its upgrade panel.</summary>
+        public static ForgeInputBehaviour Forge(Vector3 position)
+        {
+            ForgeInputBehaviour forge = Npc<ForgeInputBehaviour, ForgeInputData>("Forge", position);
+            forge.ChildObjectOnClosed = new GameObject[0];
+            forge.gameObject.SetActive(true);
+            return forge;
+        }
+
+        /// <summary>An interactable whose menu is the pause menu's, asleep for its parts to be set.</summary>
+        private static T Npc<T, TData>(string name, Vector3 position) where T : GameplayNPC<TData> where TData : GameplayNPCData
+        {
+            InputListener listener = WorldElements.Interactable(name, position);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            T npc = root.AddComponent<T>();
+            TData data = ScriptableObject.CreateInstance<TData>();
+            data.nearUiModuleName = "";
+            data.menuModuleName = "PauseMenu";
+            typeof(GameplayNPC<TData>).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(npc, data);
+            npc.inputListener = listener;
+            return npc;
+        }
+
+        /// <summary>A container of souls that breaks at the first hit and drops two good souls.</summary>
+        private static SoulContainerManager SoulContainer(Vector3 position)
+        {
+            GameObject root = new GameObject("SoulContainer", typeof(BoxCollider2D));
+            root.SetActive(false);
+            root.transform.position = position;
+            root.GetComponent<BoxCollider2D>().size = new Vector2(1f, 1.5f);
+            root.GetComponent<BoxCollider2D>().offset = new Vector2(0f, 0.75f);
+            // Hit, but walked through.
+            root.GetComponent<BoxCollider2D>().isTrigger = true;
+            root.AddComponent<MagicCustomController>().controllerType = "GPE";
+            GenericHealthManagerData life = ScriptableObject.CreateInstance<GenericHealthManagerData>();
+            life.maxLifeHandle.defaultValue = 1f;
+            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(life);
+            root.AddComponent<SimpleDeathManager>();
+            root.AddComponent<DamageReceiver>();
+            SoulContainerManager container = root.AddComponent<SoulContainerManager>();
+            container.allVisual = new[] { FirstScene.UI("Souls", root.transform) };
+            container.hitFX = new[] { FirstScene.UI("HitFX", root.transform) };
+            container.onHitAction = new GameAction[0];
+            container.lootOnDeath = ScriptableObject.CreateInstance<SpawnSoulsAction>();
+            container.lootOnDeath.soulType = (int)ElementID.PRISM;
+            container.lootOnDeath.useSpecificPrefab = true;
+            container.lootOnDeath.specificPrefab = new MagicAsset(EconomyScene.GoodSoulKey);
+            SpawnSoulsAction.ChanceToLootBadSoul drop = new SpawnSoulsAction.ChanceToLootBadSoul { chance = 1f };
+            drop.valueToDropHandle.defaultValue = 2;
+            container.lootOnDeath.chancesOfLoot.Add(drop);
+            root.SetActive(true);
+            return container;
+        }
+
+        /// <summary>The soul counter's display on the room's wall: a digit for each of its nine places.</summary>
+        private static void SoulCounter(Transform room, Vector3 position)
+        {
+            GameObject root = FirstScene.UI("SoulCounter", room);
+            root.SetActive(false);
+            root.transform.position = position;
+            SoulCounterUI counter = root.AddComponent<SoulCounterUI>();
+            counter.onMaxCounter = new GameAction[0];
+            for (int i = 0; i < 9; i++)
+            {
+                SoulCounterNumberUI digit = FirstScene.UI("Digit" + i, root.transform).AddComponent<SoulCounterNumberUI>();
+                digit.counterNumber = FirstScene.Text("Number", digit.transform);
+                counter.counterNumbers.Add(digit);
+            }
+            root.SetActive(true);
+        }
+
+        /// <summary>A weapon pickup lying on the floor, giving the weapon when taken; a root of the room's scene, as a pickable finds its parts from its root.</summary>
+        private static void LyingWeapon(Vector3 position, Flag weapon)
         {
             GameObject pickup = PoolManager.InstantiateAtPos(EconomyMore.WeaponPickup(), position).Item1;
             pickup.GetComponent<WeaponCollectibleBehavior>().SetWeaponToGiveInfo(new PlayerMeleeFightComponent.WeaponInfo { weaponFlag = weapon });
-            pickup.transform.SetParent(room, true);
             pickup.SetActive(true);
         }
     }

@@ -13,12 +13,15 @@ namespace Host
         public const string SoulKey = "Soul";
         public const string SoulBagKey = "SoulBag";
         public const int SoulBagValue = 5;
+        /// <summary>A good soul: the forge's currency of transformations.</summary>
+        public const string GoodSoulKey = "GoodSoul";
 
         public static void Build(GameObject managers, Transform canvas)
         {
             MoneyManager money = managers.GetComponent<MoneyManager>();
             money.data.uniqueMoneyPrefab = Pickable(SoulKey, 1);
             money.data.differentMoneyGPEs.Add(new MoneyManagerData.MoneyGPE { prefabToLoad = Pickable(SoulBagKey, SoulBagValue), moneyValue = SoulBagValue });
+            Pickable(GoodSoulKey, 1, (int)ElementID.PRISM);
             money.data.moneyPerWorlds.Add(new MoneyManagerData.MoneyPerWorld { levelIndex = 1 });
             if (!managers.GetComponent<RewardManager>())
             {
@@ -29,10 +32,10 @@ namespace Host
         }
 
         /// <summary>
-        /// A pickup worth value of the main currency that flies to the player once it stands
-        /// still, registered under its address.
+        /// A pickup worth value of the collectible (the main currency unless told) that flies to
+        /// the player once it stands still, registered under its address.
         /// </summary>
-        public static MagicAsset Pickable(string key, int value)
+        public static MagicAsset Pickable(string key, int value, int collectibleType = CollectibleType.GOLD)
         {
             GameObject root = new GameObject(key);
             root.SetActive(false);
@@ -45,7 +48,7 @@ namespace Host
             EconomyExtras.Animation(root);
 
             ChangeCollectibleAction gain = ScriptableObject.CreateInstance<ChangeCollectibleAction>();
-            gain.collectibleType = CollectibleType.GOLD;
+            gain.collectibleType = collectibleType;
             gain.value = value;
             BasicPickableData data = ScriptableObject.CreateInstance<BasicPickableData>();
             data.name = key;

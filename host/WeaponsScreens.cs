@@ -44,9 +44,18 @@ namespace Host
         {
             foreach (WeaponInfoUI info in module.GetComponentsInChildren<WeaponInfoUI>(true))
             {
-                info.weaponType = new[] { FirstScene.UI("Normal", info.transform), FirstScene.UI("Special", info.transform), FirstScene.UI("Mana", info.transform) };
+                info.weaponType = Categories(info.transform);
+            }
+            foreach (ForgeWeaponUI weapon in module.GetComponentsInChildren<ForgeWeaponUI>(true))
+            {
+                weapon.weaponType = Categories(weapon.transform);
             }
             return module;
+        }
+
+        private static GameObject[] Categories(Transform panel)
+        {
+            return new[] { FirstScene.UI("Normal", panel), FirstScene.UI("Special", panel), FirstScene.UI("Mana", panel) };
         }
 
         /// <summary>
@@ -108,6 +117,9 @@ namespace Host
             forge.weaponHolderTransformVertPos = new[] { 0f, 40f };
             forge.upgradePanel = FirstScene.UI("UpgradePanel", forge.transform);
             forge.badSoulValidation = Validation("BadSoulValidation", forge.upgradePanel.transform, DA_InputType.UIXMenuHold);
+            // Held, the bar takes a level's price in about a second.
+            forge.badSoulfillSpeed = 100f;
+            forge.badSoulfillSpeedOverTime = AnimationCurve.Constant(0f, 1f, 1f);
             forge.goodSoulValidation = Validation("GoodSoulValidation", forge.upgradePanel.transform, DA_InputType.ValidateHold);
             forge.transformPanel = FirstScene.UI("TransformPanel", forge.transform);
             forge.transformPanel.SetActive(false);
@@ -121,6 +133,8 @@ namespace Host
             for (int i = 0; i < tree.nodes.Length; i++)
             {
                 ForgeWeaponNodeUI node = FirstScene.Module<ForgeWeaponNodeUI>("Node" + i, tree.transform);
+                // A column for each scythe of the tree, its levels downwards: the equipped one's three, then two of each other.
+                node.transform.localPosition = i < 3 ? new Vector3(0f, -200f * i, 0f) : new Vector3(200f * ((i - 1) / 2), -200f * (2 - i % 2), 0f);
                 node.button = node.gameObject.AddComponent<Button>();
                 node.levelVisual = new[] { FirstScene.UI("Level1", node.transform), FirstScene.UI("Level2", node.transform), FirstScene.UI("Level3", node.transform) };
                 WeaponsSelection.On(DeathAndBoss.Filled(node), node.OnSelectNode, node.UnSelectNode);
@@ -132,7 +146,7 @@ namespace Host
             {
                 WeaponsSelection.On(weapon, weapon.Select, weapon.Unselect);
             }
-            return Activated(forge);
+            return Activated(Badges(forge));
         }
 
         private static RecycleMenuUI RecycleMenu(Transform canvas)

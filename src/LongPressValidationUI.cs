@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Validates when its button is held for validationTime (unscaled); the fill shows the progress.
-/// Released early, the fill runs back down to zero.
+/// Validates when its button is held for validationTime (unscaled), then each frame it stays held
+/// until ReinitTimer starts the hold over; the fill shows the progress. Released, the fill runs
+/// back down to zero.
 /// </summary>
 public abstract class LongPressValidationUI : MonoBehaviour
 {
@@ -40,10 +41,9 @@ public abstract class LongPressValidationUI : MonoBehaviour
             if (!pressing && timer <= 0f)
                 OnBeginValidation?.Invoke();
             pressing = true;
-            timer += Time.unscaledDeltaTime;
+            timer = Mathf.Min(timer + Time.unscaledDeltaTime, validationTime);
             if (timer >= validationTime)
             {
-                timer = 0f;
                 OnValidate?.Invoke();
             }
         }

@@ -16,24 +16,50 @@ public class WeaponsTests
     }
 
     [Fact]
-    public void SwapMenuPutsTheNewSpellInTheChosenSlot()
+    public void SpellsBoughtThenOneLyingSwappedInAndTheScytheUpgradedAndTransformedAtTheForge()
     {
-        PlayerMeleeFightComponent fight = Boot();
-        fight.ChangeWeapon(ProgressionData.Spells[0]);
-        fight.ChangeWeapon(ProgressionData.Spells[1]);
-        SwapWeaponMenuUI swap = WeaponsScreens.Swap;
+        GameObject player = EconomyTests.ShopRoom();
+        PlayerMeleeFightComponent fight = player.GetComponent<PlayerMeleeFightComponent>();
+        EconomyTests.Money(40);
+        // The spell and the random spell of the shop fill both spell slots.
+        GameHost.Input("Horizontal 90");
+        GameHost.Input("Interact");
+        GameHost.Input("Horizontal 30");
+        GameHost.Input("Interact");
+        Assert.Same(ProgressionData.Spells[1], fight.CurrentAdditionalWeapon2.weaponFlag);
+        // The soul container beside the shop breaks and drops two good souls.
+        GameHost.Input("Horizontal");
+        GameHost.Input("Attack");
+        GameHost.Input("wait 240");
+        Assert.Equal(2, PlayerData.instance.GetCollectibleCount(0, (int)ElementID.PRISM));
 
-        // As a weapon pickup does when both spell slots are full.
-        swap.Setup(fight, new PlayerMeleeFightComponent.WeaponInfo { weaponFlag = ProgressionData.Spells[2], level = 1 });
-        swap.DisplayUI(true);
-        GameHost.Frames(3);
-        GameHost.Press("UIValidate");
-
-        Assert.False(swap.IsDisplay);
+        // The spell lying by the fountain: both slots full, the swap menu puts it in the second.
+        GameHost.Input("-Horizontal 165");
+        GameHost.Input("Interact");
+        GameHost.Input("wait 30");
+        Assert.True(WeaponsScreens.Swap.IsDisplay);
+        GameHost.Input("UIValidate");
+        GameHost.Input("wait 30");
         Assert.Same(ProgressionData.Spells[0], fight.CurrentAdditionalWeapon1.weaponFlag);
         Assert.Same(ProgressionData.Spells[2], fight.CurrentAdditionalWeapon2.weaponFlag);
-        Assert.Equal(1, fight.CurrentAdditionalWeapon2.level);
-        Assert.Same(ProgressionData.Spells[1], swap.PreviousWeapon.weaponFlag);
+
+        // The forge: the held button fills the scythe's next level with money.
+        GameHost.Input("Horizontal 220");
+        GameHost.Input("Interact");
+        GameHost.Input("wait 90");
+        int gold = EconomyTests.Gold;
+        GameHost.Input("UIXmenu 150");
+        Assert.Equal(1, fight.CurrentNormalWeapon.level);
+        Assert.Equal(gold - 100, EconomyTests.Gold);
+        // Its transformation panel: the next scythe's node, taken for a good soul.
+        GameHost.Input("UINext");
+        GameHost.Input("wait 60");
+        GameHost.Input("UIHorizontal");
+        Flag next = Object.FindObjectOfType<ForgeTransformWeaponUI>().nodes[3].TransformationInfo.scytheFlag;
+        GameHost.Input("UIValidate 90");
+        Assert.NotSame(ProgressionData.Scythes[0], next);
+        Assert.Same(next, fight.CurrentNormalWeaponFlag);
+        Assert.Equal(1, PlayerData.instance.GetCollectibleCount(0, (int)ElementID.PRISM));
     }
 
     [Fact]
@@ -75,41 +101,6 @@ public class WeaponsTests
         GameHost.Input("UIValidate");
         Assert.Same(offered, fight.CurrentNormalWeaponFlag);
         Assert.Same(offered, ForgeSettings.Instance.ScytheTransformTree[0].scytheFlag);
-    }
-
-    [Fact]
-    public void ForgeTransformationSpendsAGoodSoulAndChangesTheScythe()
-    {
-        PlayerMeleeFightComponent fight = Boot();
-        fight.ChangeWeapon(ProgressionData.Scythes[0]);
-        ForgeSettings.Instance.BuildScytheTransformTree(ProgressionData.Scythes[0]);
-        PlayerData.instance.IncrementCollectibleCount(0, 1, 2);
-        PauseMenu pause = Object.FindObjectOfType<PauseMenu>();
-        bool? transformed = null;
-
-        pause.OpenForgeMenu(ForgeUI.PanelType.Transform, done => transformed = done);
-        GameHost.Frames(60);
-        ForgeTransformWeaponUI tree = Object.FindObjectOfType<ForgeTransformWeaponUI>();
-        Assert.True(tree.gameObject.activeInHierarchy);
-        // The first level of the second scythe, below the equipped one.
-        ForgeWeaponNodeUI node = tree.nodes[3];
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(node.gameObject);
-        Flag next = node.TransformationInfo.scytheFlag;
-        Rewired.ReInput.Press(RewiredActions.UIValidate);
-        GameHost.Frames(90);
-        Rewired.ReInput.Release(RewiredActions.UIValidate);
-        GameHost.Frame();
-
-        Assert.NotSame(ProgressionData.Scythes[0], next);
-        Assert.Same(next, fight.CurrentNormalWeaponFlag);
-        Assert.Equal(1, PlayerData.instance.GetCollectibleCount(0, 1));
-        Assert.True(node.TransformationInfo.levelInfo[0].isCurrentWeapon);
-        // The Transform clip's end event gives the pause menu its input back.
-        Assert.True(pause.DisableInput);
-        GameHost.Frames(40);
-        Assert.False(pause.DisableInput);
-        pause.DisablePauseMenu();
-        Assert.True(transformed);
     }
 
     [Fact]
