@@ -43,6 +43,8 @@ namespace Host
             rewards.mainRewardCollectible = new MagicAsset(ArenaRewardKey);
             rewards.bossRewards.randomL = ScriptableObject.CreateInstance<RandomList>();
             rewards.miniBossRewards.randomL = ScriptableObject.CreateInstance<RandomList>();
+            // An extra reward beside the main one: good souls.
+            rewards.RandomRewardRepartition.Add("GoodSouls", new DA_ArenaRewardSettings.RandomRewardInfo { chance = 1f, assetRef = new MagicAsset(EconomyScene.GoodSoulKey), onRewardOpen = new GameAction[0] });
             rewards.overrideReceiveDamage.Add(new ArenaRewardSettings.OverrideReceiveDamageActions { linkedReceiveDamageGroup = ScriptableObject.CreateInstance<OnReceiveDamageActionGroup>() });
             Resources.Register(nameof(ArenaRewardSettings), rewards);
             // The room categories that the run statistics show, those of the run's level data.
@@ -147,7 +149,8 @@ namespace Host
             root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(ScriptableObject.CreateInstance<GenericHealthManagerData>());
             root.AddComponent<SimpleDeathManager>();
             root.AddComponent<DamageReceiver>();
-            root.AddComponent<DA_ArenaReward>();
+            // The camera's pull towards the reward while it opens.
+            root.AddComponent<DA_ArenaReward>().cameraInfluence = Child("CameraInfluence", root, Vector3.zero);
             return root;
         }
 

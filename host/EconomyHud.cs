@@ -38,6 +38,16 @@ namespace Host
             life.enlargeVFX = FirstScene.UI("Enlarge", life.transform);
             life.enlargeAction = new GameAction[0];
             life.textToFillTMP = FirstScene.Text("LifeText", life.transform);
+            // The mark that runs along the bar's edge, between three points, as the life changes.
+            HealthUIFeedback edge = life.gameObject.AddComponent<HealthUIFeedback>();
+            edge.lifebar = life;
+            edge.feedback = (RectTransform)FirstScene.UI("HealthFeedback", life.transform).transform;
+            for (int i = 0; i < 3; i++)
+            {
+                RectTransform point = (RectTransform)FirstScene.UI("Point" + i, life.transform).transform;
+                point.localPosition = new Vector3(100f * i, 0f, 0f);
+                edge.points.Add(point);
+            }
             link.lifeBartolink = life;
 
             DeathApprenticeManaBarUI mana = Bar<DeathApprenticeManaBarUI>("ManaBar", bars.transform);

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Magic.Gameplay.GameRunEvents;
 using Magic.Helpers;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 
 namespace Host
 {
@@ -57,7 +59,8 @@ namespace Host
 
         /// <summary>
         /// The run's loot data: the money manager's money for the world, dropped by the enemies of
-        /// EnemyCategory's spawners, and their reward: a bag of money, then a charge of anima.
+        /// EnemyCategory's spawners, and their reward: a bag of money, then a charge of anima; the
+        /// luck that runs bring and the bonus money it buys.
         /// </summary>
         public static void Loot(GameObject managers)
         {
@@ -66,6 +69,15 @@ namespace Host
             RewardManagerData.RewardPossibility bag = EconomyExtras.RewardPossibility(0, EnemyCategory, 1f, AnimationCurve.Constant(0f, 1f, 0f), new MagicAsset(EconomyScene.SoulBagKey));
             bag.toExecuteOnDrop.Add(Anima());
             managers.GetComponent<RewardManager>().data.rewardPossibilities.Add(bag);
+
+            // Each run started between runs brings luck, which buys the next world a bonus of money.
+            EventBasedQuestContractData started = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
+            ContractsData.Set(started, "limitNumber", 1);
+            started.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) });
+            managers.GetComponent<LuckManager>().data.luckIncreaseEventDatas.Add(new LuckManagerData.LuckIncreaseEventData { questData = started, luckIncreaseValue = 10 });
+            MoneyManagerData money = managers.GetComponent<MoneyManager>().data;
+            money.chanceToHaveBonusMoney = AnimationCurve.Linear(0f, 0f, 10f, 1f);
+            money.bonusMoneyPossibilities.Add(new MoneyManagerData.BonusMoney { luckPrice = 10, moneyBonusValue = 20 });
         }
 
         /// <summary>The food of the rest room's fridge: a coffee that heals, a snack that gives a charge of anima.</summary>
@@ -163,7 +175,10 @@ namespace Host
             SoulContainerManager container = root.AddComponent<SoulContainerManager>();
             container.allVisual = new[] { FirstScene.UI("Souls", root.transform) };
             container.hitFX = new[] { FirstScene.UI("HitFX", root.transform) };
-            container.onHitAction = new GameAction[0];
+            SpawnFxAction text = ScriptableObject.CreateInstance<SpawnFxAction>();
+            text.fxToSpawn = FeedbackText();
+            text.offset = new Vector3(0f, 1.5f, 0f);
+            container.onHitAction = new GameAction[] { text };
             container.lootOnDeath = ScriptableObject.CreateInstance<SpawnSoulsAction>();
             container.lootOnDeath.soulType = (int)ElementID.PRISM;
             container.lootOnDeath.useSpecificPrefab = true;
@@ -173,6 +188,24 @@ namespace Host
             container.lootOnDeath.chancesOfLoot.Add(drop);
             root.SetActive(true);
             return container;
+        }
+
+        /// <summary>The pooled text that pops up from what was hit and drifts away, registered under its name.</summary>
+        private static MagicAsset FeedbackText()
+        {
+            const string key = "FeedbackText";
+            if (ResourceLoader.Load(new MagicAsset(key)) == null)
+            {
+                GameObject root = new GameObject(key);
+                root.SetActive(false);
+                DAFeedbackTextBehaviour feedback = root.AddComponent<DAFeedbackTextBehaviour>();
+                feedback.artTransform = FirstScene.Text("Text", root.transform).transform;
+                feedback.data = ScriptableObject.CreateInstance<DAFeedbackTextData>();
+                feedback.data.moveCurse = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                Object.DontDestroyOnLoad(root);
+                Addressables.Register(key, root);
+            }
+            return new MagicAsset(key);
         }
 
         /// <summary>The soul counter's display on the room's wall: a digit for each of its nine places.</summary>

@@ -21,7 +21,11 @@ namespace Host
             MoneyManager money = managers.GetComponent<MoneyManager>();
             money.data.uniqueMoneyPrefab = Pickable(SoulKey, 1);
             money.data.differentMoneyGPEs.Add(new MoneyManagerData.MoneyGPE { prefabToLoad = Pickable(SoulBagKey, SoulBagValue), moneyValue = SoulBagValue });
-            Pickable(GoodSoulKey, 1, (int)ElementID.PRISM);
+            // A good soul picked up is told on the HUD.
+            DisplayNotificationAction found = ScriptableObject.CreateInstance<DisplayNotificationAction>();
+            found.messageFormat = ContractsData.Term("UI/Notification/Found", "Found {0}");
+            found.formatArgument = new[] { ContractsData.Term("UI/Collectible/GoodSoul", "a good soul") };
+            Pickable(GoodSoulKey, 1, (int)ElementID.PRISM, found);
             money.data.moneyPerWorlds.Add(new MoneyManagerData.MoneyPerWorld { levelIndex = 1 });
             if (!managers.GetComponent<RewardManager>())
             {
@@ -33,9 +37,10 @@ namespace Host
 
         /// <summary>
         /// A pickup worth value of the collectible (the main currency unless told) that flies to
-        /// the player once it stands still, registered under its address.
+        /// the player once it stands still, registered under its address; taken, it also runs
+        /// onPick.
         /// </summary>
-        public static MagicAsset Pickable(string key, int value, int collectibleType = CollectibleType.GOLD)
+        public static MagicAsset Pickable(string key, int value, int collectibleType = CollectibleType.GOLD, params GameAction[] onPick)
         {
             GameObject root = new GameObject(key);
             root.SetActive(false);
@@ -55,6 +60,7 @@ namespace Host
             data.pickUpType = PickableObjectData.EPickUpType.ATTRACTED;
             data.hasUI = false;
             data.onPickActions.Add(gain);
+            data.onPickActions.AddRange(onPick);
             root.AddComponent<BasicPickableBehavior>().basicData = data;
 
             Object.DontDestroyOnLoad(root);

@@ -302,6 +302,7 @@ namespace Host
             FightColliderData colData = Data<FightColliderData>();
             colData.targetControllerTypes.Add("Enemy");
             colData.targetControllerTypes.Add("GPE");
+            colData.targetControllerTypes.Add("Reward");
             fightCol.allData.SetDefaultData(colData);
             fight.fightCol = fightCol;
             fight.fightAnimator = cols.GetComponent<Animator>();

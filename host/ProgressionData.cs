@@ -214,7 +214,10 @@ namespace Host
             moreGold.increaseGoldGainPercentage = 25;
             moreGold.overrideOtherUpgrade = true;
             moreGold.upgradeToOverride = new PermanentUpgrade[] { gold };
-            list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold };
+            // From level 2 the shop may discount one of its items.
+            ShopPromotionUpgrade promotion = Asset<ShopPromotionUpgrade>("ShopPromotion");
+            promotion.upgradeLevel = 2;
+            list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion };
             return list;
         }
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using Host;
+using Magic.UI;
 using UnityEngine;
 using Xunit;
 
@@ -96,5 +97,22 @@ public class EconomyTests
         GameHost.Input("AnimaHold");
         Assert.Equal(0, anima.AnimaCount);
         Assert.Equal(hurt + 25f, life.CurrentLife);
+    }
+
+    [Fact]
+    public void AHitContainerPopsItsTextAndTheSoulsItDropsAreToldOnTheHud()
+    {
+        ShopRoom();
+        InGameNotificationUI notification = (InGameNotificationUI)UIModuleManager.singleton.GetModule("InGameNotificationUI");
+        GameHost.Input("Horizontal 121");
+        GameHost.Input("Attack");
+        GameHost.Input("wait 30");
+        DAFeedbackTextBehaviour text = Assert.Single(Object.FindObjectsOfType<DAFeedbackTextBehaviour>());
+        Assert.True(text.artTransform.localPosition.y > 0.3f);
+        Assert.False(notification.IsDisplay);
+
+        GameHost.Input("wait 60");
+        Assert.True(notification.IsDisplay);
+        Assert.Equal("Found <color=#000000FF>a good soul</color>", notification.notificationText.text);
     }
 }
