@@ -47,6 +47,16 @@ namespace Host
                 BubbleTalk.dialogFormat = DialogData.EDialogFormat.Bubble;
                 ContractorRich = GoldQuestDialog("Contractor_Rich", WorldDialogs.Speaker("Contractor"), "Rich now", 5);
                 LobbySpot = SpotData("LobbySpot", SpotTalk, AllHeard);
+                ContractsData.Set(ContractorRich.conditionsQuestsContainer.questsData[0], "guid", ContractorRich.name + "_Gold");
+                ContractsData.Set(AllHeard.unlockQuestsContainer.questsData[0], "guid", AllHeard.name + "_AllRead");
+            }
+            // Listed in the save database, so a save reads the dialogs, their quests and the spot back.
+            foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, ContractorRich.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })
+            {
+                if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(asset))
+                {
+                    ScriptableSaveDatabase.Instance.savedObjects.Add(asset);
+                }
             }
             DialogManager dialogs = managers.GetComponent<DialogManager>();
             dialogs.allDialogData.all.AddRange(new DialogData[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich });
@@ -114,20 +124,6 @@ namespace Host
             quest.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DialogReadGameRunEvent), filters = { filter } });
             dialog.unlockQuestsContainer.questsData.Add(quest);
             return dialog;
-        }
-
-        /// <summary>A level unlock quest on a timer of the given seconds from its start; shouldComplete says whether the timer's end is a success.</summary>
-        public static UnlockLevelQuestData TimerUnlock(string name, float seconds, bool shouldComplete)
-        {
-            TimerQuestContractData timer = ScriptableObject.CreateInstance<TimerQuestContractData>();
-            timer.name = name + "_Timer";
-            timer.time = seconds;
-            timer.timeBehavior = GameRunManager.TimeAction.EBehavior.FROM_REGISTRATION;
-            UnlockLevelQuestData unlock = ScriptableObject.CreateInstance<UnlockLevelQuestData>();
-            unlock.name = name;
-            ContractsData.Set(unlock, "questContract", timer);
-            ContractsData.Set(unlock, "shouldCompleteQuest", shouldComplete);
-            return unlock;
         }
 
         /// <summary>A spot's data: it may show one of dialogs, each placing the spot NPC prefab.</summary>

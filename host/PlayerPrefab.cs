@@ -123,6 +123,7 @@ namespace Host
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
             root.AddComponent<StatusBehavior>();
+            root.AddComponent<AddStunBehavior>().stunDamage = 10f;
             root.AddComponent<RoomChangeDetector>();
 
             GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
@@ -169,6 +170,7 @@ namespace Host
             holder.defaultWeapon = scythe;
             root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);
 
+            WorldElementsMore.Shortcuts(root);
             machine.states = States();
             machine.defaultState = "NormalMovement";
             return root;
