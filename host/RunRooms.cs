@@ -94,7 +94,7 @@ namespace Host
             Transform room = Room(RunData.TrapRoom);
             In(room, WorldElements.Lever(new Vector3(LeverX, 0f, 0f), 1));
             In(room, WorldElements.KeyDoor(new Vector3(KeyDoorX, 0f, 0f), 1));
-            In(room, WorldElementsMore.Spikes(new Vector3(15f, 0f, 0f), 2f, 0.5f));
+            In(room, WorldElementsMore.Spikes(new Vector3(15f, 0f, 0f), EnemyDamage, 2f, 0.5f));
             In(room, WorldMore.JumpPlatform(new Vector3(16f, 2.5f, 0f), true));
             In(room, WorldElements.TimedDoor(new Vector3(19f, 1f, 0f), 1f, 2f, true));
             In(room, WorldElements.ZipLine(new Vector3(ZipLineX, 0f, 0f), new Vector3(ZipLineX, 9f, 0f)));

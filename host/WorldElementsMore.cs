@@ -161,9 +161,10 @@ namespace Host
         }
 
         /// <summary>
-        /// Spikes that rise each cooldown after their warning; the attack clip's end event lowers them.
+        /// Spikes that rise each cooldown after their warning and strike the player over them; the
+        /// attack clip's end event lowers them.
         /// </summary>
-        public static PeriodicDamageTrigger Spikes(Vector3 position, float cooldown, float warning)
+        public static PeriodicDamageTrigger Spikes(Vector3 position, float damage, float cooldown, float warning)
         {
             GameObject root = WorldMore.Controller("Spikes", position, "GPE");
             Animator animator = root.AddComponent<Animator>();
@@ -178,7 +179,20 @@ namespace Host
             PeriodicDamageTrigger spikes = root.AddComponent<PeriodicDamageTrigger>();
             spikes.controllerAnim = anim;
             spikes.colliderGO = WorldMore.Child("HitBox", root);
-            spikes.colliderGO.AddComponent<BoxCollider2D>().isTrigger = true;
+            BoxCollider2D box = spikes.colliderGO.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(2f, 1f);
+            box.offset = new Vector2(0f, 0.5f);
+            // The spikes' fight collider strikes the player while the box is up; their fight never attacks.
+            ClassicFightComponent fight = root.AddComponent<ClassicFightComponent>();
+            fight.allAttackSetGroups = ScriptableObject.CreateInstance<ASG_Group>();
+            fight.allAttackSetGroups.allData.SetDefaultData(ScriptableObject.CreateInstance<AttackSetGroup>());
+            FightCollider fightCol = spikes.colliderGO.AddComponent<FightCollider>();
+            FightColliderData colData = ScriptableObject.CreateInstance<FightColliderData>();
+            colData.targetControllerTypes.Add("Player");
+            fightCol.allData.SetDefaultData(colData);
+            fightCol.CurrentDamage = damage;
+            fightCol.atkCols.Add(box);
             spikes.colliderGO.SetActive(false);
             spikes.data = ScriptableObject.CreateInstance<PeriodicDamageTriggerData>();
             spikes.data.attackCooldown = cooldown;
