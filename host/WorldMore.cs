@@ -81,12 +81,18 @@ namespace Host
             return bumper;
         }
 
-        /// <summary>A breakable of the given life whose shell goes when it breaks.</summary>
+        /// <summary>A breakable of the given life whose shell, in the way, goes when it breaks.</summary>
         public static SimpleBreakableGPEBehaviour Breakable(Vector3 position, float life)
         {
             GameObject root = Hittable("Breakable", position, life);
             SimpleBreakableGPEBehaviour breakable = root.AddComponent<SimpleBreakableGPEBehaviour>();
             breakable.toDisableOnDeath = new[] { Child("Shell", root) };
+            // The shell blocks the way until it goes; the body only takes the hits.
+            BoxCollider2D body = root.GetComponent<BoxCollider2D>();
+            BoxCollider2D shell = breakable.toDisableOnDeath[0].AddComponent<BoxCollider2D>();
+            shell.size = body.size;
+            shell.offset = body.offset;
+            body.isTrigger = true;
             root.SetActive(true);
             return breakable;
         }
