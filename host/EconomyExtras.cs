@@ -8,8 +8,8 @@ namespace Host
 {
     /// <summary>
     /// Room objects of the anima and reward jobs: the anima roulette, the anima cooler with its
-    /// drifting charges, an anima vial, an enemy spawner whose enemies try to drop a reward on
-    /// death, and the player carrying temporary items.
+    /// drifting charges, an anima vial and an enemy spawner whose enemies try to drop a reward on
+    /// death.
     /// </summary>
     public static class EconomyExtras
     {
@@ -127,22 +127,6 @@ namespace Host
                 possibility.possiblesRewards.randomL.allAssets.allAssets.Add(new AssetAndWeight { asset = reward });
             }
             return possibility;
-        }
-
-        /// <summary>The player of EconomyPlayer, holding the temporary items it carries.</summary>
-        public static GameObject Carrier(Vector3 position)
-        {
-            GameObject player = PlayerPrefab.Build();
-            player.SetActive(false);
-            player.transform.position = position;
-            player.GetComponent<AnimaManager>().data = EconomyPlayer.AnimaData();
-            foreach (ASG_Group.Couple weapon in player.GetComponent<PlayerMeleeFightComponent>().allAttackSetGroups.allData.flagToDataCouples)
-            {
-                weapon.data.inGameDescription ??= new FlagInGameDescription();
-            }
-            player.AddComponent<TemporaryItemHolder>();
-            player.SetActive(true);
-            return player;
         }
 
         /// <summary>The animation of a room object or pickable, on an animator of its renderer.</summary>

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using Magic.Helpers;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using TMPro;
 using UnityEngine;
@@ -8,8 +6,8 @@ using UnityEngine.AddressableAssets;
 namespace Host
 {
     /// <summary>
-    /// Room objects of the anima and loot jobs: the anima fountain that sells a charge, the weapon
-    /// lying in the world, and the stand that offers a choice of pickables.
+    /// Room objects of the anima and loot jobs: the anima fountain that sells a charge and the
+    /// weapon lying in the world.
     /// </summary>
     public static class EconomyMore
     {
@@ -81,36 +79,6 @@ namespace Host
                 Addressables.Register(WeaponPickupKey, root);
             }
             return new MagicAsset(WeaponPickupKey);
-        }
-
-        /// <summary>
-        /// A stand offering one pickable at each position, of the assets listed; a spawned weapon
-        /// pickup gets one of the weapons; maxPick of them taken, the others go.
-        /// </summary>
-        public static PickableChooserGPE Chooser(IList<Vector3> positions, IList<MagicAsset> offered, IEnumerable<Flag> weapons, int maxPick)
-        {
-            GameObject root = new GameObject("PickableChooser");
-            root.SetActive(false);
-            root.AddComponent<MagicCustomController>();
-            PickableChooserGPE chooser = root.AddComponent<PickableChooserGPE>();
-            chooser.data = ScriptableObject.CreateInstance<PickableChooserGPEData>();
-            chooser.data.pickableType = PickableChooserGPEData.EPickableType.LIST;
-            chooser.data.possiblesPicakablesList.AddRange(offered);
-            chooser.data.maxPick = maxPick;
-            chooser.data.allWeaponsRandomList.randomL = ScriptableObject.CreateInstance<RandomList>();
-            foreach (Flag weapon in weapons)
-            {
-                chooser.data.allWeaponsRandomList.randomL.allAssets.allAssets.Add(new FlagAndWeight { flag = weapon });
-            }
-            foreach (Vector3 position in positions)
-            {
-                GameObject spot = new GameObject("PickablePosition");
-                spot.transform.SetParent(root.transform, false);
-                spot.transform.position = position;
-                chooser.possiblesPickablePositions.Add(spot.transform);
-            }
-            root.SetActive(true);
-            return chooser;
         }
     }
 }

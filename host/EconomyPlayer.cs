@@ -5,29 +5,13 @@ using UnityEngine.AddressableAssets;
 namespace Host
 {
     /// <summary>
-    /// The player of PlayerPrefab with anima data that gives charges and its weapon's HUD
-    /// description, and the particle prefab that flies a gained charge to the HUD.
+    /// The player's anima data that gives charges, and the particle prefab that flies a gained
+    /// charge to the HUD.
     /// </summary>
     public static class EconomyPlayer
     {
         public const string AnimaParticleKey = "AnimaUIParticle";
         public const int MaxAnimaCharge = 3;
-
-        /// <summary>An active player at the position, taking over the HUD's widgets.</summary>
-        public static GameObject Spawn(Vector3 position)
-        {
-            // Put to sleep to take on these parts, then woken as a prefab holding them wakes.
-            GameObject player = PlayerPrefab.Build();
-            player.SetActive(false);
-            player.transform.position = position;
-            player.GetComponent<AnimaManager>().data = AnimaData();
-            foreach (ASG_Group.Couple weapon in player.GetComponent<PlayerMeleeFightComponent>().allAttackSetGroups.allData.flagToDataCouples)
-            {
-                weapon.data.inGameDescription ??= new FlagInGameDescription();
-            }
-            player.SetActive(true);
-            return player;
-        }
 
         /// <summary>
         /// The player's anima data: a few charges, each healing a quarter of the default life; a

@@ -171,6 +171,11 @@ namespace Host
             root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);
 
             WorldElementsMore.Shortcuts(root);
+            // Each behaviour holds its controller, as the prefab asset keeps it, before any of them wakes.
+            foreach (MagicBehavior behaviour in root.GetComponentsInChildren<MagicBehavior>(true))
+            {
+                behaviour.controller = controller;
+            }
             machine.states = States();
             machine.defaultState = "NormalMovement";
             return root;

@@ -25,7 +25,19 @@ public class FightCollider : MagicBehavior, IOnFixedUpdate
     /// </summary>
     public AddParalisysBehavior addParalisysData;
 
-    public FightComponent CurrentFightComponent { get; set; }
+    /// <summary>The fight component above, found when first asked for if not set, so it is there before this wakes.</summary>
+    public FightComponent CurrentFightComponent
+    {
+        get
+        {
+            if (currentFightComponent == null)
+                currentFightComponent = GetComponentInParent<FightComponent>();
+            return currentFightComponent;
+        }
+        set => currentFightComponent = value;
+    }
+
+    private FightComponent currentFightComponent;
     public float CurrentDamage { get; set; }
     public Flag WeaponUsedFlag { get; set; }
     /// <summary>
@@ -37,13 +49,6 @@ public class FightCollider : MagicBehavior, IOnFixedUpdate
     public int CurrentDamageType => OverrideDamageTypeEnable ? OverrideDamageType : (allData.CurrentData != null ? allData.CurrentData.damageType : DamageReceiver.StatusType.None);
 
     private readonly Dictionary<DamageReceiver, float> lastHitTimes = new Dictionary<DamageReceiver, float>();
-
-    protected override void LinkAllDependencies()
-    {
-        base.LinkAllDependencies();
-        if (CurrentFightComponent == null)
-            CurrentFightComponent = GetComponentInParent<FightComponent>();
-    }
 
     /// <summary>
     /// Forgets the receivers already hit, so they can be hit at once again.

@@ -4,44 +4,30 @@ using Magic.UI;
 using UnityEngine;
 using Xunit;
 
-public class EconomyTests
+/// <summary>A run played to its shop floor, which the console loads; money bags the console spawns.</summary>
+public abstract class ShopPlay : RunPlay
 {
     public static int Gold => PlayerData.instance.GetCollectibleCount(0, CollectibleType.GOLD);
 
-    // Kept for the lobby's tests until they go through the start.
-    public static GameObject StartWithPlayer()
+    protected GameObject ShopRoom()
     {
-        GameHost.Boot(StartTests.NewDataPath());
-        TestRoom.Build();
-        GameObject player = EconomyPlayer.Spawn(Vector3.zero);
-        GameHost.Frames(3);
-        return player;
+        StartRun();
+        Type("cheat GoToLevelShop", "wait 600");
+        return Player.gameObject;
     }
 
-    internal static void SetGold(int value)
-    {
-        PlayerData.instance.IncrementCollectibleCount(0, CollectibleType.GOLD, value - Gold);
-    }
-
-    /// <summary>A new run, then the shop's floor that the console loads; the player there.</summary>
-    internal static GameObject ShopRoom()
-    {
-        StartTests.StartRun();
-        GameHost.Input("cheat GoToLevelShop");
-        GameHost.Input("wait 600");
-        return PlayerSpawner.GetFirstPlayer().gameObject;
-    }
-
-    /// <summary>Money bags spawned by the console at the player, who picks them up.</summary>
-    internal static void Money(int bags)
+    protected static void Money(int bags)
     {
         for (int i = 0; i < bags; i++)
         {
-            GameHost.Input("cheat SpawnPickable " + EconomyScene.SoulBagKey);
+            Type("cheat SpawnPickable " + EconomyScene.SoulBagKey);
         }
-        GameHost.Input("wait 240");
+        Type("wait 240");
     }
+}
 
+public class EconomyTests : ShopPlay
+{
     private static string Counted(GameObject player) => player.GetComponent<PlayerUIBehavior>().CurrencyUI.currencies[0].currencyText.text;
 
     [Fact]
@@ -96,7 +82,7 @@ public class EconomyTests
         float hurt = life.CurrentLife;
         GameHost.Input("AnimaHold");
         Assert.Equal(0, anima.AnimaCount);
-        Assert.Equal(hurt + 25f, life.CurrentLife);
+        Assert.Equal(Mathf.Min(hurt + 25f, life.CurrentMaxLife), life.CurrentLife);
     }
 
     [Fact]

@@ -5,7 +5,7 @@ using Magic.Core;
 using UnityEngine;
 using Xunit;
 
-public class ProgressionTests
+public class ProgressionTests : ShopPlay
 {
     private static void Boot()
     {
@@ -192,7 +192,7 @@ public class ProgressionTests
     [Fact]
     public void CurseGiverOffersCardsOneIsRerolledAndTheLeftOneTakenWithItsEffect()
     {
-        GameObject player = EconomyTests.ShopRoom();
+        GameObject player = ShopRoom();
         PauseMenu pause = Object.FindObjectOfType<PauseMenu>();
         CurseCardSelectionUI cards = pause.GetComponentInChildren<CurseCardSelectionUI>(true);
         HandleFloat heal = player.GetComponent<AnimaManager>().data.healingAmountHandle;

@@ -3,7 +3,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-public class WeaponsTests
+public class WeaponsTests : ShopPlay
 {
     private static PlayerMeleeFightComponent Boot()
     {
@@ -18,9 +18,9 @@ public class WeaponsTests
     [Fact]
     public void SpellsBoughtThenOneLyingSwappedInAndTheScytheUpgradedAndTransformedAtTheForge()
     {
-        GameObject player = EconomyTests.ShopRoom();
+        GameObject player = ShopRoom();
         PlayerMeleeFightComponent fight = player.GetComponent<PlayerMeleeFightComponent>();
-        EconomyTests.Money(40);
+        Money(40);
         // The spell and the random spell of the shop fill both spell slots.
         GameHost.Input("Horizontal 90");
         GameHost.Input("Interact");
@@ -47,10 +47,10 @@ public class WeaponsTests
         GameHost.Input("Horizontal 220");
         GameHost.Input("Interact");
         GameHost.Input("wait 90");
-        int gold = EconomyTests.Gold;
+        int gold = Gold;
         GameHost.Input("UIXmenu 150");
         Assert.Equal(1, fight.CurrentNormalWeapon.level);
-        Assert.Equal(gold - 100, EconomyTests.Gold);
+        Assert.Equal(gold - 100, Gold);
         // Its transformation panel: the next scythe's node, taken for a good soul.
         GameHost.Input("UINext");
         GameHost.Input("wait 60");
