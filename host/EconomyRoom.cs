@@ -80,6 +80,48 @@ namespace Host
             money.bonusMoneyPossibilities.Add(new MoneyManagerData.BonusMoney { luckPrice = 10, moneyBonusValue = 20 });
         }
 
+        /// <summary>
+        /// The rest room's fridge: interacting opens it on a food of its list, interacting again
+        /// takes the food; emptied, it is refilled for money.
+        /// </summary>
+        public static RestroomFridgeBehaviour Fridge(Transform room, Vector3 position)
+        {
+            GameObject root = new GameObject("Fridge");
+            root.SetActive(false);
+            root.transform.SetParent(room, false);
+            root.transform.position = position;
+            root.AddComponent<MagicCustomController>();
+            RestroomFridgeBehaviour fridge = root.AddComponent<RestroomFridgeBehaviour>();
+            fridge.ID = 2;
+            fridge.type = DAInGameShop.EShopType.PlayerMove;
+            fridge.shopSlotsObjects = new List<InGameShopItemTrigger>();
+            fridge.ChildObject = new GameObject[0];
+            fridge.weaponBackupSlot = new Transform[0];
+            fridge.shopData = ScriptableObject.CreateInstance<DAInGameShopData>();
+            fridge.shopData.avaibleSlotsOnStart = 1;
+            fridge.shopData.toDoOnBuyItemUpgradeShop = new GameAction[0];
+            DAInGameShopData.ShopSlot slot = new DAInGameShopData.ShopSlot();
+            slot.itemsDependingOnShopLevel.Add(Food());
+            fridge.shopData.shopSlots.Add(slot);
+            fridge.itemTrigger = EconomyShop.Slot(null, position, root.transform);
+            fridge.itemTextBox = fridge.itemTrigger.uiInfo;
+            GameObject door = new GameObject("Door");
+            door.transform.SetParent(root.transform, false);
+            fridge.itemTriggerOpenFridge = door.AddComponent<InputListener>();
+            fridge.itemTriggerOpenFridge.inputType = DA_InputType.Interact;
+            fridge.localizeText = door.AddComponent<I2.Loc.Localize>();
+            fridge.NPCTextBox = FirstScene.Module<Magic.UI.UIModule>("TextBox", root.transform);
+            fridge.fridgeAnimator = EconomyExtras.Animation(root);
+            fridge.textCost = FirstScene.Text("RefillCost", root.transform);
+            fridge.UIRefillListener = FirstScene.UI("Refill", root.transform);
+            fridge.UIRefillAnimator = fridge.UIRefillListener.AddComponent<Animator>();
+            fridge.onTakeItem = new GameAction[0];
+            fridge.onRefill = new GameAction[0];
+            fridge.onCantRefill = new GameAction[0];
+            root.SetActive(true);
+            return fridge;
+        }
+
         /// <summary>The food of the rest room's fridge: a coffee that heals, a snack that gives a charge of anima.</summary>
         public static RandomList Food()
         {

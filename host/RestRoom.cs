@@ -4,7 +4,8 @@ namespace Host
 {
     /// <summary>
     /// The rest room between two worlds, "Room_RestRoom": the elevator the player arrives by and,
-    /// at the right end, the elevator whose menu offers the worlds that the last one leads to.
+    /// at the right end, the elevator whose menu offers the worlds that the last one leads to; the
+    /// fridge on the left.
     /// </summary>
     public static class RestRoom
     {
@@ -19,6 +20,7 @@ namespace Host
             elevator.transitionType = LevelTransitionBehaviour.TransitionType.ChangeWorld;
             elevator.selectChunkUI = RunFlowElevator.Menu<ElevatorWorldSelectionUI>(room);
             elevator.gameObject.SetActive(true);
+            EconomyRoom.Fridge(room, new Vector3(-6f, 0f, 0f));
         }
     }
 }
