@@ -11,7 +11,8 @@ namespace Host
     /// The player's prefab as the game's player asset holds it: the character controller with its
     /// input, movement, gravity, ground and wall checks, jump, dash, stun, zip line and wall-stick
     /// handlers, the state machine with the player's states, animation, fight component with a
-    /// weapon, health and mana; and the data assets these read (plain values).
+    /// weapon and stun damage, health, statuses, mana and shortcuts; and the data assets these read
+    /// (plain values).
     /// </summary>
     public static class PlayerPrefab
     {
@@ -107,7 +108,7 @@ namespace Host
             GroundControllerMovementClassic movement = root.AddComponent<GroundControllerMovementClassic>();
             movement.allData.SetDefaultData(Data<ControllerMovementData>());
             movement.allGroundData.SetDefaultData(Data<GroundControllerMovementClassicData>());
-            root.AddComponent<GroundCheck>();
+            GroundCheck groundCheck = root.AddComponent<GroundCheck>();
             root.AddComponent<WallCheckController>();
             root.AddComponent<UturnHandler>().allData.SetDefaultData(Data<UturnHandlerData>());
             root.AddComponent<DAJumpHandler>();
@@ -123,7 +124,7 @@ namespace Host
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
             root.AddComponent<StatusBehavior>();
-            root.AddComponent<AddStunBehavior>().stunDamage = 10f;
+            root.AddComponent<AddStunBehavior>().stunDamage = 5f;
             root.AddComponent<RoomChangeDetector>();
 
             GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
@@ -143,10 +144,6 @@ namespace Host
             anima.data = EconomyPlayer.AnimaData();
             anima.data.allActionsOnAnimaSpawn = new GameAction[0];
             anima.data.allActionsOnRareAnimaSpawn = new GameAction[0];
-            // The controller applies the saved run data once the HUD is linked, before the fight reads its ground check.
-            PlayerDeathApprenticeControllableController player = root.AddComponent<PlayerDeathApprenticeControllableController>();
-            player.DAallData.SetDefaultData(Data<PlayerDeathApprenticeControllableControllerData>());
-            player.playerRenderer = renderer;
             PlayerMeleeFightComponent fight = root.AddComponent<PlayerMeleeFightComponent>();
             // The forge's weapons, as the save database holds them.
             ProgressionData.WeaponFlags();
@@ -171,11 +168,12 @@ namespace Host
             root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);
 
             WorldElementsMore.Shortcuts(root);
-            // Each behaviour holds its controller, as the prefab asset keeps it, before any of them wakes.
-            foreach (MagicBehavior behaviour in root.GetComponentsInChildren<MagicBehavior>(true))
-            {
-                behaviour.controller = controller;
-            }
+            // Last, so the saved run data it applies on enable finds the HUD linked and the fight
+            // awake; the fight reads its ground check before then.
+            PlayerDeathApprenticeControllableController player = root.AddComponent<PlayerDeathApprenticeControllableController>();
+            player.DAallData.SetDefaultData(Data<PlayerDeathApprenticeControllableControllerData>());
+            player.playerRenderer = renderer;
+            player.groundCheck = groundCheck;
             machine.states = States();
             machine.defaultState = "NormalMovement";
             return root;
@@ -185,7 +183,7 @@ namespace Host
         private static ClassicZiplineHandlerData Zipline()
         {
             ClassicZiplineHandlerData data = Data<ClassicZiplineHandlerData>();
-            data.speed = 10f;
+            data.speed = 5f;
             data.startingAccelerationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             data.ExitJumpCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
             data.allActionsAtStart = new GameAction[0];

@@ -25,7 +25,9 @@ public class FightCollider : MagicBehavior, IOnFixedUpdate
     /// </summary>
     public AddParalisysBehavior addParalisysData;
 
-    /// <summary>The fight component above, found when first asked for if not set, so it is there before this wakes.</summary>
+    private FightComponent currentFightComponent;
+
+    /// <summary>The fight component hitting with this collider: the one above it until another is set, found even before it wakes.</summary>
     public FightComponent CurrentFightComponent
     {
         get
@@ -36,8 +38,6 @@ public class FightCollider : MagicBehavior, IOnFixedUpdate
         }
         set => currentFightComponent = value;
     }
-
-    private FightComponent currentFightComponent;
     public float CurrentDamage { get; set; }
     public Flag WeaponUsedFlag { get; set; }
     /// <summary>

@@ -51,4 +51,34 @@ public class CombatTests : RunPlay
         Type("wait 40");
         Assert.Equal(Player.healthManager.CurrentMaxLife - RunRooms.EnemyDamage - RunRooms.BurnDamage, Player.healthManager.CurrentLife);
     }
+
+    [Fact]
+    public void ThePlayerLeftToTheEnemysHitsDiesAndReachesTheDeathScreen()
+    {
+        NearTheGroundEnemy();
+        for (int i = 0; i < 40 && !Player.healthManager.IsDead; i++)
+        {
+            Type("wait 60");
+        }
+        Assert.True(Player.healthManager.IsDead);
+        Type("wait 240");
+        Assert.True(Object.FindObjectsOfType<DeathScreenUI>().Any(screen => screen.IsDisplay));
+    }
+
+    [Fact]
+    public void TheMiniBossLuredIntoTheFrostTrapFreezesThenItsHitLeavesThePlayerOneLife()
+    {
+        StartRun();
+        Type("cheat GoToLevelMiniBoss", "wait 300", "-Horizontal 50");
+        StateMachine boss = Object.FindObjectsOfType<StateMachine>().Single(m => m.name.StartsWith(RunRooms.MiniBoss));
+        ClassicHealthManager life = Player.healthManager;
+        bool frozen = false;
+        for (int i = 0; i < 300 && life.CurrentLife == life.CurrentMaxLife; i++)
+        {
+            Type("wait 1");
+            frozen |= boss.IsStateActive("Freeze");
+        }
+        Assert.True(frozen);
+        Assert.Equal(1f, life.CurrentLife);
+    }
 }
