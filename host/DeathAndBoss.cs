@@ -26,6 +26,7 @@ namespace Host
         public const string BossLifeBarKey = "BossLifeBar";
         public const string ArenaRewardKey = "ArenaReward";
         public const string RunTitleTerm = "Statistics/RunTitle";
+        public const string LevelTerm = "Statistics/Level";
 
         /// <summary>The managers object's part and the assets that the death and boss code loads.</summary>
         public static void AddManagers(GameObject managers)
@@ -47,19 +48,20 @@ namespace Host
             Resources.Register(nameof(ArenaRewardSettings), rewards);
             // The room categories that the run statistics show, those of the run's level data.
             ChunkCategoryList categories = ScriptableObject.CreateInstance<ChunkCategoryList>();
-            foreach (string category in new[] { "Start", "Fight", "Arena", "Restroom" })
+            foreach (string category in new[] { "Start", "Fight", "Arena", "Boss", "Restroom" })
             {
                 categories.all.Add(new ChunkCategoryList.ChunkInfo { name = category, ingameName = category });
             }
             Resources.Register(nameof(ChunkCategoryList), categories);
             BossUIBehaviour.lifeBarModule = null;
-            // The run statistics title is a format of the run number; its words are not part of the scripts.
+            // The run statistics title and the level-up popup's level are formats of a number; their words are not part of the scripts.
             if (LocalizationManager.GetTermTranslation(RunTitleTerm) == null)
             {
                 LanguageSourceData terms = new LanguageSourceData();
                 terms.AddLanguage("English", "en");
                 terms.AddLanguage("French", "fr");
                 terms.AddTerm(RunTitleTerm).Languages = new[] { "{0}", "{0}" };
+                terms.AddTerm(LevelTerm).Languages = new[] { "{0}", "{0}" };
                 LocalizationManager.AddSource(terms);
             }
         }
@@ -86,6 +88,9 @@ namespace Host
             screen.challengePrefab = new MagicAsset(ChallengeKey);
             screen.easyModeDisplayPrefab = new MagicAsset("EasyModeAdvice");
             Filled(screen);
+            // The level-up popup's row of a reward gained.
+            screen.levelUpUI.levelTerm = LevelTerm;
+            screen.levelUpUI.contentPrefab.AddComponent<LevelUpDescriptionSlotUI>().text = FirstScene.Text("Text", screen.levelUpUI.contentPrefab.transform);
             RunStatistics(screen.statsPanel);
             Transition(screen.animator, "Open", screen.challengesState, null);
             screen.scrollRect.content = (RectTransform)FirstScene.UI("Content", screen.scrollRect.transform).transform;
@@ -106,6 +111,15 @@ namespace Host
             stats.blueCurses = Slots(stats, "BlueCurse", 10);
             stats.greenCurses = Slots(stats, "GreenCurse", 10);
             stats.badCurses = Slots(stats, "BadCurse", 10);
+        }
+
+        /// <summary>The general statistics panel's rows: one text for each statistic counted across runs.</summary>
+        public static void GeneralStatistics(GeneralStatisticsPanelUI panel)
+        {
+            foreach (SavedStatisticsManagerData.GeneralStatisticData statistic in RunAchievements.GeneralStatistics())
+            {
+                panel.eventStatsLinks.Add(new GeneralStatisticsPanelUI.EventStatsLink { eventName = statistic.name, valueText = FirstScene.Text(statistic.name, panel.transform) });
+            }
         }
 
         /// <summary>The panel's slots of one kind, each an icon with its texts.</summary>
@@ -151,35 +165,61 @@ namespace Host
             return root;
         }
 
+        public const string BossRoom = "Room_W1_Boss";
+        public const float BossLife = 40f;
+        public const float BossDamage = 10f;
+
         /// <summary>
-        /// A boss arena: the boss at its spot, two boss doors, the intro timeline (started when the
-        /// player enters the arena, its start and end signals begin and end the intro) and the outro
-        /// timeline that the boss's death plays.
+        /// The world's boss room: the elevator the player arrives by, the boss arena with its doors,
+        /// its versus intro and its boss, and the run's last elevator that the outro brings up.
         /// </summary>
-        public static BossFightBehaviour BossArena(Vector3 center, float bossLife)
+        public static void BuildBossRoom()
+        {
+            Transform room = RunFlow.BuildRoom(BossRoom);
+            WorldCinematics.EnsureCinematicManager();
+            BossFightBehaviour fight = BossArena(room, new Vector3(12f, 0f, 0f));
+            LevelTransitionBehaviour last = RunFlowElevator.BuildLast(room, new Vector3(8f, 0f, 0f), WorldCinematics.EndVideo(room, 2f, 2f));
+            fight.outroDirector.stopped += _ => last.gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// A boss arena: the boss at its spot, two boss doors, the intro (the versus screen, started
+        /// when the player enters the arena; its start and end begin and end the intro) and the
+        /// outro timeline that the boss's death plays.
+        /// </summary>
+        private static BossFightBehaviour BossArena(Transform room, Vector3 center)
         {
             GameObject root = new GameObject("BossArena");
             root.SetActive(false);
+            root.transform.SetParent(room, false);
             root.transform.position = center;
             BossFightBehaviour fight = Filled(root.AddComponent<BossFightBehaviour>());
             fight.bossIcon = Sprite.Create(new Texture2D(64, 128), new Rect(0f, 0f, 64f, 128f), new Vector2(0.5f, 0f));
             fight.doors.Add(Door(root, center + new Vector3(-8f, 0f, 0f)));
             fight.doors.Add(Door(root, center + new Vector3(8f, 0f, 0f)));
             fight.rewardSpawnPosition = Child("RewardSpot", root, center + new Vector3(0f, 1f, 0f)).transform;
-            fight.introDirector = Director("Intro", root, fight.OnBeginIntro, fight.OnAfterIntro);
+            CharacterDialogData boss = WorldDialogs.Speaker("Boss");
+            SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, "Boss/Versus1", "Boss/Versus2");
+            WorldDialogs.EnsureDialogUI(talk);
+            fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { talk }, boss, 1f).director;
+            fight.introDirector.played += _ => fight.OnBeginIntro();
+            fight.introDirector.stopped += _ => fight.OnAfterIntro();
             fight.outroDirector = Director("Outro", root, fight.OnBeginOutro, fight.OnAfterOutro);
+            fight.onAfterOutroActions = RunAchievements.BossBeatenActions();
 
-            MagicCustomController boss = EnemyPrefab.Build(center + new Vector3(4f, 0f, 0f), 10f, bossLife);
-            boss.gameObject.SetActive(false);
-            BossUIBehaviour bossUI = boss.gameObject.AddComponent<BossUIBehaviour>();
+            MagicCustomController bossController = EnemyPrefab.Build(center + new Vector3(4f, 0f, 0f), BossDamage, BossLife);
+            bossController.gameObject.SetActive(false);
+            bossController.transform.SetParent(root.transform, true);
+            bossController.controllerTags.Add("Boss");
+            BossUIBehaviour bossUI = bossController.gameObject.AddComponent<BossUIBehaviour>();
             bossUI.bossIcon = fight.bossIcon;
             fight.introDirector.stopped += _ => bossUI.DisplayLifeBar();
-            boss.GetComponent<DeathManager>().OnDeath += _ =>
+            bossController.GetComponent<DeathManager>().OnDeath += _ =>
             {
                 bossUI.HideLifeBar();
                 fight.outroDirector.Play();
             };
-            fight.Link(boss.gameObject);
+            fight.Link(bossController.gameObject);
 
             GameObject entry = Child("ArenaEntry", root, center + new Vector3(-6f, 0f, 0f));
             BoxCollider2D entryBox = entry.AddComponent<BoxCollider2D>();
@@ -195,8 +235,20 @@ namespace Host
                 }
             };
 
+            // The intro's end draws the camera toward the boss, the outro's end lets it go.
+            BossInfluenceCamOnTrigger influence = WorldCamera.BossInfluence(bossController.transform.position, 1f);
+            influence.transform.SetParent(root.transform, true);
+            ActivateTimeline outro = fight.outroDirector.gameObject.AddComponent<ActivateTimeline>();
+            outro.director = fight.outroDirector;
+            foreach (ActivateTimeline timeline in new[] { activate, outro })
+            {
+                LevelLink link = timeline.gameObject.AddComponent<LevelLink>();
+                link.sender = timeline;
+                link.receivers = new List<MonoBehaviour> { influence };
+            }
+
             root.SetActive(true);
-            boss.gameObject.SetActive(true);
+            bossController.gameObject.SetActive(true);
             return fight;
         }
 

@@ -44,6 +44,7 @@ namespace Host
             {
                 SubLevel(Chunk("W1_Start", "Start", "Room_W1_Start")),
                 SubLevel(Chunk("W1_Fight", "Fight", "Room_W1_Fight"), Chunk("W1_Arena", "Arena", "A_W1_Arena")),
+                SubLevel(Chunk("W1_Boss", "Boss", DeathAndBoss.BossRoom)),
             };
             data.levelList.Add(world);
             data.proofOfConceptLevel = WorldName;

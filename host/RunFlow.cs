@@ -53,6 +53,7 @@ namespace Host
             Transform room = BuildRoom(ArenaRoom);
             room.gameObject.AddComponent<CenterArenaGenerator>();
             RunFlowArena.Build(room, new Vector3(10f, 0f, 0f));
+            RunFlowElevator.Build(room, new Vector3(12f, 0f, 0f));
         }
     }
 }

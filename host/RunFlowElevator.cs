@@ -14,6 +14,7 @@ namespace Host
     public static class RunFlowElevator
     {
         public const string DiggingState = "Digging";
+        public const string CancelState = "Cancel";
         public const float DiggingLength = 1f;
         public const string EmergingState = "StartEmerging";
         public const string PlayerEmergingState = "PlayerEmerging";
@@ -33,6 +34,18 @@ namespace Host
             return elevator;
         }
 
+        /// <summary>
+        /// The last elevator of the run, shown once its arena is won: the player's way in leads to
+        /// the end video asset that it instantiates.
+        /// </summary>
+        public static LevelTransitionBehaviour BuildLast(Transform room, Vector3 position, GameObject endVideo)
+        {
+            LevelTransitionBehaviour elevator = Elevator("LastElevator", room, position, LevelTransitionBehaviour.TransitionType.Nathalie,
+                new AnimationClip { name = DiggingState, length = DiggingLength });
+            elevator.endVideo = endVideo;
+            return elevator;
+        }
+
         /// <summary>The elevator the player arrives by, tied to the room's player spawner.</summary>
         public static LevelTransitionBehaviour BuildArrival(Transform room, Vector3 position, BasicObjectSpawner spawner)
         {
@@ -46,11 +59,6 @@ namespace Host
             emerging.state = EmergingState;
             emerging.length = EmergingLength;
             emerging.endEvent = nameof(LevelTransitionEventHandler.StartLevel);
-            elevator.fakePlayer.AddComponent<FakePlayer_LevelTransitionEventHandler>().levelTransition = elevator;
-            AttackAnimation playerEmerging = elevator.fakePlayer.AddComponent<AttackAnimation>();
-            playerEmerging.animator = elevator.fakePlayerAnimCtrl.animator;
-            playerEmerging.stateName = PlayerEmergingState;
-            playerEmerging.endEvent = nameof(FakePlayer_LevelTransitionEventHandler.SpawnRealPlayer);
             elevator.gameObject.SetActive(true);
             return elevator;
         }
@@ -78,7 +86,13 @@ namespace Host
             visual.AddComponent<LevelTransitionEventHandler>().levelTransition = elevator;
 
             elevator.fakePlayer = Child("FakePlayer", root);
-            elevator.fakePlayerAnimCtrl = playerClip != null ? Animated(elevator.fakePlayer, playerClip) : Animated(elevator.fakePlayer);
+            elevator.fakePlayerAnimCtrl = Animated(elevator.fakePlayer, playerClip ?? new AnimationClip { name = CancelState, length = EmergingLength });
+            elevator.fakePlayer.AddComponent<FakePlayer_LevelTransitionEventHandler>().levelTransition = elevator;
+            // The double's way out of the elevator ends by giving the real player back.
+            AttackAnimation playerOut = elevator.fakePlayer.AddComponent<AttackAnimation>();
+            playerOut.animator = elevator.fakePlayerAnimCtrl.animator;
+            playerOut.stateName = playerClip != null ? playerClip.name : CancelState;
+            playerOut.endEvent = nameof(FakePlayer_LevelTransitionEventHandler.SpawnRealPlayer);
             elevator.fakePlayer.SetActive(false);
             elevator.endPositionBeforeElevator = Child("EndPositionBeforeElevator", root, new Vector3(-1f, 0f, 0f));
             elevator.endPositionInElevator = Child("EndPositionInElevator", root, new Vector3(0f, 0.5f, 0f));

@@ -41,12 +41,12 @@ namespace Host
             {
                 difficulties.difficulties.Add(new DifficultySystemData.Difficulty { ID = 0 });
             }
-            Ensure<SavedStatisticsManager>(managers);
+            Ensure<SavedStatisticsManager>(managers).data.allGeneralStats = RunAchievements.GeneralStatistics();
             Ensure<SoulCounterManager>(managers);
             Ensure<RenovatorManager>(managers);
             Ensure<PermanentUpgradesManager>(managers);
             Ensure<BeforeElevatorManager>(managers);
-            Ensure<DA_GameRunManager>(managers).endOfRunData = ScriptableObject.CreateInstance<DA_GameRunManagerData>();
+            Ensure<DA_GameRunManager>(managers).endOfRunData = RunAchievements.EndOfRunData();
             Ensure<DALevelManager>(managers).data = RunData.Build();
 
             WithData(ForgeSettings.Instance);

@@ -46,6 +46,7 @@ namespace Host
             menu.onSwitchPageActions = new GameAction[0];
             DeathAndBoss.Filled(menu);
             DeathAndBoss.RunStatistics(menu.statsPanel);
+            DeathAndBoss.GeneralStatistics(menu.generalStatsPanel);
             // Hidden, it is switched off, as the menu reads the pad only while it is open.
             menu.destroyDisableAfterTime = menu.fadeDuration;
             menu.gameObject.SetActive(false);

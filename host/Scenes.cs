@@ -1,3 +1,4 @@
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace Host
@@ -14,8 +15,9 @@ namespace Host
             SceneManager.RegisterScene("Room_RestRoom", () => RunFlow.BuildRoom("Room_RestRoom"));
             SceneManager.RegisterScene("Room_Backup", () => RunFlow.BuildRoom("Room_Backup"));
             SceneManager.RegisterScene("Room_W1_Start", RunFlow.BuildStartRoom);
-            SceneManager.RegisterScene("Room_W1_Fight", () => RunFlow.BuildRoom("Room_W1_Fight"));
+            SceneManager.RegisterScene("Room_W1_Fight", () => RunFlowElevator.Build(RunFlow.BuildRoom("Room_W1_Fight"), new Vector3(12f, 0f, 0f)));
             SceneManager.RegisterScene("A_W1_Arena", RunFlow.BuildArenaRoom);
+            SceneManager.RegisterScene(DeathAndBoss.BossRoom, DeathAndBoss.BuildBossRoom);
         }
     }
 }

@@ -29,9 +29,10 @@ namespace Host
         /// The versus screen cinematic: a dialog clip of the given length that chooses among
         /// possibleDialogs; the timeline waits on it while the dialog is read.
         /// </summary>
-        public static DA_CustomTimelineCinematic VersusCinematic(List<SelectableDialogData> possibleDialogs, CharacterDialogData leftSpeaker, float seconds)
+        public static DA_CustomTimelineCinematic VersusCinematic(Transform parent, List<SelectableDialogData> possibleDialogs, CharacterDialogData leftSpeaker, float seconds)
         {
             GameObject root = new GameObject("VersusCinematic");
+            root.transform.SetParent(parent, false);
             BossVersusScreenUI versus = new GameObject("VersusScreen", typeof(Animator)).AddComponent<BossVersusScreenUI>();
             versus.transform.SetParent(root.transform);
             versus.versusTalkAnimator = versus.GetComponent<Animator>();
@@ -57,12 +58,12 @@ namespace Host
         /// The end video asset: its canvas with the video launcher (the four ending clips, of the
         /// given length each), the skip hint and the end credits, which scroll for creditsSeconds.
         /// </summary>
-        public static GameObject EndVideo(float clipSeconds, float creditsSeconds)
+        public static GameObject EndVideo(Transform room, float clipSeconds, float creditsSeconds)
         {
             // The asset is active itself, as a prefab is, but kept out of play under an inactive holder.
             GameObject holder = new GameObject("EndVideoAsset");
             holder.SetActive(false);
-            Object.DontDestroyOnLoad(holder);
+            holder.transform.SetParent(room, false);
             GameObject root = FirstScene.UI("EndVideo", holder.transform, typeof(Canvas));
             NathalieVideoLauncher launcher = FirstScene.Module<NathalieVideoLauncher>("VideoLauncher", root.transform);
             launcher.idleTime = 0.5f;

@@ -4,6 +4,7 @@ using UnityEngine.Playables;
 
 /// <summary>
 /// Linked object that plays its director's timeline on an activable event, once when playOnce.
+/// Linked to other objects, it sends them an activable event once its timeline has played to its end.
 /// </summary>
 public class ActivateTimeline : MonoBehaviour, ILinkedObject
 {
@@ -11,6 +12,8 @@ public class ActivateTimeline : MonoBehaviour, ILinkedObject
     public bool playOnce = true;
 
     private bool played;
+    private bool connected;
+    private bool ended;
 
     public virtual void ReceiveEvent(MagicEvent magicEvent)
     {
@@ -26,12 +29,24 @@ public class ActivateTimeline : MonoBehaviour, ILinkedObject
         director.Play();
     }
 
+    /// <summary>
+    /// The event for the linked objects: it may be sent once, the first time it is asked for after
+    /// the timeline has ended.
+    /// </summary>
     public MagicEvent SendEvent()
     {
-        return null;
+        MagicEvent sent = new MagicEvent { eventName = MagicEventName.activableEvent, canSendEvent = ended };
+        ended = false;
+        return sent;
     }
 
     public void Connect(ILinkedObject connectedObject)
     {
+        if (connected || director == null)
+        {
+            return;
+        }
+        connected = true;
+        director.stopped += _ => ended = true;
     }
 }

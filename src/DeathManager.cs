@@ -1,9 +1,11 @@
 using System;
+using Magic.Helpers;
 using UnityEngine;
 
 /// <summary>
-/// Runs a controller's death, once per life: OnDeath is raised, then ReactToDeath does the
-/// controller's own part.
+/// Runs a controller's death, once per life: OnDeath is raised, the death is told to the
+/// listeners of the EventManager (a player's death, or the kill of an enemy, boss or mini boss,
+/// by the controller's type and tags), then ReactToDeath does the controller's own part.
 /// </summary>
 public class DeathManager : MagicBehavior
 {
@@ -20,7 +22,22 @@ public class DeathManager : MagicBehavior
             return;
         IsDead = true;
         OnDeath?.Invoke(this);
+        SendDeathEvent();
         ReactToDeath();
+    }
+
+    private void SendDeathEvent()
+    {
+        if (controller == null)
+            return;
+        if (controller.controllerType == "Player")
+            EventManager.SendMessage(EventManager.Event.PlayerDied, controller);
+        else if (controller.controllerTags.Contains("MiniBoss"))
+            EventManager.SendMessage(EventManager.Event.MiniBossKilled, controller);
+        else if (controller.controllerTags.Contains("Boss"))
+            EventManager.SendMessage(EventManager.Event.BossKilled, controller);
+        else if (controller.controllerType == "Enemy")
+            EventManager.SendMessage(EventManager.Event.EnemyKilled, controller);
     }
 
     public virtual void ReactToDeath()

@@ -50,7 +50,7 @@ public class WorldTests
         SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, "Line one", "Line two");
         DialogManagerUI box = WorldDialogs.EnsureDialogUI(talk);
         CinematicManager manager = WorldCinematics.EnsureCinematicManager();
-        DA_CustomTimelineCinematic cinematic = WorldCinematics.VersusCinematic(new List<SelectableDialogData> { talk }, boss, 2f);
+        DA_CustomTimelineCinematic cinematic = WorldCinematics.VersusCinematic(null, new List<SelectableDialogData> { talk }, boss, 2f);
         GameHost.Frames(2);
 
         CinematicManager.StartCinematic(cinematic, manager.playerCamera.CameraComp);

@@ -171,7 +171,8 @@ namespace UnityEngine.SceneManagement
             }
             SceneRecord previousActive = active;
             SceneRecord record = NewRecord(sceneName);
-            if (mode == LoadSceneMode.Single)
+            // With every scene unloaded, the one loaded next becomes the active one.
+            if (mode == LoadSceneMode.Single || !active.loaded)
             {
                 active = record;
             }
