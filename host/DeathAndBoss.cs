@@ -185,7 +185,7 @@ namespace Host
         /// <summary>
         /// A boss arena: the boss at its spot, two boss doors, the intro (the versus screen, started
         /// when the player enters the arena; its start and end begin and end the intro) and the
-        /// outro timeline that the boss's death plays.
+        /// outro (the war boss cutscene, played once the boss is dead).
         /// </summary>
         private static BossFightBehaviour BossArena(Transform room, Vector3 center)
         {
@@ -204,7 +204,10 @@ namespace Host
             fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { talk }, boss, 1f).director;
             fight.introDirector.played += _ => fight.OnBeginIntro();
             fight.introDirector.stopped += _ => fight.OnAfterIntro();
-            fight.outroDirector = Director("Outro", root, fight.OnBeginOutro, fight.OnAfterOutro);
+            World5BossCutsceneHelper cutscene = TimelineCinematics.World5BossCutscene(root.transform, 2d, 1d);
+            fight.outroDirector = cutscene.director;
+            fight.outroDirector.played += _ => fight.OnBeginOutro();
+            fight.outroDirector.stopped += _ => fight.OnAfterOutro();
             fight.onAfterOutroActions = RunAchievements.BossBeatenActions();
 
             MagicCustomController bossController = EnemyPrefab.Build(center + new Vector3(4f, 0f, 0f), BossDamage, BossLife);
@@ -214,11 +217,16 @@ namespace Host
             BossUIBehaviour bossUI = bossController.gameObject.AddComponent<BossUIBehaviour>();
             bossUI.bossIcon = fight.bossIcon;
             fight.introDirector.stopped += _ => bossUI.DisplayLifeBar();
+            // The fight's end enables the cutscene, which the arena plays once the boss has been dead for half a second.
             bossController.GetComponent<DeathManager>().OnDeath += _ =>
             {
                 bossUI.HideLifeBar();
-                fight.outroDirector.Play();
+                cutscene.gameObject.SetActive(true);
             };
+            CheckControllerState bossDead = Child("BossDead", root, center).AddComponent<CheckControllerState>();
+            bossDead.state = "Dead";
+            bossDead.timeInState = 0.5f;
+            bossDead.Link(bossController.gameObject);
             fight.Link(bossController.gameObject);
 
             GameObject entry = Child("ArenaEntry", root, center + new Vector3(-6f, 0f, 0f));
@@ -238,18 +246,23 @@ namespace Host
             // The intro's end draws the camera toward the boss, the outro's end lets it go.
             BossInfluenceCamOnTrigger influence = WorldCamera.BossInfluence(bossController.transform.position, 1f);
             influence.transform.SetParent(root.transform, true);
-            ActivateTimeline outro = fight.outroDirector.gameObject.AddComponent<ActivateTimeline>();
+            ActivateTimeline outro = Child("Outro", root, center).AddComponent<ActivateTimeline>();
             outro.director = fight.outroDirector;
-            foreach (ActivateTimeline timeline in new[] { activate, outro })
-            {
-                LevelLink link = timeline.gameObject.AddComponent<LevelLink>();
-                link.sender = timeline;
-                link.receivers = new List<MonoBehaviour> { influence };
-            }
+            Link(bossDead, outro);
+            Link(activate, influence);
+            Link(outro, influence);
 
             root.SetActive(true);
             bossController.gameObject.SetActive(true);
             return fight;
+        }
+
+        /// <summary>The level's link from an object to another: the sender's event goes to the receiver.</summary>
+        private static void Link(MonoBehaviour sender, MonoBehaviour receiver)
+        {
+            LevelLink link = sender.gameObject.AddComponent<LevelLink>();
+            link.sender = sender;
+            link.receivers = new List<MonoBehaviour> { receiver };
         }
 
         private static BossFightDoorBehavior Door(GameObject arena, Vector3 position)
@@ -262,19 +275,6 @@ namespace Host
             BossFightDoorBehavior door = go.AddComponent<BossFightDoorBehavior>();
             door.startOpen = true;
             return door;
-        }
-
-        /// <summary>A timeline of one second whose start and end signals call the arena.</summary>
-        private static PlayableDirector Director(string name, GameObject arena, Action onBegin, Action onEnd)
-        {
-            PlayableDirector director = Child(name, arena, arena.transform.position).AddComponent<PlayableDirector>();
-            TimelineAsset timeline = ScriptableObject.CreateInstance<TimelineAsset>();
-            timeline.name = name;
-            timeline.CreateTrack<CutsceneTrack>("Animation").CreateClip<TimelineAsset>();
-            director.playableAsset = timeline;
-            director.played += _ => onBegin();
-            director.stopped += _ => onEnd();
-            return director;
         }
 
         /// <summary>An animator transition of the UI asset: the parameter sends it to the state, whose end fires the event.</summary>

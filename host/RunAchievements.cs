@@ -15,7 +15,6 @@ namespace Host
     public static class RunAchievements
     {
         public const string StartRun = "START_RUN";
-        public const string StartRunSteamId = "ACH_START_RUN";
         public const string BeatBoss = "BEAT_BOSS";
         public const string QuickClear = "QUICK_CLEAR";
         public const float QuickClearSeconds = 10f;

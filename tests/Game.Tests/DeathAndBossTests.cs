@@ -17,7 +17,7 @@ public class DeathAndBossTests
     }
 
     /// <summary>From the title, a new run, then each floor's elevator (at the player's right) to the boss room.</summary>
-    public static void RunToTheBoss(string dataPath)
+    internal static void RunToTheBoss(string dataPath)
     {
         SplashScreen.justLaunch = false;
         GameHost.Boot(dataPath);
@@ -26,6 +26,14 @@ public class DeathAndBossTests
         {
             Type("Horizontal 100", "Interact", "wait 90", "UIValidate", "wait 700");
         }
+    }
+
+    /// <summary>A run to the boss, who kills the player once the versus screen is read; the death screen skipped and left.</summary>
+    internal static void DieAtTheBoss(string dataPath)
+    {
+        RunToTheBoss(dataPath);
+        Type("Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60", "Horizontal 50", "wait 900");
+        Type("Cancel", "Validate", "wait 300", "Validate", "wait 180");
     }
 
     private static bool Unlocked(string achievement)
@@ -61,8 +69,11 @@ public class DeathAndBossTests
         Assert.True(arena.doors.TrueForAll(d => d.IsDoorOpen));
         Assert.False(BossUIBehaviour.lifeBarModule.IsDisplay);
         Assert.NotNull(Object.FindObjectOfType<DA_ArenaReward>());
+        Assert.True(PersistentGameData.instance.allData.hasBeattenWarBoss);
         Assert.Contains(AnalyticsWrapper.SentEvents, e => e.eventName == "BossKilled");
+        // Two achievements unlock on the store and in the system save; the fast clear's timer filter refuses.
         Assert.True(Unlocked(RunAchievements.StartRun) && Unlocked(RunAchievements.BeatBoss));
+        Assert.True(SaveManager.GetSystemSavedData().AchievementData.achievementsActivated[RunAchievements.BeatBoss]);
         Assert.False(Unlocked(RunAchievements.QuickClear));
 
         // The last elevator, brought up by the outro, plays the ending, its credits and its second part.
@@ -115,15 +126,12 @@ public class DeathAndBossTests
         Type("Validate", "wait 180");
         Assert.Equal("Room_Lobby", Object.FindObjectOfType<RoomData>().gameObject.scene.name);
 
-        // The run summary beside the lobby's start: this run's page, then the general statistics.
+        // The run summary beside the lobby's start opens on the page of the run just lost.
         Type("Horizontal 60", "Interact");
         RunSummaryModuleUI summary = Object.FindObjectOfType<RunSummaryNPC>().runSummaryModuleUI;
         Assert.True(summary.statsPanel.IsDisplay);
         Assert.Equal("250", summary.statsPanel.attemptScore.text);
-        Type("Skill");
-        Assert.True(summary.generalStatsPanel.IsDisplay);
-        Assert.Equal("1", summary.generalStatsPanel.totalAttemps.text);
-        Assert.Equal(new[] { "1", "0" }, summary.generalStatsPanel.eventStatsLinks.Select(l => l.valueText.text));
+        Assert.False(summary.leftArrow.activeSelf);
         Type("Pause");
         Assert.False(summary.IsDisplay);
     }

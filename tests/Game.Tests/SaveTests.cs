@@ -173,38 +173,23 @@ public class SaveTests
     }
 
     [Fact]
-    public void StatisticsCountedInASlotAreSavedAndReadBackInTheNextRun()
+    public void StatisticsCountedInARunAreKeptInTheSlotAndShownInTheLobbyNextTime()
     {
-        string dataPath = NewGameInSlot0();
-        SavedStatisticsManager statistics = SavedStatisticsManager.singleton;
-        statistics.data.allGeneralStats = Stats();
-        statistics.ApplySavedData();
-        GameRunManager.singleton.SendGameRunEvent(new GenericGameRunEvent(4, 0));
-        GameRunManager.singleton.SendGameRunEvent(new GenericGameRunEvent(9, 0));
-        GameRunManager.singleton.SendGameRunEvent(new GenericGameRunEvent(2, 0));
-        Assert.Equal("3", statistics.GetStatValue("Events"));
-        Assert.Equal("9", statistics.GetStatValue("Best"));
-        Assert.Equal("STAT NOT FOUND", statistics.GetStatValue("Unknown"));
-        SaveManager.SaveNormalSave();
+        string dataPath = StartTests.NewDataPath();
+        DeathAndBossTests.DieAtTheBoss(dataPath);
+        Assert.Equal("1", SavedStatisticsManager.singleton.GetStatValue(RunAchievements.BossFightsStat));
 
-        // The next run: the stats start from the slot's saved counts when it is loaded.
+        // The next time the slot is loaded, the lobby's run summary shows the counts it kept.
         OpenSlots(dataPath);
-        statistics = SavedStatisticsManager.singleton;
-        statistics.data.allGeneralStats = Stats();
         GameHost.Press("UIValidate");
         GameHost.Frames(60 * 6);
-        Assert.Equal("3", statistics.GetStatValue("Events"));
-        GameRunManager.singleton.SendGameRunEvent(new GenericGameRunEvent(1, 0));
-        Assert.Equal("4", statistics.GetStatValue("Events"));
-        Assert.Equal("9", statistics.GetStatValue("Best"));
-    }
-
-    private static List<SavedStatisticsManagerData.GeneralStatisticData> Stats()
-    {
-        return new List<SavedStatisticsManagerData.GeneralStatisticData>
+        foreach (string line in new[] { "Horizontal 60", "Interact", "Skill" })
         {
-            new SavedStatisticsManagerData.GeneralStatisticData { name = "Events", eventName = nameof(GenericGameRunEvent), countType = SavedStatisticsManagerData.GeneralStatisticData.CountType.EventCount },
-            new SavedStatisticsManagerData.GeneralStatisticData { name = "Best", eventName = nameof(GenericGameRunEvent), countType = SavedStatisticsManagerData.GeneralStatisticData.CountType.MaxValue },
-        };
+            GameHost.Input(line);
+        }
+        GeneralStatisticsPanelUI general = UnityEngine.Object.FindObjectOfType<RunSummaryNPC>().runSummaryModuleUI.generalStatsPanel;
+        Assert.True(general.IsDisplay);
+        Assert.Equal("1", general.totalAttemps.text);
+        Assert.Equal(new[] { "1", "0" }, general.eventStatsLinks.Select(l => l.valueText.text));
     }
 }
