@@ -19,7 +19,20 @@ namespace Host
         /// <summary>The title screen of the scene last built.</summary>
         public static SplashScreen Splash { get; private set; }
 
+        /// <summary>
+        /// The title screen; the first load also builds the objects that outlive it, which the
+        /// title's later loads (quitting a run) find in place.
+        /// </summary>
         public static void Build()
+        {
+            if (GameObject.Find("Managers") == null)
+            {
+                BuildPersistent();
+            }
+            Splash = BuildSplash(UI("TitleCanvas", null, typeof(Canvas)).transform);
+        }
+
+        private static void BuildPersistent()
         {
             GameObject camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
@@ -51,7 +64,8 @@ namespace Host
 
             GameObject canvas = UI("Canvas", null, typeof(Canvas));
             UIModuleManager moduleManager = canvas.AddComponent<UIModuleManager>();
-            Module<LoadingScreen>("LoadingScreen", canvas.transform).canvasGroup = canvas.GetComponent<CanvasGroup>();
+            LoadingScreen loading = Module<LoadingScreen>("LoadingScreen", canvas.transform);
+            loading.canvasGroup = loading.GetComponent<CanvasGroup>();
             FadeTransitionManager fade = UI("Fade", canvas.transform).AddComponent<FadeTransitionManager>();
             fade.fadeGroup = fade.GetComponent<CanvasGroup>();
 
@@ -67,7 +81,6 @@ namespace Host
             {
                 Object.DontDestroyOnLoad(persistent);
             }
-            Splash = BuildSplash(UI("TitleCanvas", null, typeof(Canvas)).transform);
         }
 
         private static SplashScreen BuildSplash(Transform canvas)
@@ -79,6 +92,9 @@ namespace Host
             splash.menuFolder.SetActive(false);
             splash.soundPrefab = new GameObject("UI Sound");
             splash.soundPrefab.SetActive(false);
+            UpdateVersionNumberText version = root.AddComponent<UpdateVersionNumberText>();
+            version.versionNumberText = Text("Version", root.transform);
+            version.versionNumberFile = new TextAsset(typeof(FirstScene).Assembly.GetName().Version.ToString(3));
             splash.creditUI = Menus.BuildCredits(canvas);
             splash.saveSlotUI = SaveSlotsMenu.Build(splash);
 

@@ -8,32 +8,21 @@ using Xunit;
 
 public class DeathAndBossTests
 {
-    private static void Type(params string[] lines)
-    {
-        foreach (string line in lines)
-        {
-            GameHost.Input(line);
-        }
-    }
-
-    /// <summary>From the title, a new run, then each floor's elevator (at the player's right) to the boss room.</summary>
+    /// <summary>From the title, a new run; the cheat console takes it to the mini boss's floor, whose elevator (at the player's right) leads to the boss.</summary>
     internal static void RunToTheBoss(string dataPath)
     {
         SplashScreen.justLaunch = false;
         GameHost.Boot(dataPath);
-        Type("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960");
-        for (int floor = 0; floor < 2; floor++)
-        {
-            Type("Horizontal 100", "Interact", "wait 90", "UIValidate", "wait 700");
-        }
+        StartTests.Inputs("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat GoToLevelMiniBoss", "wait 700");
+        StartTests.Inputs("Horizontal 100", "Interact", "wait 90", "UIValidate", "wait 700");
     }
 
     /// <summary>A run to the boss, who kills the player once the versus screen is read; the death screen skipped and left.</summary>
     internal static void DieAtTheBoss(string dataPath)
     {
         RunToTheBoss(dataPath);
-        Type("Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60", "Horizontal 50", "wait 900");
-        Type("Cancel", "Validate", "wait 300", "Validate", "wait 180");
+        StartTests.Inputs("Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60", "Horizontal 50", "wait 900");
+        StartTests.Inputs("Cancel", "Validate", "wait 300", "Validate", "wait 180");
     }
 
     private static bool Unlocked(string achievement)
@@ -50,21 +39,21 @@ public class DeathAndBossTests
         Assert.Equal(DeathAndBoss.BossRoom, arena.gameObject.scene.name);
 
         // Entering the arena starts the versus screen, which waits for its dialog to be read.
-        Type("Horizontal 40", "wait 60");
+        StartTests.Inputs("Horizontal 40", "wait 60");
         Assert.Equal(BossFightBehaviour.BossFightState.Intro, arena.CurrentState);
         Assert.True(DialogManagerUI.singleton.IsDialogActive());
-        Type("Validate", "wait 30", "Validate", "wait 60");
+        StartTests.Inputs("Validate", "wait 30", "Validate", "wait 60");
         Assert.Equal(BossFightBehaviour.BossFightState.Fight, arena.CurrentState);
         Assert.True(arena.doors.TrueForAll(d => !d.IsDoorOpen));
         Assert.True(BossUIBehaviour.lifeBarModule.IsDisplay);
         Assert.True(ClassicPlayerCamera.singleton.GetCamTarget().x > PlayerSpawner.GetFirstPlayer().controller.transform.position.x + 2f);
 
-        Type("Horizontal 50");
+        StartTests.Inputs("Horizontal 50");
         for (int i = 0; i < 10; i++)
         {
-            Type("Attack", "wait 20");
+            StartTests.Inputs("Attack", "wait 20");
         }
-        Type("wait 120");
+        StartTests.Inputs("wait 120");
         Assert.Equal(BossFightBehaviour.BossFightState.None, arena.CurrentState);
         Assert.True(arena.doors.TrueForAll(d => d.IsDoorOpen));
         Assert.False(BossUIBehaviour.lifeBarModule.IsDisplay);
@@ -77,14 +66,14 @@ public class DeathAndBossTests
         Assert.False(Unlocked(RunAchievements.QuickClear));
 
         // The last elevator, brought up by the outro, plays the ending, its credits and its second part.
-        Type("-Horizontal 30", "Interact", "wait 240");
+        StartTests.Inputs("-Horizontal 30", "Interact", "wait 240");
         NathalieVideoLauncher video = Object.FindObjectOfType<NathalieVideoLauncher>();
         Assert.Equal("NormalEnd1", video.videoPlayer.clip.name);
-        Type("wait 120");
+        StartTests.Inputs("wait 120");
         Assert.True(video.credits.IsDisplay);
-        Type("wait 240");
+        StartTests.Inputs("wait 240");
         Assert.Equal("NormalEnd2", video.videoPlayer.clip.name);
-        Type("wait 180");
+        StartTests.Inputs("wait 180");
         Assert.True(DA_GameRunManager.singleton.HasSucceedRun);
         Assert.Equal(DA_GameRunManager.ERunSucceedType.NormalEnd, DA_GameRunManager.singleton.RunSucceedType);
         Assert.True(PersistentGameData.instance.allData.hasSeenNormalEnding);
@@ -92,9 +81,9 @@ public class DeathAndBossTests
         DeathScreenUI screen = UIModuleManager.singleton.GetModule(DeathAndBoss.DeathScreenKey) as DeathScreenUI;
         for (int i = 0; i < 10 && !screen.continueButton.activeSelf; i++)
         {
-            Type("wait 60");
+            StartTests.Inputs("wait 60");
         }
-        Type("Validate", "wait 300", "Validate", "wait 180");
+        StartTests.Inputs("Validate", "wait 300", "Validate", "wait 180");
         Assert.Equal("Room_Lobby", Object.FindObjectOfType<RoomData>().gameObject.scene.name);
     }
 
@@ -103,36 +92,37 @@ public class DeathAndBossTests
     {
         RunToTheBoss(StartTests.NewDataPath());
         int sent = AnalyticsWrapper.SentEvents.Count;
-        Type("Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60", "Horizontal 50");
+        StartTests.Inputs("Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60", "Horizontal 50");
         GameObject player = PlayerSpawner.GetFirstPlayer().gameObject;
         for (int i = 0; i < 20 && !player.GetComponent<ClassicHealthManager>().IsDead; i++)
         {
-            Type("wait 60");
+            StartTests.Inputs("wait 60");
         }
         Assert.True(player.GetComponent<Magic.StateMachine.StateMachine>().IsStateActive("Dead"));
         Assert.Contains(AnalyticsWrapper.SentEvents.Skip(sent), e => e.eventName == "PlayerDeath");
 
         // Skipping the count shows the points of the one challenge that scores and the reward reached.
         DeathScreenUI screen = UIModuleManager.singleton.GetModule(DeathAndBoss.DeathScreenKey) as DeathScreenUI;
-        Type("wait 120");
+        StartTests.Inputs("wait 120");
         Assert.True(screen.IsDisplay);
-        Type("Cancel");
+        StartTests.Inputs("Cancel");
         Assert.Single(screen.challengesFolder.GetComponentsInChildren<DeathScreenChallengeUI>());
         Assert.Equal("250", screen.totalPointCounter.text);
         Assert.Equal("40", screen.totalRewardCounter.text);
         // Leaving goes through the experience gained, level by level.
-        Type("Validate", "wait 300");
+        StartTests.Inputs("Validate", "wait 300");
         Assert.True(screen.levelUpUI.IsDisplay);
-        Type("Validate", "wait 180");
+        StartTests.Inputs("Validate", "wait 180");
         Assert.Equal("Room_Lobby", Object.FindObjectOfType<RoomData>().gameObject.scene.name);
 
         // The run summary beside the lobby's start opens on the page of the run just lost.
-        Type("Horizontal 60", "Interact");
+        LobbyTests.Walk(Lobby.RunSummaryX);
+        GameHost.Input("Interact");
         RunSummaryModuleUI summary = Object.FindObjectOfType<RunSummaryNPC>().runSummaryModuleUI;
         Assert.True(summary.statsPanel.IsDisplay);
         Assert.Equal("250", summary.statsPanel.attemptScore.text);
         Assert.False(summary.leftArrow.activeSelf);
-        Type("Pause");
+        StartTests.Inputs("Pause");
         Assert.False(summary.IsDisplay);
     }
 }

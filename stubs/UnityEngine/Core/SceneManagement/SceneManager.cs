@@ -162,7 +162,7 @@ namespace UnityEngine.SceneManagement
 
         private static void Load(string sceneName, LoadSceneMode mode)
         {
-            if (mode == LoadSceneMode.Single)
+            if (mode == LoadSceneMode.Single || !active.loaded)
             {
                 foreach (SceneRecord old in loadedScenes.ToArray())
                 {
@@ -194,7 +194,7 @@ namespace UnityEngine.SceneManagement
             Time.levelLoadTime = Time.scaledTime;
             Scene scene = new Scene(record.handle);
             sceneLoaded?.Invoke(scene, mode);
-            if (mode == LoadSceneMode.Single)
+            if (mode == LoadSceneMode.Single || !active.loaded)
             {
                 activeSceneChanged?.Invoke(new Scene(previousActive.handle), scene);
             }
