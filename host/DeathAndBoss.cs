@@ -7,8 +7,6 @@ using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.UI;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
-using UnityEngine.Playables;
-using UnityEngine.Timeline;
 using UnityEngine.UI;
 
 namespace Host
@@ -16,8 +14,8 @@ namespace Host
     /// <summary>
     /// The player's death and the boss fights as the game's assets and level scenes hold them: the
     /// player asset whose death manager loads the death screen, the death screen and its challenge
-    /// row, the boss life bar, the global status manager, and a boss arena with its doors, intro and
-    /// outro timelines, boss and reward.
+    /// row, the boss life bar, the global status manager, and the world's boss room: its arena with
+    /// doors, intro and outro cinematics, boss and reward, and the run's last elevator.
     /// </summary>
     public static class DeathAndBoss
     {

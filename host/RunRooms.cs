@@ -44,6 +44,7 @@ namespace Host
             EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, Give(burning), stun);
             EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, Give(slow));
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
+            ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
         }
 
         private static T Status<T>(float duration) where T : Statu_GameActionOverTimeData
