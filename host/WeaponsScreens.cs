@@ -17,6 +17,10 @@ namespace Host
         public const int TransformNodes = 7;
         public const int CurseCards = 6;
 
+        /// <summary>The collectibles that reroll a curse card and remove a curse, as the cheat console gives them.</summary>
+        public const int CurseRemoverType = 3;
+        public const int CurseRerollType = 4;
+
         public static SwapWeaponMenuUI Swap { get; private set; }
         public static RecycleMenuUI Recycle { get; private set; }
         public static ScytheSelectionModuleUI ScytheSelection { get; private set; }
@@ -40,16 +44,28 @@ namespace Host
         {
             foreach (WeaponInfoUI info in module.GetComponentsInChildren<WeaponInfoUI>(true))
             {
-                info.weaponType = new[] { FirstScene.UI("Normal", info.transform), FirstScene.UI("Special", info.transform), FirstScene.UI("Mana", info.transform) };
+                info.weaponType = Categories(info.transform);
+            }
+            foreach (ForgeWeaponUI weapon in module.GetComponentsInChildren<ForgeWeaponUI>(true))
+            {
+                weapon.weaponType = Categories(weapon.transform);
             }
             return module;
         }
 
-        /// <summary>Souls for each rarity and level: 5 for a common weapon at level 0, 5 more a level and a rarity up.</summary>
+        private static GameObject[] Categories(Transform panel)
+        {
+            return new[] { FirstScene.UI("Normal", panel), FirstScene.UI("Special", panel), FirstScene.UI("Mana", panel) };
+        }
+
+        /// <summary>
+        /// Souls for each rarity and level: 5 for a common weapon at level 0, 5 more a level and a
+        /// rarity up; the collectibles' icons, souls to curse rerolls.
+        /// </summary>
         private static void RecyclePrices(WeaponRecycleData prices)
         {
             List<Sprite> sprites = SingletonSerializedScriptableObject<CollectibleSpritesList>.Instance.collectiblesSprites;
-            while (sprites.Count <= CollectibleModule.SoulIndex)
+            while (sprites.Count <= System.Math.Max(CollectibleModule.SoulIndex, CurseRerollType))
             {
                 sprites.Add(new Sprite { name = "Collectible" + sprites.Count });
             }
@@ -101,6 +117,9 @@ namespace Host
             forge.weaponHolderTransformVertPos = new[] { 0f, 40f };
             forge.upgradePanel = FirstScene.UI("UpgradePanel", forge.transform);
             forge.badSoulValidation = Validation("BadSoulValidation", forge.upgradePanel.transform, DA_InputType.UIXMenuHold);
+            // Held, the bar takes a level's price in about a second.
+            forge.badSoulfillSpeed = 100f;
+            forge.badSoulfillSpeedOverTime = AnimationCurve.Constant(0f, 1f, 1f);
             forge.goodSoulValidation = Validation("GoodSoulValidation", forge.upgradePanel.transform, DA_InputType.ValidateHold);
             forge.transformPanel = FirstScene.UI("TransformPanel", forge.transform);
             forge.transformPanel.SetActive(false);
@@ -114,6 +133,8 @@ namespace Host
             for (int i = 0; i < tree.nodes.Length; i++)
             {
                 ForgeWeaponNodeUI node = FirstScene.Module<ForgeWeaponNodeUI>("Node" + i, tree.transform);
+                // A column for each scythe of the tree, its levels downwards: the equipped one's three, then two of each other.
+                node.transform.localPosition = i < 3 ? new Vector3(0f, -200f * i, 0f) : new Vector3(200f * ((i - 1) / 2), -200f * (2 - i % 2), 0f);
                 node.button = node.gameObject.AddComponent<Button>();
                 node.levelVisual = new[] { FirstScene.UI("Level1", node.transform), FirstScene.UI("Level2", node.transform), FirstScene.UI("Level3", node.transform) };
                 WeaponsSelection.On(DeathAndBoss.Filled(node), node.OnSelectNode, node.UnSelectNode);
@@ -125,7 +146,7 @@ namespace Host
             {
                 WeaponsSelection.On(weapon, weapon.Select, weapon.Unselect);
             }
-            return Activated(forge);
+            return Activated(Badges(forge));
         }
 
         private static RecycleMenuUI RecycleMenu(Transform canvas)
@@ -195,6 +216,11 @@ namespace Host
                 };
             }
             tree.cursesCardSelection = CardPanel(tree.transform);
+            // The tree's items and links, out of the navigation while the cards are up.
+            GameObject content = FirstScene.UI("TreeContent", tree.transform);
+            tree.curseTreeCanvasGrp = content.GetComponent<CanvasGroup>();
+            tree.curseItemFolder = FirstScene.UI("Items", content.transform).transform;
+            tree.curseLinkFolder = FirstScene.UI("Links", content.transform).transform;
             WeaponsMore.CurseTerms(tree);
             return Activated(DeathAndBoss.Filled(tree));
         }
@@ -215,10 +241,15 @@ namespace Host
                 choose.parameter = "Choose";
                 choose.state = "Choose";
                 choose.endEvent = nameof(CurseCardUI.OnChooseAnimEnd);
+                WeaponsMore.RerollClip(card);
+                // Side by side, so that left and right move between them.
+                card.transform.localPosition = new Vector3(i % CurseCards * 300f, 0f, 0f);
                 WeaponsSelection.On(DeathAndBoss.Filled(card), card.SelectCard, card.UnselectCard);
                 (i < CurseCards ? panel.allCards : panel.allDangerCards)[i % CurseCards] = card;
             }
             panel.cancelInput = FirstScene.UI("CancelInput", panel.transform);
+            panel.curseRerollCollectibleType = CurseRerollType;
+            panel.curseRemoverCollectibleType = CurseRemoverType;
             // Stays inactive until the curse tree opens it.
             return DeathAndBoss.Filled(panel);
         }

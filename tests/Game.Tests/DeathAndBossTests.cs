@@ -8,13 +8,12 @@ using Xunit;
 
 public class DeathAndBossTests
 {
-    /// <summary>From the title, a new run; the cheat console takes it to the mini boss's floor, whose elevator (at the player's right) leads to the boss.</summary>
+    /// <summary>From the title, a new run; the cheat console takes it to the world's boss floor.</summary>
     internal static void RunToTheBoss(string dataPath)
     {
         SplashScreen.justLaunch = false;
         GameHost.Boot(dataPath);
-        StartTests.Inputs("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat GoToLevelMiniBoss", "wait 700");
-        StartTests.Inputs("Horizontal 100", "Interact", "wait 90", "UIValidate", "wait 700");
+        StartTests.Inputs("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat LoadWorldBoss", "wait 700");
     }
 
     /// <summary>A run to the boss, who kills the player once the versus screen is read; the death screen skipped and left.</summary>

@@ -97,7 +97,7 @@ public class SaveTests
 
         // A second run from the lobby's elevator meets the boss again, then the pause menu's restart leads back.
         LobbyTests.TakeElevator();
-        StartTests.Inputs("cheat GoToLevelMiniBoss", "wait 700", "Horizontal 100", "Interact", "wait 90", "UIValidate", "wait 700");
+        StartTests.Inputs("cheat LoadWorldBoss", "wait 700");
         StartTests.Inputs("Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60");
         StartTests.Inputs("Pause", "wait 2", "-UIVertical", "UIValidate", "UIValidate", "wait 360");
         LobbyTests.Walk(Lobby.RunSummaryX);
