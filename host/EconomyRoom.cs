@@ -18,6 +18,7 @@ namespace Host
     public static class EconomyRoom
     {
         public const string Room = "Room_W1_Shop";
+        public const float ElevatorX = -16.5f;
         public const int LifePodPrice = 30;
         public const int CursePrice = 20;
         public const int SpellPrice = 40;
@@ -26,7 +27,7 @@ namespace Host
         public static void Build()
         {
             Transform room = RunFlow.BuildRoom(Room);
-            RunFlowElevator.Build(room, new Vector3(-16.5f, 0f, 0f));
+            RunFlowElevator.Build(room, new Vector3(ElevatorX, 0f, 0f));
             EconomyExtras.RewardSpawner(new Vector3(-18f, 0f, 0f), EnemyCategory, false).transform.SetParent(room, true);
             AnimationCurve chance = new AnimationCurve(new Keyframe(0f, 0.5f), new Keyframe(2f, 1f));
             EconomyExtras.Cooler(new Vector3(-11f, 0f, 0f), chance).transform.SetParent(room, true);

@@ -30,10 +30,14 @@ public class DeathAndBossTests
     }
 
     [Fact]
-    public void TheRunReachesTheBossWhoseDefeatPlaysTheEndingAndLeadsBackToTheLobby()
+    public void TheShopsElevatorLeadsToTheBossWhoseDefeatPlaysTheEndingAndLeadsBackToTheLobby()
     {
         SteamUserStats.ResetAll(true);
-        RunToTheBoss(StartTests.NewDataPath());
+        SplashScreen.justLaunch = false;
+        GameHost.Boot(StartTests.NewDataPath());
+        StartTests.Inputs("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat GoToLevelShop", "wait 700");
+        LobbyTests.Walk(EconomyRoom.ElevatorX);
+        StartTests.Inputs("Interact", "wait 90", "UIValidate", "wait 700");
         BossFightBehaviour arena = Object.FindObjectOfType<BossFightBehaviour>();
         Assert.Equal(DeathAndBoss.BossRoom, arena.gameObject.scene.name);
 
