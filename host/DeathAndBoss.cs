@@ -7,8 +7,6 @@ using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.UI;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
-using UnityEngine.Playables;
-using UnityEngine.Timeline;
 using UnityEngine.UI;
 
 namespace Host
@@ -16,8 +14,8 @@ namespace Host
     /// <summary>
     /// The player's death and the boss fights as the game's assets and level scenes hold them: the
     /// player asset whose death manager loads the death screen, the death screen and its challenge
-    /// row, the boss life bar, the global status manager, and a boss arena with its doors, intro and
-    /// outro timelines, boss and reward.
+    /// row, the boss life bar, the global status manager, and the world's boss room: its arena with
+    /// doors, intro and outro cinematics, boss and reward, and the run's last elevator.
     /// </summary>
     public static class DeathAndBoss
     {
@@ -26,6 +24,7 @@ namespace Host
         public const string BossLifeBarKey = "BossLifeBar";
         public const string ArenaRewardKey = "ArenaReward";
         public const string RunTitleTerm = "Statistics/RunTitle";
+        public const string LevelTerm = "Statistics/Level";
 
         /// <summary>The managers object's part and the assets that the death and boss code loads.</summary>
         public static void AddManagers(GameObject managers)
@@ -55,13 +54,14 @@ namespace Host
             }
             Resources.Register(nameof(ChunkCategoryList), categories);
             BossUIBehaviour.lifeBarModule = null;
-            // The run statistics title is a format of the run number; its words are not part of the scripts.
+            // The run statistics title and the level-up popup's level are formats of a number; their words are not part of the scripts.
             if (LocalizationManager.GetTermTranslation(RunTitleTerm) == null)
             {
                 LanguageSourceData terms = new LanguageSourceData();
                 terms.AddLanguage("English", "en");
                 terms.AddLanguage("French", "fr");
                 terms.AddTerm(RunTitleTerm).Languages = new[] { "{0}", "{0}" };
+                terms.AddTerm(LevelTerm).Languages = new[] { "{0}", "{0}" };
                 LocalizationManager.AddSource(terms);
             }
         }
@@ -88,6 +88,9 @@ namespace Host
             screen.challengePrefab = new MagicAsset(ChallengeKey);
             screen.easyModeDisplayPrefab = new MagicAsset("EasyModeAdvice");
             Filled(screen);
+            // The level-up popup's row of a reward gained.
+            screen.levelUpUI.levelTerm = LevelTerm;
+            screen.levelUpUI.contentPrefab.AddComponent<LevelUpDescriptionSlotUI>().text = FirstScene.Text("Text", screen.levelUpUI.contentPrefab.transform);
             RunStatistics(screen.statsPanel);
             Transition(screen.animator, "Open", screen.challengesState, null);
             screen.scrollRect.content = (RectTransform)FirstScene.UI("Content", screen.scrollRect.transform).transform;
@@ -108,6 +111,15 @@ namespace Host
             stats.blueCurses = Slots(stats, "BlueCurse", 10);
             stats.greenCurses = Slots(stats, "GreenCurse", 10);
             stats.badCurses = Slots(stats, "BadCurse", 10);
+        }
+
+        /// <summary>The general statistics panel's rows: one text for each statistic counted across runs.</summary>
+        public static void GeneralStatistics(GeneralStatisticsPanelUI panel)
+        {
+            foreach (SavedStatisticsManagerData.GeneralStatisticData statistic in RunAchievements.GeneralStatistics())
+            {
+                panel.eventStatsLinks.Add(new GeneralStatisticsPanelUI.EventStatsLink { eventName = statistic.name, valueText = FirstScene.Text(statistic.name, panel.transform) });
+            }
         }
 
         /// <summary>The panel's slots of one kind, each an icon with its texts.</summary>
@@ -154,35 +166,69 @@ namespace Host
             return root;
         }
 
+        public const string BossRoom = "Room_W1_Boss";
+        public const float BossLife = 40f;
+        public const float BossDamage = 10f;
+
         /// <summary>
-        /// A boss arena: the boss at its spot, two boss doors, the intro timeline (started when the
-        /// player enters the arena, its start and end signals begin and end the intro) and the outro
-        /// timeline that the boss's death plays.
+        /// The world's boss room: the elevator the player arrives by, the boss arena with its doors,
+        /// its versus intro and its boss, and the run's last elevator that the outro brings up.
         /// </summary>
-        public static BossFightBehaviour BossArena(Vector3 center, float bossLife)
+        public static void BuildBossRoom()
+        {
+            Transform room = RunFlow.BuildRoom(BossRoom);
+            WorldCinematics.EnsureCinematicManager();
+            BossFightBehaviour fight = BossArena(room, new Vector3(12f, 0f, 0f));
+            LevelTransitionBehaviour last = RunFlowElevator.BuildLast(room, new Vector3(8f, 0f, 0f), WorldCinematics.EndVideo(room, 2f, 2f));
+            fight.outroDirector.stopped += _ => last.gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// A boss arena: the boss at its spot, two boss doors, the intro (the versus screen, started
+        /// when the player enters the arena; its start and end begin and end the intro) and the
+        /// outro (the war boss cutscene, played once the boss is dead).
+        /// </summary>
+        private static BossFightBehaviour BossArena(Transform room, Vector3 center)
         {
             GameObject root = new GameObject("BossArena");
             root.SetActive(false);
+            root.transform.SetParent(room, false);
             root.transform.position = center;
             BossFightBehaviour fight = Filled(root.AddComponent<BossFightBehaviour>());
             fight.bossIcon = Sprite.Create(new Texture2D(64, 128), new Rect(0f, 0f, 64f, 128f), new Vector2(0.5f, 0f));
             fight.doors.Add(Door(root, center + new Vector3(-8f, 0f, 0f)));
             fight.doors.Add(Door(root, center + new Vector3(8f, 0f, 0f)));
             fight.rewardSpawnPosition = Child("RewardSpot", root, center + new Vector3(0f, 1f, 0f)).transform;
-            fight.introDirector = Director("Intro", root, fight.OnBeginIntro, fight.OnAfterIntro);
-            fight.outroDirector = Director("Outro", root, fight.OnBeginOutro, fight.OnAfterOutro);
+            CharacterDialogData boss = WorldDialogs.Speaker("Boss");
+            SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, "Boss/Versus1", "Boss/Versus2");
+            WorldDialogs.EnsureDialogUI(talk);
+            fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { talk }, boss, 1f).director;
+            fight.introDirector.played += _ => fight.OnBeginIntro();
+            fight.introDirector.stopped += _ => fight.OnAfterIntro();
+            World5BossCutsceneHelper cutscene = TimelineCinematics.World5BossCutscene(root.transform, 2d, 1d);
+            fight.outroDirector = cutscene.director;
+            fight.outroDirector.played += _ => fight.OnBeginOutro();
+            fight.outroDirector.stopped += _ => fight.OnAfterOutro();
+            fight.onAfterOutroActions = RunAchievements.BossBeatenActions();
 
-            MagicCustomController boss = EnemyPrefab.Build(center + new Vector3(4f, 0f, 0f), 10f, bossLife);
-            boss.gameObject.SetActive(false);
-            BossUIBehaviour bossUI = boss.gameObject.AddComponent<BossUIBehaviour>();
+            MagicCustomController bossController = EnemyPrefab.Build(center + new Vector3(4f, 0f, 0f), BossDamage, BossLife);
+            bossController.gameObject.SetActive(false);
+            bossController.transform.SetParent(root.transform, true);
+            bossController.controllerTags.Add("Boss");
+            BossUIBehaviour bossUI = bossController.gameObject.AddComponent<BossUIBehaviour>();
             bossUI.bossIcon = fight.bossIcon;
             fight.introDirector.stopped += _ => bossUI.DisplayLifeBar();
-            boss.GetComponent<DeathManager>().OnDeath += _ =>
+            // The fight's end enables the cutscene, which the arena plays once the boss has been dead for half a second.
+            bossController.GetComponent<DeathManager>().OnDeath += _ =>
             {
                 bossUI.HideLifeBar();
-                fight.outroDirector.Play();
+                cutscene.gameObject.SetActive(true);
             };
-            fight.Link(boss.gameObject);
+            CheckControllerState bossDead = Child("BossDead", root, center).AddComponent<CheckControllerState>();
+            bossDead.state = "Dead";
+            bossDead.timeInState = 0.5f;
+            bossDead.Link(bossController.gameObject);
+            fight.Link(bossController.gameObject);
 
             GameObject entry = Child("ArenaEntry", root, center + new Vector3(-6f, 0f, 0f));
             BoxCollider2D entryBox = entry.AddComponent<BoxCollider2D>();
@@ -198,9 +244,26 @@ namespace Host
                 }
             };
 
+            // The intro's end draws the camera toward the boss, the outro's end lets it go.
+            BossInfluenceCamOnTrigger influence = WorldCamera.BossInfluence(bossController.transform.position, 1f);
+            influence.transform.SetParent(root.transform, true);
+            ActivateTimeline outro = Child("Outro", root, center).AddComponent<ActivateTimeline>();
+            outro.director = fight.outroDirector;
+            Link(bossDead, outro);
+            Link(activate, influence);
+            Link(outro, influence);
+
             root.SetActive(true);
-            boss.gameObject.SetActive(true);
+            bossController.gameObject.SetActive(true);
             return fight;
+        }
+
+        /// <summary>The level's link from an object to another: the sender's event goes to the receiver.</summary>
+        private static void Link(MonoBehaviour sender, MonoBehaviour receiver)
+        {
+            LevelLink link = sender.gameObject.AddComponent<LevelLink>();
+            link.sender = sender;
+            link.receivers = new List<MonoBehaviour> { receiver };
         }
 
         private static BossFightDoorBehavior Door(GameObject arena, Vector3 position)
@@ -213,19 +276,6 @@ namespace Host
             BossFightDoorBehavior door = go.AddComponent<BossFightDoorBehavior>();
             door.startOpen = true;
             return door;
-        }
-
-        /// <summary>A timeline of one second whose start and end signals call the arena.</summary>
-        private static PlayableDirector Director(string name, GameObject arena, Action onBegin, Action onEnd)
-        {
-            PlayableDirector director = Child(name, arena, arena.transform.position).AddComponent<PlayableDirector>();
-            TimelineAsset timeline = ScriptableObject.CreateInstance<TimelineAsset>();
-            timeline.name = name;
-            timeline.CreateTrack<CutsceneTrack>("Animation").CreateClip<TimelineAsset>();
-            director.playableAsset = timeline;
-            director.played += _ => onBegin();
-            director.stopped += _ => onEnd();
-            return director;
         }
 
         /// <summary>An animator transition of the UI asset: the parameter sends it to the state, whose end fires the event.</summary>

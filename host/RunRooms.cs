@@ -50,6 +50,7 @@ namespace Host
             EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, false, Give(slow));
             EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
+            ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
         }
 
         private static T Status<T>(float duration) where T : Statu_GameActionOverTimeData

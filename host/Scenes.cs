@@ -1,3 +1,4 @@
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace Host
@@ -22,6 +23,7 @@ namespace Host
             SceneManager.RegisterScene(RunData.ForgeRoom, RunRooms.BuildForgeRoom);
             SceneManager.RegisterScene(RunData.MiniBossRoom, RunRooms.BuildMiniBossRoom);
             SceneManager.RegisterScene(EconomyRoom.Room, EconomyRoom.Build);
+            SceneManager.RegisterScene(DeathAndBoss.BossRoom, DeathAndBoss.BuildBossRoom);
         }
     }
 }

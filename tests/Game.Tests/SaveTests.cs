@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Host;
 using Magic.RoomEditor;
 using Magic.UI;
@@ -86,5 +87,24 @@ public class SaveTests
         Assert.True(window == null);
         Assert.NotEqual(vibration, GameOption.GetVibration());
         Assert.Equal(changedOnAnotherMachine, File.ReadAllBytes(MultiSlotSavedData.SystemFilePath));
+    }
+
+    [Fact]
+    public void StatisticsCountedAcrossRunsShowInTheLobbysRunSummary()
+    {
+        DeathAndBossTests.DieAtTheBoss(StartTests.NewDataPath());
+        Assert.Equal("1", SavedStatisticsManager.singleton.GetStatValue(RunAchievements.BossFightsStat));
+
+        // A second run from the lobby's elevator meets the boss again, then the pause menu's restart leads back.
+        LobbyTests.TakeElevator();
+        StartTests.Inputs("cheat LoadWorldBoss", "wait 700");
+        StartTests.Inputs("Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60");
+        StartTests.Inputs("Pause", "wait 2", "-UIVertical", "UIValidate", "UIValidate", "wait 360");
+        LobbyTests.Walk(Lobby.RunSummaryX);
+        StartTests.Inputs("Interact", "Skill");
+        GeneralStatisticsPanelUI general = Object.FindObjectOfType<RunSummaryNPC>().runSummaryModuleUI.generalStatsPanel;
+        Assert.True(general.IsDisplay);
+        Assert.Equal("2", general.totalAttemps.text);
+        Assert.Equal(new[] { "2", "0" }, general.eventStatsLinks.Select(l => l.valueText.text));
     }
 }

@@ -94,12 +94,13 @@ public class WeaponsTests : ShopPlay
         {
             GameHost.Input(line);
         }
-        LobbyTests.Walk(Lobby.ScytheX);
+        // The choice opens as the player comes near, which stops the walk.
+        LobbyTests.Walk(Lobby.ScytheX + 1.5f);
         Assert.True(WeaponsScreens.ScytheSelection.IsDisplay);
         GameHost.Input("wait 40");
         Flag offered = WeaponsScreens.ScytheSelection.weaponsUI[0].AssociatedFlag;
         GameHost.Input("UIValidate");
-        Assert.Same(offered, fight.CurrentNormalWeaponFlag);
+        Assert.Same(offered, PlayerSpawner.GetFirstPlayer().GetComponent<PlayerMeleeFightComponent>().CurrentNormalWeaponFlag);
         Assert.Same(offered, ForgeSettings.Instance.ScytheTransformTree[0].scytheFlag);
     }
 

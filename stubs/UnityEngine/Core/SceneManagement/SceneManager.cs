@@ -162,7 +162,7 @@ namespace UnityEngine.SceneManagement
 
         private static void Load(string sceneName, LoadSceneMode mode)
         {
-            if (mode == LoadSceneMode.Single)
+            if (mode == LoadSceneMode.Single || !active.loaded)
             {
                 foreach (SceneRecord old in loadedScenes.ToArray())
                 {
@@ -171,7 +171,8 @@ namespace UnityEngine.SceneManagement
             }
             SceneRecord previousActive = active;
             SceneRecord record = NewRecord(sceneName);
-            if (mode == LoadSceneMode.Single)
+            // With every scene unloaded, the one loaded next becomes the active one.
+            if (mode == LoadSceneMode.Single || !active.loaded)
             {
                 active = record;
             }
@@ -193,7 +194,7 @@ namespace UnityEngine.SceneManagement
             Time.levelLoadTime = Time.scaledTime;
             Scene scene = new Scene(record.handle);
             sceneLoaded?.Invoke(scene, mode);
-            if (mode == LoadSceneMode.Single)
+            if (mode == LoadSceneMode.Single || !active.loaded)
             {
                 activeSceneChanged?.Invoke(new Scene(previousActive.handle), scene);
             }
