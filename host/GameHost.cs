@@ -59,7 +59,8 @@ namespace Host
 
         /// <summary>
         /// One typed line: an action name of RewiredActions is pressed for a frame and released the
-        /// next ("Jump 30" holds it 30 frames, "-Horizontal" pushes the axis the other way); "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
+        /// next ("Jump 30" holds it 30 frames, "-Horizontal" pushes the axis the other way,
+        /// "-Vertical+Crouch 10" holds both together); "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
         /// runs a command of the cheat console; "type ..." types the text on the keyboard.
         /// Then what changed on the screen is printed.
         /// </summary>
@@ -99,14 +100,14 @@ namespace Host
                     TypeText(line.Trim().Substring(words[0].Length).Trim());
                     return;
             }
-            bool negative = words[0].StartsWith("-");
-            string action = negative ? words[0].Substring(1) : words[0];
-            if (ReInput.mapping.GetAction(action) == null)
+            string[] actions = words[0].Split('+');
+            string unknown = actions.FirstOrDefault(a => ReInput.mapping.GetAction(a.TrimStart('-')) == null);
+            if (unknown != null)
             {
-                Console.WriteLine("unknown input: " + words[0]);
+                Console.WriteLine("unknown input: " + unknown);
                 return;
             }
-            Press(action, words.Length > 1 && int.TryParse(words[1], out int frames) ? frames : 1, negative ? -1f : 1f);
+            Press(words.Length > 1 && int.TryParse(words[1], out int frames) ? frames : 1, actions);
         }
 
         /// <summary>
@@ -136,32 +137,36 @@ namespace Host
             }
         }
 
-        /// <summary>
-        /// Holds an action for some frames and releases it the next; an axis is pushed to
-        /// <paramref name="direction"/> (-1 is left or down).
-        /// </summary>
-        public static void Press(string action, int frames = 1, float direction = 1f)
+        /// <summary>Holds actions together ("-Vertical", "Crouch", ...) for some frames and releases them the next.</summary>
+        private static void Press(int frames, params string[] actions)
         {
-            InputAction input = ReInput.mapping.GetAction(action);
-            bool axis = action.Contains("Horizontal") || action.Contains("Vertical");
-            if (axis)
+            foreach (string action in actions)
             {
-                ReInput.SetAxis(input.id, direction);
-            }
-            else
-            {
-                ReInput.Press(input.id);
+                Hold(action, true);
             }
             Frames(Math.Max(frames, 1));
-            if (axis)
+            foreach (string action in actions)
             {
-                ReInput.SetAxis(input.id, 0f);
+                Hold(action, false);
+            }
+            Frame();
+        }
+
+        private static void Hold(string action, bool down)
+        {
+            InputAction input = ReInput.mapping.GetAction(action.TrimStart('-'));
+            if (action.Contains("Horizontal") || action.Contains("Vertical"))
+            {
+                ReInput.SetAxis(input.id, down ? (action.StartsWith("-") ? -1f : 1f) : 0f);
+            }
+            else if (down)
+            {
+                ReInput.Press(input.id);
             }
             else
             {
                 ReInput.Release(input.id);
             }
-            Frame();
         }
     }
 }
