@@ -51,6 +51,11 @@ namespace Host
             EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
             ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
+            // The fight rooms' enemies may drop the run's rewards on death, as the shop room's do.
+            foreach (string key in new[] { GroundEnemy, FlyingEnemy })
+            {
+                ((GameObject)ResourceLoader.Load(new MagicAsset(key))).GetComponent<SimpleDeathManager>().onDeathActions.Add(ScriptableObject.CreateInstance<TryToLootRewardAction>());
+            }
         }
 
         private static T Status<T>(float duration) where T : Statu_GameActionOverTimeData
@@ -157,9 +162,15 @@ namespace Host
         private static void Spawner(Transform room, string key, Vector3 position)
         {
             GameObject spawner = new GameObject(key + "Spawner");
+            spawner.SetActive(false);
             spawner.transform.SetParent(room, false);
             spawner.transform.position = position;
-            spawner.AddComponent<ObjectSpawnOnStart>().toSpawnOnStart = new List<MagicAsset> { new MagicAsset(key) };
+            spawner.AddComponent<MagicCustomController>();
+            ObjectSpawnOnStart spawn = spawner.AddComponent<ObjectSpawnOnStart>();
+            spawn.toSpawnOnStart = new List<MagicAsset> { new MagicAsset(key) };
+            // The category whose enemies the loot and reward data let drop money and rewards.
+            spawn.category = EconomyRoom.EnemyCategory;
+            spawner.SetActive(true);
         }
     }
 }

@@ -16,7 +16,7 @@ public class CombatTests : RunPlay
     }
 
     [Fact]
-    public void TheFightRoomsEnemyWalksToThePlayerHitsItIsStunnedAndDiesByItsHits()
+    public void TheFightRoomsEnemyWalksToThePlayerHitsItIsStunnedAndDiesByItsHitsDroppingMoney()
     {
         ClassicHealthManager enemy = NearTheGroundEnemy();
         StateMachine machine = enemy.GetComponent<StateMachine>();
@@ -34,6 +34,9 @@ public class CombatTests : RunPlay
         }
         Assert.True(stunned);
         Assert.True(machine.IsStateActive("Dead"));
+        // Its reward, a bag of money, flies to the player.
+        Type("wait 240");
+        Assert.Equal(EconomyScene.SoulBagValue, EconomyTests.Gold);
     }
 
     [Fact]
