@@ -10,10 +10,10 @@ namespace Host
 {
     /// <summary>
     /// The run's shop room, left to right: an enemy spawner whose enemies drop rewards and anima,
-    /// an anima vial, the anima cooler and roulette, the curse giver, a spell lying on the floor,
-    /// the anima fountain, the player's arrival elevator, the shop's four slots (a life pod, a
-    /// curse, a spell, a random spell), a soul container, the shop's upgrade stand and the forge;
-    /// the soul counter on the wall.
+    /// an anima vial between the two pickables of a choice, the anima cooler and roulette, the
+    /// curse giver, a spell lying on the floor, the anima fountain, the player's arrival elevator,
+    /// the shop's four slots (a life pod, a curse, a spell, a random spell), a soul container, the
+    /// shop's upgrade stand and the forge; the soul counter on the wall.
     /// </summary>
     public static class EconomyRoom
     {
@@ -36,6 +36,7 @@ namespace Host
             LyingWeapon(new Vector3(-2.5f, 0.5f, 0f), ProgressionData.Spells[2]);
             EconomyMore.Fountain(new Vector3(0f, 0f, 0f), 30, 20, 1).transform.SetParent(room, true);
             EconomyExtras.Vial(new Vector3(-14f, 0f, 0f)).transform.parent.SetParent(room, true);
+            PickChoice.Chooser(room, new Vector3(-14.6f, 0f, 0f));
             Forge(new Vector3(19.5f, 0f, 0f)).transform.SetParent(room, true);
             SoulContainer(new Vector3(16f, 0f, 0f)).transform.SetParent(room, true);
             SoulCounter(room, new Vector3(2f, 6f, 0f));

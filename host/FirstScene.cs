@@ -69,6 +69,8 @@ namespace Host
             loading.canvasGroup = loading.GetComponent<CanvasGroup>();
             FadeTransitionManager fade = UI("Fade", canvas.transform).AddComponent<FadeTransitionManager>();
             fade.fadeGroup = fade.GetComponent<CanvasGroup>();
+            // The debug panel, where the level manager writes the level's seed.
+            Module<DebugUIAll>("DebugUI", canvas.transform);
 
             WorldDialogs.BuildDialogBox(canvas.transform);
             Menus.Build(canvas.transform);

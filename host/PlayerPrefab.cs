@@ -11,7 +11,7 @@ namespace Host
     /// The player's prefab as the game's player asset holds it: the character controller with its
     /// input, movement, gravity, ground and wall checks, jump, dash, stun, zip line and wall-stick
     /// handlers, the state machine with the player's states, animation, fight component with a
-    /// weapon and stun damage, health, statuses, mana and shortcuts; and the data assets these read
+    /// weapon and stun damage, health, statuses, mana, shortcuts and the temporary items carried; and the data assets these read
     /// (plain values).
     /// </summary>
     public static class PlayerPrefab
@@ -123,6 +123,7 @@ namespace Host
             root.AddComponent<DeathManager>();
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
+            root.AddComponent<TemporaryItemHolder>();
             root.AddComponent<StatusBehavior>();
             root.AddComponent<AddStunBehavior>().stunDamage = 5f;
             root.AddComponent<RoomChangeDetector>();

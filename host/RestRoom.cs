@@ -5,7 +5,7 @@ namespace Host
     /// <summary>
     /// The rest room between two worlds, "Room_RestRoom": the elevator the player arrives by and,
     /// at the right end, the elevator whose menu offers the worlds that the last one leads to; the
-    /// fridge on the left.
+    /// fridge on the left and, further left, the race of RestRoomChallenges.
     /// </summary>
     public static class RestRoom
     {
@@ -21,6 +21,9 @@ namespace Host
             elevator.selectChunkUI = RunFlowElevator.Menu<ElevatorWorldSelectionUI>(room);
             elevator.gameObject.SetActive(true);
             EconomyRoom.Fridge(room, new Vector3(-6f, 0f, 0f));
+            RestRoomChallenges.Race(room);
+            // Checks the run's challenges on entering.
+            room.gameObject.AddComponent<RestRoomBehaviour>();
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Host
 
         /// <summary>
         /// The run manager's end-of-run data: a challenge of 250 points at the first difficulty and
-        /// one of curses that gives none; gauges of 100, 200 and 10 points.
+        /// one of curses that gives none; the rest room's challenge; gauges of 100, 200 and 10 points.
         /// </summary>
         public static DA_GameRunManagerData EndOfRunData()
         {
@@ -75,6 +75,7 @@ namespace Host
             difficulty.difficultyPoints.Add(new DifficultyCheckEndOfGameRunChallengeData.DifficultyPoints { givenPoints = 250, challengeLocName = "", challengeLocDesc = "" });
             data.endOfRunChallenges.Add(difficulty);
             data.endOfRunChallenges.Add(ScriptableObject.CreateInstance<CurseCheckEndOfGameRunChallengeData>());
+            data.breakroomChallenges.Add(RestRoomChallenges.Collector());
             data.EndRunRewardGauges.Add(Gauge(100, 40));
             data.EndRunRewardGauges.Add(Gauge(200, 70));
             data.EndRunRewardGauges.Add(Gauge(10, 5));

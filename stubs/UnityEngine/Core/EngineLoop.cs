@@ -101,11 +101,16 @@ namespace UnityEngine
         /// </summary>
         public static void Reset()
         {
-            foreach (GameObject go in GameObjects.ToArray())
+            // Again while the destroyed ones' OnDestroy made new objects (a pool's delayed release).
+            for (int count = -1; count != GameObjects.Count; )
             {
-                if (!go.isDestroyed && go.transform.parent == null)
+                count = GameObjects.Count;
+                foreach (GameObject go in GameObjects.ToArray())
                 {
-                    DestroyNow(go);
+                    if (!go.isDestroyed && go.transform.parent == null)
+                    {
+                        DestroyNow(go);
+                    }
                 }
             }
             GameObjects.Clear();
