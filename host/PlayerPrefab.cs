@@ -64,23 +64,6 @@ namespace Host
             return new MagicAsset(AssetKey);
         }
 
-        /// <summary>An active player, woken standing at the position.</summary>
-        public static GameObject Spawn(Vector3 position)
-        {
-            GameObject player = Make();
-            player.transform.position = position;
-            player.SetActive(true);
-            return player;
-        }
-
-        /// <summary>A live player: the prefab's objects, woken once all their fields are set.</summary>
-        public static GameObject Build()
-        {
-            GameObject player = Make();
-            player.SetActive(true);
-            return player;
-        }
-
         private static GameObject Make()
         {
             GameObject root = new GameObject("Player");

@@ -6,7 +6,7 @@ using Xunit;
 public class PlayerTests : RunPlay
 {
     [Fact]
-    public void ThePlayerRunsJumpsRidesTheZipLineDashesAndSticksToAWallInTheRunsRooms()
+    public void ThePlayerRunsJumpsRidesTheZipLineAndDashesInTheRunsRooms()
     {
         StartRun();
         PlayerDeathApprenticeControllableController player = ToFloor("Traps");
@@ -23,9 +23,13 @@ public class PlayerTests : RunPlay
         Assert.True(player.Statemachine.IsStateActive("Dash"));
         Type("wait 30");
         Assert.True(player.transform.position.x < before - 4f);
+    }
 
-        // Against the room's left wall, a jump held toward it sticks the player to the wall.
-        Type("-Horizontal 200", "-Horizontal+Jump 20");
+    [Fact]
+    public void AJumpHeldTowardTheWallSticksThePlayerToIt()
+    {
+        PlayerDeathApprenticeControllableController player = StartRun();
+        Type("-Horizontal 200", "Jump 20", "-Horizontal 30");
         Assert.True(player.Statemachine.IsStateActive("StickOnWall"));
     }
 

@@ -7,35 +7,6 @@ using Xunit;
 
 public class ProgressionTests : ShopPlay
 {
-    private static void Boot()
-    {
-        SplashScreen.justLaunch = false;
-        GameHost.Boot(StartTests.NewDataPath());
-        ProgressionManagers.Build();
-        GameHost.Frame();
-    }
-
-    internal static void AddLevelManagerIfMissing()
-    {
-        if (DALevelManager.singleton == null)
-        {
-            new GameObject("LevelManager").AddComponent<DALevelManager>().data = ScriptableObject.CreateInstance<DALevelManagerData>();
-        }
-    }
-
-    private static GameObject BootWithPlayerAndRunManagers()
-    {
-        Boot();
-        AddLevelManagerIfMissing();
-        if (RunModelerManager.singleton == null)
-        {
-            new GameObject("RunModeler").AddComponent<RunModelerManager>();
-        }
-        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
-        GameHost.Frame();
-        return player;
-    }
-
     private static string Shape(CursesManager curses)
     {
         return string.Join(";", curses.CurseTreeNodes.SelectMany(b => b).Select(n =>
@@ -127,7 +98,6 @@ public class ProgressionTests : ShopPlay
     public void ScytheTransformTreeFromTheLevelSeedAndItsTransformRules()
     {
         Boot();
-        AddLevelManagerIfMissing();
         ForgeSettings forge = ForgeSettings.Instance;
         Flag chosen = ProgressionData.Scythes[0];
 
@@ -158,7 +128,7 @@ public class ProgressionTests : ShopPlay
     [Fact]
     public void CurseCardsDrawnFromASeedAreTheSameAndSpendTheirQuantity()
     {
-        BootWithPlayerAndRunManagers();
+        StartRun();
         CursesManager curses = CursesManager.singleton;
         Random.InitState(7);
         curses.GenerateTrees();

@@ -5,16 +5,6 @@ using Xunit;
 
 public class WeaponsTests : ShopPlay
 {
-    private static PlayerMeleeFightComponent Boot()
-    {
-        SplashScreen.justLaunch = false;
-        GameHost.Boot(StartTests.NewDataPath());
-        ProgressionTests.AddLevelManagerIfMissing();
-        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
-        GameHost.Frame();
-        return player.GetComponent<PlayerMeleeFightComponent>();
-    }
-
     [Fact]
     public void SpellsBoughtThenOneLyingSwappedInAndTheScytheUpgradedAndTransformedAtTheForge()
     {
