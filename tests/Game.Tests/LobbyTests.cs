@@ -21,7 +21,7 @@ public class LobbyTests
     internal static void Walk(float x)
     {
         Transform player = PlayerSpawner.GetFirstPlayer().transform;
-        while (Mathf.Abs(player.position.x - x) > 0.5f)
+        for (int i = 0; i < 100 && Mathf.Abs(player.position.x - x) > 0.5f; i++)
         {
             GameHost.Input((player.position.x < x ? "" : "-") + "Horizontal 10");
         }
@@ -65,6 +65,8 @@ public class LobbyTests
         Assert.Equal(10f, upgrades.BonusGoldPercentage);
         Assert.Equal(RunData.WorldName, DeathApPlayerData.Instance.GetCurrentLevel(0));
         Assert.Equal(RunData.StartRoom, Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
+        // The lobby's player went with the lobby: the one of the run's room stands on its floor.
+        Assert.Equal(0f, Assert.Single(PlayerSpawner.SpawnedPlayers).transform.position.y, 1);
         Assert.Single(BeforeElevatorManager.singleton.CurrentContracts);
     }
 

@@ -70,6 +70,7 @@ public class WeaponsTests
         }
         LobbyTests.Walk(Lobby.ScytheX);
         Assert.True(WeaponsScreens.ScytheSelection.IsDisplay);
+        fight = PlayerSpawner.GetFirstPlayer().GetComponent<PlayerMeleeFightComponent>();
         GameHost.Input("wait 40");
         Flag offered = WeaponsScreens.ScytheSelection.weaponsUI[0].AssociatedFlag;
         GameHost.Input("UIValidate");

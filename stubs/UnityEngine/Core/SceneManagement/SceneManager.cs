@@ -171,7 +171,8 @@ namespace UnityEngine.SceneManagement
             }
             SceneRecord previousActive = active;
             SceneRecord record = NewRecord(sceneName);
-            if (mode == LoadSceneMode.Single)
+            // The active scene is always a loaded one: once every scene was unloaded, the next one loaded takes its place.
+            if (mode == LoadSceneMode.Single || !previousActive.loaded)
             {
                 active = record;
             }
