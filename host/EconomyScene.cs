@@ -13,12 +13,19 @@ namespace Host
         public const string SoulKey = "Soul";
         public const string SoulBagKey = "SoulBag";
         public const int SoulBagValue = 5;
+        /// <summary>A good soul: the forge's currency of transformations.</summary>
+        public const string GoodSoulKey = "GoodSoul";
 
         public static void Build(GameObject managers, Transform canvas)
         {
             MoneyManager money = managers.GetComponent<MoneyManager>();
             money.data.uniqueMoneyPrefab = Pickable(SoulKey, 1);
             money.data.differentMoneyGPEs.Add(new MoneyManagerData.MoneyGPE { prefabToLoad = Pickable(SoulBagKey, SoulBagValue), moneyValue = SoulBagValue });
+            // A good soul picked up is told on the HUD.
+            DisplayNotificationAction found = ScriptableObject.CreateInstance<DisplayNotificationAction>();
+            found.messageFormat = ContractsData.Term("UI/Notification/Found", "Found {0}");
+            found.formatArgument = new[] { ContractsData.Term("UI/Collectible/GoodSoul", "a good soul") };
+            Pickable(GoodSoulKey, 1, (int)ElementID.PRISM, found);
             money.data.moneyPerWorlds.Add(new MoneyManagerData.MoneyPerWorld { levelIndex = 1 });
             if (!managers.GetComponent<RewardManager>())
             {
@@ -29,10 +36,11 @@ namespace Host
         }
 
         /// <summary>
-        /// A pickup worth value of the main currency that flies to the player once it stands
-        /// still, registered under its address.
+        /// A pickup worth value of the collectible (the main currency unless told) that flies to
+        /// the player once it stands still, registered under its address; taken, it also runs
+        /// onPick.
         /// </summary>
-        public static MagicAsset Pickable(string key, int value)
+        public static MagicAsset Pickable(string key, int value, int collectibleType = CollectibleType.GOLD, params GameAction[] onPick)
         {
             GameObject root = new GameObject(key);
             root.SetActive(false);
@@ -45,13 +53,14 @@ namespace Host
             EconomyExtras.Animation(root);
 
             ChangeCollectibleAction gain = ScriptableObject.CreateInstance<ChangeCollectibleAction>();
-            gain.collectibleType = CollectibleType.GOLD;
+            gain.collectibleType = collectibleType;
             gain.value = value;
             BasicPickableData data = ScriptableObject.CreateInstance<BasicPickableData>();
             data.name = key;
             data.pickUpType = PickableObjectData.EPickUpType.ATTRACTED;
             data.hasUI = false;
             data.onPickActions.Add(gain);
+            data.onPickActions.AddRange(onPick);
             root.AddComponent<BasicPickableBehavior>().basicData = data;
 
             Object.DontDestroyOnLoad(root);

@@ -7,8 +7,8 @@ using UnityEngine.AddressableAssets;
 namespace Host
 {
     /// <summary>
-    /// The plainest level data of a run (the game ships it as assets): one world of three sub-levels
-    /// (the start; the fights, the arena and the traps; the forge and the mini boss), each chunk a
+    /// The plainest level data of a run (the game ships it as assets): one world of five sub-levels
+    /// (the start; the fights, the arena and the traps; the forge and the mini boss; the shop; the boss), each chunk a
     /// level of one room drawn from its candidates, plus the lobby, the rest room and the backup room. Each
     /// level descriptor is registered by its address, as the engine's addressables would hold it.
     /// </summary>
@@ -17,13 +17,13 @@ namespace Host
         public const string WorldName = "World 1";
         public const string StartRoom = "Room_W1_Start";
         public static readonly string[] FightRooms = { "Room_W1_Fight", "Room_W1_FightB" };
-        public const string ArenaRoom = "A_W1_Arena";
+        public static readonly string[] ArenaRooms = { "A_W1_Arena", "A_W1_ArenaB" };
         public const string TrapRoom = "Room_W1_Traps";
         public const string ForgeRoom = "Room_W1_Forge";
         public const string MiniBossRoom = "Room_W1_MiniBoss";
 
         /// <summary>The chunk categories of the level data, as the category list shows them.</summary>
-        public static readonly string[] Categories = { "Start", "Fight", "Arena", "Traps", "Forge", "MiniBoss", "Shop", "Restroom" };
+        public static readonly string[] Categories = { "Start", "Fight", "Arena", "Traps", "Forge", "MiniBoss", "Shop", "Boss", "Restroom" };
 
         public static DALevelManagerData Build()
         {
@@ -55,9 +55,10 @@ namespace Host
             world.subLevels = new[]
             {
                 SubLevel(1, Chunk("W1_Start", "Start", StartRoom)),
-                SubLevel(3, Chunk("W1_Fight", "Fight", FightRooms), Chunk("W1_Arena", "Arena", ArenaRoom), Chunk("W1_Traps", "Traps", TrapRoom)),
+                SubLevel(3, Chunk("W1_Fight", "Fight", FightRooms), Chunk("W1_Arena", "Arena", ArenaRooms), Chunk("W1_Traps", "Traps", TrapRoom)),
                 SubLevel(2, Chunk("W1_Forge", "Forge", ForgeRoom), Chunk("W1_MiniBoss", "MiniBoss", MiniBossRoom)),
                 SubLevel(1, Chunk("W1_Shop", "Shop", EconomyRoom.Room)),
+                SubLevel(1, Chunk("W1_Boss", "Boss", DeathAndBoss.BossRoom)),
             };
             // The rest room's elevator leads on to the next world: the only one, again.
             world.possibleLevelTransitions.Add(new DALevelManagerData.DALevelTransision { levelName = WorldName });

@@ -14,12 +14,10 @@ public class WorldMoreTests : RunPlay
         Type("Horizontal 30", "Interact", "Horizontal 30", "Interact");
         Assert.True(door.col.enabled);
 
-        Type("-Horizontal 110", "Vertical 90");
-        Assert.True(player.Statemachine.IsStateActive("Zipline"));
-        Type("wait 60");
-        Assert.True(player.transform.position.y > 8.5f);
+        Type("-Horizontal 110");
+        Assert.True(RideZipLine() > 8.5f);
 
-        Type("wait 120", "-Horizontal 120", "Jump 20", "wait 20");
+        Type("-Horizontal 120", "Jump 20", "wait 20");
         TimedPlatformBehaviour platform = Object.FindObjectOfType<TimedPlatformBehaviour>();
         Assert.True(platform.platformCollider.enabled);
         Assert.True(player.groundCheck.IsGrounded);
@@ -39,5 +37,9 @@ public class WorldMoreTests : RunPlay
         Type("cheat GoToLevelMiniBoss", "wait 300");
         Assert.Equal(RunData.MiniBossRoom, Object.FindObjectOfType<RoomData>().gameObject.scene.name);
         Assert.Equal((player.transform.position.x + RunRooms.MiniBossX) / 2f, ClassicPlayerCamera.singleton.GetCamTarget().x, 2);
+        // The main camera's planes are kept at their world depths, from the foreground on.
+        Camera main = Camera.main;
+        Assert.Equal(Mathf.Max(0.1f, CameraWorldClipPlanes.singleton.foreground - main.transform.position.z) - 0.02f, main.nearClipPlane, 3);
+        Assert.Equal(100f - main.transform.position.z, main.farClipPlane, 3);
     }
 }
