@@ -87,6 +87,7 @@ public class WeaponsTests : ShopPlay
         // The choice opens as the player comes near, which stops the walk.
         LobbyTests.Walk(Lobby.ScytheX + 1.5f);
         Assert.True(WeaponsScreens.ScytheSelection.IsDisplay);
+        fight = PlayerSpawner.GetFirstPlayer().GetComponent<PlayerMeleeFightComponent>();
         GameHost.Input("wait 40");
         Flag offered = WeaponsScreens.ScytheSelection.weaponsUI[0].AssociatedFlag;
         GameHost.Input("UIValidate");
