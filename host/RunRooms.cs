@@ -166,6 +166,8 @@ namespace Host
             spawner.transform.SetParent(room, false);
             spawner.transform.position = position;
             spawner.AddComponent<MagicCustomController>();
+            // The money manager hands a room's money to its spawners, by the room they stand in.
+            spawner.AddComponent<RoomChangeDetector>();
             ObjectSpawnOnStart spawn = spawner.AddComponent<ObjectSpawnOnStart>();
             spawn.toSpawnOnStart = new List<MagicAsset> { new MagicAsset(key) };
             // The category whose enemies the loot and reward data let drop money and rewards.
