@@ -5,7 +5,7 @@ namespace Host
 {
     /// <summary>
     /// An arena as an arena room holds it: the start zone, a ground spawner on each side, the
-    /// camera frame, the reward spot and its waves (two, of one then two enemies).
+    /// camera frame, the reward spot, a door on each side (open until the arena starts) and its waves (two, of one then two enemies).
     /// </summary>
     public static class RunFlowArena
     {
@@ -27,6 +27,15 @@ namespace Host
             arena.cameraFrame = DeathAndBoss.Child("CameraFrame", root, start);
             arena.cameraFrame.SetActive(false);
             arena.rewardSpawnPosition = DeathAndBoss.Child("RewardSpot", root, start + new Vector3(0f, 1f, 0f)).transform;
+            foreach (float side in new[] { -7f, 6f })
+            {
+                LeverDoorBehavior door = DeathAndBoss.Child("Door", root, start + new Vector3(side, 0f, 0f)).AddComponent<LeverDoorBehavior>();
+                door.doorCollider = door.gameObject.AddComponent<BoxCollider2D>();
+                ((BoxCollider2D)door.doorCollider).size = new Vector2(1f, 6f);
+                ((BoxCollider2D)door.doorCollider).offset = new Vector2(0f, 3f);
+                door.startOpen = true;
+                arena.doors.Add(door);
+            }
 
             arena.arenaData = ScriptableObject.CreateInstance<ArenaSeed>();
             arena.arenaData.wavesData.Add(Wave(1));

@@ -62,4 +62,22 @@ public class RunFlowTests : RunPlay
         long start = presence.CurrentActivity.Value.Timestamps.Start;
         Assert.InRange(now - start, 1, Mathf.RoundToInt(DA_GameRunManager.singleton.CurrentRunTimer) + 1);
     }
+
+    [Fact]
+    public void TheArenaShutsItsDoorsUntilItsWavesAreBeatenThenGivesItsReward()
+    {
+        StartRun();
+        ToFloor("Arena");
+        LeverDoorBehavior[] doors = Object.FindObjectsOfType<LeverDoorBehavior>();
+        // The seed draws the arena's room: its start zone is on either side of the arrival.
+        float toStart = Object.FindObjectOfType<DA_GPEArenaManager>().StartColliders[0].transform.position.x - Player.transform.position.x;
+        Type((toStart < 0f ? "-" : "") + "Horizontal " + Mathf.RoundToInt(Mathf.Abs(toStart) * 10f), "wait 60");
+        Assert.All(doors, d => Assert.False(d.IsDoorOpen));
+        for (int i = 0; i < 80 && !doors[0].IsDoorOpen; i++)
+        {
+            Type("Attack", "wait 15", i % 4 < 2 ? "Horizontal 10" : "-Horizontal 10");
+        }
+        Assert.All(doors, d => Assert.True(d.IsDoorOpen));
+        Assert.NotNull(Object.FindObjectOfType<DA_ArenaReward>());
+    }
 }
