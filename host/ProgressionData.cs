@@ -14,6 +14,7 @@ namespace Host
     {
         public const int BranchCount = 3;
         public const int LevelCount = 7;
+        public const float CurseBonusDamage = 5f;
 
         public static CursesList CurseList { get; private set; }
         public static CursesTreeGenerationData TreeSettings { get; private set; }
@@ -52,16 +53,18 @@ namespace Host
         private static CursesList Curses()
         {
             CursesList list = Asset<CursesList>("CursesList");
+            GenericStatusData[][] statuses = Statuses();
             list.commonCurses = new CursesList.CursesSubGroup { groupName = "Common" };
             for (int branch = 0; branch < BranchCount; branch++)
             {
                 CursesList.CursesSubGroup group = new CursesList.CursesSubGroup { groupName = "Branch" + branch };
+                GenericStatusData[] given = statuses[Mathf.Min(branch, 1)];
                 // Enough of each level for the branch's ten nodes, the deeper ones drawing lower levels.
                 for (int level = 1; level <= LevelCount; level++)
                 {
-                    group.bonusCurses.Add(Curse(group.groupName + " L" + level, level, 3, false));
+                    group.bonusCurses.Add(Curse(group.groupName + " L" + level, level, 3, false, given[(branch * (LevelCount + 1) + level - 1) % given.Length]));
                 }
-                group.bonusCurses.Add(Curse(group.groupName + " Final", LevelCount, 3, true));
+                group.bonusCurses.Add(Curse(group.groupName + " Final", LevelCount, 3, true, given[(branch * (LevelCount + 1) + LevelCount) % given.Length]));
                 list.branchesCurses.Add(group);
             }
             list.dangerCurses = new CursesList.CursesSubGroup { groupName = "Danger" };
@@ -70,18 +73,18 @@ namespace Host
                 // As many penalties a level as the cards a danger node offers.
                 foreach (string variant in new[] { "", " B", " C" })
                 {
-                    list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level + variant, level, 3, false));
+                    list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level + variant, level, 3, false, null));
                 }
             }
-            list.nullifyCurse = Curse("Nullify", 0, 99, false);
+            list.nullifyCurse = Curse("Nullify", 0, 99, false, null);
             return list;
         }
 
         /// <summary>
-        /// A curse of the level: a bonus raises the heal of a charge of anima by the level, a
-        /// penalty lowers it by the level.
+        /// A curse of the level: a bonus raises the heal of a charge of anima by the level and
+        /// gives its status, a penalty lowers the heal by the level.
         /// </summary>
-        private static CursesList.CurseDescriptor Curse(string name, int level, int quantity, bool final)
+        private static CursesList.CurseDescriptor Curse(string name, int level, int quantity, bool final, GenericStatusData status)
         {
             GlobalDataModifier effect = Asset<GlobalDataModifier>(name);
             GlobalDataModifier.VariableModifier heal = new GlobalDataModifier.VariableModifier { touchedVariable = "AnimaManagerData/AnimaHealingAmount" };
@@ -94,9 +97,62 @@ namespace Host
                 quantity = quantity,
                 isFinalCurse = final,
                 modifiers = new[] { effect },
+                statusAndChances = status == null ? new List<CursesList.CurseDescriptor.StatusAndChance>() : new List<CursesList.CurseDescriptor.StatusAndChance> { new CursesList.CurseDescriptor.StatusAndChance { statusData = status } },
                 globalStatus = new GlobalStatusManager.GlobalStatusAndFilter[0],
                 actions = new GameAction[0],
             };
+        }
+
+        /// <summary>
+        /// The statuses that the bonus curses give in turn: the first branch's raise the damage of
+        /// the player's hits, the other branches' are the other statuses.
+        /// </summary>
+        private static GenericStatusData[][] Statuses()
+        {
+            GlobalDataModifier damage = Asset<GlobalDataModifier>("CurseDamage");
+            GlobalDataModifier.VariableModifier bonus = new GlobalDataModifier.VariableModifier { touchedVariable = "AttackData/Damage" };
+            bonus.floatVariable.value = CurseBonusDamage;
+            damage.modifiers.Add(bonus);
+            AddGlobalDataModifierAction addDamage = Asset<AddGlobalDataModifierAction>("AddCurseDamage");
+            addDamage.modifier = damage;
+            RemoveGlobalDataModifierAction removeDamage = Asset<RemoveGlobalDataModifierAction>("RemoveCurseDamage");
+            removeDamage.modifier = damage;
+            BarrierStatuData barrier = Status<BarrierStatuData>(s => { s.gameActionWhenBarrier = new UpdatableGameActionGroup(); s.maxStackForThisStatusHandle.defaultValue = 3; });
+            GenericStatusData[] hits =
+            {
+                Status<CriticalStatuData>(null),
+                Status<SharpeningStatuData>(s => Boost(s, 3f)),
+                Status<AddModifierWhenEnemyIsCloseData>(s => { s.activationDistance = 3f; s.modifier = damage; }),
+            };
+            GenericStatusData[] others =
+            {
+                barrier,
+                Status<DashHitStatuData>(s => Boost(s, 1f)),
+                Status<SwapHitStatuData>(s => Boost(s, 2f)),
+                Status<RevengeHitStatuData>(s => Boost(s, 3f)),
+                Status<MasterOfDeathStatuData>(s => s.type = MasterOfDeathStatuData.MasterOfDeathType.OnlyOnce),
+                Status<ToriStatuData>(null),
+                Status<OnDashStatusData>(s => s.onDashActions = new GameAction[] { RunRooms.Give(barrier) }),
+                Status<LaunchActionWhenImmobileStatusData>(s => { s.timeBeforeImmobile = 1f; s.onImmobile = new GameAction[] { addDamage }; s.onMove = new GameAction[] { removeDamage }; s.onTickActions = new GameAction[0]; }),
+                Status<AddModifierDependingOnWeaponLevelsStatusData>(s => s.modifier = damage),
+                Status<AddModifierDependingWeaponTypesStatusData>(s => s.modifier = damage),
+            };
+            return new[] { hits, others };
+        }
+
+        private static T Status<T>(System.Action<T> set) where T : GenericStatusData
+        {
+            T status = Asset<T>(typeof(T).Name);
+            set?.Invoke(status);
+            return status;
+        }
+
+        /// <summary>A damage bonus that lasts <paramref name="seconds"/> from the stack that starts it.</summary>
+        private static void Boost(ModifyDamageStatuData status, float seconds)
+        {
+            status.timeBeforeEffectFade = seconds;
+            status.resetEffectAfterBonusApplied = !(status is SharpeningStatuData);
+            status.updatableGameactionDuringBoost = new UpdatableGameActionGroup();
         }
 
         private static CursesTreeGenerationData Tree()

@@ -68,7 +68,7 @@ namespace Host
             return status;
         }
 
-        private static AddStatuGameAction Give(GenericStatusData status)
+        public static AddStatuGameAction Give(GenericStatusData status)
         {
             AddStatuGameAction give = ScriptableObject.CreateInstance<AddStatuGameAction>();
             give.effect = new[] { status };

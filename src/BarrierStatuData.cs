@@ -55,9 +55,9 @@ public class BarrierStatuBehaviour : GenericStatusBehavior
     public BarrierStatuBehaviour(GenericStatusData data, MagicCustomController controller, StatusBehavior manager, float specificStartTime = 0)
         : base(data, controller, manager, specificStartTime)
     {
-        // The constructor counts as the first stack, so the up-actions run and the bar shows 1
+        // The constructor adds the first stack, so the up-actions run and the bar shows 1
         // barrier.
-        MyStatuData.upActionBarrier?.Execute(Manager);
+        AddStack(1, Duration);
 
 		MyStatuData.gameActionWhenBarrier?.StartAll(Manager);
 
