@@ -14,7 +14,6 @@ namespace Host
     {
         public const int BranchCount = 3;
         public const int LevelCount = 7;
-        public const float CurseBonusDamage = 5f;
 
         public static CursesList CurseList { get; private set; }
         public static CursesTreeGenerationData TreeSettings { get; private set; }
@@ -68,12 +67,16 @@ namespace Host
                 list.branchesCurses.Add(group);
             }
             list.dangerCurses = new CursesList.CursesSubGroup { groupName = "Danger" };
+            // Every enemy heals a point of life a second.
+            Status_ModifyHealth_Action heal = Asset<Status_ModifyHealth_Action>("EnemyHeal");
+            heal.healthValueHandle.defaultValue = 1f;
+            Statu_GameActionOverTimeData regeneration = Status<Statu_GameActionOverTimeData>(s => { s.tickInterval = 1f; s.onTickActions = new GameAction[] { heal }; });
             for (int level = 0; level <= LevelCount; level++)
             {
                 // As many penalties a level as the cards a danger node offers.
                 foreach (string variant in new[] { "", " B", " C" })
                 {
-                    list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level + variant, level, 3, false, null));
+                    list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level + variant, level, 3, false, regeneration));
                 }
             }
             list.nullifyCurse = Curse("Nullify", 0, 99, false, null);
@@ -82,13 +85,15 @@ namespace Host
 
         /// <summary>
         /// A curse of the level: a bonus raises the heal of a charge of anima by the level and
-        /// gives its status, a penalty lowers the heal by the level.
+        /// gives the player its status, a penalty lowers the heal by the level and gives its
+        /// status to every enemy.
         /// </summary>
         private static CursesList.CurseDescriptor Curse(string name, int level, int quantity, bool final, GenericStatusData status)
         {
+            bool penalty = name.StartsWith("Danger");
             GlobalDataModifier effect = Asset<GlobalDataModifier>(name);
             GlobalDataModifier.VariableModifier heal = new GlobalDataModifier.VariableModifier { touchedVariable = "AnimaManagerData/AnimaHealingAmount" };
-            heal.floatVariable.value = name.StartsWith("Danger") ? -level : level;
+            heal.floatVariable.value = penalty ? -level : level;
             effect.modifiers.Add(heal);
             return new CursesList.CurseDescriptor
             {
@@ -97,8 +102,8 @@ namespace Host
                 quantity = quantity,
                 isFinalCurse = final,
                 modifiers = new[] { effect },
-                statusAndChances = status == null ? new List<CursesList.CurseDescriptor.StatusAndChance>() : new List<CursesList.CurseDescriptor.StatusAndChance> { new CursesList.CurseDescriptor.StatusAndChance { statusData = status } },
-                globalStatus = new GlobalStatusManager.GlobalStatusAndFilter[0],
+                statusAndChances = status == null || penalty ? new List<CursesList.CurseDescriptor.StatusAndChance>() : new List<CursesList.CurseDescriptor.StatusAndChance> { new CursesList.CurseDescriptor.StatusAndChance { statusData = status } },
+                globalStatus = penalty ? new[] { new GlobalStatusManager.GlobalStatusAndFilter { status = status, controllerTypes = new List<string> { "Enemy" } } } : new GlobalStatusManager.GlobalStatusAndFilter[0],
                 actions = new GameAction[0],
             };
         }
@@ -111,18 +116,36 @@ namespace Host
         {
             GlobalDataModifier damage = Asset<GlobalDataModifier>("CurseDamage");
             GlobalDataModifier.VariableModifier bonus = new GlobalDataModifier.VariableModifier { touchedVariable = "AttackData/Damage" };
-            bonus.floatVariable.value = CurseBonusDamage;
+            bonus.floatVariable.value = 5f;
             damage.modifiers.Add(bonus);
             AddGlobalDataModifierAction addDamage = Asset<AddGlobalDataModifierAction>("AddCurseDamage");
             addDamage.modifier = damage;
             RemoveGlobalDataModifierAction removeDamage = Asset<RemoveGlobalDataModifierAction>("RemoveCurseDamage");
             removeDamage.modifier = damage;
             BarrierStatuData barrier = Status<BarrierStatuData>(s => { s.gameActionWhenBarrier = new UpdatableGameActionGroup(); s.maxStackForThisStatusHandle.defaultValue = 3; });
+            IncreaseDamageAgainstSpecificTagStatusGameAction tagged = Asset<IncreaseDamageAgainstSpecificTagStatusGameAction>("AgainstEnemies");
+            tagged.tag = "Enemy";
+            tagged.flatDamageIncrease = 2f;
+            IncreaseDamageDependingOnDistanceStatuGameAction near = Asset<IncreaseDamageDependingOnDistanceStatuGameAction>("Near");
+            near.distance = 3f;
+            near.flatDamageIncrease = 2f;
+            IncreaseDamageFlatStatusGameAction flat = Asset<IncreaseDamageFlatStatusGameAction>("Flat");
+            flat.flatDamage.defaultValue = 2f;
+            IncreaseNextAttackDamageStatusGameAction next = Asset<IncreaseNextAttackDamageStatusGameAction>("NextAttack");
+            next.flatDamageIncrease = 2f;
+            IncreaseDamageConfusedHitStatusGameAction confused = Asset<IncreaseDamageConfusedHitStatusGameAction>("Confused");
+            confused.rangeForRandomHandle.defaultValue = 0.1f;
+            IncreaseDamageMasterStrikeGameAction master = Asset<IncreaseDamageMasterStrikeGameAction>("MasterStrike");
+            master.masterStrikeBonusDamageHandle.defaultValue = 2f;
+            IncreaseDamageBasedOnMaxHpStatusGameAction life = Asset<IncreaseDamageBasedOnMaxHpStatusGameAction>("Life");
+            life.ratioHandle.defaultValue = 0.02f;
             GenericStatusData[] hits =
             {
                 Status<CriticalStatuData>(null),
                 Status<SharpeningStatuData>(s => Boost(s, 3f)),
                 Status<AddModifierWhenEnemyIsCloseData>(s => { s.activationDistance = 3f; s.modifier = damage; }),
+                Status<Statu_GameActionOverTimeData>(s => s.onHitActions = new GameAction[] { Asset<IncreaseDamageFirstStrikeStatusGameAction>("FirstStrike"), Asset<IncreaseDamageFinalStrikeStatusGameAction>("FinalStrike"), Asset<IncreaseDamageEnnemyStunnedStatusGameAction>("Stunned"), Asset<IncreaseDamageCounterHitStatusGameAction>("CounterHit"), Asset<IncreaseDamagePercentHitStatusGameAction>("PercentHit"), Asset<IncreaseDamageBackstabStatusGameAction>("Backstab"), tagged, near }),
+                Status<Statu_GameActionOverTimeData>(s => s.onHitActions = new GameAction[] { Asset<IncreaseDamageBasedOnAnimaStatusGameAction>("Anima"), life, Asset<IncreaseDamageWhenLowLifeStatusGameAction>("LowLife"), Asset<IncreaseDamageStackStatusGameAction>("Stack"), flat, next, confused, master }),
             };
             GenericStatusData[] others =
             {
@@ -133,7 +156,7 @@ namespace Host
                 Status<MasterOfDeathStatuData>(s => s.type = MasterOfDeathStatuData.MasterOfDeathType.OnlyOnce),
                 Status<ToriStatuData>(null),
                 Status<OnDashStatusData>(s => s.onDashActions = new GameAction[] { RunRooms.Give(barrier) }),
-                Status<LaunchActionWhenImmobileStatusData>(s => { s.timeBeforeImmobile = 1f; s.onImmobile = new GameAction[] { addDamage }; s.onMove = new GameAction[] { removeDamage }; s.onTickActions = new GameAction[0]; }),
+                Status<LaunchActionWhenImmobileStatusData>(s => { s.timeBeforeImmobile = 1f; s.onImmobile = new GameAction[] { addDamage }; s.onMove = new GameAction[] { removeDamage }; }),
                 Status<AddModifierDependingOnWeaponLevelsStatusData>(s => s.modifier = damage),
                 Status<AddModifierDependingWeaponTypesStatusData>(s => s.modifier = damage),
             };
