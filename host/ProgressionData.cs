@@ -131,8 +131,15 @@ namespace Host
             near.flatDamageIncrease = 2f;
             IncreaseDamageFlatStatusGameAction flat = Asset<IncreaseDamageFlatStatusGameAction>("Flat");
             flat.flatDamage.defaultValue = 2f;
+            // Each hit taken adds a stack, which the next hit spends on more damage.
+            Statu_GameActionOverTimeData riposte = Status<Statu_GameActionOverTimeData>(s => s.maxStackForThisStatusHandle.defaultValue = 3);
             IncreaseNextAttackDamageStatusGameAction next = Asset<IncreaseNextAttackDamageStatusGameAction>("NextAttack");
-            next.flatDamageIncrease = 2f;
+            next.scaleWithStackAmount = true;
+            next.flatDamageIncrease = 5f;
+            RemoveStacksStatusGameAction spend = Asset<RemoveStacksStatusGameAction>("SpendStacks");
+            spend.removeAllStacks = true;
+            riposte.onReceiveHitActions = new GameAction[] { RunRooms.Give(riposte) };
+            riposte.onHitActions = new GameAction[] { next, Asset<IncreaseDamageStackStatusGameAction>("Stack"), spend };
             IncreaseDamageConfusedHitStatusGameAction confused = Asset<IncreaseDamageConfusedHitStatusGameAction>("Confused");
             confused.rangeForRandomHandle.defaultValue = 0.1f;
             IncreaseDamageMasterStrikeGameAction master = Asset<IncreaseDamageMasterStrikeGameAction>("MasterStrike");
@@ -145,7 +152,7 @@ namespace Host
                 Status<SharpeningStatuData>(s => Boost(s, 3f)),
                 Status<AddModifierWhenEnemyIsCloseData>(s => { s.activationDistance = 3f; s.modifier = damage; }),
                 Status<Statu_GameActionOverTimeData>(s => s.onHitActions = new GameAction[] { Asset<IncreaseDamageFirstStrikeStatusGameAction>("FirstStrike"), Asset<IncreaseDamageFinalStrikeStatusGameAction>("FinalStrike"), Asset<IncreaseDamageEnnemyStunnedStatusGameAction>("Stunned"), Asset<IncreaseDamageCounterHitStatusGameAction>("CounterHit"), Asset<IncreaseDamagePercentHitStatusGameAction>("PercentHit"), Asset<IncreaseDamageBackstabStatusGameAction>("Backstab"), tagged, near }),
-                Status<Statu_GameActionOverTimeData>(s => s.onHitActions = new GameAction[] { Asset<IncreaseDamageBasedOnAnimaStatusGameAction>("Anima"), life, Asset<IncreaseDamageWhenLowLifeStatusGameAction>("LowLife"), Asset<IncreaseDamageStackStatusGameAction>("Stack"), flat, next, confused, master }),
+                Status<Statu_GameActionOverTimeData>(s => s.onHitActions = new GameAction[] { Asset<IncreaseDamageBasedOnAnimaStatusGameAction>("Anima"), life, Asset<IncreaseDamageWhenLowLifeStatusGameAction>("LowLife"), flat, confused, master }),
             };
             GenericStatusData[] others =
             {
@@ -159,6 +166,7 @@ namespace Host
                 Status<LaunchActionWhenImmobileStatusData>(s => { s.timeBeforeImmobile = 1f; s.onImmobile = new GameAction[] { addDamage }; s.onMove = new GameAction[] { removeDamage }; }),
                 Status<AddModifierDependingOnWeaponLevelsStatusData>(s => s.modifier = damage),
                 Status<AddModifierDependingWeaponTypesStatusData>(s => s.modifier = damage),
+                riposte,
             };
             return new[] { hits, others };
         }
