@@ -52,40 +52,48 @@ namespace Host
         private static CursesList Curses()
         {
             CursesList list = Asset<CursesList>("CursesList");
+            GenericStatusData[][] statuses = Statuses();
             list.commonCurses = new CursesList.CursesSubGroup { groupName = "Common" };
             for (int branch = 0; branch < BranchCount; branch++)
             {
                 CursesList.CursesSubGroup group = new CursesList.CursesSubGroup { groupName = "Branch" + branch };
+                GenericStatusData[] given = statuses[Mathf.Min(branch, 1)];
                 // Enough of each level for the branch's ten nodes, the deeper ones drawing lower levels.
                 for (int level = 1; level <= LevelCount; level++)
                 {
-                    group.bonusCurses.Add(Curse(group.groupName + " L" + level, level, 3, false));
+                    group.bonusCurses.Add(Curse(group.groupName + " L" + level, level, 3, false, given[(branch * (LevelCount + 1) + level - 1) % given.Length]));
                 }
-                group.bonusCurses.Add(Curse(group.groupName + " Final", LevelCount, 3, true));
+                group.bonusCurses.Add(Curse(group.groupName + " Final", LevelCount, 3, true, given[(branch * (LevelCount + 1) + LevelCount) % given.Length]));
                 list.branchesCurses.Add(group);
             }
             list.dangerCurses = new CursesList.CursesSubGroup { groupName = "Danger" };
+            // Every enemy heals a point of life a second.
+            Status_ModifyHealth_Action heal = Asset<Status_ModifyHealth_Action>("EnemyHeal");
+            heal.healthValueHandle.defaultValue = 1f;
+            Statu_GameActionOverTimeData regeneration = Status<Statu_GameActionOverTimeData>(s => { s.tickInterval = 1f; s.onTickActions = new GameAction[] { heal }; });
             for (int level = 0; level <= LevelCount; level++)
             {
                 // As many penalties a level as the cards a danger node offers.
                 foreach (string variant in new[] { "", " B", " C" })
                 {
-                    list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level + variant, level, 3, false));
+                    list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level + variant, level, 3, false, regeneration));
                 }
             }
-            list.nullifyCurse = Curse("Nullify", 0, 99, false);
+            list.nullifyCurse = Curse("Nullify", 0, 99, false, null);
             return list;
         }
 
         /// <summary>
-        /// A curse of the level: a bonus raises the heal of a charge of anima by the level, a
-        /// penalty lowers it by the level.
+        /// A curse of the level: a bonus raises the heal of a charge of anima by the level and
+        /// gives the player its status, a penalty lowers the heal by the level and gives its
+        /// status to every enemy.
         /// </summary>
-        private static CursesList.CurseDescriptor Curse(string name, int level, int quantity, bool final)
+        private static CursesList.CurseDescriptor Curse(string name, int level, int quantity, bool final, GenericStatusData status)
         {
+            bool penalty = name.StartsWith("Danger");
             GlobalDataModifier effect = Asset<GlobalDataModifier>(name);
             GlobalDataModifier.VariableModifier heal = new GlobalDataModifier.VariableModifier { touchedVariable = "AnimaManagerData/AnimaHealingAmount" };
-            heal.floatVariable.value = name.StartsWith("Danger") ? -level : level;
+            heal.floatVariable.value = penalty ? -level : level;
             effect.modifiers.Add(heal);
             return new CursesList.CurseDescriptor
             {
@@ -94,9 +102,88 @@ namespace Host
                 quantity = quantity,
                 isFinalCurse = final,
                 modifiers = new[] { effect },
-                globalStatus = new GlobalStatusManager.GlobalStatusAndFilter[0],
+                statusAndChances = status == null || penalty ? new List<CursesList.CurseDescriptor.StatusAndChance>() : new List<CursesList.CurseDescriptor.StatusAndChance> { new CursesList.CurseDescriptor.StatusAndChance { statusData = status } },
+                globalStatus = penalty ? new[] { new GlobalStatusManager.GlobalStatusAndFilter { status = status, controllerTypes = new List<string> { "Enemy" } } } : new GlobalStatusManager.GlobalStatusAndFilter[0],
                 actions = new GameAction[0],
             };
+        }
+
+        /// <summary>
+        /// The statuses that the bonus curses give in turn: the first branch's raise the damage of
+        /// the player's hits, the other branches' are the other statuses.
+        /// </summary>
+        private static GenericStatusData[][] Statuses()
+        {
+            GlobalDataModifier damage = Asset<GlobalDataModifier>("CurseDamage");
+            GlobalDataModifier.VariableModifier bonus = new GlobalDataModifier.VariableModifier { touchedVariable = "AttackData/Damage" };
+            bonus.floatVariable.value = 5f;
+            damage.modifiers.Add(bonus);
+            AddGlobalDataModifierAction addDamage = Asset<AddGlobalDataModifierAction>("AddCurseDamage");
+            addDamage.modifier = damage;
+            RemoveGlobalDataModifierAction removeDamage = Asset<RemoveGlobalDataModifierAction>("RemoveCurseDamage");
+            removeDamage.modifier = damage;
+            BarrierStatuData barrier = Status<BarrierStatuData>(s => { s.gameActionWhenBarrier = new UpdatableGameActionGroup(); s.maxStackForThisStatusHandle.defaultValue = 3; });
+            IncreaseDamageAgainstSpecificTagStatusGameAction tagged = Asset<IncreaseDamageAgainstSpecificTagStatusGameAction>("AgainstEnemies");
+            tagged.tag = "Enemy";
+            tagged.flatDamageIncrease = 2f;
+            IncreaseDamageDependingOnDistanceStatuGameAction near = Asset<IncreaseDamageDependingOnDistanceStatuGameAction>("Near");
+            near.distance = 3f;
+            near.flatDamageIncrease = 2f;
+            IncreaseDamageFlatStatusGameAction flat = Asset<IncreaseDamageFlatStatusGameAction>("Flat");
+            flat.flatDamage.defaultValue = 2f;
+            // Each hit taken adds a stack, which the next hit spends on more damage.
+            Statu_GameActionOverTimeData riposte = Status<Statu_GameActionOverTimeData>(s => s.maxStackForThisStatusHandle.defaultValue = 3);
+            IncreaseNextAttackDamageStatusGameAction next = Asset<IncreaseNextAttackDamageStatusGameAction>("NextAttack");
+            next.scaleWithStackAmount = true;
+            next.flatDamageIncrease = 5f;
+            RemoveStacksStatusGameAction spend = Asset<RemoveStacksStatusGameAction>("SpendStacks");
+            spend.removeAllStacks = true;
+            riposte.onReceiveHitActions = new GameAction[] { RunRooms.Give(riposte) };
+            riposte.onHitActions = new GameAction[] { next, Asset<IncreaseDamageStackStatusGameAction>("Stack"), spend };
+            IncreaseDamageConfusedHitStatusGameAction confused = Asset<IncreaseDamageConfusedHitStatusGameAction>("Confused");
+            confused.rangeForRandomHandle.defaultValue = 0.1f;
+            IncreaseDamageMasterStrikeGameAction master = Asset<IncreaseDamageMasterStrikeGameAction>("MasterStrike");
+            master.masterStrikeBonusDamageHandle.defaultValue = 2f;
+            IncreaseDamageBasedOnMaxHpStatusGameAction life = Asset<IncreaseDamageBasedOnMaxHpStatusGameAction>("Life");
+            life.ratioHandle.defaultValue = 0.02f;
+            GenericStatusData[] hits =
+            {
+                Status<CriticalStatuData>(null),
+                Status<SharpeningStatuData>(s => Boost(s, 3f)),
+                Status<AddModifierWhenEnemyIsCloseData>(s => { s.activationDistance = 3f; s.modifier = damage; }),
+                Status<Statu_GameActionOverTimeData>(s => s.onHitActions = new GameAction[] { Asset<IncreaseDamageFirstStrikeStatusGameAction>("FirstStrike"), Asset<IncreaseDamageFinalStrikeStatusGameAction>("FinalStrike"), Asset<IncreaseDamageEnnemyStunnedStatusGameAction>("Stunned"), Asset<IncreaseDamageCounterHitStatusGameAction>("CounterHit"), Asset<IncreaseDamagePercentHitStatusGameAction>("PercentHit"), Asset<IncreaseDamageBackstabStatusGameAction>("Backstab"), tagged, near }),
+                Status<Statu_GameActionOverTimeData>(s => s.onHitActions = new GameAction[] { Asset<IncreaseDamageBasedOnAnimaStatusGameAction>("Anima"), life, Asset<IncreaseDamageWhenLowLifeStatusGameAction>("LowLife"), flat, confused, master }),
+            };
+            GenericStatusData[] others =
+            {
+                barrier,
+                Status<DashHitStatuData>(s => Boost(s, 1f)),
+                Status<SwapHitStatuData>(s => Boost(s, 2f)),
+                Status<RevengeHitStatuData>(s => Boost(s, 3f)),
+                Status<MasterOfDeathStatuData>(s => s.type = MasterOfDeathStatuData.MasterOfDeathType.OnlyOnce),
+                Status<ToriStatuData>(null),
+                Status<OnDashStatusData>(s => s.onDashActions = new GameAction[] { RunRooms.Give(barrier) }),
+                Status<LaunchActionWhenImmobileStatusData>(s => { s.timeBeforeImmobile = 1f; s.onImmobile = new GameAction[] { addDamage }; s.onMove = new GameAction[] { removeDamage }; }),
+                Status<AddModifierDependingOnWeaponLevelsStatusData>(s => s.modifier = damage),
+                Status<AddModifierDependingWeaponTypesStatusData>(s => s.modifier = damage),
+                riposte,
+            };
+            return new[] { hits, others };
+        }
+
+        private static T Status<T>(System.Action<T> set) where T : GenericStatusData
+        {
+            T status = Asset<T>(typeof(T).Name);
+            set?.Invoke(status);
+            return status;
+        }
+
+        /// <summary>A damage bonus that lasts <paramref name="seconds"/> from the stack that starts it.</summary>
+        private static void Boost(ModifyDamageStatuData status, float seconds)
+        {
+            status.timeBeforeEffectFade = seconds;
+            status.resetEffectAfterBonusApplied = !(status is SharpeningStatuData);
+            status.updatableGameactionDuringBoost = new UpdatableGameActionGroup();
         }
 
         private static CursesTreeGenerationData Tree()
