@@ -5,16 +5,6 @@ using Xunit;
 
 public class WeaponsTests : ShopPlay
 {
-    private static PlayerMeleeFightComponent Boot()
-    {
-        SplashScreen.justLaunch = false;
-        GameHost.Boot(StartTests.NewDataPath());
-        ProgressionTests.AddLevelManagerIfMissing();
-        GameObject player = PlayerPrefab.Spawn(Vector3.zero);
-        GameHost.Frame();
-        return player.GetComponent<PlayerMeleeFightComponent>();
-    }
-
     [Fact]
     public void SpellsBoughtThenOneLyingSwappedInAndTheScytheUpgradedAndTransformedAtTheForge()
     {
@@ -97,6 +87,7 @@ public class WeaponsTests : ShopPlay
         // The choice opens as the player comes near, which stops the walk.
         LobbyTests.Walk(Lobby.ScytheX + 1.5f);
         Assert.True(WeaponsScreens.ScytheSelection.IsDisplay);
+        fight = PlayerSpawner.GetFirstPlayer().GetComponent<PlayerMeleeFightComponent>();
         GameHost.Input("wait 40");
         Flag offered = WeaponsScreens.ScytheSelection.weaponsUI[0].AssociatedFlag;
         GameHost.Input("UIValidate");
