@@ -15,6 +15,7 @@ namespace TMPro
         /// <summary>syncTextInputBox only matters to an input field, which nothing here has.</summary>
         public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
 
-        public void SetCharArray(char[] sourceText) => text = sourceText == null ? "" : new string(sourceText);
+        /// <summary>The text is the chars up to the first null char, as the text parser reads them.</summary>
+        public void SetCharArray(char[] sourceText) => text = sourceText == null ? "" : new string(sourceText).Split('\0')[0];
     }
 }
