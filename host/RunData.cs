@@ -9,7 +9,7 @@ namespace Host
     /// <summary>
     /// The plainest level data of a run (the game ships it as assets): one world of five sub-levels
     /// (the start; the fights, the arena and the traps; the forge and the mini boss; the shop; the boss), each chunk a
-    /// level of one room drawn from its candidates, plus the lobby, the rest room and the backup room. Each
+    /// level of one room drawn from its candidates (the forge's also has a secret room), plus the lobby, the rest room and the backup room. Each
     /// level descriptor is registered by its address, as the engine's addressables would hold it.
     /// </summary>
     public static class RunData
@@ -20,6 +20,7 @@ namespace Host
         public static readonly string[] ArenaRooms = { "A_W1_Arena", "A_W1_ArenaB" };
         public const string TrapRoom = "Room_W1_Traps";
         public const string ForgeRoom = "Room_W1_Forge";
+        public const string ForgeSecretRoom = "Room_W1_ForgeSecret";
         public const string MiniBossRoom = "Room_W1_MiniBoss";
 
         /// <summary>The chunk categories of the level data, as the category list shows them.</summary>
@@ -56,7 +57,7 @@ namespace Host
             {
                 SubLevel(1, Chunk("W1_Start", "Start", StartRoom)),
                 SubLevel(3, Chunk("W1_Fight", "Fight", FightRooms), Chunk("W1_Arena", "Arena", ArenaRooms), Chunk("W1_Traps", "Traps", TrapRoom)),
-                SubLevel(2, Chunk("W1_Forge", "Forge", ForgeRoom), Chunk("W1_MiniBoss", "MiniBoss", MiniBossRoom)),
+                SubLevel(2, WithSecretRoom(Chunk("W1_Forge", "Forge", ForgeRoom), ForgeSecretRoom), Chunk("W1_MiniBoss", "MiniBoss", MiniBossRoom)),
                 SubLevel(1, Chunk("W1_Shop", "Shop", EconomyRoom.Room)),
                 SubLevel(1, Chunk("W1_Boss", "Boss", DeathAndBoss.BossRoom)),
             };
@@ -88,6 +89,15 @@ namespace Host
             chunk.category = category;
             chunk.descriptorList = new[] { new LevelChunkData.GenDescriptorInfo { genDescriptor = Descriptor(name, roomScenes), ID = 0 } };
             chunk.iconicDescriptorList = new LevelChunkData.GenDescriptorInfo[0];
+            return chunk;
+        }
+
+        /// <summary>The chunk's level with a second room, in a secret slot.</summary>
+        private static LevelChunkData WithSecretRoom(LevelChunkData chunk, string roomScene)
+        {
+            LevelDescriptor.RoomSlot slot = new LevelDescriptor.RoomSlot { isSecret = true };
+            slot.candidates.Add(new LevelDescriptor.RoomCandidate { sceneName = roomScene });
+            ((LevelDescriptor)chunk.descriptorList[0].genDescriptor.GetLevelGenDescriptor).slots.Add(slot);
             return chunk;
         }
 

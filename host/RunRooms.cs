@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.RoomEditor;
 using UnityEngine;
 
 namespace Host
@@ -24,10 +25,13 @@ namespace Host
         public const float KeyDoorX = 8f;
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
+        public const float HookPointX = -6f;
         public const float MiniBossX = -8f;
         public const float FrostTrapX = -4f;
         public const float BreakableX = -6f;
         public const float BreakableLife = 30f;
+        public const float SecretRoomY = 20f;
+        public const float SecretPropX = 3f;
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
@@ -93,7 +97,7 @@ namespace Host
         /// <summary>
         /// Right of where the player comes in: a lever and the door it unlocks, past the elevator
         /// spikes under a platform that flips on each jump, and a timed door; to its left a zip
-        /// line up to the ceiling, a trap that strikes a dash, a timed one-way platform and a shortcut statue.
+        /// line up to the ceiling, a hook point a jump reaches, a trap that strikes a dash, a timed one-way platform and a shortcut statue.
         /// </summary>
         public static void BuildTrapRoom()
         {
@@ -104,14 +108,15 @@ namespace Host
             In(room, WorldMore.JumpPlatform(new Vector3(16f, 2.5f, 0f), true));
             In(room, WorldElements.TimedDoor(new Vector3(19f, 1f, 0f), 1f, 2f, true));
             In(room, WorldElements.ZipLine(new Vector3(ZipLineX, 0f, 0f), new Vector3(ZipLineX, 9f, 0f)));
+            In(room, WorldElements.HookPoint(new Vector3(HookPointX, 3.5f, 0f)));
             In(room, WorldMore.DashTrap(new Vector3(-10f, 0f, 0f), EnemyDamage));
             In(room, WorldElementsMore.TimedPlatform(new Vector3(TimedPlatformX, 1f, 0f), 3f, 1f));
             In(room, WorldElementsMore.Shortcut("Traps", new Vector3(-19f, 0f, 0f)));
         }
 
         /// <summary>
-        /// A breakable and a bumper left of where the player comes in, a prop kept whole while its
-        /// secret room is not entered; a pair of fast doors and a pair of elevator doors that each
+        /// The door to the secret room, then a breakable and a bumper left of where the player comes
+        /// in; a pair of fast doors and a pair of elevator doors that each
         /// take the player from one end of the room to the other, a shortcut statue on the way to the elevator
         /// and a keep-away enemy past it.
         /// </summary>
@@ -122,11 +127,26 @@ namespace Host
             In(room, WorldMore.Bumper(new Vector3(-9f, 0f, 0f), 15f));
             In(room, WorldMore.ElevatorDoor("Forge", new Vector3(-13f, 0f, 0f)));
             In(room, WorldElementsMore.FastDoor(1, new Vector3(-16f, 0f, 0f)));
-            In(room, WorldMore.SecretRoomProp(new Vector3(-19f, 0f, 0f), 20f));
+            In(room, WorldMore.ElevatorDoor("Secret", new Vector3(-3f, 0f, 0f)));
             In(room, WorldElementsMore.FastDoor(1, new Vector3(6f, 0f, 0f)));
             In(room, WorldElementsMore.Shortcut("Forge", new Vector3(9f, 0f, 0f)));
             Spawner(room, KeepAwayEnemy, new Vector3(18f, 0f, 0f));
             In(room, WorldMore.ElevatorDoor("Forge", new Vector3(16f, 0f, 0f)));
+        }
+
+        /// <summary>
+        /// The forge level's secret room, above the forge room (its slot is the layout's second):
+        /// the other end of the forge room's door, and a prop kept whole until the player enters.
+        /// </summary>
+        public static void BuildForgeSecretRoom()
+        {
+            GameObject room = new GameObject(RunData.ForgeSecretRoom);
+            RoomData data = room.AddComponent<RoomData>();
+            data.area = new Rect(-10f, SecretRoomY - 2f, 20f, 10f);
+            data.runtimeIndexInGraph = 1;
+            TestRoom.Solid("Floor", room.transform, new Vector2(0f, SecretRoomY - 1f), new Vector2(20f, 2f));
+            In(room.transform, WorldMore.ElevatorDoor("Secret", new Vector3(6f, SecretRoomY, 0f)));
+            In(room.transform, WorldMore.SecretRoomProp(new Vector3(SecretPropX, SecretRoomY, 0f), BreakableLife));
         }
 
         /// <summary>

@@ -21,6 +21,7 @@ namespace Host
             SceneManager.RegisterScene(RunData.ArenaRooms[1], () => RunFlow.BuildArenaRoom(RunData.ArenaRooms[1], -8f));
             SceneManager.RegisterScene(RunData.TrapRoom, RunRooms.BuildTrapRoom);
             SceneManager.RegisterScene(RunData.ForgeRoom, RunRooms.BuildForgeRoom);
+            SceneManager.RegisterScene(RunData.ForgeSecretRoom, RunRooms.BuildForgeSecretRoom);
             SceneManager.RegisterScene(RunData.MiniBossRoom, RunRooms.BuildMiniBossRoom);
             SceneManager.RegisterScene(EconomyRoom.Room, EconomyRoom.Build);
             SceneManager.RegisterScene(DeathAndBoss.BossRoom, DeathAndBoss.BuildBossRoom);

@@ -107,5 +107,15 @@ namespace Host
             root.SetActive(true);
             return zipLine;
         }
+    
+        /// <summary>A hook point: the trigger that the player's hook manager hooks to when the player jumps into it.</summary>
+        public static BoxCollider2D HookPoint(Vector3 position)
+        {
+            GameObject root = new GameObject("HookPoint") { tag = "Hook" };
+            root.transform.position = position;
+            BoxCollider2D trigger = root.AddComponent<BoxCollider2D>();
+            trigger.isTrigger = true;
+            return trigger;
+        }
     }
 }

@@ -3,7 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Holds its character to a hook point: AttachHook sends it to the Hooked state and keeps it at
-/// the point, without gravity, until ExitHook (a jump, or the hook letting go).
+/// the point, without gravity, until ExitHook (a jump, or the hook letting go). A hook point (a
+/// trigger with the hook point tag) catches the character when its body reaches it; the same
+/// point catches it again only once the body has left it.
 /// </summary>
 public class HookManager : MagicBehavior, IOnFixedUpdate
 {
@@ -12,8 +14,10 @@ public class HookManager : MagicBehavior, IOnFixedUpdate
     public StateMachine stateMachine;
     public ControllerMovement movement;
     public GenericGravityHandler gravity;
+    public string hookPointTag = "Hook";
 
     private Transform hookPoint;
+    private Transform lastReached;
     private GenericGravityHandler.GravityModifier gravityModifier;
 
     protected override void LinkAllDependencies()
@@ -74,9 +78,28 @@ public class HookManager : MagicBehavior, IOnFixedUpdate
             {
                 ExitHook();
             }
+            Transform reached = HookPointInReach();
+            if (reached != null && reached != lastReached)
+            {
+                AttachHook(reached);
+            }
+            lastReached = reached;
             return;
         }
         movement.SetMovement(Vector2.zero);
         movement.InstantMoveTo(new Vector3(hookPoint.position.x, hookPoint.position.y, movement.GetPosition().z));
+    }
+
+    private Transform HookPointInReach()
+    {
+        Bounds bounds = movement.GetBounds();
+        foreach (Collider2D col in Physics2D.OverlapBoxAll(bounds.center, bounds.size, 0f))
+        {
+            if (col.isTrigger && col.CompareTag(hookPointTag))
+            {
+                return col.transform;
+            }
+        }
+        return null;
     }
 }

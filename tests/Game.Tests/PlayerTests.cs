@@ -26,6 +26,23 @@ public class PlayerTests : RunPlay
     }
 
     [Fact]
+    public void AJumpIntoTheHookPointHangsThePlayerAndDownWithCrouchDropsItThroughTheOneWayPlatform()
+    {
+        StartRun();
+        PlayerDeathApprenticeControllableController player = ToFloor("Traps");
+        Type("-Horizontal 80", "Jump 20", "wait 60");
+        Assert.True(player.Statemachine.IsStateActive("Hooked"));
+        Assert.Equal(3.5f, player.transform.position.y, 1);
+        Type("Jump", "wait 90");
+        Assert.True(player.Statemachine.IsStateActive("NormalMovement") && player.groundCheck.IsGrounded);
+
+        Type("-Horizontal 40", "Jump 25", "Jump 25", "wait 60");
+        Assert.Equal(3.5f, player.transform.position.y, 1);
+        Type("-Vertical+Crouch 5", "wait 60");
+        Assert.Equal(0f, player.transform.position.y, 1);
+    }
+
+    [Fact]
     public void AJumpHeldTowardTheWallSticksThePlayerToIt()
     {
         PlayerDeathApprenticeControllableController player = StartRun();

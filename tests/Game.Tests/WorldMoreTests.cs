@@ -31,6 +31,21 @@ public class WorldMoreTests : RunPlay
     }
 
     [Fact]
+    public void TheForgeRoomsDoorLeadsToItsSecretRoomWhosePropBreaksOnlyOnceThePlayerIsIn()
+    {
+        StartRun();
+        Type("cheat GoToLevelForge", "wait 300");
+        ClassicHealthManager prop = Object.FindObjectOfType<SecretRoomGPESecurity>().healthManager;
+        Assert.False(prop.CanLooseLife);
+
+        Type("-Horizontal 50", "Interact", "wait 120");
+        Assert.Equal(RunRooms.SecretRoomY, Player.transform.position.y, 1);
+        Assert.True(prop.CanLooseLife);
+        Type("-Horizontal 30", "Attack", "wait 18", "Attack", "wait 30", "Attack", "wait 30");
+        Assert.True(prop.IsDead);
+    }
+
+    [Fact]
     public void OnceTheMiniBossRoomsCameraZoneIsClearTheCameraIsDrawnTowardTheBoss()
     {
         PlayerDeathApprenticeControllableController player = StartRun();
