@@ -175,6 +175,9 @@ namespace Host
                 menu.statsDetailsPanel.weaponsDetail[i] = FirstScene.UI("Detail" + i, weapon.transform);
             }
             menu.statsDetailsPanel.statsElements = new PlayerStatsDetailElementUI[0];
+            // A tab is inactive while hidden, so its Update (the stats panel's toggle) runs only while it shows.
+            menu.destroyDisableAfterTime = 0.01f;
+            menu.gameObject.SetActive(false);
             return menu;
         }
 

@@ -13,7 +13,7 @@ public class PauseFlowTests
     {
         StartTests.StartRun();
         PauseMenu pause = (PauseMenu)UIModuleManager.singleton.GetModule("PauseMenu");
-        GameMenu menu = Object.FindObjectOfType<GameMenu>();
+        GameMenu menu = (GameMenu)pause.tabList[0].tabModule;
         StartTests.Inputs("Pause", "wait 2");
         Assert.True(pause.IsPaused);
         Assert.Equal(0f, Time.timeScale);
@@ -36,6 +36,9 @@ public class PauseFlowTests
         Assert.True(map.IsDisplay);
         Assert.False(menu.IsDisplay);
         Assert.NotEmpty(map.mapHandler.mapContent.GetComponentsInChildren<Image>());
+        // The map's centre button leaves the hidden menu tab's stats panel alone.
+        GameHost.Input("UIYmenu");
+        Assert.False(menu.statsDetailsPanel.IsDisplay);
         StartTests.Inputs("UICancel", "wait 2");
         Assert.False(pause.IsPaused);
         Assert.False(map.IsDisplay);
