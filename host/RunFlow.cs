@@ -5,7 +5,7 @@ namespace Host
 {
     /// <summary>
     /// The run's flow after its first room: the platform services on the managers object (the
-    /// Discord rich presence, the analytics), the enemy assets, the world's name term, and
+    /// Discord rich presence, the analytics), the enemy assets, the world's and the categories' name terms, and
     /// the run's rooms: each holds the elevator the player arrives by, some also the elevator to the
     /// next floor or an arena.
     /// </summary>
@@ -16,10 +16,14 @@ namespace Host
             managers.AddComponent<DiscordManager>();
             managers.AddComponent<DAAnalytics>();
             RunRooms.RegisterEnemies();
-            // The world's shown name; its words are not part of the scripts.
+            // The world's and the chunk categories' shown names; their words are not part of the scripts.
             LanguageSourceData terms = new LanguageSourceData();
             terms.AddLanguage("English", "en");
             terms.AddTerm(RunData.WorldName).Languages = new[] { RunData.WorldName };
+            foreach (string category in RunData.Categories)
+            {
+                terms.AddTerm(category).Languages = new[] { category };
+            }
             LocalizationManager.AddSource(terms);
         }
 

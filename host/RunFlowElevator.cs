@@ -123,7 +123,7 @@ namespace Host
                 card.animator = cardObject.GetComponent<Animator>();
                 card.icon = FirstScene.UI("Icon", cardObject.transform).AddComponent<Image>();
                 card.background = FirstScene.UI("Background", cardObject.transform).AddComponent<Image>();
-                card.title = FirstScene.UI("Title", cardObject.transform).AddComponent<Localize>();
+                card.title = FirstScene.Text("Title", cardObject.transform).gameObject.AddComponent<Localize>();
                 card.effectText = FirstScene.UI("Effect", cardObject.transform).AddComponent<Localize>();
                 buttons[i] = cardObject.AddComponent<Button>();
                 buttons[i].onClick.AddListener(card.OnClick);
