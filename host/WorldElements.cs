@@ -107,7 +107,7 @@ namespace Host
             root.SetActive(true);
             return zipLine;
         }
-    
+
         /// <summary>A hook point: the trigger that the player's hook manager hooks to when the player jumps into it.</summary>
         public static BoxCollider2D HookPoint(Vector3 position)
         {
