@@ -69,7 +69,7 @@ namespace Host
             return cooler;
         }
 
-        /// <summary>A vial with its own life whose anima visual goes once it is hit.</summary>
+        /// <summary>A vial broken by a strike (a GPE the player's attacks reach) whose anima visual goes once it is hit.</summary>
         public static AnimaVialManager Vial(Vector3 position)
         {
             GameObject root = new GameObject("AnimaVial", typeof(BoxCollider2D));
@@ -77,8 +77,10 @@ namespace Host
             // Hit, but walked through.
             root.GetComponent<BoxCollider2D>().isTrigger = true;
             root.transform.position = position;
-            root.AddComponent<MagicCustomController>();
-            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(ScriptableObject.CreateInstance<GenericHealthManagerData>());
+            root.AddComponent<MagicCustomController>().controllerType = "GPE";
+            GenericHealthManagerData life = ScriptableObject.CreateInstance<GenericHealthManagerData>();
+            life.maxLifeHandle.defaultValue = 1f;
+            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(life);
             root.AddComponent<SimpleDeathManager>();
             root.AddComponent<DamageReceiver>();
             AnimaVialManager vial = Child("Vial", root.transform).AddComponent<AnimaVialManager>();
@@ -106,6 +108,8 @@ namespace Host
             root.SetActive(false);
             root.transform.position = position;
             root.AddComponent<MagicCustomController>();
+            // The money manager hands a room's money to its spawners, by the room they stand in.
+            root.AddComponent<RoomChangeDetector>();
             BasicObjectSpawner spawner = arena ? root.AddComponent<GPEArenaSpawnEnnemies>() : root.AddComponent<ObjectSpawnOnStart>();
             spawner.category = category;
             spawner.ToSpawn = new List<MagicAsset> { new MagicAsset(RewardEnemyKey) };

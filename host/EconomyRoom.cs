@@ -35,7 +35,10 @@ namespace Host
             CurseGiver(new Vector3(-5f, 0f, 0f)).transform.SetParent(room, true);
             LyingWeapon(new Vector3(-2.5f, 0.5f, 0f), ProgressionData.Spells[2]);
             EconomyMore.Fountain(new Vector3(0f, 0f, 0f), 30, 20, 1).transform.SetParent(room, true);
-            EconomyExtras.Vial(new Vector3(-14f, 0f, 0f)).transform.parent.SetParent(room, true);
+            Transform vial = EconomyExtras.Vial(new Vector3(-14f, 0f, 0f)).transform.parent;
+            vial.SetParent(room, true);
+            // Broken, it gives a charge of anima.
+            vial.GetComponent<SimpleDeathManager>().onDeathActions.Add(Anima());
             PickChoice.Chooser(room, new Vector3(-14.6f, 0f, 0f));
             Forge(new Vector3(19.5f, 0f, 0f)).transform.SetParent(room, true);
             SoulContainer(new Vector3(16f, 0f, 0f)).transform.SetParent(room, true);
@@ -73,14 +76,31 @@ namespace Host
             bag.toExecuteOnDrop.Add(Anima());
             managers.GetComponent<RewardManager>().data.rewardPossibilities.Add(bag);
 
-            // Each run started between runs brings luck, which buys the next world a bonus of money.
-            EventBasedQuestContractData started = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
-            ContractsData.Set(started, "limitNumber", 1);
-            started.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) });
-            managers.GetComponent<LuckManager>().data.luckIncreaseEventDatas.Add(new LuckManagerData.LuckIncreaseEventData { questData = started, luckIncreaseValue = 10 });
+            // Each dialog read between runs (the luck quests live from a run's end to the next
+            // run's start) brings luck, which buys the next world a bonus of money.
+            EventBasedQuestContractData read = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
+            ContractsData.Set(read, "limitNumber", 1);
+            read.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DialogReadGameRunEvent) });
+            managers.GetComponent<LuckManager>().data.luckIncreaseEventDatas.Add(new LuckManagerData.LuckIncreaseEventData { questData = read, luckIncreaseValue = 10 });
             MoneyManagerData money = managers.GetComponent<MoneyManager>().data;
             money.chanceToHaveBonusMoney = AnimationCurve.Linear(0f, 0f, 10f, 1f);
             money.bonusMoneyPossibilities.Add(new MoneyManagerData.BonusMoney { luckPrice = 10, moneyBonusValue = 20 });
+
+            // The soul counter starts under its max, and each run started sets its pace by the
+            // runs played and adds a hundred souls.
+            SoulCounterManagerData souls = managers.GetComponent<SoulCounterManager>().data;
+            souls.baseValue = 540;
+            SoulCounterSetPeriodDependingOnAmountOfRunsGameAction pace = ScriptableObject.CreateInstance<SoulCounterSetPeriodDependingOnAmountOfRunsGameAction>();
+            pace.runAmountBeforeBoost = 3;
+            pace.base_MinPeriod = 2;
+            pace.base_MaxPeriod = 10;
+            pace.boost_MinPeriod = 1;
+            pace.boost_MaxPeriod = 5;
+            UpdateSoulCounterManagerAction add = ScriptableObject.CreateInstance<UpdateSoulCounterManagerAction>();
+            add.value = 100;
+            add.setNumber = true;
+            add.setNumberBehavior = UpdateSoulCounterManagerAction.EBehavior.INCREASE;
+            souls.events.Add(new SoulCounterManagerData.Event { gameRunEvent = new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) }, actionsOnEvent = new List<GameAction> { pace, add } });
         }
 
         /// <summary>
@@ -265,6 +285,8 @@ namespace Host
             {
                 SoulCounterNumberUI digit = FirstScene.UI("Digit" + i, root.transform).AddComponent<SoulCounterNumberUI>();
                 digit.counterNumber = FirstScene.Text("Number", digit.transform);
+                // As the counter's last digits start.
+                digit.counterNumber.text = "0";
                 counter.counterNumbers.Add(digit);
             }
             root.SetActive(true);

@@ -50,7 +50,7 @@ namespace Host
             managers.AddComponent<DA_AchievementManagerHelper>();
             managers.AddComponent<UserReportingConfigureOnly>();
             managers.AddComponent<UserReportingScript>();
-            managers.AddComponent<GlobalGameplayInits>().permanentCollectibles = new System.Collections.Generic.List<int>();
+            managers.AddComponent<GlobalGameplayInits>().permanentCollectibles = new System.Collections.Generic.List<int> { CollectibleType.GOLD };
             managers.AddComponent<SingletonScriptableInit>().toInit = new FlagToPooledList[0];
             managers.AddComponent<PlatformManagerLoader>();
             managers.AddComponent<OnGameLaunchBehaviour>();
