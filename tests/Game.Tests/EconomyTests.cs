@@ -78,10 +78,11 @@ public class EconomyTests : ShopPlay
         GameHost.Input("wait 240");
         Assert.Equal(EconomyScene.SoulBagValue, Gold);
         Assert.Equal(EconomyScene.SoulBagValue.ToString(), Counted(player));
-        Assert.Equal(1, anima.AnimaCount);
+        // A charge from the enemy's reward, one from the vial behind it that the swing broke.
+        Assert.Equal(2, anima.AnimaCount);
         float hurt = life.CurrentLife;
         GameHost.Input("AnimaHold");
-        Assert.Equal(0, anima.AnimaCount);
+        Assert.Equal(1, anima.AnimaCount);
         Assert.Equal(Mathf.Min(hurt + 25f, life.CurrentMaxLife), life.CurrentLife);
     }
 
