@@ -157,6 +157,8 @@ namespace Host
         {
             GameObject root = new GameObject(ArenaRewardKey, typeof(BoxCollider2D), typeof(Animator));
             root.SetActive(false);
+            // Hit, but walked through, opened or not.
+            root.GetComponent<BoxCollider2D>().isTrigger = true;
             root.AddComponent<MagicCustomController>().controllerType = "Reward";
             root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(ScriptableObject.CreateInstance<GenericHealthManagerData>());
             root.AddComponent<SimpleDeathManager>();

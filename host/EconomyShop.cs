@@ -95,7 +95,12 @@ namespace Host
             upgrade.selectionVFX = Child("Selection", root.transform);
             upgrade.inputListerner = Child("Interact", root.transform).AddComponent<InputListener>();
             DaShopUpgradeUI panel = FirstScene.Module<DaShopUpgradeUI>("UpgradePanel", root.transform);
-            panel.TMPCostText = new[] { FirstScene.UI("Cost", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>() };
+            // The price shows in the buy section, hidden at the last level, where the text tells it.
+            panel.buySection = FirstScene.UI("Buy", panel.transform);
+            panel.TMPCostText = new[] { FirstScene.UI("Cost", panel.buySection.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>() };
+            panel.descriptionText = FirstScene.UI("Description", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            shop.shopData.upgradeShopLocKey = ContractsData.Term("Shop/Upgrade", "Upgrade the shop");
+            shop.shopData.maxLevelShopLocKey = ContractsData.Term("Shop/MaxLevel", "The shop is at its best");
             panel.onCannotBuy = new GameAction[0];
             upgrade.uiInfo = panel;
             shop.shopUpgrade = upgrade;

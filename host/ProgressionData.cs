@@ -301,9 +301,10 @@ namespace Host
             moreGold.increaseGoldGainPercentage = 25;
             moreGold.overrideOtherUpgrade = true;
             moreGold.upgradeToOverride = new PermanentUpgrade[] { gold };
-            // From level 2 the shop may discount one of its items.
+            // From level 2 the shop discounts one of its items.
             ShopPromotionUpgrade promotion = Asset<ShopPromotionUpgrade>("ShopPromotion");
             promotion.upgradeLevel = 2;
+            list.shopPromoChance = 100f;
             list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion };
             return list;
         }

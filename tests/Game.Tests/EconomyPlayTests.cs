@@ -62,3 +62,51 @@ public class EconomyPlayTests : ShopPlay
         Assert.Equal(10, loot.LuckManager.CurrentLuckValue);
     }
 }
+
+/// <summary>The shop's promotion and upgrade stand, and an arena's reward.</summary>
+public class ShopPlayTests : ShopPlay
+{
+    [Fact]
+    public void FromLevelTwoTheShopDiscountsAnItemAndItsUpgradeStandTellsItsLastLevel()
+    {
+        Boot();
+        Type("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat LoadWorld Lobby", "wait 360", "cheat LevelUp", "cheat LevelUp");
+        LobbyTests.TakeElevator();
+        Type("cheat GoToLevelShop", "wait 600");
+        DAShopItemTrigger discounted = Assert.Single(Object.FindObjectsOfType<DAShopItemTrigger>(), s => ((DABuyableItem)s.AssociatedBuyableItem).isDiscount);
+        Assert.True(((DAInGameShopItemUI)discounted.uiInfo).discountVisual.activeSelf);
+
+        DAShopUpgrade upgrade = Object.FindObjectOfType<DAShopUpgrade>();
+        Money(10);
+        Type("Horizontal 150", "Interact", "wait 240");
+        Assert.False(upgrade.uiInfo.buySection.activeSelf);
+        Assert.Equal("The shop is at its best", upgrade.uiInfo.descriptionText.text);
+    }
+}
+
+public class ArenaRewardPlayTests : RunPlay
+{
+    [Fact]
+    public void AnArenasOpenedRewardIsWalkedThroughToTheElevator()
+    {
+        StartRun();
+        ToFloor("Arena");
+        LeverDoorBehavior[] doors = Object.FindObjectsOfType<LeverDoorBehavior>();
+        float toStart = Object.FindObjectOfType<DA_GPEArenaManager>().StartColliders[0].transform.position.x - Player.transform.position.x;
+        Type((toStart < 0f ? "-" : "") + "Horizontal " + Mathf.RoundToInt(Mathf.Abs(toStart) * 10f), "wait 60");
+        for (int i = 0; i < 80 && !doors[0].IsDoorOpen; i++)
+        {
+            Type("Attack", "wait 15", i % 4 < 2 ? "Horizontal 10" : "-Horizontal 10");
+        }
+        // Opened from its left, the reward lets the player walk on to the elevator.
+        DA_ArenaReward reward = Object.FindObjectOfType<DA_ArenaReward>();
+        LobbyTests.Walk(reward.transform.position.x - 2f);
+        for (int i = 0; i < 10 && !reward.GetComponent<ClassicHealthManager>().IsDead; i++)
+        {
+            Type("Horizontal 3", "Attack", "wait 30");
+        }
+        Assert.True(reward.GetComponent<ClassicHealthManager>().IsDead);
+        Type("wait 120", "Horizontal 40");
+        Assert.True(Player.transform.position.x > reward.transform.position.x + 1f);
+    }
+}
