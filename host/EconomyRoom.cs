@@ -23,6 +23,8 @@ namespace Host
         public const int CursePrice = 20;
         public const int SpellPrice = 40;
         public const int EnemyCategory = 1;
+        public const string CurseOfferKey = "CurseOffer";
+        public const float CurseOfferX = 2.5f;
 
         public static void Build()
         {
@@ -34,6 +36,8 @@ namespace Host
             EconomyExtras.Roulette(new Vector3(-8f, 0f, 0f), EconomyExtras.Reward(1, Gold(25)), EconomyExtras.Reward(1, Gold(5))).transform.SetParent(room, true);
             CurseGiver(new Vector3(-5f, 0f, 0f)).transform.SetParent(room, true);
             LyingWeapon(new Vector3(-2.5f, 0.5f, 0f), ProgressionData.Spells[2]);
+            // A curse offered beside the arrival: taken, it opens the curse cards.
+            PoolManager.InstantiateAtPos(PickChoice.Pickable(CurseOfferKey, ScriptableObject.CreateInstance<CurseGiverGameAction>()), new Vector3(CurseOfferX, 0f, 0f)).Item1.SetActive(true);
             EconomyMore.Fountain(new Vector3(0f, 0f, 0f), 30, 20, 1).transform.SetParent(room, true);
             Transform vial = EconomyExtras.Vial(new Vector3(-14f, 0f, 0f)).transform.parent;
             vial.SetParent(room, true);

@@ -64,7 +64,7 @@ namespace Host
         }
 
         /// <summary>A pooled pickable taken by interacting near it, registered under its address.</summary>
-        private static MagicAsset Pickable(string key, GameAction onPick)
+        public static MagicAsset Pickable(string key, GameAction onPick)
         {
             if (ResourceLoader.Load(new MagicAsset(key)) == null)
             {

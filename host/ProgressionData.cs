@@ -95,7 +95,7 @@ namespace Host
             GlobalDataModifier.VariableModifier heal = new GlobalDataModifier.VariableModifier { touchedVariable = "AnimaManagerData/AnimaHealingAmount" };
             heal.floatVariable.value = penalty ? -level : level;
             effect.modifiers.Add(heal);
-            return new CursesList.CurseDescriptor
+            CursesList.CurseDescriptor curse = new CursesList.CurseDescriptor
             {
                 name = name,
                 level = level,
@@ -105,7 +105,12 @@ namespace Host
                 statusAndChances = status == null || penalty ? new List<CursesList.CurseDescriptor.StatusAndChance>() : new List<CursesList.CurseDescriptor.StatusAndChance> { new CursesList.CurseDescriptor.StatusAndChance { statusData = status } },
                 globalStatus = penalty ? new[] { new GlobalStatusManager.GlobalStatusAndFilter { status = status, controllerTypes = new List<string> { "Enemy" } } } : new GlobalStatusManager.GlobalStatusAndFilter[0],
                 actions = new GameAction[0],
+                // The keyword that the card's info panel explains: the heal of a charge of anima.
+                keywordInfoType = new List<KeywordCurseInfoPanelUI.CurseInfoType> { KeywordCurseInfoPanelUI.CurseInfoType.AnimaHeal },
             };
+            // The same id at each boot, as the asset holds it.
+            ContractsData.Set(curse, "curseDescriptorIndex", "Curse_" + name);
+            return curse;
         }
 
         /// <summary>

@@ -245,6 +245,9 @@ namespace Host
                 // Side by side, so that left and right move between them.
                 card.transform.localPosition = new Vector3(i % CurseCards * 300f, 0f, 0f);
                 WeaponsSelection.On(DeathAndBoss.Filled(card), card.SelectCard, card.UnselectCard);
+                // The keyword panel that tells the heal of a charge of anima, as the curse changes it.
+                card.keywordPanelList[0].animaHealTerm = ContractsData.Term("Keyword/AnimaHeal", "Anima heal");
+                card.keywordPanelList[0].healValuePrefixTerm = ContractsData.Term("Keyword/HealValue", "{0} life");
                 (i < CurseCards ? panel.allCards : panel.allDangerCards)[i % CurseCards] = card;
             }
             panel.cancelInput = FirstScene.UI("CancelInput", panel.transform);

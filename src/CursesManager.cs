@@ -897,9 +897,8 @@ public class CursesManager : SingletonMagic<CursesManager>, ISaved
 
     /// <summary>
     /// This is a weighted pick over curses that match the level type and world depth. Danger picks
-    /// near a boss count as one world depth deeper. The total weight includes excluded curses but
-    /// the walk skips them, so the pick can fall through and return null. A picked curse has its
-    /// quantity decreased.
+    /// near a boss count as one world depth deeper. Excluded curses count neither in the total
+    /// weight nor in the walk. A picked curse has its quantity decreased.
     /// </summary>
     CursesList.CurseDescriptor SelectCurse(List<CursesList.CurseDescriptor> curseList, int level, bool isDanger, List<CursesList.CurseDescriptor> excludeNodes = null)
     {
@@ -912,7 +911,7 @@ public class CursesManager : SingletonMagic<CursesManager>, ISaved
 
 		for (int i = 0; i < curseList.Count; i++)
 		{
-			if(IsLevelInTreeCorrect(curseList[i], level, levelType) && IsWorldDepthCorrect(curseList[i], worldDepth))
+			if(IsLevelInTreeCorrect(curseList[i], level, levelType) && IsWorldDepthCorrect(curseList[i], worldDepth) && (excludeNodes == null || !excludeNodes.Contains(curseList[i])))
                 totalWeight += curseList[i].GetWeight(level, generationSettings);
 		}
 		float rand = (float)currentRandom.NextDouble() * totalWeight;

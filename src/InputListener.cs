@@ -57,6 +57,10 @@ public class InputListener : MagicBehavior, IOnUpdate, IOnDisable
         if (cooldownLeft > 0f)
         {
             cooldownLeft -= Time.deltaTime;
+            if (cooldownLeft <= 0f)
+            {
+                colliderEnabled = true;
+            }
         }
         foreach (UserControllableSimple player in playersInZone.ToArray())
         {
@@ -121,7 +125,7 @@ public class InputListener : MagicBehavior, IOnUpdate, IOnDisable
         cooldownLeft = cooldown;
     }
 
-    /// <summary>Turns the zone off: the players in it leave.</summary>
+    /// <summary>Turns the zone off until a cooldown runs out: the players in it leave.</summary>
     public void DisableCol()
     {
         colliderEnabled = false;

@@ -110,3 +110,50 @@ public class ArenaRewardPlayTests : RunPlay
         Assert.True(Player.transform.position.x > reward.transform.position.x + 1f);
     }
 }
+
+public class CursePlayTests : ShopPlay
+{
+    [Fact]
+    public void CursesOfferedInTheShopTellTheirKeywordTheGiverOpensAgainAfterACancelNoPenaltyIsEmptyAndFoundCursesStayFound()
+    {
+        ShopRoom();
+        CurseCardSelectionUI cards = (CurseCardSelectionUI)Magic.UI.UIModuleManager.singleton.GetModule("CurseCards");
+        // The curse offered beside the arrival, taken, opens the cards; one is chosen.
+        Type("Interact", "wait 90");
+        Assert.True(cards.IsDisplay);
+        KeywordCurseInfoPanelUI keyword = cards.allCards[1].keywordPanelList[0];
+        Assert.True(keyword.gameObject.activeSelf);
+        Assert.StartsWith("25 life", keyword.descriptionText.text);
+        string found = cards.allCards[1].AssociatedNode.Descriptor.CurseDescriptorIndex;
+        Type("UIValidate", "wait 90");
+        Assert.True(UnlockedItemManager.singleton.IsCurseUnlocked(found));
+
+        // The giver, cancelled, then walked away from and back to: it opens again.
+        Type("-Horizontal 70", "Interact", "wait 90", "UICancel", "wait 60");
+        Assert.False(cards.IsDisplay);
+        Type("Horizontal 30", "wait 30", "-Horizontal 30", "wait 30", "Interact", "wait 90");
+        Assert.True(cards.IsDisplay);
+        Type("UIValidate", "wait 90");
+
+        // Curses drawn until penalties are offered: every penalty card has a curse of the node's
+        // rank, as there are enough of each rank.
+        int penalties = 0;
+        for (int i = 0; i < 12; i++)
+        {
+            Type("cheat ObtainCurse", "wait 90", "UIValidate", "wait 90");
+            if (cards.State == CurseCardSelectionUI.ECardSelectionState.SelectDanger)
+            {
+                penalties++;
+                Assert.Single(cards.allDangerCards.Where(c => c.gameObject.activeSelf).Select(c => c.AssociatedNode.DangerDescriptor.level).Distinct());
+                Type("UIValidate", "wait 90");
+            }
+        }
+        Assert.True(penalties > 1);
+
+        // Saved in the lobby, the curse is still found after a reboot.
+        Type("cheat LoadWorld Lobby", "wait 360");
+        Boot();
+        Type("Jump", "UIValidate", "wait 120", "UIValidate", "wait 360");
+        Assert.True(UnlockedItemManager.singleton.IsCurseUnlocked(found));
+    }
+}
