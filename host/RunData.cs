@@ -80,7 +80,7 @@ namespace Host
             return new DALevelManagerData.DASubLevelInfo { chunkList = list, chunkCount = new Vector2Int(offered, offered) };
         }
 
-        /// <summary>A chunk whose one generator builds a level of one room, drawn from the candidates.</summary>
+        /// <summary>A chunk whose one generator builds a level of one room, drawn from the candidates; kept in the save database.</summary>
         public static LevelChunkData Chunk(string name, string category, params string[] roomScenes)
         {
             LevelChunkData chunk = ScriptableObject.CreateInstance<LevelChunkData>();
@@ -89,6 +89,7 @@ namespace Host
             chunk.category = category;
             chunk.descriptorList = new[] { new LevelChunkData.GenDescriptorInfo { genDescriptor = Descriptor(name, roomScenes), ID = 0 } };
             chunk.iconicDescriptorList = new LevelChunkData.GenDescriptorInfo[0];
+            ScriptableSaveDatabase.Instance.savedObjects.Add(chunk);
             return chunk;
         }
 

@@ -152,6 +152,9 @@ namespace DefaultNamespace.General
                 settings.seedValueIsInitialized = true;
             }
             int seed = settings.IsDebugSeed ? settings.DebugSeed : settings.seed;
+            // A save made in this level generates it again from the same seed.
+            if (PlayerData.instance != null)
+                PlayerData.instance.GetPlayerData().currentSeed = seed;
             currentLevelLayout = LevelGenerator.Instance.Generate(levelDescriptor, seed);
             isNewRun = false;
             onChangeLevel?.Invoke();
