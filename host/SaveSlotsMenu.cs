@@ -96,6 +96,10 @@ namespace Host
             window.localToggle = FirstScene.UI("Local", prefab.transform, typeof(Toggle)).GetComponent<Toggle>();
             window.cloudToggle = FirstScene.UI("Cloud", prefab.transform, typeof(Toggle)).GetComponent<Toggle>();
             window.localToggle.isOn = true;
+            // One copy is chosen: the two toggles are one group.
+            ToggleGroup group = prefab.AddComponent<ToggleGroup>();
+            window.localToggle.group = group;
+            window.cloudToggle.group = group;
             window.localDateTime = FirstScene.Text("LocalDate", prefab.transform);
             window.cloudDateTime = FirstScene.Text("CloudDate", prefab.transform);
             FirstScene.UI("Ok", prefab.transform, typeof(Button), typeof(SaveConflictOkButton));

@@ -76,13 +76,17 @@ public class SaveTests
         Assert.True(SaveManager.singleton.IsInSaveConflict);
         Assert.Null(Object.FindObjectOfType<SaveConflictWindow>());
 
-        // Once the logos are over, the window shows with the local copy focused; unticking it and
-        // pressing Ok picks the cloud copy, which is read again.
+        // Once the logos are over, the window shows with the local copy focused; ticking the cloud
+        // copy unticks it, and Ok picks the cloud copy, which is read again.
         GameHost.Input("wait 360");
         SaveConflictWindow window = Object.FindObjectOfType<SaveConflictWindow>();
         Assert.True(window.IsDisplay);
         Assert.Same(window.localToggle.gameObject, EventSystem.current.currentSelectedGameObject);
-        StartTests.Inputs("UIValidate", "-UIVertical", "-UIVertical", "UIValidate");
+        GameHost.Input("UIValidate");
+        Assert.True(window.localToggle.isOn);
+        StartTests.Inputs("-UIVertical", "UIValidate");
+        Assert.False(window.localToggle.isOn);
+        StartTests.Inputs("-UIVertical", "UIValidate");
         Assert.False(SaveManager.singleton.IsInSaveConflict);
         Assert.True(window == null);
         Assert.NotEqual(vibration, GameOption.GetVibration());

@@ -1,4 +1,4 @@
-// Stand-in for the game engine: an on/off UI control raising onValueChanged when its state changes.
+// Stand-in for the game engine: an on/off UI control raising onValueChanged when its state changes, one of a toggle group's.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -10,6 +10,7 @@ namespace UnityEngine.UI
         }
 
         private bool on;
+        private ToggleGroup toggleGroup;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -19,6 +20,22 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
+        /// <summary>The group the toggle is in: turned on, it turns the group's others off; the group's one on stays on unless the group allows all off.</summary>
+        public ToggleGroup group
+        {
+            get => toggleGroup;
+            set
+            {
+                toggleGroup?.UnregisterToggle(this);
+                toggleGroup = value;
+                toggleGroup?.RegisterToggle(this);
+                if (toggleGroup != null && on)
+                {
+                    toggleGroup.NotifyToggleOn(this);
+                }
+            }
+        }
+
         private void Set(bool value, bool notify)
         {
             if (on == value)
@@ -26,6 +43,11 @@ namespace UnityEngine.UI
                 return;
             }
             on = value;
+            if (toggleGroup != null && (on || (!toggleGroup.AnyTogglesOn() && !toggleGroup.allowSwitchOff)))
+            {
+                on = true;
+                toggleGroup.NotifyToggleOn(this);
+            }
             if (notify)
             {
                 onValueChanged.Invoke(on);
