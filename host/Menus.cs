@@ -231,6 +231,9 @@ namespace Host
                 languages.AddLanguage("French", "fr");
                 LocalizationManager.AddSource(languages);
             }
+            // The language chooser's values, "Languages/" and the language's name, as it shows them.
+            ContractsData.Term("Languages/English", "English");
+            ContractsData.Term("Languages/French", "Français");
             DefaultKeyboardMap();
 
             OptionsMenuUI options = FirstScene.Module<OptionsMenuUI>("OptionsMenu", canvas);
@@ -397,6 +400,7 @@ namespace Host
                     go.AddComponent<Selectable>();
                     entry.valueChooser = go.AddComponent<StringValueChooser>();
                     StringValueChooser chooser = entry.valueChooser;
+                    chooser.valueText = FirstScene.Text("Value", go.transform);
                     FirstScene.UI("Left", go.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => chooser.Step(-1));
                     FirstScene.UI("Right", go.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => chooser.Step(1));
                     break;

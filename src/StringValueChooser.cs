@@ -3,13 +3,15 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Picks one of a list of texts; the menu's arrows and left/right moves step through them.
+/// Picks one of a list of texts; the menu's arrows and left/right moves step through them. Its
+/// text shows the current value, translated when the value is a localization term.
 /// </summary>
 public class StringValueChooser : MonoBehaviour, IMoveHandler
 {
     public string[] allPossibleValues = new string[0];
     public string currentValue;
     public bool loop = true;
+    public TMPro.TextMeshProUGUI valueText;
 
     private int currentIndex;
 
@@ -32,6 +34,7 @@ public class StringValueChooser : MonoBehaviour, IMoveHandler
         if (allPossibleValues == null || allPossibleValues.Length == 0)
         {
             currentValue = value;
+            ShowValue();
             return;
         }
         int index = Array.IndexOf(allPossibleValues, value);
@@ -53,6 +56,7 @@ public class StringValueChooser : MonoBehaviour, IMoveHandler
         }
         currentIndex = index;
         currentValue = allPossibleValues[index];
+        ShowValue();
     }
 
     /// <summary>
@@ -72,7 +76,16 @@ public class StringValueChooser : MonoBehaviour, IMoveHandler
         }
         currentIndex = index;
         currentValue = allPossibleValues[index];
+        ShowValue();
         onValueChanged?.Invoke();
+    }
+
+    private void ShowValue()
+    {
+        if (valueText != null)
+        {
+            valueText.text = I2.Loc.LocalizationManager.GetTranslation(currentValue) ?? currentValue;
+        }
     }
 
     public void OnMove(AxisEventData eventData)

@@ -1,7 +1,9 @@
 using System.Linq;
 using Host;
 using Magic.RoomEditor;
+using Magic.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>The title, the saves, the options, the pause menu, the credits and the report form, from the start.</summary>
@@ -16,5 +18,18 @@ public class TitleAndSavesTests : RunPlay
         Assert.Contains(room, RunData.FightRooms);
         Type("Pause", "wait 2", "UIVertical", "UIValidate", "UIValidate", "wait 180", "Jump", "UIValidate", "wait 30", "UIValidate", "wait 600");
         Assert.Equal(room, Object.FindObjectOfType<RoomData>().gameObject.scene.name);
+    }
+
+    [Fact]
+    public void TheChoosersShowTheirValuesAndAReboundKeyShowsItsLetter()
+    {
+        Boot();
+        Type("Jump", "-UIVertical", "UIValidate", "wait 2");
+        OptionsMenuUI options = (OptionsMenuUI)UIModuleManager.singleton.GetModule("OptionsMenu");
+        Assert.Equal("1920x1080", ((OptionsSubMenuPanelVideo)options.CurrentSubMenuInfo.panel).resolutionEntry.valueChooser.valueText.text);
+        Type("UINext", "UINext", "UINext", "wait 2");
+        Assert.Equal("English", ((OptionsSubMenuPanelLanguage)options.CurrentSubMenuInfo.panel).textLanguageEntry.valueChooser.valueText.text);
+        Type("UINext", "wait 2", "UIValidate", "type h", "wait 2");
+        Assert.Equal("H", EventSystem.current.currentSelectedGameObject.GetComponent<DAKeyBindingElement>().keyText.text);
     }
 }
