@@ -17,7 +17,15 @@ namespace Host
         /// <summary>The canvas's pause menu, options menu and bug report form.</summary>
         public static void Build(Transform canvas)
         {
-            BuildOptions(canvas, BuildPause(canvas));
+            OptionsMenuUI options = BuildOptions(canvas, BuildPause(canvas));
+            // The questions of the yes/no windows that the options and the game menu open.
+            options.confirmTitleTerm = ContractsData.Term("UI/Options/ApplyTitle", "Apply the changes?");
+            options.confirmDescTerm = ContractsData.Term("UI/Options/ApplyConfirm", "The changed settings are kept.");
+            GameMenu menu = options.pause.GetComponentInChildren<GameMenu>(true);
+            ContractsData.Term(menu.restartTitleTerm, "Restart");
+            ContractsData.Term(menu.restartDescTerm, "Give up this run and go back to the lobby?");
+            ContractsData.Term(menu.quitTitleTerm, "Quit");
+            ContractsData.Term(menu.quitDescTerm, "Quit to the title screen?");
             UserReportingScript reporting = Object.FindObjectOfType<UserReportingScript>();
             BuildReportForm(canvas, reporting);
             reporting.gameObject.AddComponent<FramerateMonitor>();

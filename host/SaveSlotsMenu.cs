@@ -24,6 +24,8 @@ namespace Host
             root.SetActive(false);
             SaveSlotSelectorUI selector = root.AddComponent<SaveSlotSelectorUI>();
             selector.splashScreen = splash;
+            selector.deleteTitleTerm = ContractsData.Term("UI/SaveSlot/DeleteTitle", "Delete this save?");
+            selector.deleteDescTerm = ContractsData.Term("UI/SaveSlot/DeleteConfirm", "Its progress will be lost.");
             selector.saveSlots = new SaveSlotUI[3];
             for (int i = 0; i < selector.saveSlots.Length; i++)
             {

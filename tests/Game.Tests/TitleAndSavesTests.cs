@@ -10,13 +10,16 @@ using Xunit;
 public class TitleAndSavesTests : RunPlay
 {
     [Fact]
-    public void ASaveMadeOnTheFightFloorReloadsOnThatFloor()
+    public void ASaveMadeOnTheFightFloorReloadsOnThatFloorAfterTheQuitsQuestion()
     {
         StartRun();
         ToFloor("Fight");
         string room = Object.FindObjectOfType<RoomData>().gameObject.scene.name;
         Assert.Contains(room, RunData.FightRooms);
-        Type("Pause", "wait 2", "UIVertical", "UIValidate", "UIValidate", "wait 180", "Jump", "UIValidate", "wait 30", "UIValidate", "wait 600");
+        // Quit asks its question first.
+        Type("Pause", "wait 2", "UIVertical", "UIValidate");
+        Assert.Equal("Quit to the title screen?", Object.FindObjectOfType<ConfirmWindow>().descriptionText.text);
+        Type("UIValidate", "wait 180", "Jump", "UIValidate", "wait 30", "UIValidate", "wait 600");
         Assert.Equal(room, Object.FindObjectOfType<RoomData>().gameObject.scene.name);
     }
 
