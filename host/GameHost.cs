@@ -155,7 +155,7 @@ namespace Host
         private static void Hold(string action, bool down)
         {
             InputAction input = ReInput.mapping.GetAction(action.TrimStart('-'));
-            if (action.Contains("Horizontal") || action.Contains("Vertical"))
+            if (input.type == InputActionType.Axis)
             {
                 ReInput.SetAxis(input.id, down ? (action.StartsWith("-") ? -1f : 1f) : 0f);
             }

@@ -3,7 +3,7 @@ using Rewired;
 namespace Host
 {
     /// <summary>
-    /// The input setup's data in its plainest form: the gameplay ("Default") and menu map
+    /// The input setup's data in its plainest form: its axis actions, the gameplay ("Default") and menu map
     /// categories, player 0's map enabler rule sets that DAPauseManager switches ("MenuRule" turns
     /// the menu maps on and the gameplay maps off, "IngameRule" the gameplay maps on again), and the
     /// layout rule set that the input mapping data names, of the setup's one layout.
@@ -15,6 +15,8 @@ namespace Host
 
         public static void Register()
         {
+            ReInput.RegisterAxisActions(RewiredActions.Horizontal, RewiredActions.Vertical, RewiredActions.RightHorizontal, RewiredActions.RightVertical,
+                RewiredActions.UIHorizontal, RewiredActions.UIVertical, RewiredActions.UIZoom, RewiredActions.UIHorizontalRight, RewiredActions.UIVerticalRight);
             ReInput.RegisterMapCategory(MenuCategory);
 
             ControllerMapEnabler enabler = ReInput.players.GetPlayer(0).controllers.maps.mapEnabler;

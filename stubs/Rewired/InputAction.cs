@@ -7,6 +7,7 @@ namespace Rewired
         public string name { get; }
         public string descriptiveName { get; }
         public string categoryName { get; }
+        public InputActionType type { get; internal set; } = InputActionType.Button;
 
         public InputAction(int id, string name, string descriptiveName, string categoryName)
         {

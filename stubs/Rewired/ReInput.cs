@@ -100,6 +100,15 @@ namespace Rewired
             }
         }
 
+        /// <summary>The actions of the input setup that are axes; the others are buttons.</summary>
+        public static void RegisterAxisActions(params int[] actionIds)
+        {
+            foreach (int actionId in actionIds)
+            {
+                mapping.GetAction(actionId).type = InputActionType.Axis;
+            }
+        }
+
         /// <summary>A map category of the input setup: each player gets a keyboard and a joystick map in it.</summary>
         public static void RegisterMapCategory(int categoryId)
         {

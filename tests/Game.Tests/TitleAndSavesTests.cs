@@ -35,4 +35,17 @@ public class TitleAndSavesTests : RunPlay
         Type("UINext", "wait 2", "UIValidate", "type h", "wait 2");
         Assert.Equal("H", EventSystem.current.currentSelectedGameObject.GetComponent<DAKeyBindingElement>().keyText.text);
     }
+
+    [Fact]
+    public void TheZoomAxisScalesThePausedMap()
+    {
+        StartRun();
+        Type("Pause", "wait 2", "Select");
+        RectTransform content = Object.FindObjectOfType<DAMapModule>().mapHandler.mapContent;
+        Assert.Equal(1f, content.localScale.x);
+        Type("UIZoom 30");
+        Assert.True(content.localScale.x > 1.5f);
+        Type("-UIZoom 60");
+        Assert.True(content.localScale.x < 1f);
+    }
 }
