@@ -43,6 +43,7 @@ namespace Host
             credits.menuRect.sizeDelta = new Vector2(1920f, 1080f);
             credits.contentToScroll = (RectTransform)FirstScene.UI("Content", credits.transform).transform;
             credits.contentToScroll.sizeDelta = new Vector2(1920f, 3000f);
+            FirstScene.Text("CreditsText", credits.contentToScroll).text = "Credits\n\nGame design, programming, art, music and sound\nThe development team\n\nThank you for playing!";
             credits.inputModule = FirstScene.Module<UIModule>("CreditsInputs", credits.transform);
             credits.skipInput = FirstScene.UI("Skip", credits.inputModule.transform);
             credits.cancelInput = FirstScene.UI("Cancel", credits.inputModule.transform);
@@ -65,6 +66,7 @@ namespace Host
             Button cancel = FirstScene.UI("Cancel", form.transform, typeof(Button)).GetComponent<Button>();
             cancel.onClick.AddListener(reporting.CancelUserReport);
             form.AddComponent<ReportFormBack>().reporting = reporting;
+            form.AddComponent<ReportFormFields>();
             reporting.formFirstSelected = summary;
             Column(summary, description, submit);
             Row(submit, cancel);

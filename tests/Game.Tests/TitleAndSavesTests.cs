@@ -1,9 +1,11 @@
+using System.IO;
 using System.Linq;
 using Host;
 using Magic.RoomEditor;
 using Magic.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The title, the saves, the options, the pause menu, the credits and the report form, from the start.</summary>
@@ -47,5 +49,22 @@ public class TitleAndSavesTests : RunPlay
         Assert.True(content.localScale.x > 1.5f);
         Type("-UIZoom 60");
         Assert.True(content.localScale.x < 1f);
+    }
+
+    [Fact]
+    public void TheCreditsScrollATextAndASecondReportStartsWithEmptyFields()
+    {
+        Boot();
+        Type("Jump", "-UIVertical", "-UIVertical", "UIValidate", "wait 600");
+        RectTransform credits = FirstScene.Splash.creditUI.contentToScroll;
+        Assert.Contains("Thank you for playing", credits.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        Assert.True(credits.anchoredPosition.y > 0f);
+
+        Type("UICancel", "-UIVertical", "UIValidate", "type Stuck in a wall", "-UIVertical", "-UIVertical", "UIValidate");
+        Type("-UIVertical", "-UIVertical", "-UIVertical", "UIValidate");
+        Assert.All(UserReportingScript.singleton.form.GetComponentsInChildren<InputField>(), field => Assert.Equal("", field.text));
+        Type("type Door stuck", "-UIVertical", "-UIVertical", "UIValidate");
+        string[] reports = Directory.GetFiles(Path.Combine(Application.persistentDataPath, "UserReports"), "*.json").Select(File.ReadAllText).ToArray();
+        Assert.DoesNotContain("Stuck in a wall", Assert.Single(reports, report => report.Contains("Door stuck")));
     }
 }
