@@ -1,5 +1,6 @@
-// Stand-in for Facepunch.Steamworks: the app's achievements in memory; the host gives their ids, unlocks are kept and read back.
+// Stand-in for Facepunch.Steamworks: the app's achievements; the host gives their ids, unlocks are kept in a file beside the game's data folder, as the store's server keeps them, and read back.
 using System.Collections.Generic;
+using System.IO;
 using Steamworks.Data;
 
 namespace Steamworks
@@ -7,7 +8,9 @@ namespace Steamworks
     public static class SteamUserStats
     {
         private static readonly List<string> ids = new List<string>();
-        private static readonly HashSet<string> unlocked = new HashSet<string>();
+
+        /// <summary>The data folder's path with "-store" added, holding the unlocked ids, one a line.</summary>
+        private static string UnlockedFile => Path.Combine(Path.TrimEndingDirectorySeparator(UnityEngine.Application.persistentDataPath ?? "") + "-store", "achievements.txt");
 
         public static IEnumerable<Achievement> Achievements
         {
@@ -32,18 +35,28 @@ namespace Steamworks
             }
         }
 
-        /// <summary>No ids given and nothing unlocked, as the stand-in starts.</summary>
+        /// <summary>No ids given, as the stand-in starts.</summary>
         internal static void Reset()
         {
             ids.Clear();
-            unlocked.Clear();
+        }
+
+        private static HashSet<string> Unlocked()
+        {
+            return File.Exists(UnlockedFile) ? new HashSet<string>(File.ReadAllLines(UnlockedFile)) : new HashSet<string>();
+        }
+
+        private static void Keep(HashSet<string> unlocked)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(UnlockedFile));
+            File.WriteAllLines(UnlockedFile, unlocked);
         }
 
         public static bool ResetAll(bool includeAchievements)
         {
-            if (includeAchievements)
+            if (includeAchievements && File.Exists(UnlockedFile))
             {
-                unlocked.Clear();
+                File.Delete(UnlockedFile);
             }
             return SteamClient.IsValid;
         }
@@ -55,7 +68,7 @@ namespace Steamworks
 
         internal static bool GetAchievementState(string id)
         {
-            return unlocked.Contains(id);
+            return Unlocked().Contains(id);
         }
 
         /// <summary>Needs a started client and an id of the app.</summary>
@@ -65,6 +78,7 @@ namespace Steamworks
             {
                 return false;
             }
+            HashSet<string> unlocked = Unlocked();
             if (state)
             {
                 unlocked.Add(id);
@@ -73,6 +87,7 @@ namespace Steamworks
             {
                 unlocked.Remove(id);
             }
+            Keep(unlocked);
             return true;
         }
     }

@@ -67,4 +67,14 @@ public class TitleAndSavesTests : RunPlay
         string[] reports = Directory.GetFiles(Path.Combine(Application.persistentDataPath, "UserReports"), "*.json").Select(File.ReadAllText).ToArray();
         Assert.DoesNotContain("Stuck in a wall", Assert.Single(reports, report => report.Contains("Door stuck")));
     }
+
+    [Fact]
+    public void AfterARebootTheStoreStillHoldsTheUnlockedAchievements()
+    {
+        StartRun();
+        Steamworks.Data.Achievement started = new Steamworks.Data.Achievement("ACH_" + RunAchievements.StartRun);
+        Assert.True(started.State);
+        Boot();
+        Assert.True(started.State);
+    }
 }
