@@ -60,7 +60,8 @@ namespace Host
         /// <summary>
         /// One typed line: an action name of RewiredActions is pressed for a frame and released the
         /// next ("Jump 30" holds it 30 frames, "-Horizontal" pushes the axis the other way,
-        /// "-Vertical+Crouch 10" holds both together); "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
+        /// "-Vertical+Crouch 10" holds both together; "OpenShortcut 30 Validate" presses Validate
+        /// on the last of the 30 frames OpenShortcut is held); "wait N" runs N frames; "quit" quits as the window's close button would; "cheat ..."
         /// runs a command of the cheat console; "type ..." types the text on the keyboard.
         /// Then what changed on the screen is printed.
         /// </summary>
@@ -101,13 +102,14 @@ namespace Host
                     return;
             }
             string[] actions = words[0].Split('+');
-            string unknown = actions.FirstOrDefault(a => ReInput.mapping.GetAction(a.TrimStart('-')) == null);
+            string[] pressed = words.Length > 2 ? words[2].Split('+') : new string[0];
+            string unknown = actions.Concat(pressed).FirstOrDefault(a => ReInput.mapping.GetAction(a.TrimStart('-')) == null);
             if (unknown != null)
             {
                 Console.WriteLine("unknown input: " + unknown);
                 return;
             }
-            Press(words.Length > 1 && int.TryParse(words[1], out int frames) ? frames : 1, actions);
+            Press(words.Length > 1 && int.TryParse(words[1], out int frames) ? frames : 1, actions, pressed);
         }
 
         /// <summary>
@@ -137,15 +139,23 @@ namespace Host
             }
         }
 
-        /// <summary>Holds actions together ("-Vertical", "Crouch", ...) for some frames and releases them the next.</summary>
-        private static void Press(int frames, params string[] actions)
+        /// <summary>
+        /// Holds actions together ("-Vertical", "Crouch", ...) for some frames, the last of them with
+        /// the pressed actions down too, and releases them all the next.
+        /// </summary>
+        private static void Press(int frames, string[] actions, string[] pressed)
         {
             foreach (string action in actions)
             {
                 Hold(action, true);
             }
-            Frames(Math.Max(frames, 1));
-            foreach (string action in actions)
+            Frames(Math.Max(frames, 1) - (pressed.Length > 0 ? 1 : 0));
+            foreach (string action in pressed)
+            {
+                Hold(action, true);
+            }
+            Frames(pressed.Length > 0 ? 1 : 0);
+            foreach (string action in actions.Concat(pressed))
             {
                 Hold(action, false);
             }

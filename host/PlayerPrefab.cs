@@ -25,9 +25,9 @@ namespace Host
         /// <summary>The flag category of the additional weapons (spells), held in two slots and a trash slot.</summary>
         public const string SpellCategory = "SpecialAttack";
 
-        /// <summary>The animator states of the scythe's two combo attacks, of the spell's cast and of the scythe's charged attack, their damage and length.</summary>
-        public static readonly string[] AttackStates = { "Scythe_Attack1", "Scythe_Attack2", "Spell_Cast", "Scythe_Charged" };
-        public static readonly float[] AttackDamages = { 10f, 15f, 20f, 30f };
+        /// <summary>The animator states of the scythe's two combo attacks, of the spell's cast, of the scythe's charged attack and of its rest attack, their damage and length.</summary>
+        public static readonly string[] AttackStates = { "Scythe_Attack1", "Scythe_Attack2", "Spell_Cast", "Scythe_Charged", "Scythe_Rest" };
+        public static readonly float[] AttackDamages = { 10f, 15f, 20f, 30f, 40f };
         public const float AttackLength = 0.4f;
 
         /// <summary>The mana a spell cast costs, of the player's 100.</summary>
@@ -83,7 +83,8 @@ namespace Host
             // moves, then the checks read where the body stands.
             StateMachine machine = root.AddComponent<StateMachine>();
             root.AddComponent<DAInputHandler>().allData.SetDefaultData(Data<DAInputMappingData>());
-            // The jump and dash presses wait in the first buffer; the attack presses in the fight's own.
+            // The jump presses wait in the first buffer, the dash presses in the dash's own (added
+            // below); the attack presses in the fight's own.
             root.AddComponent<InputBuffer>();
             root.AddComponent<DeathApprenticeInputBuffer>();
             root.AddComponent<PatternDetector>();
@@ -95,7 +96,9 @@ namespace Host
             root.AddComponent<WallCheckController>();
             root.AddComponent<UturnHandler>().allData.SetDefaultData(Data<UturnHandlerData>());
             root.AddComponent<DAJumpHandler>();
-            root.AddComponent<ClassicDashHandler>().allData.SetDefaultData(Data<DashHandlerData>());
+            ClassicDashHandler dash = root.AddComponent<ClassicDashHandler>();
+            dash.allData.SetDefaultData(Data<DashHandlerData>());
+            dash.inputBuffer = root.AddComponent<InputBuffer>();
             root.AddComponent<SkillsManager>();
             root.AddComponent<FallFromOneWayHandler>().data = Data<FallFromOneWayHandlerData>();
             root.AddComponent<StickOnWallHandler>();
@@ -119,9 +122,12 @@ namespace Host
             anim.playerVFXFolder.transform.SetParent(root.transform, false);
 
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
-            root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(Data<RestingWeaponBehaviorData>());
+            // Four hits on enemies fill the rest gauge.
+            RestingWeaponBehaviorData rest = Data<RestingWeaponBehaviorData>();
+            rest.restValueToAddOnHit.defaultValue = 25f;
+            root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(rest);
             root.AddComponent<CornerTriggerHandler>();
-            root.AddComponent<DashHelperHandler>().Data = Data<DashHelperHandlerData>();
+            DashHelper(root.AddComponent<DashHelperHandler>());
             root.AddComponent<PlayerUIBehavior>();
             root.AddComponent<StatusFeedbackHandler>();
             AnimaManager anima = root.AddComponent<AnimaManager>();
@@ -141,12 +147,14 @@ namespace Host
             fight.animContr = anim;
             fight.allNormalComboData.SetDefaultData(Combos());
             ComboSetData spellCombos = SpellCombos();
-            fight.allAdditionalAtk.SetDefaultData(spellCombos);
+            // An empty spell slot has no combo.
+            fight.allAdditionalAtk.SetDefaultData(Data<ComboSetData>());
             fight.allAdditionalAtk.flagToDataCouples = ProgressionData.Spells.Select(spell => new PlayerMeleeFightComponent.ComboSetDataCouple { flag = spell, data = spellCombos }).ToArray();
             fight.allSpecialComboData.SetDefaultData(Data<ComboSetData>());
             fight.allManaComboData.SetDefaultData(Data<ComboSetData>());
             fight.allAttackSetGroups = Weapons();
             BuildFightCollider(root, fight, renderer.GetComponent<Animator>());
+            ChargeFX(fight, anim.playerVFXFolder.transform);
             WeaponHolderData holder = Data<WeaponHolderData>();
             holder.defaultWeapon = scythe;
             root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);
@@ -161,6 +169,27 @@ namespace Host
             machine.states = States();
             machine.defaultState = "NormalMovement";
             return root;
+        }
+
+        /// <summary>
+        /// The dash helper: for the scythes, an attack soon after a dash takes the player next to
+        /// the nearest enemy within reach, which a zone around the player keeps.
+        /// </summary>
+        private static void DashHelper(DashHelperHandler helper)
+        {
+            helper.Data = Data<DashHelperHandlerData>();
+            DashHelperHandlerData.DashParams scythes = new DashHelperHandlerData.DashParams();
+            ProgressionData.WeaponFlags();
+            scythes.concernedWeapons.AddRange(ProgressionData.Scythes);
+            helper.Data.paramsByWeapons.Add(scythes);
+            GameObject zone = new GameObject("EnemiesInReach", typeof(BoxCollider2D));
+            zone.transform.SetParent(helper.transform, false);
+            BoxCollider2D box = zone.GetComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(2f * scythes.maxDistanceToProc + 1f, 4f);
+            box.offset = new Vector2(0f, 0.9f);
+            helper.collidingEnumerator = zone.AddComponent<CollidingEnumerator>();
+            helper.collidingEnumerator.controllerTypes.Add("Enemy");
         }
 
         /// <summary>The ride up a zip line: full speed after a quarter second, a short boost jump at the top.</summary>
@@ -205,6 +234,10 @@ namespace Host
             ComboData combo = Data<ComboData>();
             ComboData.ComboElement first = Element(0);
             first.nextPossibleInput.Add(Element(1));
+            // With the rest gauge full and the rest input held, the first attack is the rest attack.
+            first.restWeaponAttack = true;
+            first.restAttackSetIndex = first.AttackSetIndex;
+            first.restAttackIndex = 3;
             combo.comboList.Add(first);
             return combo;
         }
@@ -233,10 +266,10 @@ namespace Host
             return combos;
         }
 
-        /// <summary>The attack set groups: each scythe's normal set of the two attacks of its combo and its charged attack (the default), each spell's of its cast.</summary>
+        /// <summary>The attack set groups: each scythe's normal set of the two attacks of its combo, its charged attack and its rest attack (the default), each spell's of its cast.</summary>
         private static ASG_Group Weapons()
         {
-            AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]), Attack(AttackStates[3], AttackDamages[3]));
+            AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]), Attack(AttackStates[3], AttackDamages[3]), Attack(AttackStates[4], AttackDamages[4]));
             AttackSetGroup spellGroup = Group(Attack(AttackStates[2], AttackDamages[2]));
             ASG_Group weapons = Data<ASG_Group>();
             weapons.allData.SetDefaultData(scytheGroup);
@@ -316,6 +349,21 @@ namespace Host
             }
             fight.fightAnimator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
             visual.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
+        }
+
+        /// <summary>The charge's effects under the player's VFX: one on while charging, one more once fully charged; both off at the release.</summary>
+        private static void ChargeFX(PlayerMeleeFightComponent fight, Transform folder)
+        {
+            GameObject charge = new GameObject("ChargeFX");
+            GameObject full = new GameObject("FullChargeFX");
+            foreach (GameObject fx in new[] { charge, full })
+            {
+                fx.transform.SetParent(folder, false);
+                fx.SetActive(false);
+            }
+            fight.FXToActivate = new[] { charge };
+            fight.FXToActivateWhenFullCharge = new[] { full };
+            fight.FXToDesactivate = new[] { charge, full };
         }
 
         /// <summary>The player's states, tagged with the names the game's code transitions to.</summary>

@@ -72,6 +72,9 @@ public class FightCollider : MagicBehavior, IOnFixedUpdate
             foreach (Collider2D other in Physics2D.OverlapBoxAll(bounds.center, bounds.size, 0f))
             {
                 DamageReceiver receiver = other ? other.GetComponentInParent<DamageReceiver>() : null;
+                // A character with a body is hit on its body, not on its triggers (attack boxes, zones).
+                if (receiver != null && other.isTrigger && receiver.move != null && receiver.move.physicColComps.Count > 0)
+                    continue;
                 if (receiver != null && !touched.Contains(receiver))
                     touched.Add(receiver);
             }

@@ -33,6 +33,12 @@ public class GroundCheck : MagicBehavior, IOnFixedUpdate
         {
             return ignoredUntil.TryGetValue(col, out float until) && Time.time < until;
         }
+
+        /// <summary>True once the time a platform was ignored for has run out.</summary>
+        public bool IgnoreEnded(Collider2D col)
+        {
+            return ignoredUntil.TryGetValue(col, out float until) && Time.time >= until && ignoredUntil.Remove(col);
+        }
     }
 
     public readonly OneWayPlatforms oneWayCol = new OneWayPlatforms();
@@ -43,6 +49,7 @@ public class GroundCheck : MagicBehavior, IOnFixedUpdate
     public float checkDistance = 0.05f;
     public ControllerMovement controllerMovement;
     public JumpController jumpManager;
+    /// <summary>Colliders that are no ground; a one-way platform dropped through is kept out while it is ignored.</summary>
     public List<Collider2D> ExcludeList = new List<Collider2D>();
 
     public bool IsGrounded { get; private set; }
@@ -98,6 +105,7 @@ public class GroundCheck : MagicBehavior, IOnFixedUpdate
     {
         colliders.Clear();
         oneWayCol.allPlatforms.Clear();
+        ExcludeList.RemoveAll(oneWayCol.IgnoreEnded);
         if (controllerMovement == null)
         {
             IsGrounded = false;

@@ -61,10 +61,10 @@ public class WallCheckController : MagicBehavior, IOnUpdate
         }
         Bounds bounds = movement.GetBounds();
         float facing = uturn != null ? uturn.GetSpriteDirection() : 1f;
-        HasWallFront = IsSolid(SideBox(bounds, facing));
-        HasWallBack = IsSolid(SideBox(bounds, -facing));
-        HasCliffFront = !IsSolid(CliffBox(bounds, facing));
-        HasCliffBack = !IsSolid(CliffBox(bounds, -facing));
+        HasWallFront = IsSolid(SideBox(bounds, facing), false);
+        HasWallBack = IsSolid(SideBox(bounds, -facing), false);
+        HasCliffFront = !IsSolid(CliffBox(bounds, facing), true);
+        HasCliffBack = !IsSolid(CliffBox(bounds, -facing), true);
         if (anim != null)
         {
             if (hasWallFrontAnim)
@@ -90,11 +90,12 @@ public class WallCheckController : MagicBehavior, IOnUpdate
         return new Bounds(new Vector3(x, bounds.min.y - checkDistance * 0.5f, 0f), new Vector3(checkDistance, checkDistance, 0f));
     }
 
-    private bool IsSolid(Bounds box)
+    /// <summary>Whether a collider fills the box; a one-way platform is ground only, never a wall.</summary>
+    private bool IsSolid(Bounds box, bool oneWayIsSolid)
     {
         foreach (Collider2D col in Physics2D.OverlapBoxAll(box.center, box.size, 0f))
         {
-            if (!col.isTrigger && !movement.physicColComps.Contains(col) && col.GetComponentInParent<MagicCustomController>() != controller)
+            if (!col.isTrigger && (oneWayIsSolid || !col.usedByEffector) && !movement.physicColComps.Contains(col) && col.GetComponentInParent<MagicCustomController>() != controller)
             {
                 return true;
             }
