@@ -200,24 +200,41 @@ namespace Host
             fight.doors.Add(Door(root, center + new Vector3(8f, 0f, 0f)));
             fight.rewardSpawnPosition = Child("RewardSpot", root, center + new Vector3(0f, 1f, 0f)).transform;
             CharacterDialogData boss = WorldDialogs.Speaker("Boss");
+            // The first fight's dialog, read once; the later fights' one, read again at each.
             SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, "Boss/Versus1", "Boss/Versus2");
-            WorldDialogs.EnsureDialogUI(talk);
-            fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { talk }, boss, 1f).director;
+            talk.priority = 1;
+            SelectableDialogData again = WorldDialogs.Dialog<SelectableDialogData>("BossTalkAgain", boss, "Boss/Again1", "Boss/Again2");
+            again.nbRunDisableAfterRead = 0;
+            WorldDialogs.EnsureDialogUI(talk, again);
+            fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { talk, again }, boss, 1f).director;
             fight.introDirector.played += _ => fight.OnBeginIntro();
             fight.introDirector.stopped += _ => fight.OnAfterIntro();
-            World5BossCutsceneHelper cutscene = TimelineCinematics.World5BossCutscene(root.transform, 2d, 1d);
+            fight.onAfterIntroActions = new GameAction[] { ScriptableObject.CreateInstance<GivePlayerControlGameAction>() };
+            World5BossCutsceneHelper cutscene = TimelineCinematics.World5BossCutscene(root.transform, 2d, 1d, WorldDialogs.Dialog<DialogData>("BossLastWords", boss, "Boss/LastWords"));
             fight.outroDirector = cutscene.director;
             fight.outroDirector.played += _ => fight.OnBeginOutro();
             fight.outroDirector.stopped += _ => fight.OnAfterOutro();
-            fight.onAfterOutroActions = RunAchievements.BossBeatenActions();
+            fight.onAfterOutroActions = new List<GameAction>(RunAchievements.BossBeatenActions()) { ScriptableObject.CreateInstance<BeatTimeBossGameAction>() }.ToArray();
 
             MagicCustomController bossController = EnemyPrefab.Build(center + new Vector3(4f, 0f, 0f), BossDamage, BossLife);
             bossController.gameObject.SetActive(false);
             bossController.transform.SetParent(root.transform, true);
             bossController.controllerTags.Add("Boss");
+            // The intro's last signal shows the boss's art and places the player and the boss for the fight.
+            SpawnFakeBossAfterCine spawn = Child("FakeBossSpawn", root, center).AddComponent<SpawnFakeBossAfterCine>();
+            spawn.boss = spawn.graph = Child("BossArt", root, center + new Vector3(4f, 0f, 0f));
+            spawn.boss.AddComponent<Animator>();
+            spawn.boss.SetActive(false);
+            spawn.AnimatorOverride = new RuntimeAnimatorController { name = "BossFight" };
+            spawn.playerPosition = Child("PlayerSpot", root, center + new Vector3(-5f, 0f, 0f));
+            spawn.bossPosition = Child("BossSpot", root, center + new Vector3(4f, 0f, 0f));
+            spawn.refBoss = bossController.gameObject.AddComponent<TimelineControllerStateSignal>();
+            ((UnityEngine.Timeline.TimelineAsset)fight.introDirector.playableAsset).CreateTrack<SignalTrack>("Signals").Emit(0.9d, spawn.SpawnFakeBoss);
             BossUIBehaviour bossUI = bossController.gameObject.AddComponent<BossUIBehaviour>();
             bossUI.bossIcon = fight.bossIcon;
             fight.introDirector.stopped += _ => bossUI.DisplayLifeBar();
+            // The player's death in the fight hides the bar under the death screen.
+            fight.introDirector.stopped += _ => PlayerSpawner.GetFirstPlayer().controller.GetComponent<DeathManager>().OnDeath += dead => bossUI.HideLifeBar();
             // The fight's end enables the cutscene, which the arena plays once the boss has been dead for half a second.
             bossController.GetComponent<DeathManager>().OnDeath += _ =>
             {

@@ -56,7 +56,8 @@ public class DeathAndBossTests
         {
             StartTests.Inputs("Attack", "wait 20");
         }
-        StartTests.Inputs("wait 120");
+        // The outro waits while the boss's last words are read.
+        StartTests.Inputs("wait 120", "Validate", "wait 120");
         Assert.Equal(BossFightBehaviour.BossFightState.None, arena.CurrentState);
         Assert.True(arena.doors.TrueForAll(d => d.IsDoorOpen));
         Assert.False(BossUIBehaviour.lifeBarModule.IsDisplay);
