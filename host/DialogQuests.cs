@@ -10,8 +10,9 @@ namespace Host
 {
     /// <summary>
     /// The lobby's and levels' NPCs that quests and spots drive, as their scenes hold them: the
-    /// contractor who opens the contractor menu and may tell a quest dialog after it, an NPC spot
-    /// that places an NPC with the dialog it chose, an NPC that talks in bubbles in its zone; and
+    /// contractor who opens the contractor menu and may tell a quest dialog or a chatter after it,
+    /// an NPC spot that places an NPC with the dialog it chose, the spots that hand the keeper and
+    /// an NPC that talks in bubbles in its zone their dialogs, a spot that leaves a gift once; and
     /// the quest assets they read.
     /// </summary>
     public static class DialogQuests
@@ -28,6 +29,14 @@ namespace Host
         /// <summary>The contractor's dialog after its menu, once the player holds more than 5 gold.</summary>
         public static QuestDialogData ContractorRich { get; private set; }
         public static NPCSpotData LobbySpot { get; private set; }
+        public static NPCSpotData KeeperSpot { get; private set; }
+        public static NPCSpotData BubbleSpot { get; private set; }
+        /// <summary>The gift spot's data: a soul bag, left once the keeper's talk is read.</summary>
+        public static BasicObjectSpotData GiftSpot { get; private set; }
+        public static RandomList SpotChatter { get; private set; }
+        public static RandomList KeeperChatter { get; private set; }
+        public static RandomList BubbleChatter { get; private set; }
+        public static RandomList ContractorChatter { get; private set; }
 
         /// <summary>
         /// The first scene's part of dialogs: the run's dialog list, the spots' list and the dialog
@@ -38,20 +47,39 @@ namespace Host
         {
             if (KeeperTalk == null)
             {
+                // Each spot's NPC speaks for itself, so the spots of the lobby never share a speaker.
                 CharacterDialogData keeper = WorldDialogs.Speaker("Keeper");
+                CharacterDialogData visitor = WorldDialogs.Speaker("Visitor");
+                CharacterDialogData talker = WorldDialogs.Speaker("Talker");
                 KeeperTalk = WorldDialogs.Dialog<SelectableDialogData>("Keeper_Talk", keeper, "Hello", "Goodbye");
-                SpotTalk = WorldDialogs.Dialog<SelectableDialogData>("Spot_Talk", keeper, "Welcome back");
-                AllHeard = AfterAllRead("Spot_AllHeard", keeper, "All heard", KeeperTalk, SpotTalk);
+                SpotTalk = WorldDialogs.Dialog<SelectableDialogData>("Spot_Talk", visitor, "Welcome back");
+                AllHeard = AfterAllRead("Spot_AllHeard", visitor, "All heard", KeeperTalk, SpotTalk);
                 AllHeard.priority = 1;
-                BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", keeper, "One", "Two");
+                BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", talker, "One", "Two");
                 BubbleTalk.dialogFormat = DialogData.EDialogFormat.Bubble;
-                ContractorRich = GoldQuestDialog("Contractor_Rich", WorldDialogs.Speaker("Contractor"), "Rich now", 5);
+                CharacterDialogData contractor = WorldDialogs.Speaker("Contractor");
+                ContractorRich = GoldQuestDialog("Contractor_Rich", contractor, "Rich now", 5);
                 LobbySpot = SpotData("LobbySpot", SpotTalk, AllHeard);
+                SpotChatter = Chatter(visitor, DialogData.EDialogFormat.Classic, "Nice day", "Busy day");
+                LobbySpot.randomDialogs.randomL = SpotChatter;
+                KeeperSpot = SpotData("KeeperSpot", KeeperTalk);
+                BubbleSpot = SpotData("BubbleSpot", BubbleTalk);
+                KeeperChatter = Chatter(keeper, DialogData.EDialogFormat.Classic, "Still here?", "Off you go");
+                BubbleChatter = Chatter(talker, DialogData.EDialogFormat.Bubble, "Hum", "La la");
+                ContractorChatter = Chatter(contractor, DialogData.EDialogFormat.Bubble, "Come again", "Good luck");
                 ContractsData.Set(ContractorRich.conditionsQuestsContainer.questsData[0], "guid", ContractorRich.name + "_Gold");
                 ContractsData.Set(AllHeard.unlockQuestsContainer.questsData[0], "guid", AllHeard.name + "_AllRead");
+                GiftSpot = ScriptableObject.CreateInstance<BasicObjectSpotData>();
+                GiftSpot.name = "GiftSpot";
+                ContractsData.Set(GiftSpot, "guid", GiftSpot.name);
+                GiftSpot.chanceToDisplayNothing = 0f;
+                GiftSpot.spawnOneTime = true;
+                GiftSpot.objectToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
+                GiftSpot.questsToDo.Add(ReadQuest("GiftSpot_KeeperRead", KeeperTalk));
+                ContractsData.Set(GiftSpot.questsToDo[0], "guid", GiftSpot.questsToDo[0].name);
             }
-            // Listed in the save database, so a save reads the dialogs, their quests and the spot back.
-            foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, ContractorRich.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })
+            // Listed in the save database, so a save reads the dialogs, their quests and the spots back.
+            foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, KeeperSpot, BubbleSpot, GiftSpot, GiftSpot.questsToDo[0], ContractorRich.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })
             {
                 if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(asset))
                 {
@@ -63,7 +91,9 @@ namespace Host
             SendGameRunEventAction send = ScriptableObject.CreateInstance<SendGameRunEventAction>();
             send.creator = ScriptableObject.CreateInstance<DialogReadGameRunEventCreator>();
             dialogs.onReadDialog.Add(send);
-            managers.GetComponent<ObjectSpotManager>().spotDataList.all.Add(LobbySpot);
+            ObjectSpotManager spots = managers.GetComponent<ObjectSpotManager>();
+            spots.spotDataList.all.AddRange(new ObjectSpotData[] { LobbySpot, KeeperSpot, BubbleSpot, GiftSpot });
+            spots.deathCharacter = WorldDialogs.Speaker("Death");
             if (ResourceLoader.Load(new MagicAsset(SpotNpcKey)) == null)
             {
                 ContractsScene.Prefab(SpotNpcKey, WorldDialogs.TalkingNpc("SpotNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.InputListener).gameObject);
@@ -83,9 +113,11 @@ namespace Host
             data.nearUiModuleName = "";
             data.menuModuleName = "ContractorUI";
             data.afterMenuQuestDialogs.AddRange(afterMenuDialogs);
+            data.onValidateAfterMenuRandomDials.randomL = data.onCancelAfterMenuRandomDials.randomL = ContractorChatter;
             typeof(GameplayNPC<GameplayNPCData>).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(npc, data);
             npc.inputListener = root.GetComponentInChildren<InputListener>();
             npc.dialogManagerBehaviour = root.GetComponent<NPCDialogManagerBehaviour>();
+            Bubbles(npc.dialogManagerBehaviour, ContractorRich.dialogLinesData.dialogLines[0].speaker.speakerData, 1f);
             npc.possiblesSentences.Add(ContractsData.Term("NPC/Contractor_Hello", "Contracts!"));
             npc.TMPContractorNPCText = FirstScene.UI("Sentence", root.transform).AddComponent<TextMeshProUGUI>();
             npc.animator = root.AddComponent<Animator>();
@@ -111,6 +143,13 @@ namespace Host
         public static QuestDialogData AfterAllRead(string name, CharacterDialogData speaker, string line, params DialogData[] chatter)
         {
             QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
+            dialog.unlockQuestsContainer.questsData.Add(ReadQuest(name + "_AllRead", chatter));
+            return dialog;
+        }
+
+        /// <summary>A quest done by a dialog read once every dialog of chatter is read.</summary>
+        private static EventBasedQuestContractData ReadQuest(string name, params DialogData[] chatter)
+        {
             RandomList list = ScriptableObject.CreateInstance<RandomList>();
             foreach (DialogData read in chatter)
             {
@@ -119,11 +158,25 @@ namespace Host
             DialogReadGameRunEventFilterData filter = ScriptableObject.CreateInstance<DialogReadGameRunEventFilterData>();
             filter.checkDialogRandomList.randomLists.Add(list);
             EventBasedQuestContractData quest = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
-            quest.name = name + "_AllRead";
+            quest.name = name;
             ContractsData.Set(quest, "limitNumber", 1);
             quest.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DialogReadGameRunEvent), filters = { filter } });
-            dialog.unlockQuestsContainer.questsData.Add(quest);
-            return dialog;
+            return quest;
+        }
+
+        /// <summary>A weighted list of one-line dialogs of the speaker, one each line, as much weight each.</summary>
+        private static RandomList Chatter(CharacterDialogData speaker, DialogData.EDialogFormat format, params string[] lines)
+        {
+            RandomList list = ScriptableObject.CreateInstance<RandomList>();
+            list.name = speaker.name + "_Chatter";
+            foreach (string line in lines)
+            {
+                SelectableDialogData dialog = WorldDialogs.Dialog<SelectableDialogData>(speaker.name + "_" + line, speaker, line);
+                dialog.dialogFormat = format;
+                dialog.toSpawnOnSlot = new MagicAsset(SpotNpcKey);
+                list.allAssets.allAssets.Add(new DialogDataAndWeight { item = dialog });
+            }
+            return list;
         }
 
         /// <summary>A spot's data: it may show one of dialogs, each placing the spot NPC prefab.</summary>
@@ -141,36 +194,83 @@ namespace Host
             return data;
         }
 
-        /// <summary>A spot at the position that places the spot NPC with the dialog it chose.</summary>
-        public static NPCSpotBehavior Spot(Vector3 position, NPCSpotData data)
+        /// <summary>A spot at the position that places the spot NPC with the dialog it chose, or hands it to target, an NPC standing there.</summary>
+        public static NPCSpotBehavior Spot(Vector3 position, NPCSpotData data, GameObject target = null)
         {
-            GameObject root = new GameObject("NPCSpot");
+            return SpotOf<NPCSpotBehavior>("NPCSpot", position, data, target);
+        }
+
+        /// <summary>The gift spot at the position: it leaves its soul bag there once its quest is done.</summary>
+        public static BasicObjectSpotBehavior Gift(Vector3 position)
+        {
+            return SpotOf<BasicObjectSpotBehavior>("GiftSpot", position, GiftSpot, null);
+        }
+
+        private static T SpotOf<T>(string name, Vector3 position, ObjectSpotData data, GameObject target) where T : Component
+        {
+            GameObject root = new GameObject(name);
             root.SetActive(false);
             root.transform.position = position;
             root.AddComponent<MagicCustomController>();
-            NPCSpotBehavior spot = root.AddComponent<NPCSpotBehavior>();
+            T spot = root.AddComponent<T>();
             ContractsData.Set(spot, "data", data);
+            ContractsData.Set(spot, "targetNPC", target);
             root.SetActive(true);
             return spot;
         }
 
         /// <summary>
-        /// An NPC that tells dialog in bubbles over it while the player stands in its zone, each
-        /// bubble shown for bubbleSeconds (Validate skips one).
+        /// The keeper: it tells what its spot hands it when the player interacts with it, and once
+        /// all is read, its chatter when the player stays near it.
         /// </summary>
-        public static NPCDialogManagerBehaviour BubbleNpc(Vector3 position, DialogData dialog, float bubbleSeconds)
+        public static NPCDialogManagerBehaviour Keeper(Vector3 position)
+        {
+            NPCDialogManagerBehaviour npc = WorldDialogs.TalkingNpc("Keeper", position, NPCDialogManagerBehaviour.ActivationType.InputListener);
+            npc.enumerator = Zone(npc.gameObject);
+            npc.overStayRLDialogs.randomL = KeeperChatter;
+            npc.gameObject.SetActive(true);
+            Spot(position, KeeperSpot, npc.gameObject);
+            return npc;
+        }
+
+        private static CollidingEnumerator Zone(GameObject root)
+        {
+            BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = new Vector2(6f, 4f);
+            CollidingEnumerator enumerator = root.AddComponent<CollidingEnumerator>();
+            enumerator.zone = zone;
+            enumerator.controllerTypes.Add("Player");
+            return enumerator;
+        }
+
+        /// <summary>
+        /// An NPC that tells what its spot hands it in bubbles over it while the player stands in
+        /// its zone, each bubble shown for bubbleSeconds (Validate skips one), then once all is
+        /// read, its chatter; opening a dialog makes its bubbles last twice as long.
+        /// </summary>
+        public static NPCDialogManagerBehaviour BubbleNpc(Vector3 position, NPCSpotData spot, float bubbleSeconds)
         {
             NPCDialogManagerBehaviour npc = WorldDialogs.TalkingNpc("BubbleNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.CollidingEnumerator);
             GameObject root = npc.gameObject;
             root.transform.position = position;
-            BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
-            zone.isTrigger = true;
-            zone.size = new Vector2(6f, 4f);
-            npc.enumerator = root.AddComponent<CollidingEnumerator>();
-            npc.enumerator.zone = zone;
-            npc.enumerator.controllerTypes.Add("Player");
+            npc.enumerator = Zone(root);
             npc.closeOnLeaveActivation = true;
+            npc.overStayRLDialogs.randomL = BubbleChatter;
+            OverrideBubbleTimerForDialogAction longer = ScriptableObject.CreateInstance<OverrideBubbleTimerForDialogAction>();
+            longer.behavior = OverrideBubbleTimerForDialogAction.EBehavior.ALL_BUBBLES;
+            longer.overrideTimer = 2f * bubbleSeconds;
+            npc.openDialogActions = new GameAction[] { longer };
+            Bubbles(npc, spot.authorizedDialogs[0].dialogLinesData.dialogLines[0].speaker.speakerData, bubbleSeconds);
+            root.SetActive(true);
+            Spot(position, spot, root);
+            return npc;
+        }
 
+        /// <summary>The NPC's bubbles: the speaker's shown over it, each for bubbleSeconds.</summary>
+        private static void Bubbles(NPCDialogManagerBehaviour npc, CharacterDialogData speaker, float bubbleSeconds)
+        {
+            GameObject root = npc.gameObject;
             BubbleDialogBehaviour bubbles = root.AddComponent<BubbleDialogBehaviour>();
             bubbles.dialogManager = npc;
             bubbles.bubblePrefab = new MagicAsset(BubbleKey);
@@ -178,12 +278,8 @@ namespace Host
             bubbles.defaultBubbleDuration = bubbleSeconds;
             bubbles.delayBeforeCloseDialog = bubbleSeconds;
             bubbles.onOpenBubbleAction = new GameAction[0];
-            CharacterDialogData speaker = dialog.dialogLinesData.dialogLines[0].speaker.speakerData;
             bubbles.speakersPositions.Add(new BubbleDialogBehaviour.SpeakerPosition { speakerData = speaker, position = root.transform });
             npc.bubbleDialogBehaviour = bubbles;
-            root.SetActive(true);
-            npc.SetDialog(dialog);
-            return npc;
         }
 
         private static GameObject Bubble()

@@ -27,6 +27,7 @@ namespace Host
         public const float KeeperX = -18f;
         public const float SpotX = -22f;
         public const float BubbleX = -28f;
+        public const float GiftX = -32f;
         public const float GalleryX = -36f;
 
         public static void Build()
@@ -41,9 +42,10 @@ namespace Host
             WeaponsShowRoom.Build(At(ShowRoomX));
             Recycler();
             ScytheChoice();
-            WorldDialogs.Npc("Keeper", At(KeeperX), DialogQuests.KeeperTalk);
+            DialogQuests.Keeper(At(KeeperX));
             DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
-            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f);
+            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleSpot, 1f);
+            DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
         }
 

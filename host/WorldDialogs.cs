@@ -71,6 +71,8 @@ namespace Host
             GameObject root = listener.transform.parent.gameObject;
             root.SetActive(false);
             NPCDialogManagerBehaviour npc = root.AddComponent<NPCDialogManagerBehaviour>();
+            // Its own Awake takes the engine's message, so its controller is set as the prefab holds it.
+            npc.controller = root.GetComponent<MagicCustomController>();
             npc.activationType = activation;
             npc.inputListener = listener;
             npc.nextDialogActionIndex = DA_InputType.Validate;

@@ -24,7 +24,7 @@ public class DialogQuestsTests
 
         // The quest dialog wants the spot's chatter read too: the spot chose its chatter.
         LobbyTests.Walk(Lobby.SpotX);
-        Assert.Same(DialogQuests.SpotTalk, Object.FindObjectOfType<NPCSpotBehavior>().CurrentDialog);
+        Assert.Same(DialogQuests.SpotTalk, Object.FindObjectsOfType<NPCSpotBehavior>().Single(s => s.Data == DialogQuests.LobbySpot).CurrentDialog);
         GameHost.Input("Interact");
         Assert.Equal("Welcome back", box.CurrentLine.line);
         GameHost.Input("wait 60");
@@ -34,7 +34,7 @@ public class DialogQuestsTests
             GameHost.Input(line);
         }
         LobbyTests.Walk(Lobby.SpotX);
-        Assert.Same(DialogQuests.AllHeard, Object.FindObjectOfType<NPCSpotBehavior>().CurrentDialog);
+        Assert.Same(DialogQuests.AllHeard, Object.FindObjectsOfType<NPCSpotBehavior>().Single(s => s.Data == DialogQuests.LobbySpot).CurrentDialog);
         GameHost.Input("Interact");
         Assert.Equal("All heard", box.CurrentLine.line);
         GameHost.Input("wait 60");
