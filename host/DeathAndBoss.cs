@@ -137,10 +137,11 @@ namespace Host
         {
             GameObject root = Prefab(ChallengeKey);
             DeathScreenChallengeUI row = root.AddComponent<DeathScreenChallengeUI>();
-            // The row's animation events call it, so its animator is on the row itself.
+            // The row's animation events call its event handler, beside the animator on the row itself.
             row.animator = root.AddComponent<Animator>();
             Filled(row);
-            Transition(row.animator, "Display", "Display", nameof(DeathScreenChallengeUI.FinishDisplay));
+            root.AddComponent<DeathScreenChallengeAnimEventHandler>().challengeUI = row;
+            Transition(row.animator, "Display", "Display", nameof(DeathScreenChallengeAnimEventHandler.FinishChallengeDisplay));
             return root;
         }
 

@@ -22,6 +22,7 @@ namespace Host
         public const int LifePodPrice = 30;
         public const int CursePrice = 20;
         public const int SpellPrice = 40;
+        public const float ManaGain = 30f;
         public const int EnemyCategory = 1;
 
         public static void Build()
@@ -52,7 +53,7 @@ namespace Host
             random.randomListWeapon.allAssets.allAssets.Add(new BuyableItemAndWeight { item = other });
             random.weaponCollectiblePrefab = pickup;
             DAInGameShop shop = EconomyShop.Shop(1, new Vector3(5f, 0f, 0f), 4,
-                new BuyableItem[] { EconomyShop.Item("LifePod", LifePodPrice, EconomyShop.Heal(25f)) },
+                new BuyableItem[] { EconomyShop.Item("LifePod", LifePodPrice, EconomyShop.Heal(25f), Mana()) },
                 new BuyableItem[] { Item<DACurseBuyableItem>("Curse", CursePrice) },
                 new BuyableItem[] { spell },
                 new BuyableItem[] { random });
@@ -125,12 +126,15 @@ namespace Host
             return fridge;
         }
 
-        /// <summary>The food of the rest room's fridge: a coffee that heals, a snack that gives a charge of anima.</summary>
+        /// <summary>
+        /// The food of the rest room's fridge: a coffee that heals and fills the rest attack's
+        /// gauge, a snack that gives a charge of anima and sets the gauge filling by itself.
+        /// </summary>
         public static RandomList Food()
         {
             RandomList food = ScriptableObject.CreateInstance<RandomList>();
-            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Coffee", 10, EconomyShop.Heal(25f)) });
-            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Snack", 10, Anima()) });
+            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Coffee", 10, EconomyShop.Heal(25f), Frenzy()) });
+            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Snack", 10, Anima(), ScriptableObject.CreateInstance<SetAutofillRestAction>()) });
             return food;
         }
 
@@ -143,6 +147,23 @@ namespace Host
             cost.costHandle.defaultValue = price;
             item.price.Add(cost);
             return item;
+        }
+
+        /// <summary>ManaGain of mana for the buyer.</summary>
+        private static AddManaGameAction Mana()
+        {
+            AddManaGameAction mana = ScriptableObject.CreateInstance<AddManaGameAction>();
+            mana.target = AddManaGameAction.ETarget.FIRST_PLAYER;
+            mana.manaToAdd = ManaGain;
+            return mana;
+        }
+
+        /// <summary>The rest attack's gauge filled.</summary>
+        private static AddRestAtkGameAction Frenzy()
+        {
+            AddRestAtkGameAction frenzy = ScriptableObject.CreateInstance<AddRestAtkGameAction>();
+            frenzy.increaseRestValue = 100f;
+            return frenzy;
         }
 
         private static GameAction Anima()
@@ -236,7 +257,7 @@ namespace Host
         }
 
         /// <summary>The pooled text that pops up from what was hit and drifts away, registered under its name.</summary>
-        private static MagicAsset FeedbackText()
+        public static MagicAsset FeedbackText()
         {
             const string key = "FeedbackText";
             if (ResourceLoader.Load(new MagicAsset(key)) == null)

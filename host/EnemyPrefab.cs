@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.StateMachine;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -18,6 +19,7 @@ namespace Host
         public const string AttackState = "Attack1";
         public const float KeepAwayMin = 3f;
         public const float KeepAwayMax = 5f;
+        public const float FallHeight = 2f;
 
         /// <summary>An active enemy standing at the position, its attack dealing damage to players.</summary>
         public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f, bool flying = false, bool keepAway = false)
@@ -37,6 +39,14 @@ namespace Host
             GameObject root = Make(key, damage, life, flying, keepAway, onHit);
             Object.DontDestroyOnLoad(root);
             Addressables.Register(key, root);
+        }
+
+        /// <summary>The attack of the enemy asset registered at the key.</summary>
+        public static Attack.AttackData AttackData(string key)
+        {
+            GameObject root = (GameObject)ResourceLoader.Load(new MagicAsset(key));
+            AttackSetGroup group = root.GetComponent<ComplexFightComponent>().allAttackSetGroups.allData.DefaultData;
+            return group.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0].allData.DefaultData;
         }
 
         private static GameObject Make(string name, float damage, float life, bool flying, bool keepAway, GameAction[] onHit)
@@ -99,6 +109,12 @@ namespace Host
             root.AddComponent<DamageReceiver>();
             root.AddComponent<StatusBehavior>();
             root.AddComponent<DAEnemyShootTargetManager>();
+            // The player walking into it is pushed back.
+            root.AddComponent<OverlapRepulsorBehaviour>();
+            if (!flying)
+            {
+                root.AddComponent<FallDamageBehaviour>().data = FallDamage();
+            }
 
             GameObject renderer = Child("Renderer", root, typeof(Animator));
             Animator visual = renderer.GetComponent<Animator>();
@@ -107,6 +123,7 @@ namespace Host
             anim.animator = visual;
             anim.rendererObjects.Add(renderer);
             renderer.AddComponent<EnemyAnimationEventHandler>();
+            AttackBehaviours(root, controller, anim);
 
             ComplexFightComponent fight = root.AddComponent<ComplexFightComponent>();
             fight.allData.SetDefaultData(Data<ComplexFightData>());
@@ -165,12 +182,37 @@ namespace Host
             data.visualAnimationStateName = AttackState;
             data.actionsToAdd = Data<OnReceiveDamageActionGroup>();
             data.actionsToAdd.actions.AddRange(onHit);
+            data.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { Data<PrepareAttackDurationData>(), Data<IgnoreOneWayAttackData>() };
             attack.allData.SetDefaultData(data);
             AttackSetGroup group = Data<AttackSetGroup>();
             group.allAttackSetsData[AttackSetTypeList.GetType("Normal")] = new AttackSet { allAttacks = new[] { attack } };
             ASG_Group weapons = Data<ASG_Group>();
             weapons.allData.SetDefaultData(group);
             return weapons;
+        }
+
+        /// <summary>
+        /// What its attacks do besides their hit: the wind-up's release half a second in, a drop
+        /// through the one-way platform it lands on above the player, a longer attack where the
+        /// data says (the mini boss's).
+        /// </summary>
+        private static void AttackBehaviours(GameObject root, MagicCustomController controller, ControllerAnimation anim)
+        {
+            // Its own Awake hides the one that links the behaviour, so the prefab holds its links.
+            PrepareAttackDurationBehaviour prepare = root.AddComponent<PrepareAttackDurationBehaviour>();
+            prepare.controller = controller;
+            prepare.animation = anim;
+            root.AddComponent<IgnoreOneWayAttackBehaviour>();
+            root.AddComponent<AtkDurationAttackBehavior>();
+        }
+
+        /// <summary>A fall of more than FallHeight takes a tenth of its life, and as much from the enemies it lands on.</summary>
+        private static FallDamageData FallDamage()
+        {
+            FallDamageData data = Data<FallDamageData>();
+            data.fallDamageLevels = new[] { new FallDamageData.FallDamageLevelInfo { height = FallHeight, onTouchGround = new GameAction[0] } };
+            data.commonOnTouchGroundAction = new GameAction[0];
+            return data;
         }
 
         /// <summary>The enemy's states, tagged with the names the game's code transitions to.</summary>

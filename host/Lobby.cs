@@ -28,6 +28,7 @@ namespace Host
         public const float SpotX = -22f;
         public const float BubbleX = -28f;
         public const float GalleryX = -36f;
+        public const float BookStandX = 0f;
 
         public static void Build()
         {
@@ -45,6 +46,7 @@ namespace Host
             DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
             DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f);
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
+            BookPrefab.Stand(room, At(BookStandX));
         }
 
         /// <summary>The recycle NPC: near it the recycle menu shows; interacting lets the player pick a weapon to recycle.</summary>

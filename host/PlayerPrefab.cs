@@ -33,6 +33,13 @@ namespace Host
         /// <summary>The mana a spell cast costs, of the player's 100.</summary>
         public const float SpellManaCost = 40f;
 
+        /// <summary>How far the right stick, pushed all the way, moves the camera from the player.</summary>
+        public const float CameraOffset = 3f;
+
+        /// <summary>The zone a spell's cast leaves around the player: how long it lasts, what it adds to the move speed of the enemies in it.</summary>
+        public const float SlowZoneDuration = 3f;
+        public const float SlowZoneModifier = -0.5f;
+
         /// <summary>Builds the player prefab (inactive, as a prefab asset is) and registers it under AssetKey.</summary>
         public static GameObject Register()
         {
@@ -117,10 +124,13 @@ namespace Host
             anim.rendererObjects.Add(renderer);
             anim.playerVFXFolder = new GameObject("VFX");
             anim.playerVFXFolder.transform.SetParent(root.transform, false);
+            IdleWaiting(renderer, anim, root.GetComponent<UturnHandler>());
 
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
             root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(Data<RestingWeaponBehaviorData>());
-            root.AddComponent<CornerTriggerHandler>();
+            root.AddComponent<DACornerTriggerPatternHandler>();
+            // Walking into an enemy pushes the two apart; a dash passes through.
+            root.AddComponent<DAOverlapRepulsorBehaviour>();
             root.AddComponent<DashHelperHandler>().Data = Data<DashHelperHandlerData>();
             root.AddComponent<PlayerUIBehavior>();
             root.AddComponent<StatusFeedbackHandler>();
@@ -139,7 +149,10 @@ namespace Host
             fight.specialAttackCategory = SpellCategory;
             fight.allData.SetDefaultData(Data<ComplexFightData>());
             fight.animContr = anim;
-            fight.allNormalComboData.SetDefaultData(Combos());
+            ComboSetData normalCombos = Combos();
+            fight.allNormalComboData.SetDefaultData(normalCombos);
+            root.AddComponent<ComboHandler>().allData.SetDefaultData(normalCombos.groundCombo);
+            ChargeFX(normalCombos.charge);
             ComboSetData spellCombos = SpellCombos();
             fight.allAdditionalAtk.SetDefaultData(spellCombos);
             fight.allAdditionalAtk.flagToDataCouples = ProgressionData.Spells.Select(spell => new PlayerMeleeFightComponent.ComboSetDataCouple { flag = spell, data = spellCombos }).ToArray();
@@ -150,6 +163,7 @@ namespace Host
             WeaponHolderData holder = Data<WeaponHolderData>();
             holder.defaultWeapon = scythe;
             root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);
+            AttackBehaviours(root);
 
             WorldElementsMore.Shortcuts(root);
             // Last, so the saved run data it applies on enable finds the HUD linked and the fight
@@ -238,6 +252,8 @@ namespace Host
         {
             AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]), Attack(AttackStates[3], AttackDamages[3]));
             AttackSetGroup spellGroup = Group(Attack(AttackStates[2], AttackDamages[2]));
+            scytheGroup.additionnalData = new AttackSetGroupAdditionalData[] { DamageNumbers() };
+            SubBehaviours(scytheGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks, spellGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0]);
             ASG_Group weapons = Data<ASG_Group>();
             weapons.allData.SetDefaultData(scytheGroup);
             weapons.allData.flagToDataCouples = ProgressionData.Scythes.Select(scythe => new ASG_Group.Couple { flag = scythe, data = scytheGroup })
@@ -341,6 +357,134 @@ namespace Host
         {
             state.tags.Add(tag);
             return state;
+        }
+
+        /// <summary>
+        /// What the weapons' attacks do besides their hit: the scythe's first attack turns the
+        /// player toward the nearest enemy behind it and makes the dash ready again, its second
+        /// pushes through enemies; its charged attack roots the player and holds the next attack
+        /// back; a spell's cast sends the book in front of the player.
+        /// </summary>
+        private static void SubBehaviours(Attack[] scythe, Attack cast)
+        {
+            scythe[0].allData.DefaultData.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { Data<AutoFlipAttackBehaviourData>() };
+            scythe[0].allData.DefaultData.allGameActions = new[] { new Attack.TimedGameAction { assetReference = Data<RefreshDashCooldownGameAction>() } };
+            scythe[1].allData.DefaultData.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { Data<IgnoreOverlapRepulsorData>() };
+            InputMoveAttackData rooted = Data<InputMoveAttackData>();
+            rooted.canMoveDuringAttack = false;
+            DACooldownHoldAttackData hold = Data<DACooldownHoldAttackData>();
+            hold.cooldownHandle.defaultValue = 0.5f;
+            scythe[2].allData.DefaultData.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { rooted, hold };
+            SetBookAttackData book = Data<SetBookAttackData>();
+            book.OffsetFromPlayer = BookPrefab.AttackOffset;
+            cast.allData.DefaultData.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { book };
+            SpawnFxAction zone = Data<SpawnFxAction>();
+            zone.fxToSpawn = SlowZone();
+            cast.allData.DefaultData.allGameActions = new[] { new Attack.TimedGameAction { assetReference = zone } };
+        }
+
+        /// <summary>The scythe's hits show their damage over what they hit (while the game's option says so); no bonus from behind.</summary>
+        private static BackstabModifierAdditionalData DamageNumbers()
+        {
+            DA_OnHitDisplayDamageAction display = Data<DA_OnHitDisplayDamageAction>();
+            display.damageTextPrefab = EconomyRoom.FeedbackText();
+            display.offset = new Vector3(0f, 2f, 0f);
+            BackstabModifierAdditionalData hits = new BackstabModifierAdditionalData();
+            hits.onHitAction = new GameAction[] { display };
+            return hits;
+        }
+
+        /// <summary>The pooled zone a cast leaves: for SlowZoneDuration, the enemies in it move SlowZoneModifier slower.</summary>
+        private static MagicAsset SlowZone()
+        {
+            const string key = "SlowZone";
+            if (ResourceLoader.Load(new MagicAsset(key)) == null)
+            {
+                GameObject root = new GameObject(key, typeof(BoxCollider2D), typeof(Animator));
+                root.SetActive(false);
+                BoxCollider2D box = root.GetComponent<BoxCollider2D>();
+                box.isTrigger = true;
+                box.size = new Vector2(5f, 2f);
+                box.offset = new Vector2(0f, 1f);
+                root.AddComponent<MagicCustomController>().controllerType = "Zone";
+                CheapControllerAnimation anim = root.AddComponent<CheapControllerAnimation>();
+                anim.animator = root.GetComponent<Animator>();
+                anim.rendererObjects.Add(root);
+                MovementEffectZoneTrigger zone = root.AddComponent<MovementEffectZoneTrigger>();
+                zone.anim = anim;
+                zone.enumerator = root.AddComponent<CollidingEnumerator>();
+                zone.enumerator.controllerTypes.Add("Enemy");
+                MovementEffectZoneTriggerData data = Data<MovementEffectZoneTriggerData>();
+                data.duration = SlowZoneDuration;
+                data.speedModifier = SlowZoneModifier;
+                zone.allData.SetDefaultData(data);
+                Object.DontDestroyOnLoad(root);
+                Addressables.Register(key, root);
+            }
+            return new MagicAsset(key);
+        }
+
+        /// <summary>
+        /// The behaviours that play the attacks' sub-behaviours, the turn toward an enemy within
+        /// reach (its zone finds the enemies around the player), the camera moved by the right
+        /// stick, and the book.
+        /// </summary>
+        private static void AttackBehaviours(GameObject root)
+        {
+            root.AddComponent<InputMoveAttackBehavior>();
+            root.AddComponent<IgnoreOverlapRepulsorBehaviour>();
+            root.AddComponent<DACooldownHoldAttackBehavior>();
+            root.AddComponent<AutoFlipAttackBehaviour>();
+            AutoFlipAttackHandler flip = root.AddComponent<AutoFlipAttackHandler>();
+            flip.Data = Data<AutoFlipAttackHandlerData>();
+            flip.Data.paramsByWeapons.Add(new AutoFlipAttackHandlerData.AutoFlipParams { concernedWeapons = new List<Flag>(ProgressionData.Scythes) });
+            GameObject zone = new GameObject("EnemiesAround", typeof(BoxCollider2D));
+            zone.transform.SetParent(root.transform, false);
+            BoxCollider2D zoneCol = zone.GetComponent<BoxCollider2D>();
+            zoneCol.isTrigger = true;
+            zoneCol.size = new Vector2(12f, 3f);
+            zoneCol.offset = new Vector2(0f, 0.9f);
+            flip.collidingEnumerator = zone.AddComponent<CollidingEnumerator>();
+            flip.collidingEnumerator.controllerTypes.Add("Enemy");
+            DAPlayerShootTargetManager aim = root.AddComponent<DAPlayerShootTargetManager>();
+            aim.uturn = root.GetComponent<UturnHandler>();
+            PlayerCameraOffsetInputData camera = Data<PlayerCameraOffsetInputData>();
+            camera.inputX = DA_InputType.RightHorizontal;
+            camera.inputY = DA_InputType.RightVertical;
+            camera.cameraOffsetMultiplier = CameraOffset;
+            aim.allData.SetDefaultData(camera);
+            BookPrefab.AddHolder(root);
+            RestingWeaponBehaviorData rest = root.GetComponent<RestingWeaponBehavior>().allData.DefaultData;
+            rest.playerEngaged ??= new UpdatableGameActionGroup();
+            rest.playerEngaged.actions.Add(BookPrefab.RestFx());
+        }
+
+        /// <summary>
+        /// The charge's glow, on from the charge's start to its release or cancel. The charge data
+        /// is an asset shared by every player, so its glow is an object of the game's persistent
+        /// scene rather than a child of one player.
+        /// </summary>
+        private static void ChargeFX(ComboChargeData charge)
+        {
+            GameObject glow = new GameObject("ChargeFX");
+            glow.SetActive(false);
+            Object.DontDestroyOnLoad(glow);
+            ActivePlayerFXOnCharge on = Data<ActivePlayerFXOnCharge>();
+            on.Objects = new[] { glow };
+            ActivePlayerFXOnCharge off = Data<ActivePlayerFXOnCharge>();
+            off.ToDo = ActivePlayerFXOnCharge.Todo.Desactivate;
+            off.Objects = on.Objects;
+            charge.onBeginChargeActions = new GameAction[] { on };
+            charge.onChargeAttackCancel = new GameAction[] { off };
+        }
+
+        /// <summary>The renderer's clip events: the idle-waiting clip's end, and the turn.</summary>
+        private static void IdleWaiting(GameObject renderer, PlayerControllerAnimation anim, UturnHandler uturn)
+        {
+            PlayerAnimationEventHandler events = renderer.AddComponent<PlayerAnimationEventHandler>();
+            events.playerControllerAnimation = anim;
+            events.uturn = uturn;
+            renderer.AddComponent<IdleWaitingAnimation>().animator = renderer.GetComponent<Animator>();
         }
 
         private static T Data<T>() where T : ScriptableObject

@@ -14,6 +14,8 @@ namespace Host
     {
         public const int BranchCount = 3;
         public const int LevelCount = 7;
+        public const float DashBlastRadius = 3f;
+        public const float DashBlastDamage = 5f;
 
         public static CursesList CurseList { get; private set; }
         public static CursesTreeGenerationData TreeSettings { get; private set; }
@@ -162,13 +164,22 @@ namespace Host
                 Status<RevengeHitStatuData>(s => Boost(s, 3f)),
                 Status<MasterOfDeathStatuData>(s => s.type = MasterOfDeathStatuData.MasterOfDeathType.OnlyOnce),
                 Status<ToriStatuData>(null),
-                Status<OnDashStatusData>(s => s.onDashActions = new GameAction[] { RunRooms.Give(barrier) }),
+                Status<OnDashStatusData>(s => s.onDashActions = new GameAction[] { RunRooms.Give(barrier), DashBlast() }),
                 Status<LaunchActionWhenImmobileStatusData>(s => { s.timeBeforeImmobile = 1f; s.onImmobile = new GameAction[] { addDamage }; s.onMove = new GameAction[] { removeDamage }; }),
                 Status<AddModifierDependingOnWeaponLevelsStatusData>(s => s.modifier = damage),
                 Status<AddModifierDependingWeaponTypesStatusData>(s => s.modifier = damage),
                 riposte,
             };
             return new[] { hits, others };
+        }
+
+        /// <summary>A dash hits every enemy within DashBlastRadius of the player.</summary>
+        private static DamageAllEnemiesInRadiusGameAction DashBlast()
+        {
+            DamageAllEnemiesInRadiusGameAction blast = Asset<DamageAllEnemiesInRadiusGameAction>("DashBlast");
+            blast.damageRadius = DashBlastRadius;
+            blast.damage = DashBlastDamage;
+            return blast;
         }
 
         private static T Status<T>(System.Action<T> set) where T : GenericStatusData

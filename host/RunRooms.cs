@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using UnityEngine;
@@ -21,6 +22,8 @@ namespace Host
         public const float EnemyDamage = 10f;
         public const float BurnDamage = 2f;
         public const float SlowRatio = 0.5f;
+        /// <summary>The maximum life a hit of the keep-away enemy takes for the rest of the run.</summary>
+        public const float PermanentDamage = 5f;
         public const float LeverX = 5f;
         public const float KeyDoorX = 8f;
         public const float ZipLineX = -3f;
@@ -36,7 +39,7 @@ namespace Host
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
         /// a moment, the flying one's slows it, the keep-away one holds its distance, the mini
-        /// boss's hit leaves the player one life.
+        /// boss's hit leaves the player one life, the keep-away one's lowers its maximum life.
         /// </summary>
         public static void RegisterEnemies()
         {
@@ -52,9 +55,13 @@ namespace Host
             slow.useSpeedMultiplierInstead = true;
             EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, false, Give(burning), stun);
             EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, false, Give(slow));
-            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
+            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true, ScriptableObject.CreateInstance<PermanentDamageGameAction>());
+            ((GameObject)ResourceLoader.Load(new MagicAsset(KeepAwayEnemy))).AddComponent<AddPermanentDamageBehaviour>().permanentDamageHandle.defaultValue = PermanentDamage;
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
             ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
+            // The mini boss's attack lasts a quarter second longer than its clip.
+            Attack.AttackData bossAttack = EnemyPrefab.AttackData(MiniBoss);
+            bossAttack.allPossibleSubBehaviorData = bossAttack.allPossibleSubBehaviorData.Append(ScriptableObject.CreateInstance<AtkDurationAttackData>()).ToArray();
             // The fight rooms' enemies may drop the run's rewards on death, as the shop room's do.
             foreach (string key in new[] { GroundEnemy, FlyingEnemy })
             {
@@ -118,7 +125,7 @@ namespace Host
         /// The door to the secret room, then a breakable and a bumper left of where the player comes
         /// in; a pair of fast doors and a pair of elevator doors that each
         /// take the player from one end of the room to the other, a shortcut statue on the way to the elevator
-        /// and a keep-away enemy past it.
+        /// and a keep-away enemy past it; the double jump is locked in this room.
         /// </summary>
         public static void BuildForgeRoom()
         {
@@ -132,6 +139,9 @@ namespace Host
             In(room, WorldElementsMore.Shortcut("Forge", new Vector3(9f, 0f, 0f)));
             Spawner(room, KeepAwayEnemy, new Vector3(18f, 0f, 0f));
             In(room, WorldMore.ElevatorDoor("Forge", new Vector3(16f, 0f, 0f)));
+            GameObject rules = new GameObject("AbilityRules");
+            rules.AddComponent<UnrulyGlobalAbilitySet>().lockedAbilities.Add(UnrulyAbilitySet.DoubleJump);
+            rules.transform.SetParent(room, false);
         }
 
         /// <summary>
