@@ -457,6 +457,7 @@ namespace Host
             RestingWeaponBehaviorData rest = root.GetComponent<RestingWeaponBehavior>().allData.DefaultData;
             rest.playerEngaged ??= new UpdatableGameActionGroup();
             rest.playerEngaged.actions.Add(BookPrefab.RestFx());
+            rest.bookRestAvailable ??= new UpdatableGameActionGroup();
         }
 
         /// <summary>
