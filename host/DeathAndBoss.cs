@@ -37,10 +37,12 @@ namespace Host
                 Addressables.Register(asset.name, asset);
             }
             UIObjectsList.List.bossLifeBarUI = new MagicAsset(BossLifeBarKey);
-            // The boss reward: the arena reward alone, no additional draws, nothing more when broken.
+            // The boss reward: the arena reward, nothing more when broken.
             DA_ArenaRewardSettings rewards = ScriptableObject.CreateInstance<DA_ArenaRewardSettings>();
             rewards.mainRewardCollectible = new MagicAsset(ArenaRewardKey);
             rewards.bossRewards.randomL = ScriptableObject.CreateInstance<RandomList>();
+            // Beside it, the boss drops a weapon.
+            rewards.bossRewards.randomL.allAssets.allAssets.Add(new AssetAndWeight { asset = EconomyMore.WeaponGiver() });
             rewards.miniBossRewards.randomL = ScriptableObject.CreateInstance<RandomList>();
             // An extra reward beside the main one: good souls.
             rewards.RandomRewardRepartition.Add("GoodSouls", new DA_ArenaRewardSettings.RandomRewardInfo { chance = 1f, assetRef = new MagicAsset(EconomyScene.GoodSoulKey), onRewardOpen = new GameAction[0] });

@@ -1,3 +1,4 @@
+using Magic.Helpers;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using TMPro;
 using UnityEngine;
@@ -12,6 +13,7 @@ namespace Host
     public static class EconomyMore
     {
         public const string WeaponPickupKey = "WeaponPickup";
+        public const string WeaponGiverKey = "WeaponGiver";
 
         /// <summary>A fountain whose use, paid in the main currency, gives charges of anima.</summary>
         public static GPEAnimaFountainBehaviour Fountain(Vector3 position, int startingPrice, int priceIncrease, int anima)
@@ -38,6 +40,77 @@ namespace Host
             fountain.infoUI.price = FirstScene.UI("InfoPrice", fountain.infoUI.transform).AddComponent<TextMeshProUGUI>();
             root.SetActive(true);
             return fountain;
+        }
+
+        /// <summary>
+        /// A weapon chest, hit and walked through: broken, it opens on the weapon, which Interact
+        /// near it then equips; a weapon it replaces is left on the floor as a pickup.
+        /// </summary>
+        public static UnlockComboTrigger WeaponChest(Vector3 position, Flag weapon, float life)
+        {
+            GameObject root = new GameObject("WeaponChest");
+            root.SetActive(false);
+            root.transform.position = position;
+            root.AddComponent<MagicCustomController>().controllerType = "GPE";
+            GenericHealthManagerData lifeData = ScriptableObject.CreateInstance<GenericHealthManagerData>();
+            lifeData.maxLifeHandle.defaultValue = life;
+            ClassicHealthManager health = root.AddComponent<ClassicHealthManager>();
+            health.allData.SetDefaultData(lifeData);
+            root.AddComponent<DeathManager>();
+            GameObject body = new GameObject("Body");
+            body.transform.SetParent(root.transform, false);
+            BoxCollider2D box = body.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(1f, 1f);
+            box.offset = new Vector2(0f, 0.5f);
+            box.isTrigger = true;
+            body.AddComponent<DamageReceiver>();
+            GameObject open = new GameObject("ItemTrigger");
+            open.transform.SetParent(root.transform, false);
+            InputListener listener = open.AddComponent<InputListener>();
+            listener.inputType = DA_InputType.Interact;
+            listener.inputIcon = new GameObject("InputIcon");
+            listener.inputIcon.transform.SetParent(open.transform, false);
+
+            UnlockComboTrigger chest = root.AddComponent<UnlockComboTrigger>();
+            chest.flagSelectionType = UnlockFlagTrigger.FlagSelectionType.Manual;
+            chest.flags.Add(weapon);
+            chest.health = health;
+            chest.damageReceiver = body;
+            chest.itemTrigger = open;
+            chest.listerner = listener;
+            chest.animatorToActivate = new[] { EconomyExtras.Animation(root).animator };
+            chest.groundGPE = WeaponPickup();
+            chest.groundGPESpawnParent = root.transform;
+            chest.data = ScriptableObject.CreateInstance<UnlockComboTriggerData>();
+            chest.data.toDoOnBreak = new GameAction[0];
+            chest.data.toDoOnSwitch = new GameAction[0];
+            chest.data.toDoOnClose = new GameAction[0];
+            chest.data.toDoOnChange = new GameAction[0];
+            root.SetActive(true);
+            return chest;
+        }
+
+        /// <summary>
+        /// The pooled reward that drops the weapon pickup, registered under WeaponGiverKey: its
+        /// weapon is drawn from the spells by the arena's index.
+        /// </summary>
+        public static MagicAsset WeaponGiver()
+        {
+            if (ResourceLoader.Load(new MagicAsset(WeaponGiverKey)) == null)
+            {
+                GameObject root = new GameObject(WeaponGiverKey);
+                root.SetActive(false);
+                root.AddComponent<MagicCustomController>();
+                RandomFlagBehaviour flags = root.AddComponent<RandomFlagBehaviour>();
+                RandomList spells = ScriptableObject.CreateInstance<RandomList>();
+                ProgressionData.WeaponFlags();
+                spells.allAssets.allAssets.Add(new FlagAndWeight { flag = ProgressionData.Spells[1] });
+                flags.lootData.SetDefaultData(spells);
+                root.AddComponent<GPESimpleWeaponGiver>().weaponCollectiblePrefab = WeaponPickup();
+                Object.DontDestroyOnLoad(root);
+                Addressables.Register(WeaponGiverKey, root);
+            }
+            return new MagicAsset(WeaponGiverKey);
         }
 
         /// <summary>
@@ -75,6 +148,10 @@ namespace Host
                 weapon.groundCheck = ground;
                 weapon.gravityHandler = gravity;
                 weapon.movement = movement;
+                // Two pickups lying on each other push apart.
+                OverlapTriggerBehavior overlap = root.AddComponent<OverlapTriggerBehavior>();
+                overlap.movement = movement;
+                overlap.data = ScriptableObject.CreateInstance<OverlapTriggerData>();
                 Object.DontDestroyOnLoad(root);
                 Addressables.Register(WeaponPickupKey, root);
             }

@@ -231,6 +231,13 @@ namespace Host
             SpawnSoulsAction.ChanceToLootBadSoul drop = new SpawnSoulsAction.ChanceToLootBadSoul { chance = 1f };
             drop.valueToDropHandle.defaultValue = 2;
             container.lootOnDeath.chancesOfLoot.Add(drop);
+            // Its shell breaks in two parts at the hit, and its colliders go.
+            Magic.Visual.DestroyableVisual shell = root.AddComponent<Magic.Visual.DestroyableVisual>();
+            shell.parts.Add(FirstScene.UI("ShellLeft", root.transform));
+            shell.parts.Add(FirstScene.UI("ShellRight", root.transform));
+            GoodSoulsVisualBehavior visual = root.AddComponent<GoodSoulsVisualBehavior>();
+            visual.numberOfPartPerHit = new[] { 2 };
+            visual.allColliders = FirstScene.UI("Colliders", root.transform);
             root.SetActive(true);
             return container;
         }
@@ -268,6 +275,29 @@ namespace Host
                 counter.counterNumbers.Add(digit);
             }
             root.SetActive(true);
+        }
+
+        /// <summary>
+        /// The soul counter data's event: each run started sets the counter's pace by the count of
+        /// runs (faster from the third) and adds a thousand souls.
+        /// </summary>
+        public static void SoulCounterEvents(SoulCounterManagerData data)
+        {
+            SoulCounterSetPeriodDependingOnAmountOfRunsGameAction pace = ScriptableObject.CreateInstance<SoulCounterSetPeriodDependingOnAmountOfRunsGameAction>();
+            pace.runAmountBeforeBoost = 3;
+            pace.base_MinPeriod = 2;
+            pace.base_MaxPeriod = 10;
+            pace.boost_MinPeriod = 1;
+            pace.boost_MaxPeriod = 5;
+            UpdateSoulCounterManagerAction add = ScriptableObject.CreateInstance<UpdateSoulCounterManagerAction>();
+            add.value = 1000;
+            add.setNumber = true;
+            add.setNumberBehavior = UpdateSoulCounterManagerAction.EBehavior.INCREASE;
+            data.events.Add(new SoulCounterManagerData.Event
+            {
+                gameRunEvent = new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) },
+                actionsOnEvent = new List<GameAction> { pace, add },
+            });
         }
 
         /// <summary>A weapon pickup lying on the floor, giving the weapon when taken; a root of the room's scene, as a pickable finds its parts from its root.</summary>

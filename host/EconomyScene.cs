@@ -20,7 +20,8 @@ namespace Host
         {
             MoneyManager money = managers.GetComponent<MoneyManager>();
             money.data.uniqueMoneyPrefab = Pickable(SoulKey, 1);
-            money.data.differentMoneyGPEs.Add(new MoneyManagerData.MoneyGPE { prefabToLoad = Pickable(SoulBagKey, SoulBagValue), moneyValue = SoulBagValue });
+            // A bag taken shows the currency count.
+            money.data.differentMoneyGPEs.Add(new MoneyManagerData.MoneyGPE { prefabToLoad = Pickable(SoulBagKey, SoulBagValue, CollectibleType.GOLD, ScriptableObject.CreateInstance<DisplayCurrencyUIAction>()), moneyValue = SoulBagValue });
             // A good soul picked up is told on the HUD.
             DisplayNotificationAction found = ScriptableObject.CreateInstance<DisplayNotificationAction>();
             found.messageFormat = ContractsData.Term("UI/Notification/Found", "Found {0}");

@@ -32,6 +32,8 @@ namespace Host
         public const float BreakableLife = 30f;
         public const float SecretRoomY = 20f;
         public const float SecretPropX = 3f;
+        public const float WeaponChestX = 6f;
+        public const float LootSpotX = 18f;
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
@@ -55,6 +57,11 @@ namespace Host
             EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
             ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
+            // The keep-away enemy drops a bag of money where it dies.
+            SpawnCollectibleAction bag = ScriptableObject.CreateInstance<SpawnCollectibleAction>();
+            bag.collectibleToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
+            bag.spawnBehaviour = SpawnCollectibleAction.EBehaviour.WORLD_DROP;
+            ((GameObject)ResourceLoader.Load(new MagicAsset(KeepAwayEnemy))).GetComponent<SimpleDeathManager>().onDeathActions.Add(bag);
             // The fight rooms' enemies may drop the run's rewards on death, as the shop room's do.
             foreach (string key in new[] { GroundEnemy, FlyingEnemy })
             {
@@ -82,7 +89,10 @@ namespace Host
         /// <summary>A ground enemy to the left of where the player comes in.</summary>
         public static void BuildFightRoom()
         {
-            Spawner(Room(RunData.FightRooms[0]), GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Transform room = Room(RunData.FightRooms[0]);
+            Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            // A weapon chest on the way to the elevator.
+            In(room, EconomyMore.WeaponChest(new Vector3(WeaponChestX, 0f, 0f), ProgressionData.Spells[2], BreakableLife));
         }
 
         /// <summary>A ground enemy, a flying one above it, and a fight zone past the elevator.</summary>
@@ -112,6 +122,29 @@ namespace Host
             In(room, WorldMore.DashTrap(new Vector3(-10f, 0f, 0f), EnemyDamage));
             In(room, WorldElementsMore.TimedPlatform(new Vector3(TimedPlatformX, 1f, 0f), 3f, 1f));
             In(room, WorldElementsMore.Shortcut("Traps", new Vector3(-19f, 0f, 0f)));
+            // Past the spikes, a spot drawing a bag of money or a good soul by the room's seed,
+            // and one giving what the floor's category calls for.
+            RandomSpawner loot = LootSpot<RandomSpawner>(room, new Vector3(LootSpotX, 0f, 0f));
+            loot.randomList = ScriptableObject.CreateInstance<RandomList>();
+            loot.randomList.allAssets.allAssets.Add(new AssetAndWeight { asset = new MagicAsset(EconomyScene.SoulBagKey) });
+            loot.randomList.allAssets.allAssets.Add(new AssetAndWeight { asset = new MagicAsset(EconomyScene.GoodSoulKey) });
+            loot.gameObject.SetActive(true);
+            ChunkCategoryGPESpawner byCategory = LootSpot<ChunkCategoryGPESpawner>(room, new Vector3(LootSpotX, 0f, 0f));
+            byCategory.data = ScriptableObject.CreateInstance<ChunkCategoryGPESpawnerData>();
+            RandomList soul = ScriptableObject.CreateInstance<RandomList>();
+            soul.allAssets.allAssets.Add(new AssetAndWeight { asset = new MagicAsset(EconomyScene.GoodSoulKey) });
+            byCategory.data.gpeForCategory.Add(new ChunkCategoryGPESpawnerData.CategoryInfo { category = "Traps", possibleGPE = soul });
+            byCategory.gameObject.SetActive(true);
+        }
+
+        private static T LootSpot<T>(Transform room, Vector3 position) where T : BasicObjectSpawner
+        {
+            GameObject spot = new GameObject(typeof(T).Name);
+            spot.SetActive(false);
+            spot.transform.SetParent(room, false);
+            spot.transform.position = position;
+            spot.AddComponent<MagicCustomController>();
+            return spot.AddComponent<T>();
         }
 
         /// <summary>
@@ -165,6 +198,12 @@ namespace Host
             FreezeStatuData freeze = Status<FreezeStatuData>(1f);
             In(room, FightZone.Build(new Vector3(FrostTrapX, 0f, 0f), 1f, 0.5f, 1f, 2f, "Enemy", Give(freeze)));
             In(room, WorldCamera.Zone(new Vector3(10f, 3f, 0f), new Vector2(20f, 6f), WorldCamera.BossInfluence(new Vector3(MiniBossX, 0f, 0f), 1f)));
+            // Past the elevator, one of two props stands, drawn by the floor's seed.
+            GameObject props = new GameObject("Alternatives");
+            props.transform.SetParent(room, false);
+            WorldMore.Breakable(new Vector3(14f, 0f, 0f), BreakableLife).transform.SetParent(props.transform, true);
+            WorldMore.Breakable(new Vector3(15f, 0f, 0f), BreakableLife).transform.SetParent(props.transform, true);
+            props.AddComponent<EnableRandomChild>();
         }
 
         private static void In(Transform room, Component element)

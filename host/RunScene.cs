@@ -42,7 +42,7 @@ namespace Host
                 difficulties.difficulties.Add(new DifficultySystemData.Difficulty { ID = 0 });
             }
             Ensure<SavedStatisticsManager>(managers).data.allGeneralStats = RunAchievements.GeneralStatistics();
-            Ensure<SoulCounterManager>(managers);
+            EconomyRoom.SoulCounterEvents(Ensure<SoulCounterManager>(managers).data);
             Ensure<RenovatorManager>(managers);
             Ensure<PermanentUpgradesManager>(managers);
             Ensure<BeforeElevatorManager>(managers);
