@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using I2.Loc;
 using Magic.Helpers;
+using Magic.Packages.MagicLoading.Runtime.Loading;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 
 namespace Host
@@ -16,6 +18,11 @@ namespace Host
     {
         /// <summary>The contracts offered: one of each list a pick.</summary>
         public static List<BeforeElevatorContractData> Contracts { get; } = new List<BeforeElevatorContractData>();
+        public static BeforeElevatorContractData Gift { get; private set; }
+        public const int GoldEffect = 25;
+        public const float LifeEffect = 20f;
+        public const string MovingSignKey = "MovingWeaponSign";
+        public const string WeaponVisualKey = "WeaponVisual";
 
         /// <summary>Gives the before-elevator manager its data: two lists of one contract each; a reroll costs 50 gold.</summary>
         public static void Register(GameObject managers)
@@ -32,6 +39,20 @@ namespace Host
                     ContractsData.Set(contract, "contractLocKey", ContractsData.Term("BeforeElevator/" + contract.name, "Contract " + i));
                     Contracts.Add(contract);
                 }
+                Effects(Contracts[0], Contracts[1]);
+                // The contract that takes the first offer's place while a weapon is to be gifted: it gives that weapon.
+                Gift = ScriptableObject.CreateInstance<BeforeElevatorContractData>();
+                Gift.name = "GiftContract";
+                ContractsData.Set(Gift, "guid", Gift.name);
+                ContractsData.Set(Gift, "hasQuest", false);
+                ContractsData.Set(Gift, "contractLocKey", ContractsData.Term("BeforeElevator/" + Gift.name, "Gift"));
+                GiveGiftWeaponInstantEffectData gift = Effect<GiveGiftWeaponInstantEffectData>("Gift", "The gifted weapon");
+                gift.descriptionTerm = gift.uiTextTerm;
+                ContractsData.Set(Gift, "effects", OnTake(gift));
+            }
+            if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(Gift))
+            {
+                ScriptableSaveDatabase.Instance.savedObjects.Add(Gift);
             }
             foreach (BeforeElevatorContractData contract in Contracts)
             {
@@ -49,7 +70,60 @@ namespace Host
                 lists.Add(new RandomListContainer { randomL = list });
             }
             ContractsData.Set(data, "possiblesQuestsByDifficulty", lists);
+            ContractsData.Set(data, "giftWeaponContract", Gift);
             managers.GetComponent<BeforeElevatorManager>().data = data;
+        }
+
+        /// <summary>
+        /// The contracts' effects when taken: the first's drawn from its list (a gain of gold);
+        /// the second gives the second spell, and its quest's effect, applied on take too, more life.
+        /// </summary>
+        private static void Effects(BeforeElevatorContractData first, BeforeElevatorContractData second)
+        {
+            ChangeCollectibleAction gold = ScriptableObject.CreateInstance<ChangeCollectibleAction>();
+            gold.collectibleType = CollectibleType.GOLD;
+            gold.value = GoldEffect;
+            GameActionInstantEffectData bonus = Effect<GameActionInstantEffectData>("Gold", "+" + GoldEffect + " gold");
+            bonus.onStartEffectsActions.Add(gold);
+            BeforeElevatorContractEffectData drawn = ScriptableObject.CreateInstance<BeforeElevatorContractEffectData>();
+            ContractsData.Set(drawn, "onTakeEffectType", BeforeElevatorContractEffectData.EEffectType.RANDOM_LIST);
+            RandomList list = ScriptableObject.CreateInstance<RandomList>();
+            list.allAssets.allAssets.Add(new BE_ContractEffectAndWeight { item = bonus });
+            ContractsData.Set(drawn, "onTakeEffectsRandomList", new RandomListContainer { randomL = list });
+            ContractsData.Set(first, "effects", drawn);
+
+            ProgressionData.WeaponFlags();
+            GiveWeaponInstantEffectData spell = Effect<GiveWeaponInstantEffectData>("Spell", "A spell");
+            spell.weaponToGive = ProgressionData.Spells[1];
+            spell.descriptionTerm = spell.uiTextTerm;
+            GlobalModifierInstantEffectData life = Effect<GlobalModifierInstantEffectData>("Life", "");
+            life.globalModifier = ScriptableObject.CreateInstance<GlobalDataModifier>();
+            life.globalModifier.description = "+" + LifeEffect + " life";
+            GlobalDataModifier.VariableModifier maxLife = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life" };
+            maxLife.floatVariable.value = LifeEffect;
+            life.globalModifier.modifiers.Add(maxLife);
+            BeforeElevatorContractEffectData both = OnTake(spell);
+            ContractsData.Set(both, "onQuestEffectData", life);
+            ContractsData.Set(both, "applyQuestEffectsOnTake", true);
+            ContractsData.Set(second, "effects", both);
+        }
+
+        private static BeforeElevatorContractEffectData OnTake(InstantEffectData effect)
+        {
+            BeforeElevatorContractEffectData effects = ScriptableObject.CreateInstance<BeforeElevatorContractEffectData>();
+            ContractsData.Set(effects, "onTakeEffectData", effect);
+            return effects;
+        }
+
+        /// <summary>An effect shown on its card as a text.</summary>
+        private static T Effect<T>(string name, string text) where T : InstantEffectData
+        {
+            T effect = ScriptableObject.CreateInstance<T>();
+            effect.name = name;
+            ContractsData.Set(effect, "guid", "Effect_" + name);
+            effect.uiType = InstantEffectData.EUIType.Text;
+            effect.uiTextTerm = ContractsData.Term("BeforeElevator/Effect_" + name, text);
+            return effect;
         }
 
         /// <summary>The elevator at x and its kiosk four steps before it.</summary>
@@ -109,6 +183,60 @@ namespace Host
             return menu;
         }
 
+        /// <summary>
+        /// A card's weapon feedback, shown when its contract gives a weapon: a sign of the weapon's
+        /// rarity appears, flies to the HUD's slot of the weapon, then the weapon shows on the player.
+        /// </summary>
+        private static BEWeaponStaticFeedbackUI WeaponFeedback(Transform card)
+        {
+            GameObject go = FirstScene.UI("WeaponFeedback", card, typeof(Animator));
+            go.SetActive(false);
+            BEWeaponStaticFeedbackUI feedback = go.AddComponent<BEWeaponStaticFeedbackUI>();
+            feedback.container = FirstScene.UI("Container", go.transform);
+            feedback.signImage = FirstScene.UI("Sign", feedback.container.transform).AddComponent<Image>();
+            feedback.data = ScriptableObject.CreateInstance<BEWeaponStaticFeedbackUIData>();
+            feedback.data.isTravelling = true;
+            feedback.data.rarityColor.AddRange(new[] { Color.white, Color.green, Color.blue, Color.red, Color.yellow });
+            feedback.data.movingObjectUI = Prefab(MovingSignKey, MovingSign);
+            feedback.data.vfxWeapon = Prefab(WeaponVisualKey, WeaponVisual);
+            UIAppearAnimation appear = go.AddComponent<UIAppearAnimation>();
+            appear.animator = go.GetComponent<Animator>();
+            appear.endEvent = nameof(BEWeaponStaticFeedbackUI.OnAppearAnimFinished);
+            return feedback;
+        }
+
+        /// <summary>The sign that flies across the screen.</summary>
+        private static void MovingSign(GameObject root)
+        {
+            MovingObjectUI moving = root.AddComponent<MovingObjectUI>();
+            moving.toMove = root.GetComponent<RectTransform>();
+            moving.data = ScriptableObject.CreateInstance<MovingObjectUIData>();
+            moving.data.speedOverTime = AnimationCurve.Constant(0f, 1f, 1f);
+        }
+
+        /// <summary>The weapon shown on the player, its icon and its effect's holder.</summary>
+        private static void WeaponVisual(GameObject root)
+        {
+            WeaponVisualBehavior visual = root.AddComponent<WeaponVisualBehavior>();
+            visual.weaponImage = FirstScene.UI("Weapon", root.transform).AddComponent<SpriteRenderer>();
+            visual.finalVFXHolder = new WeaponVisualBehavior.VFXHolder { holder = FirstScene.UI("VFX", root.transform) };
+            visual.finalVFXHolder.holder.SetActive(false);
+        }
+
+        /// <summary>A pooled asset registered under its key, built once.</summary>
+        private static MagicAsset Prefab(string key, System.Action<GameObject> build)
+        {
+            if (ResourceLoader.Load(new MagicAsset(key)) == null)
+            {
+                GameObject root = FirstScene.UI(key, null);
+                root.SetActive(false);
+                build(root);
+                Object.DontDestroyOnLoad(root);
+                Addressables.Register(key, root);
+            }
+            return new MagicAsset(key);
+        }
+
         /// <summary>A contract card: clicking plays its choice clip, whose end hands the choice to the menu.</summary>
         private static BeforeElevatorContractUI Card(string name, Transform parent)
         {
@@ -121,6 +249,7 @@ namespace Host
                 effect.imageEffect = FirstScene.UI("EffectImage", go.transform).AddComponent<Image>();
                 effect.bigImageEffect = FirstScene.UI("BigImage", go.transform).AddComponent<Image>();
             }
+            card.instantEffectUI.weaponFeedbackUI = WeaponFeedback(go.transform);
             Button button = go.AddComponent<Button>();
             button.onClick.AddListener(card.OnClick);
             WeaponsSelection.On(card, card.OnSelected, card.OnUnselected);
