@@ -59,6 +59,7 @@ namespace Host
             ui.buyConfirmationPopup = false;
             ui.destroyDisableAfterTime = 0.01f;
             ui.contractPrefab = Prefab(ContractRowKey, ContractRow());
+            ui.onBuyItemActions.Add(RunAchievements.Send<BuyContractGameRunEventCreator>());
             ui.gameObject.SetActive(false);
             return ui;
         }
@@ -92,6 +93,7 @@ namespace Host
             ui.contractPrefab = new MagicAsset(RenovationRowKey);
             ui.slotPrefab = new MagicAsset(RenovationSlotKey);
             DeathAndBoss.Filled(ui);
+            ui.onBuyItemActions.Add(RunAchievements.Send<BuyRenovatorItemGameRunEventCreator>());
             // Inactive until shown and again once hidden: its Update reads the pad unchecked.
             ui.destroyDisableAfterTime = 0.01f;
             return ui;

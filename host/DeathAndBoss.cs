@@ -90,6 +90,7 @@ namespace Host
             Filled(screen);
             // The level-up popup's row of a reward gained.
             screen.levelUpUI.levelTerm = LevelTerm;
+            screen.levelUpUI.onLevelUp = new GameAction[] { RunAchievements.Send<LevelUpGameRunEventCreator>() };
             screen.levelUpUI.contentPrefab.AddComponent<LevelUpDescriptionSlotUI>().text = FirstScene.Text("Text", screen.levelUpUI.contentPrefab.transform);
             RunStatistics(screen.statsPanel);
             Transition(screen.animator, "Open", screen.challengesState, null);

@@ -47,8 +47,10 @@ namespace Host
                 BubbleTalk.dialogFormat = DialogData.EDialogFormat.Bubble;
                 ContractorRich = GoldQuestDialog("Contractor_Rich", WorldDialogs.Speaker("Contractor"), "Rich now", 5);
                 LobbySpot = SpotData("LobbySpot", SpotTalk, AllHeard);
+                SpotTalk.onSelectedGameActions = new GameAction[] { RunAchievements.Send<DialogSelectedGameRunEventCreator>() };
                 ContractsData.Set(ContractorRich.conditionsQuestsContainer.questsData[0], "guid", ContractorRich.name + "_Gold");
                 ContractsData.Set(AllHeard.unlockQuestsContainer.questsData[0], "guid", AllHeard.name + "_AllRead");
+                RunAchievements.Dialogs(keeper, AllHeard, ContractorRich);
             }
             // Listed in the save database, so a save reads the dialogs, their quests and the spot back.
             foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, ContractorRich.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })

@@ -28,6 +28,7 @@ namespace Host
             data.animaParticle = new MagicAsset(AnimaParticleKey);
             data.allActionsOnAnimaSpawn = new GameAction[0];
             data.allActionsOnRareAnimaSpawn = new GameAction[0];
+            data.allActionsOnHealing = new GameAction[] { RunAchievements.Send<UseAnimaGameRunEventCreator>() };
             return data;
         }
 

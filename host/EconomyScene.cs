@@ -20,7 +20,7 @@ namespace Host
         {
             MoneyManager money = managers.GetComponent<MoneyManager>();
             money.data.uniqueMoneyPrefab = Pickable(SoulKey, 1);
-            money.data.differentMoneyGPEs.Add(new MoneyManagerData.MoneyGPE { prefabToLoad = Pickable(SoulBagKey, SoulBagValue), moneyValue = SoulBagValue });
+            money.data.differentMoneyGPEs.Add(new MoneyManagerData.MoneyGPE { prefabToLoad = Pickable(SoulBagKey, SoulBagValue, CollectibleType.GOLD, RunAchievements.Send<CollectPickableGameRunEventCreator>()), moneyValue = SoulBagValue });
             // A good soul picked up is told on the HUD.
             DisplayNotificationAction found = ScriptableObject.CreateInstance<DisplayNotificationAction>();
             found.messageFormat = ContractsData.Term("UI/Notification/Found", "Found {0}");

@@ -41,9 +41,9 @@ namespace Host
             WeaponsShowRoom.Build(At(ShowRoomX));
             Recycler();
             ScytheChoice();
-            WorldDialogs.Npc("Keeper", At(KeeperX), DialogQuests.KeeperTalk);
+            WorldDialogs.Npc("Keeper", At(KeeperX), DialogQuests.KeeperTalk).openDialogActions = new GameAction[] { RunAchievements.Interact("Keeper") };
             DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
-            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f);
+            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f).openDialogActions = new GameAction[] { RunAchievements.Interact("Bubble") };
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
         }
 

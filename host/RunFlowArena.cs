@@ -40,6 +40,7 @@ namespace Host
             arena.arenaData = ScriptableObject.CreateInstance<ArenaSeed>();
             arena.arenaData.wavesData.Add(Wave(1));
             arena.arenaData.wavesData.Add(Wave(2));
+            arena.onArenaCleared.Add(RunAchievements.Send<ClearArenaGameRunEventCreator>());
             root.SetActive(true);
             return arena;
         }

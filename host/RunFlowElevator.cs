@@ -102,6 +102,7 @@ namespace Host
             elevator.mask = Child("Mask", root);
             elevator.mask.SetActive(false);
             elevator.influenceTarget = Child("CameraLock", root).AddComponent<LockCameraActivable>();
+            elevator.onTransitionStart.Add(RunAchievements.Send<LevelTransitionGameRunEventCreator>());
             return elevator;
         }
 

@@ -54,7 +54,7 @@ namespace Host
             EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, false, Give(slow));
             EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
-            ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
+            ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.AddRange(new[] { "MiniBoss", RunAchievements.Thanager });
             // The fight rooms' enemies may drop the run's rewards on death, as the shop room's do.
             foreach (string key in new[] { GroundEnemy, FlyingEnemy })
             {

@@ -13,7 +13,7 @@ namespace Host
     /// The renderer's plain stand-in: writes what changed on the screen since it last looked, one
     /// line each: the UI modules shown or hidden, the selected control, each visible text whose
     /// content changed (a text that comes into view counts as changed from empty), where the player
-    /// stands.
+    /// stands, and each achievement that the store shows unlocked (its overlay's popup).
     /// </summary>
     public static class ScreenPrinter
     {
@@ -21,6 +21,7 @@ namespace Host
         private static Dictionary<Graphic, string> visibleTexts = new Dictionary<Graphic, string>();
         private static GameObject selected;
         private static string player;
+        private static HashSet<string> achievements = new HashSet<string>();
 
         public static void Reset()
         {
@@ -28,6 +29,7 @@ namespace Host
             visibleTexts.Clear();
             selected = null;
             player = null;
+            achievements.Clear();
         }
 
         public static void Print()
@@ -85,6 +87,14 @@ namespace Host
                 Console.WriteLine(nowPlayer);
             }
             player = nowPlayer;
+
+            foreach (Steamworks.Data.Achievement achievement in Steamworks.SteamUserStats.Achievements)
+            {
+                if (achievement.State && achievements.Add(achievement.Identifier))
+                {
+                    Console.WriteLine("achievement: " + achievement.Identifier);
+                }
+            }
         }
 
         /// <summary>No enabled canvas group at alpha 0 above it, up to one that ignores its parents.</summary>

@@ -34,6 +34,7 @@ namespace Host
             pause.tabList = tabs.ToArray();
             RecyclePrices(ForgeSettings.Instance.weaponRecyclePrices);
             Swap = Activated(Badges(DeathAndBoss.Filled(Inactive<SwapWeaponMenuUI>("SwapWeaponMenu", canvas))));
+            Swap.onValidate = new GameAction[] { RunAchievements.Send<EquipWeaponGameRunEventCreator>() };
             Recycle = Activated(RecycleMenu(canvas));
             // Stays inactive until shown: before its first display its input is open.
             ScytheSelection = Scythes(canvas);
@@ -142,6 +143,8 @@ namespace Host
             }
             DeathAndBoss.Filled(tree);
             DeathAndBoss.Filled(forge);
+            tree.onTransformWeapon = new GameAction[] { RunAchievements.Send<TransformScytheGameRunEventCreator>() };
+            forge.onLevelUpActions = new GameAction[] { RunAchievements.Send<UpgradeWeaponGameRunEventCreator>() };
             foreach (ForgeWeaponUI weapon in new[] { forge.normalWeapon, forge.specialWeapon, forge.manaWeapon, forge.trashWeapon })
             {
                 WeaponsSelection.On(weapon, weapon.Select, weapon.Unselect);
@@ -171,6 +174,7 @@ namespace Host
             menu.trashWeaponRecycle.behaviorOnEmpty = WeaponRecycleUI.EBehaviorOnEmpty.TRASH;
             SpawnSoulsAction souls = ScriptableObject.CreateInstance<SpawnSoulsAction>();
             menu.recycleParams.Add(new RecycleMenuUI.RecycleParams { collectibleType = CollectibleModule.SoulIndex, onRecycleSpawnAction = souls });
+            menu.onChooseRecycleWeapon.Add(RunAchievements.Send<RecycleWeaponGameRunEventCreator>());
             return DeathAndBoss.Filled(menu);
         }
 
@@ -251,7 +255,8 @@ namespace Host
             panel.curseRerollCollectibleType = CurseRerollType;
             panel.curseRemoverCollectibleType = CurseRemoverType;
             // Stays inactive until the curse tree opens it.
-            return DeathAndBoss.Filled(panel);
+            DeathAndBoss.Filled(panel).validateCurse = new GameAction[] { RunAchievements.Send<UnlockCurseGameRunEventCreator>() };
+            return panel;
         }
     }
 }

@@ -38,7 +38,8 @@ namespace Host
         public static CharacterDialogData Speaker(string name)
         {
             CharacterDialogData speaker = ScriptableObject.CreateInstance<CharacterDialogData>();
-            speaker.name = name;
+            // Named as the game's speakers are, the character's name before a '_' (as MeetAllEmployeesAchievement reads it).
+            speaker.name = name + "_Character";
             speaker.characterName = name;
             return speaker;
         }

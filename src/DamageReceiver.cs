@@ -5,7 +5,8 @@ using Magic.Helpers;
 
 /// <summary>
 /// Where a controller is hit. A hit goes through the invincibility, the damage modifiers and the
-/// receiver's statuses, lowers the health, then runs the attacker's on-damage and on-kill actions.
+/// receiver's statuses, lowers the health, then runs the attacker's on-damage and on-kill actions;
+/// a kill of any but the player is sent to the run as an enemy killed.
 /// </summary>
 public class DamageReceiver : MagicBehavior
 {
@@ -169,6 +170,12 @@ public class DamageReceiver : MagicBehavior
             if (offensive is ClassicFightComponent killer)
                 killer.AdditionnalOnKillGroup?.Execute(this, giver);
             allToDoOnDeath.CurrentData?.Execute(this, giver);
+            if (controller != null && controller.controllerType != "Player")
+            {
+                MagicCustomController killedBy = offensive != null ? offensive.controller : null;
+                Magic.Gameplay.GameRunEvents.GameRunManager.singleton?.SendGameRunEvent(new Magic.Gameplay.GameRunEvents.EnemyKilledGameRunEvent(1, controller.controllerType, controller.controllerTags, controller,
+                    killedBy != null ? killedBy.controllerType : null, killedBy != null ? killedBy.controllerTags : null, killedBy));
+            }
         }
     }
 }

@@ -214,6 +214,8 @@ public class NPCSpotBehavior : ObjectSpotBehavior<NPCSpotData>
             MagicDebug.DebugLogError("[NPC SPOT]Spawned dialog " + spawnedDialog?.name + " has no NPCDialogBehavior... Try a Auto Fix dependencies on the toSpawn object", spawnedDialog);
         }
         
+        if (CurrentDialog != null)
+            DialogManager.singleton.OnDialogSelected(CurrentDialog);
         // Still runs when no dialog behaviour was found, passing null.
         CurrentDialog?.onSpawnedActions?.Execute(dialogBehavior);
         CurrentDialog?.updatableActionsOnSpawned?.StartAll(dialogBehavior);
