@@ -18,6 +18,7 @@ namespace Host
             WorkerGuideInsightManager insights = managers.AddComponent<WorkerGuideInsightManager>();
             insights.insightUI = Insight("Insight", canvas);
             insights.adviceUI = Insight("Advice", canvas);
+            insights.beforeElevatorUI = BeforeElevatorInsight(canvas);
             BuildEncyclopedia(canvas);
         }
 
@@ -128,6 +129,17 @@ namespace Host
             insight.titleText = FirstScene.Text("Title", insight.transform).gameObject.AddComponent<Localize>();
             insight.descriptionText = FirstScene.Text("Description", insight.transform).gameObject.AddComponent<Localize>();
             insight.inputUI = FirstScene.UI("OpenGuideInput", insight.transform);
+            return insight;
+        }
+
+        /// <summary>The notice of a kiosk contract that ended: its state's title and colours, and its effect.</summary>
+        private static BeforeElevatorInsighElement BeforeElevatorInsight(Transform canvas)
+        {
+            BeforeElevatorInsighElement insight = DeathAndBoss.Filled(FirstScene.Module<BeforeElevatorInsighElement>("BeforeElevatorInsight", canvas));
+            insight.succeedTerm = ContractsData.Term("BeforeElevator/Succeed", "Contract kept");
+            insight.failedTerm = ContractsData.Term("BeforeElevator/Failed", "Contract broken");
+            insight.succeedColor = new BeforeElevatorInsighElement.StateColor { textColor = Color.green, backgroundColor = Color.white };
+            insight.failedColor = new BeforeElevatorInsighElement.StateColor { textColor = Color.red, backgroundColor = Color.black };
             return insight;
         }
 

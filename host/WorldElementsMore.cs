@@ -73,7 +73,7 @@ namespace Host
         {
             if (TeleporterManager.singleton == null)
             {
-                new GameObject("TeleporterManager").AddComponent<TeleporterManager>();
+                new GameObject("TeleporterManager").AddComponent<DATeleportManager>();
             }
             GameObject root = WorldMore.Controller("Shortcut" + name, position, "GPE");
             BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
@@ -162,21 +162,23 @@ namespace Host
 
         /// <summary>
         /// Spikes that rise each cooldown after their warning and strike the player over them; the
-        /// attack clip's end event lowers them.
+        /// attack clip's end event, on their animator's child, lowers them.
         /// </summary>
         public static PeriodicDamageTrigger Spikes(Vector3 position, float damage, float cooldown, float warning)
         {
             GameObject root = WorldMore.Controller("Spikes", position, "GPE");
-            Animator animator = root.AddComponent<Animator>();
+            GameObject visual = WorldMore.Child("Visual", root);
+            Animator animator = visual.AddComponent<Animator>();
             CheapControllerAnimation anim = root.AddComponent<CheapControllerAnimation>();
             anim.animator = animator;
-            UIStateAnimation clip = root.AddComponent<UIStateAnimation>();
+            UIStateAnimation clip = visual.AddComponent<UIStateAnimation>();
             clip.animator = animator;
             clip.parameter = SpikeState;
             clip.state = SpikeState;
             clip.length = 0.5f;
-            clip.endEvent = nameof(PeriodicDamageTrigger.EndOfAttack);
+            clip.endEvent = nameof(PeriodicDamageTriggerAnimEventHolder.EndOfAttack);
             PeriodicDamageTrigger spikes = root.AddComponent<PeriodicDamageTrigger>();
+            visual.AddComponent<PeriodicDamageTriggerAnimEventHolder>().periodicDamage = spikes;
             spikes.controllerAnim = anim;
             spikes.colliderGO = WorldMore.Child("HitBox", root);
             BoxCollider2D box = spikes.colliderGO.AddComponent<BoxCollider2D>();

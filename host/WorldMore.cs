@@ -13,6 +13,7 @@ namespace Host
         public const string TrapAttackState = "TrapStrike";
         public const string DoorLeaveState = "Digging";
         public const string DoorArrivalState = "Arrival";
+        public const string DoorStepOutState = "StepOut";
 
         /// <summary>A trap striking the box above it, of the given damage, when the player starts a dash.</summary>
         public static DashListenerTrapBehaviour DashTrap(Vector3 position, float damage)
@@ -105,7 +106,7 @@ namespace Host
         {
             if (TeleporterManager.singleton == null)
             {
-                new GameObject("TeleporterManager").AddComponent<TeleporterManager>();
+                new GameObject("TeleporterManager").AddComponent<DATeleportManager>();
             }
             InputListener listener = WorldElements.Interactable("ElevatorDoor", position);
             GameObject root = listener.transform.parent.gameObject;
@@ -113,13 +114,14 @@ namespace Host
             Animator animator = root.AddComponent<Animator>();
             animator.runtimeAnimatorController = new RuntimeAnimatorController
             {
-                animationClips = new[] { new AnimationClip { name = DoorLeaveState, length = 1f }, new AnimationClip { name = DoorArrivalState, length = 1f } },
+                animationClips = new[] { new AnimationClip { name = DoorLeaveState, length = 1f }, new AnimationClip { name = DoorArrivalState, length = 0.5f } },
             };
             CheapControllerAnimation anim = root.AddComponent<CheapControllerAnimation>();
             anim.animator = animator;
-            // The leaving clip's end event sends the player on; the arrival clip's shows the player.
-            Clip(animator, DoorLeaveState, "Teleport");
-            Clip(animator, DoorArrivalState, "ShowPlayer");
+            // The leaving clip's end event hides the double and sends the player on; the arrival clip's
+            // shows the double stepping out, whose clip's end shows the player.
+            Clip(animator, DoorLeaveState, nameof(GPESpecialRoomTeleporterEventHandler.HideFakePlayer));
+            Clip(animator, DoorArrivalState, nameof(GPESpecialRoomTeleporterEventHandler.StartLevel));
 
             GPEDoorTeleporter door = root.AddComponent<GPEDoorTeleporter>();
             door.idReference = id;
@@ -141,6 +143,11 @@ namespace Host
             fakeAnim.animator = fakeRenderer.AddComponent<Animator>();
             fakeAnim.rendererObjects.Add(fakeRenderer);
             door.fakePlayerAnimCtrl = fakeAnim;
+            root.AddComponent<GPESpecialRoomTeleporterEventHandler>().teleporter = door;
+            door.PlayerAnimToPlay = DoorStepOutState;
+            fakeAnim.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = DoorStepOutState, length = 0.5f } } };
+            Clip(fakeAnim.animator, DoorStepOutState, nameof(FakePlayer_SpecialTeleporterEventHandler.SpawnRealPlayer));
+            fakeRenderer.AddComponent<FakePlayer_SpecialTeleporterEventHandler>().teleporter = door;
             root.SetActive(true);
             return door;
         }
