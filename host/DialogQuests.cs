@@ -77,6 +77,8 @@ namespace Host
                 GiftSpot.objectToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
                 GiftSpot.questsToDo.Add(ReadQuest("GiftSpot_KeeperRead", KeeperTalk));
                 ContractsData.Set(GiftSpot.questsToDo[0], "guid", GiftSpot.questsToDo[0].name);
+                SpotTalk.onSelectedGameActions = new GameAction[] { RunAchievements.Send<DialogSelectedGameRunEventCreator>() };
+                RunAchievements.Dialogs(keeper, AllHeard, ContractorRich);
             }
             // Listed in the save database, so a save reads the dialogs, their quests and the spots back.
             foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, KeeperSpot, BubbleSpot, GiftSpot, GiftSpot.questsToDo[0], ContractorRich.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })

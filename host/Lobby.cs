@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using UnityEngine;
@@ -43,9 +44,10 @@ namespace Host
             WeaponsShowRoom.Build(At(ShowRoomX));
             Recycler();
             ScytheChoice();
-            DialogQuests.Keeper(At(KeeperX));
+            DialogQuests.Keeper(At(KeeperX)).openDialogActions = new GameAction[] { RunAchievements.Interact("Keeper") };
             DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
-            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleSpot, 1f);
+            NPCDialogManagerBehaviour bubble = DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleSpot, 1f);
+            bubble.openDialogActions = bubble.openDialogActions.Append(RunAchievements.Interact("Bubble")).ToArray();
             DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
             BookPrefab.Stand(room, At(BookStandX));

@@ -60,7 +60,7 @@ namespace Host
             EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true, ScriptableObject.CreateInstance<PermanentDamageGameAction>());
             ((GameObject)ResourceLoader.Load(new MagicAsset(KeepAwayEnemy))).AddComponent<AddPermanentDamageBehaviour>().permanentDamageHandle.defaultValue = PermanentDamage;
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
-            ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
+            ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.AddRange(new[] { "MiniBoss", RunAchievements.Thanager });
             // The mini boss's attack lasts a quarter second longer than its clip.
             Attack.AttackData bossAttack = EnemyPrefab.AttackData(MiniBoss);
             bossAttack.allPossibleSubBehaviorData = bossAttack.allPossibleSubBehaviorData.Append(ScriptableObject.CreateInstance<AtkDurationAttackData>()).ToArray();
