@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using UnityEngine;
@@ -27,7 +28,9 @@ namespace Host
         public const float KeeperX = -18f;
         public const float SpotX = -22f;
         public const float BubbleX = -28f;
+        public const float GiftX = -32f;
         public const float GalleryX = -36f;
+        public const float BookStandX = 0f;
 
         public static void Build()
         {
@@ -41,10 +44,13 @@ namespace Host
             WeaponsShowRoom.Build(At(ShowRoomX));
             Recycler();
             ScytheChoice();
-            WorldDialogs.Npc("Keeper", At(KeeperX), DialogQuests.KeeperTalk);
+            DialogQuests.Keeper(At(KeeperX)).openDialogActions = new GameAction[] { RunAchievements.Interact("Keeper") };
             DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
-            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f);
+            NPCDialogManagerBehaviour bubble = DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleSpot, 1f);
+            bubble.openDialogActions = bubble.openDialogActions.Append(RunAchievements.Interact("Bubble")).ToArray();
+            DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
+            BookPrefab.Stand(room, At(BookStandX));
         }
 
         /// <summary>The recycle NPC: near it the recycle menu shows; interacting lets the player pick a weapon to recycle.</summary>

@@ -24,6 +24,8 @@ namespace Host
             root.SetActive(false);
             SaveSlotSelectorUI selector = root.AddComponent<SaveSlotSelectorUI>();
             selector.splashScreen = splash;
+            selector.deleteTitleTerm = ContractsData.Term("UI/SaveSlot/DeleteTitle", "Delete this save?");
+            selector.deleteDescTerm = ContractsData.Term("UI/SaveSlot/DeleteConfirm", "Its progress will be lost.");
             selector.saveSlots = new SaveSlotUI[3];
             for (int i = 0; i < selector.saveSlots.Length; i++)
             {
@@ -96,6 +98,10 @@ namespace Host
             window.localToggle = FirstScene.UI("Local", prefab.transform, typeof(Toggle)).GetComponent<Toggle>();
             window.cloudToggle = FirstScene.UI("Cloud", prefab.transform, typeof(Toggle)).GetComponent<Toggle>();
             window.localToggle.isOn = true;
+            // One copy is chosen: the two toggles are one group.
+            ToggleGroup group = prefab.AddComponent<ToggleGroup>();
+            window.localToggle.group = group;
+            window.cloudToggle.group = group;
             window.localDateTime = FirstScene.Text("LocalDate", prefab.transform);
             window.cloudDateTime = FirstScene.Text("CloudDate", prefab.transform);
             FirstScene.UI("Ok", prefab.transform, typeof(Button), typeof(SaveConflictOkButton));
