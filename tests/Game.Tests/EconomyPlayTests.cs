@@ -20,9 +20,11 @@ public class EconomyPlayTests : ShopPlay
         MoneyManager.ControllerWithMoney enemy = (MoneyManager.ControllerWithMoney)Assert.Single(given);
         ClassicHealthManager life = enemy.spawner.SpawnedObj[0].GetComponent<ClassicHealthManager>();
         Type("-Horizontal 140", "wait 200");
-        for (int i = 0; i < 10 && !life.IsDead; i++)
+        // Struck when in reach, else walked to.
+        for (int i = 0; i < 30 && !life.IsDead; i++)
         {
-            Type("Attack", "wait 30");
+            float toEnemy = life.transform.position.x - Player.transform.position.x;
+            Type(Mathf.Abs(toEnemy) > 1.5f ? (toEnemy < 0f ? "-" : "") + "Horizontal 5" : "Attack", "wait 20");
         }
         Type("Horizontal 60", "wait 240");
         Assert.Equal(EconomyScene.SoulBagValue + enemy.moneyAmount + enemy.bonusMoney, Gold);
