@@ -231,7 +231,7 @@ namespace Host
                 upgrades.weaponTransformationData.weaponInfo.Add(new WeaponTransformationData.WeaponTransformationInfo { weaponFlag = scythe, nextLevelTransform = Transforms(scythe.name, 2) });
                 if (i > 0)
                 {
-                    forge.alternativeScytheList.allAssets.allAssets.Add(new FlagAndWeight { flag = scythe });
+                    forge.alternativeScytheList.allAssets.allAssets.Add(new FlagAndWeight { flag = scythe, randomListTags = { scythe.name } });
                 }
             }
             forge.defaultScythe = Scythes[0];

@@ -183,11 +183,19 @@ namespace Host
             ScytheSelectionModuleUI module = Inactive<ScytheSelectionModuleUI>("ScytheSelection", canvas);
             module.data = ScriptableObject.CreateInstance<ScytheSelectionData>();
             module.data.weaponRandomList = ForgeSettings.Instance.alternativeScytheList;
-            module.weaponsUI = new ScytheSelWeaponDetailUI[3];
+            // A card for each scythe offered.
+            module.weaponsUI = new ScytheSelWeaponDetailUI[module.data.choosableScytheCount.defaultValue];
             for (int i = 0; i < module.weaponsUI.Length; i++)
             {
                 module.weaponsUI[i] = DeathAndBoss.Filled(FirstScene.Module<ScytheSelWeaponDetailUI>("Weapon" + i, module.transform));
             }
+            // The panel's "Choose" clip, whose end hides the choice.
+            module.panelAnimator = module.gameObject.AddComponent<Animator>();
+            UIPlayedAnimation choose = module.gameObject.AddComponent<UIPlayedAnimation>();
+            choose.animator = module.panelAnimator;
+            choose.state = "Choose";
+            choose.middleEvent = "";
+            choose.endEvent = "OnChooseAnimEnd";
             return DeathAndBoss.Filled(module);
         }
 

@@ -159,3 +159,26 @@ public class CursePlayTests : ShopPlay
         Assert.True(UnlockedItemManager.singleton.IsCurseUnlocked(found));
     }
 }
+
+public class ScytheChoicePlayTests : RunPlay
+{
+    [Fact]
+    public void TheScytheChoiceClosesEquipsTheChosenScytheAndGivesBackTime()
+    {
+        Boot();
+        Type("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat LoadWorld Lobby", "wait 360", "cheat IncreaseRunTried", "cheat IncreaseRunTried", "cheat IncreaseRunTried", "cheat LoadWorld Lobby", "wait 360");
+        LobbyTests.Walk(Lobby.ScytheX + 1.5f);
+        ScytheSelectionModuleUI choice = WeaponsScreens.ScytheSelection;
+        Assert.True(choice.IsDisplay);
+        Type("wait 40", "UIHorizontal", "wait 10");
+        Flag offered = choice.weaponsUI[1].AssociatedFlag;
+        Type("UIValidate", "wait 60");
+        Assert.False(choice.IsDisplay);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Same(offered, Player.GetComponent<PlayerMeleeFightComponent>().CurrentNormalWeaponFlag);
+        Assert.Same(offered, ForgeSettings.Instance.ScytheTransformTree[0].scytheFlag);
+        float x = Player.transform.position.x;
+        Type("Horizontal 20");
+        Assert.True(Player.transform.position.x > x + 1f);
+    }
+}
