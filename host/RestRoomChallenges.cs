@@ -12,6 +12,7 @@ namespace Host
     {
         public const int CollectorBonus = 25;
         public const int RaceReward = 30;
+        public const float RaceTime = 10f;
         public const float RaceStartX = -9f;
         public const float RaceEndX = -15f;
 
@@ -54,6 +55,12 @@ namespace Host
             race.data.successLocKey.Add(ContractsData.Term("Challenge/Race/Won", "Well run"));
             race.data.possibleRewards.randomL = ScriptableObject.CreateInstance<RandomList>();
             race.data.onSucceedChallenge.Add(PickChoice.Gain(RaceReward));
+            // Run before its time is out, the race shows its timer.
+            TimerQuestContractData timer = ScriptableObject.CreateInstance<TimerQuestContractData>();
+            timer.timeBehavior = GameRunManager.TimeAction.EBehavior.FROM_REGISTRATION;
+            timer.time = RaceTime;
+            race.data.hasBeforeQuest = true;
+            race.data.beforeQuest = timer;
             race.startCollider = Line("Start", root.transform, RaceStartX);
             race.endCollider = Line("End", root.transform, RaceEndX);
             race.eventRoomDoor = new GameObject("Door");
@@ -89,6 +96,8 @@ namespace Host
             ui.endChallengeTitle = FirstScene.Text("EndTitle", ui.endChallengePart.transform);
             ui.endChallengeDesc = FirstScene.Text("EndDesc", ui.endChallengePart.transform);
             ui.timerUI = FirstScene.UI("Timer", ui.transform).AddComponent<TimerUI>();
+            ui.timerUI.timerText = FirstScene.Text("RaceTime", ui.timerUI.transform);
+            ui.timerUI.milliTimerText = FirstScene.Text("RaceMilli", ui.timerUI.transform);
             return ui;
         }
     }

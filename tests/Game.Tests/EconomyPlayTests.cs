@@ -182,3 +182,18 @@ public class ScytheChoicePlayTests : RunPlay
         Assert.True(Player.transform.position.x > x + 1f);
     }
 }
+
+public class RacePlayTests : RunPlay
+{
+    [Fact]
+    public void TheRestRoomRaceShowsItsTimerWhileItRuns()
+    {
+        StartRun();
+        Type("cheat LoadWorld Restroom", "wait 600", "-Horizontal 50", "-Horizontal 20");
+        TimerUI timer = Object.FindObjectOfType<ChallengeGPEUI>().timerUI;
+        Assert.Equal(ChallengeGPE.EState.RUNNING, Object.FindObjectOfType<ChallengeGPE>().CurrentState);
+        Assert.True(timer.gameObject.activeSelf);
+        Assert.Equal("  00:00", timer.timerText.text);
+        Assert.Equal(2, timer.milliTimerText.text.Length);
+    }
+}
