@@ -20,6 +20,7 @@ namespace Host
         public const float KeepAwayMin = 3f;
         public const float KeepAwayMax = 5f;
         public const float FallHeight = 2f;
+        public const string LifeTag = "Enemy";
 
         /// <summary>An active enemy standing at the position, its attack dealing damage to players.</summary>
         public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f, bool flying = false, bool keepAway = false)
@@ -104,6 +105,8 @@ namespace Host
             root.AddComponent<EjectionManager>();
             GenericHealthManagerData lifeData = Data<GenericHealthManagerData>();
             lifeData.maxLifeHandle.defaultValue = life;
+            // The tag of an enemy's life, which the difficulties raise.
+            lifeData.maxLifeHandle.variableTags.Add(LifeTag);
             root.AddComponent<GenericControllerHealthManager>().allData.SetDefaultData(lifeData);
             SimpleDeathManager death = root.AddComponent<SimpleDeathManager>();
             root.AddComponent<DamageReceiver>();

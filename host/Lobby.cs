@@ -129,9 +129,11 @@ namespace Host
             menu.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", menu.scrollRect.transform).transform;
             menu.scrollRect.content = (RectTransform)FirstScene.UI("Content", menu.scrollRect.viewport).transform;
             menu.contentTransform = menu.scrollRect.content;
-            GameObject slot = FirstScene.UI("PermaUpgradeSlot", null);
-            slot.SetActive(false);
-            Object.DontDestroyOnLoad(slot);
+            // The row prefab is active, as the menu instantiates it as is; its holder keeps it asleep.
+            GameObject holder = new GameObject("PermaUpgradeSlotPrefab");
+            holder.SetActive(false);
+            Object.DontDestroyOnLoad(holder);
+            GameObject slot = FirstScene.UI("PermaUpgradeSlot", holder.transform);
             slot.AddComponent<PermanentUpgradeUISlot>().lvlTerm = menu.levelTerm;
             DeathAndBoss.Filled(slot.GetComponent<PermanentUpgradeUISlot>());
             menu.slotPrefab = slot;

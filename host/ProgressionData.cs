@@ -333,6 +333,11 @@ namespace Host
             {
                 AddGlobalDataModifierAction add = Asset<AddGlobalDataModifierAction>("AddDifficulty" + i);
                 add.modifier = Asset<GlobalDataModifier>("Difficulty" + i);
+                // Each difficulty above the base gives the enemies half their life more.
+                GlobalDataModifier.VariableModifier life = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life", variableTagsFilter = { EnemyPrefab.LifeTag } };
+                life.floatVariable.operation = GlobalDataModifier.NumericOperation.Multiplication;
+                life.floatVariable.value = 50f * i;
+                add.modifier.modifiers.Add(life);
                 RemoveGlobalDataModifierAction remove = Asset<RemoveGlobalDataModifierAction>("RemoveDifficulty" + i);
                 remove.modifier = add.modifier;
                 DifficultySystemData.DifficultyEffect effect = new DifficultySystemData.DifficultyEffect();

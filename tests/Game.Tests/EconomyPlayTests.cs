@@ -197,3 +197,24 @@ public class RacePlayTests : RunPlay
         Assert.Equal(2, timer.milliTimerText.text.Length);
     }
 }
+
+public class LobbyPlayTests : ShopPlay
+{
+    [Fact]
+    public void TheUpgradeRowsShowAndAHigherDifficultyGivesTheEnemiesMoreLife()
+    {
+        LobbyTests.InLobby();
+        LobbyTests.Walk(Lobby.PermaUpgradesX);
+        Type("Interact");
+        PermaUpgradesUI upgrades = Object.FindObjectOfType<PermaUpgradesUI>();
+        Assert.Equal(3, upgrades.contentTransform.GetComponentsInChildren<PermanentUpgradeUISlot>().Count(s => s.gameObject.activeInHierarchy));
+        Type("UICancel");
+
+        LobbyTests.Walk(Lobby.DifficultyX);
+        Type("Interact", "UIHorizontal", "wait 40", "UIHorizontal", "wait 40", "UICancel");
+        LobbyTests.TakeElevator();
+        Type("cheat GoToLevelShop", "wait 600");
+        ClassicHealthManager enemy = Object.FindObjectsOfType<BasicObjectSpawner>().Single(s => s.category == EconomyRoom.EnemyCategory).SpawnedObj[0].GetComponent<ClassicHealthManager>();
+        Assert.Equal(60f, enemy.CurrentMaxLife);
+    }
+}
