@@ -184,7 +184,20 @@ namespace Host
                 menu.statsDetailsPanel.weapons[i] = weapon;
                 menu.statsDetailsPanel.weaponsDetail[i] = FirstScene.UI("Detail" + i, weapon.transform);
             }
-            menu.statsDetailsPanel.statsElements = new PlayerStatsDetailElementUI[0];
+            // A row for each of the player's stats that the panel tells by a single value.
+            PlayerStatsDetailElementUI.EEffect[] stats = { PlayerStatsDetailElementUI.EEffect.Defense, PlayerStatsDetailElementUI.EEffect.ManaRegen, PlayerStatsDetailElementUI.EEffect.AnimalHeal };
+            string[] titles = { "Defense", "Mana regeneration", "Anima heal" };
+            menu.statsDetailsPanel.statsElements = new PlayerStatsDetailElementUI[stats.Length];
+            for (int i = 0; i < stats.Length; i++)
+            {
+                PlayerStatsDetailElementUI row = FirstScene.UI("Stat" + stats[i], menu.statsDetailsPanel.transform).AddComponent<PlayerStatsDetailElementUI>();
+                row.valueType = stats[i];
+                row.titleText = FirstScene.Text("Title", row.transform);
+                row.titleText.text = titles[i];
+                row.simpleValueText = FirstScene.Text("Value", row.transform);
+                row.healValuePrefix = ContractsData.Term("Keyword/HealValue", "{0} life");
+                menu.statsDetailsPanel.statsElements[i] = row;
+            }
             // A tab is inactive while hidden, so its Update (the stats panel's toggle) runs only while it shows.
             menu.destroyDisableAfterTime = 0.01f;
             menu.gameObject.SetActive(false);

@@ -218,3 +218,16 @@ public class LobbyPlayTests : ShopPlay
         Assert.Equal(60f, enemy.CurrentMaxLife);
     }
 }
+
+public class StatsPanelPlayTests : RunPlay
+{
+    [Fact]
+    public void ThePauseMenusStatsPanelShowsThePlayersStats()
+    {
+        StartRun();
+        Type("Pause", "wait 30", "UIYmenu", "wait 10");
+        GameMenu menu = Object.FindObjectOfType<GameMenu>();
+        Assert.True(menu.statsDetailsPanel.IsDisplay);
+        Assert.Equal(new[] { "0", "20 /s", "25 life" }, menu.statsDetailsPanel.statsElements.Select(r => r.simpleValueText.text));
+    }
+}
