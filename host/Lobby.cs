@@ -17,6 +17,7 @@ namespace Host
         public const float ContractorX = 6f;
         public const float RunSummaryX = 10f;
         public const float RenovatorX = 14f;
+        public const float RenovationSpotX = 12f;
         public const float DifficultyX = 18f;
         public const float PermaUpgradesX = 22f;
         /// <summary>The elevator into a run; its kiosk stands four steps before it.</summary>
@@ -36,6 +37,7 @@ namespace Host
         {
             Transform room = Room("Room_Lobby");
             Renovator();
+            RenovationSpot(room);
             Difficulty();
             PermaUpgrades();
             LobbyElevator.Build(room, ElevatorX);
@@ -87,6 +89,20 @@ namespace Host
             npc.animator = npc.gameObject.AddComponent<Animator>();
             npc.renovatorModuleUI = ContractsScene.BuildRenovator(FirstScene.UI("RenovatorCanvas", npc.transform, typeof(Canvas)).transform);
             npc.gameObject.SetActive(true);
+        }
+
+        /// <summary>The lobby's spot of the renovation slot, left of the renovator: the chosen item's visual stands there.</summary>
+        private static void RenovationSpot(Transform room)
+        {
+            GameObject spot = new GameObject("RenovatorObjectSlot");
+            spot.SetActive(false);
+            spot.transform.SetParent(room, false);
+            spot.transform.position = At(RenovationSpotX);
+            spot.AddComponent<MagicCustomController>();
+            RenovatorObjectSlot slot = spot.AddComponent<RenovatorObjectSlot>();
+            slot.associatedSlotData = ContractsData.RenovationSlot;
+            slot.visualFolder = spot.transform;
+            spot.SetActive(true);
         }
 
         /// <summary>

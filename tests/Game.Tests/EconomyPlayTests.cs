@@ -231,3 +231,19 @@ public class StatsPanelPlayTests : RunPlay
         Assert.Equal(new[] { "0", "20 /s", "25 life" }, menu.statsDetailsPanel.statsElements.Select(r => r.simpleValueText.text));
     }
 }
+
+public class RenovationPlayTests : ShopPlay
+{
+    [Fact]
+    public void TheChosenRenovationStandsInTheLobby()
+    {
+        LobbyTests.InLobby();
+        Transform spot = Object.FindObjectOfType<RenovatorObjectSlot>().visualFolder;
+        Assert.Equal(ContractsData.DefaultRenovation.name, Assert.Single(spot.GetComponentsInChildren<Transform>().Where(t => t != spot && t.gameObject.activeInHierarchy)).name.Replace("(Clone)", ""));
+
+        LobbyTests.Walk(Lobby.RenovatorX);
+        Money(ContractsData.RenovationPrice / EconomyScene.SoulBagValue);
+        Type("Interact", "-Vertical", "Validate", "wait 5", "Validate", "Pause", "wait 10");
+        Assert.Equal(ContractsData.BoughtRenovation.name, Assert.Single(spot.GetComponentsInChildren<Transform>().Where(t => t != spot && t.gameObject.activeInHierarchy)).name.Replace("(Clone)", ""));
+    }
+}
