@@ -247,3 +247,24 @@ public class RenovationPlayTests : ShopPlay
         Assert.Equal(ContractsData.BoughtRenovation.name, Assert.Single(spot.GetComponentsInChildren<Transform>().Where(t => t != spot && t.gameObject.activeInHierarchy)).name.Replace("(Clone)", ""));
     }
 }
+
+public class ContractTabsPlayTests : ShopPlay
+{
+    [Fact]
+    public void AContractOfEachTabIsBoughtAndItsRewardActsInTheNextRun()
+    {
+        LobbyTests.InLobby();
+        LobbyTests.Walk(Lobby.ContractorX);
+        Money(3 * ContractsData.ContractPrice / EconomyScene.SoulBagValue);
+        // The menu opens on the weapons' tab; the food's is left of it, the misc one's right.
+        Type("Interact", "Interact", "UIPrevious", "wait 2", "Interact", "Interact", "UINext", "wait 2", "Interact", "UICancel");
+        Assert.All(new[] { ContractsData.Food, ContractsData.Weapon, ContractsData.Misc }, c => Assert.True(ContractorManager.singleton.Contracts.Single(k => k.Data == c).IsBuyed));
+        Assert.Equal(0, Gold);
+
+        LobbyTests.TakeElevator();
+        Type("Pause", "wait 30", "UIYmenu", "wait 10");
+        GameMenu menu = Object.FindObjectOfType<GameMenu>();
+        Assert.EndsWith("/120", menu.lifeText.text);
+        Assert.Equal(new[] { "0", "30 /s", "30 life" }, menu.statsDetailsPanel.statsElements.Select(r => r.simpleValueText.text));
+    }
+}
