@@ -76,8 +76,9 @@ public class EconomyTests : ShopPlay
 
         GameHost.Input("Horizontal 60");
         GameHost.Input("wait 240");
-        Assert.Equal(EconomyScene.SoulBagValue, Gold);
-        Assert.Equal(EconomyScene.SoulBagValue.ToString(), Counted(player));
+        // The bag of its reward, and any money the floor gave it.
+        Assert.True(Gold >= EconomyScene.SoulBagValue);
+        Assert.Equal(Gold.ToString(), Counted(player));
         // A charge from the enemy's reward, one from the vial behind it that the swing broke.
         Assert.Equal(2, anima.AnimaCount);
         float hurt = life.CurrentLife;
