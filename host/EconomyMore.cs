@@ -104,7 +104,11 @@ namespace Host
                 RandomFlagBehaviour flags = root.AddComponent<RandomFlagBehaviour>();
                 RandomList spells = ScriptableObject.CreateInstance<RandomList>();
                 ProgressionData.WeaponFlags();
-                spells.allAssets.allAssets.Add(new FlagAndWeight { flag = ProgressionData.Spells[1] });
+                // Each spell with its weapon tag, so the weapon odds weigh it.
+                foreach (Flag spell in ProgressionData.Spells)
+                {
+                    spells.allAssets.allAssets.Add(new FlagAndWeight { flag = spell, randomListTags = { spell.name } });
+                }
                 flags.lootData.SetDefaultData(spells);
                 root.AddComponent<GPESimpleWeaponGiver>().weaponCollectiblePrefab = WeaponPickup();
                 Object.DontDestroyOnLoad(root);

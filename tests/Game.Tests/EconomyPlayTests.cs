@@ -268,3 +268,18 @@ public class ContractTabsPlayTests : ShopPlay
         Assert.Equal(new[] { "0", "30 /s", "30 life" }, menu.statsDetailsPanel.statsElements.Select(r => r.simpleValueText.text));
     }
 }
+
+public class WeaponOddsPlayTests : ShopPlay
+{
+    [Fact]
+    public void ASpellBoughtInTheShopWeighsMoreInTheWeaponRewardsDraw()
+    {
+        ShopRoom();
+        RandomList rewards = ((GameObject)Magic.Packages.MagicLoading.Runtime.Loading.ResourceLoader.Load(new Magic.Packages.MagicLoading.Runtime.Loading.MagicAsset(EconomyMore.WeaponGiverKey))).GetComponent<RandomFlagBehaviour>().lootData.CurrentData;
+        Money(8);
+        Type("Horizontal 90", "Interact", "wait 10");
+        Assert.Same(ProgressionData.Spells[0], Player.GetComponent<PlayerMeleeFightComponent>().CurrentAdditionalWeapon1.weaponFlag);
+        rewards.RefreshRandomList();
+        Assert.Equal(new[] { 6f, 1f, 1f }, rewards.allAssets.allAssets.Select(a => a.CurrentWeight));
+    }
+}
