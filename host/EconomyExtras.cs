@@ -106,6 +106,8 @@ namespace Host
             root.SetActive(false);
             root.transform.position = position;
             root.AddComponent<MagicCustomController>();
+            // The money manager hands a room's money to its spawners, by the room they stand in.
+            root.AddComponent<RoomChangeDetector>();
             BasicObjectSpawner spawner = arena ? root.AddComponent<GPEArenaSpawnEnnemies>() : root.AddComponent<ObjectSpawnOnStart>();
             spawner.category = category;
             spawner.ToSpawn = new List<MagicAsset> { new MagicAsset(RewardEnemyKey) };
