@@ -54,7 +54,11 @@ namespace Host
             guide.onSelectGroup = new GameAction[0];
             guide.onSelectEntry = new GameAction[0];
             go.SetActive(true);
-            return DeathAndBoss.Filled(guide);
+            DeathAndBoss.Filled(guide);
+            // A tab is inactive while hidden, so its Update (the moves between entries) runs only while it shows.
+            guide.destroyDisableAfterTime = 0.01f;
+            go.SetActive(false);
+            return guide;
         }
 
         private static T Row<T>(string name) where T : Component
@@ -101,6 +105,9 @@ namespace Host
             encyclopedia.onSwitchCategoryMenuActions = new GameAction[0];
             DeathAndBoss.Filled(encyclopedia);
             go.SetActive(true);
+            // Inactive while hidden, so its Update (tabs, pages, closing) answers only while it shows.
+            encyclopedia.destroyDisableAfterTime = 0.01f;
+            go.SetActive(false);
             return encyclopedia;
         }
 

@@ -338,6 +338,11 @@ namespace Host
                 {
                     value = Activator.CreateInstance(type);
                 }
+                else if (target is UIModule && field.Name == nameof(UIModule.canvasGroup))
+                {
+                    // A module fades the group on its own object.
+                    value = owner.GetComponent<CanvasGroup>();
+                }
                 else if (Widget(type) && owner)
                 {
                     value = type.IsInstanceOfType(root) ? root : Make(type, field.Name, owner, root, depth);

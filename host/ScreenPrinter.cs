@@ -35,7 +35,7 @@ namespace Host
             HashSet<string> modules = new HashSet<string>();
             foreach (UIModule module in Object.FindObjectsOfType<UIModule>())
             {
-                if (module.IsDisplay)
+                if (module.IsDisplay && Visible(module.transform))
                 {
                     modules.Add(module.ModuleName);
                 }

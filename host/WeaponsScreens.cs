@@ -146,7 +146,10 @@ namespace Host
             {
                 WeaponsSelection.On(weapon, weapon.Select, weapon.Unselect);
             }
-            return Activated(Badges(forge));
+            // A tab is inactive while hidden: its Update and its OnDisable, which ends the upgrade mode, expect it.
+            forge.destroyDisableAfterTime = 0.01f;
+            Activated(Badges(forge)).gameObject.SetActive(false);
+            return forge;
         }
 
         private static RecycleMenuUI RecycleMenu(Transform canvas)
@@ -222,7 +225,10 @@ namespace Host
             tree.curseItemFolder = FirstScene.UI("Items", content.transform).transform;
             tree.curseLinkFolder = FirstScene.UI("Links", content.transform).transform;
             WeaponsMore.CurseTerms(tree);
-            return Activated(DeathAndBoss.Filled(tree));
+            // A tab is inactive while hidden: its Update and its OnDisable, which ends the unlock mode, expect it.
+            tree.destroyDisableAfterTime = 0.01f;
+            Activated(DeathAndBoss.Filled(tree)).gameObject.SetActive(false);
+            return tree;
         }
 
         private static CurseCardSelectionUI CardPanel(Transform parent)
@@ -250,7 +256,8 @@ namespace Host
             panel.cancelInput = FirstScene.UI("CancelInput", panel.transform);
             panel.curseRerollCollectibleType = CurseRerollType;
             panel.curseRemoverCollectibleType = CurseRemoverType;
-            // Stays inactive until the curse tree opens it.
+            // Stays inactive until the curse tree opens it, and again once hidden, as its Update and OnDisable expect.
+            panel.destroyDisableAfterTime = 0.01f;
             return DeathAndBoss.Filled(panel);
         }
     }

@@ -61,6 +61,13 @@ public class ProgressBarUI : UIModule
         }
     }
 
+    /// <summary>A bar shows with the HUD or panel that holds it: no one displays it on its own.</summary>
+    public override void Awake()
+    {
+        base.Awake();
+        DisplayUI();
+    }
+
     /// <summary>A full bar for a new maximum.</summary>
     public virtual void InitProgressBar(float maxValue)
     {
