@@ -200,7 +200,7 @@ namespace Host
             fight.doors.Add(Door(root, center + new Vector3(8f, 0f, 0f)));
             fight.rewardSpawnPosition = Child("RewardSpot", root, center + new Vector3(0f, 1f, 0f)).transform;
             CharacterDialogData boss = WorldDialogs.Speaker("Boss");
-            SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, "Boss/Versus1", "Boss/Versus2");
+            SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, ContractsData.Term("Boss/Versus1", "You came."), ContractsData.Term("Boss/Versus2", "Now you fall."));
             WorldDialogs.EnsureDialogUI(talk);
             fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { talk }, boss, 1f).director;
             fight.introDirector.played += _ => fight.OnBeginIntro();
@@ -374,6 +374,11 @@ namespace Host
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 return go.transform;
+            }
+            if (type == typeof(Localize))
+            {
+                // The text that the localized term goes into.
+                go.AddComponent<TMPro.TextMeshProUGUI>();
             }
             Component widget = go.GetComponent(type) ?? go.AddComponent(type);
             if (widget is MonoBehaviour && depth > 1)

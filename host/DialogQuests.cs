@@ -43,7 +43,7 @@ namespace Host
                 SpotTalk = WorldDialogs.Dialog<SelectableDialogData>("Spot_Talk", keeper, "Welcome back");
                 AllHeard = AfterAllRead("Spot_AllHeard", keeper, "All heard", KeeperTalk, SpotTalk);
                 AllHeard.priority = 1;
-                BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", keeper, "One", "Two");
+                BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", keeper, ContractsData.Term("One", "One"), ContractsData.Term("Two", "Two"));
                 BubbleTalk.dialogFormat = DialogData.EDialogFormat.Bubble;
                 ContractorRich = GoldQuestDialog("Contractor_Rich", WorldDialogs.Speaker("Contractor"), "Rich now", 5);
                 LobbySpot = SpotData("LobbySpot", SpotTalk, AllHeard);
@@ -193,7 +193,7 @@ namespace Host
             bubble.myRectTransform = (RectTransform)go.transform;
             bubble.bubbleVisualTransform = (RectTransform)FirstScene.UI("Visual", go.transform).transform;
             bubble.bubbleTransform = (RectTransform)FirstScene.UI("Bubble", bubble.bubbleVisualTransform).transform;
-            bubble.textTransform = (RectTransform)FirstScene.UI("Text", bubble.bubbleTransform).transform;
+            bubble.textTransform = (RectTransform)FirstScene.Text("Text", bubble.bubbleTransform).transform;
             bubble.dialogText = bubble.textTransform.gameObject.AddComponent<Localize>();
             bubble.skipButton = FirstScene.UI("Skip", go.transform);
             bubble.appendice = (RectTransform)FirstScene.UI("Appendice", bubble.bubbleVisualTransform).transform;

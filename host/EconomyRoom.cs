@@ -245,6 +245,7 @@ namespace Host
                 root.SetActive(false);
                 DAFeedbackTextBehaviour feedback = root.AddComponent<DAFeedbackTextBehaviour>();
                 feedback.artTransform = FirstScene.Text("Text", root.transform).transform;
+                feedback.artTransform.gameObject.AddComponent<I2.Loc.Localize>().Term = ContractsData.Term("Feedback/Hit", "Crack!");
                 feedback.data = ScriptableObject.CreateInstance<DAFeedbackTextData>();
                 feedback.data.moveCurse = AnimationCurve.Linear(0f, 0f, 1f, 1f);
                 Object.DontDestroyOnLoad(root);

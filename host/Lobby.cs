@@ -128,6 +128,8 @@ namespace Host
             Object.DontDestroyOnLoad(slot);
             slot.AddComponent<PermanentUpgradeUISlot>().lvlTerm = menu.levelTerm;
             DeathAndBoss.Filled(slot.GetComponent<PermanentUpgradeUISlot>());
+            // Active, as the prefab is: the rows made from it show.
+            slot.SetActive(true);
             menu.slotPrefab = slot;
             menu.parent = gpe;
             DeathAndBoss.Filled(menu);

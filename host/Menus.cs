@@ -121,9 +121,9 @@ namespace Host
             pause.tabInput = new[] { FirstScene.UI("TabLeftInput", pause.tabsHandler.transform), FirstScene.UI("TabRightInput", pause.tabsHandler.transform) };
             pause.tabList = new[]
             {
-                new PauseMenu.TabInfo { tabText = "UI/Pause/Menu", tabModule = BuildGameMenu(pause) },
-                new PauseMenu.TabInfo { tabText = "UI/Pause/Map", tabModule = BuildMap(pause) },
-                new PauseMenu.TabInfo { tabText = "UI/Pause/Guide", tabModule = CodexScene.BuildGuide(pause.transform) }
+                new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Menu", "Menu"), tabModule = BuildGameMenu(pause) },
+                new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Map", "Map"), tabModule = BuildMap(pause) },
+                new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Guide", "Guide"), tabModule = CodexScene.BuildGuide(pause.transform) }
             };
             return pause;
         }
@@ -155,7 +155,7 @@ namespace Host
             menu.lifeText = FirstScene.Text("Life", menu.transform);
             menu.manaText = FirstScene.Text("Mana", menu.transform);
             menu.currencies = new List<GameMenu.CurrencyInfo>();
-            menu.difficultyText = FirstScene.UI("Difficulty", menu.transform).AddComponent<Localize>();
+            menu.difficultyText = FirstScene.Text("Difficulty", menu.transform).gameObject.AddComponent<Localize>();
             menu.beforeElevator = FirstScene.UI("Contracts", menu.transform).AddComponent<BeforeElevatorPauseUI>();
             menu.beforeElevator.noContract = FirstScene.UI("NoContract", menu.beforeElevator.transform);
             menu.artifactInfoHolder = FirstScene.UI("Artifacts", menu.transform);

@@ -98,6 +98,8 @@ namespace Host
             return new CursesList.CurseDescriptor
             {
                 name = name,
+                inGameName = ContractsData.Term("Curses/" + name, name),
+                inGameDescription = ContractsData.Term("Curses/" + name + "_Desc", (penalty ? "Anima heals less: -" : "Anima heals more: +") + level),
                 level = level,
                 quantity = quantity,
                 isFinalCurse = final,
@@ -292,18 +294,22 @@ namespace Host
             IncreaseGoldGainUpgrade gold = Asset<IncreaseGoldGainUpgrade>("GoldGain10");
             gold.upgradeLevel = 1;
             gold.increaseGoldGainPercentage = 10;
+            gold.descriptionTerm = ContractsData.Term("PermanentUpgrades/GoldGain10", "Gold gain +10%");
             AddGlobalDataModifierPermanentUpgrade modifier = Asset<AddGlobalDataModifierPermanentUpgrade>("Modifier");
             modifier.upgradeLevel = 2;
             modifier.unique = true;
             modifier.modifier = Asset<GlobalDataModifier>("PermanentModifier");
+            modifier.descriptionTerm = ContractsData.Term("PermanentUpgrades/Modifier", "A lasting bonus");
             IncreaseGoldGainUpgrade moreGold = Asset<IncreaseGoldGainUpgrade>("GoldGain25");
             moreGold.upgradeLevel = 3;
             moreGold.increaseGoldGainPercentage = 25;
+            moreGold.descriptionTerm = ContractsData.Term("PermanentUpgrades/GoldGain25", "Gold gain +25%");
             moreGold.overrideOtherUpgrade = true;
             moreGold.upgradeToOverride = new PermanentUpgrade[] { gold };
             // From level 2 the shop may discount one of its items.
             ShopPromotionUpgrade promotion = Asset<ShopPromotionUpgrade>("ShopPromotion");
             promotion.upgradeLevel = 2;
+            promotion.descriptionTerm = ContractsData.Term("PermanentUpgrades/ShopPromotion", "The shop may discount an item");
             list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion };
             return list;
         }
@@ -322,7 +328,7 @@ namespace Host
                 effect.actionsToLaunch.Add(add);
                 effect.onUnselectActions.Add(remove);
                 // The first difficulty is the base one: it changes nothing.
-                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, difficultyTitleTerm = ContractsData.Term("Difficulty/" + i, "Difficulty " + i), effects = new List<DifficultySystemData.DifficultyEffect>(i == 0 ? new DifficultySystemData.DifficultyEffect[0] : new[] { effect }) });
+                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, difficultyTitleTerm = ContractsData.Term("Difficulty/" + i, "Difficulty " + i), difficultyDescTerm = ContractsData.Term("Difficulty/" + i + "_Desc", i == 0 ? "The base difficulty" : "Difficulty level " + i), effects = new List<DifficultySystemData.DifficultyEffect>(i == 0 ? new DifficultySystemData.DifficultyEffect[0] : new[] { effect }) });
             }
             return data;
         }

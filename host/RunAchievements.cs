@@ -72,7 +72,7 @@ namespace Host
         {
             DA_GameRunManagerData data = ScriptableObject.CreateInstance<DA_GameRunManagerData>();
             DifficultyCheckEndOfGameRunChallengeData difficulty = ScriptableObject.CreateInstance<DifficultyCheckEndOfGameRunChallengeData>();
-            difficulty.difficultyPoints.Add(new DifficultyCheckEndOfGameRunChallengeData.DifficultyPoints { givenPoints = 250, challengeLocName = "", challengeLocDesc = "" });
+            difficulty.difficultyPoints.Add(new DifficultyCheckEndOfGameRunChallengeData.DifficultyPoints { givenPoints = 250, challengeLocName = ContractsData.Term("Challenge/Difficulty", "Difficulty"), challengeLocDesc = ContractsData.Term("Challenge/Difficulty_Desc", "A run at this difficulty") });
             data.endOfRunChallenges.Add(difficulty);
             data.endOfRunChallenges.Add(ScriptableObject.CreateInstance<CurseCheckEndOfGameRunChallengeData>());
             data.breakroomChallenges.Add(RestRoomChallenges.Collector());

@@ -29,8 +29,8 @@ namespace Host
         {
             PauseMenu pause = canvas.GetComponentInChildren<PauseMenu>(true);
             List<PauseMenu.TabInfo> tabs = new List<PauseMenu.TabInfo>(pause.tabList);
-            tabs.Add(new PauseMenu.TabInfo { tabText = "UI/Pause/Forge", tabModule = Forge(pause) });
-            tabs.Add(new PauseMenu.TabInfo { tabText = "UI/Pause/Curses", tabModule = Curses(pause) });
+            tabs.Add(new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Forge", "Forge"), tabModule = Forge(pause) });
+            tabs.Add(new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Curses", "Curses"), tabModule = Curses(pause) });
             pause.tabList = tabs.ToArray();
             RecyclePrices(ForgeSettings.Instance.weaponRecyclePrices);
             Swap = Activated(Badges(DeathAndBoss.Filled(Inactive<SwapWeaponMenuUI>("SwapWeaponMenu", canvas))));
@@ -256,6 +256,8 @@ namespace Host
             panel.cancelInput = FirstScene.UI("CancelInput", panel.transform);
             panel.curseRerollCollectibleType = CurseRerollType;
             panel.curseRemoverCollectibleType = CurseRemoverType;
+            panel.chooseBonusTerm = ContractsData.Term("UI/Curses/ChooseBonus", "Choose a curse");
+            panel.chooseDangerTerm = ContractsData.Term("UI/Curses/ChooseDanger", "Choose a danger");
             // Stays inactive until the curse tree opens it, and again once hidden, as its Update and OnDisable expect.
             panel.destroyDisableAfterTime = 0.01f;
             return DeathAndBoss.Filled(panel);
