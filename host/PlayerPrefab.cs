@@ -122,9 +122,11 @@ namespace Host
             anim.playerVFXFolder.transform.SetParent(root.transform, false);
 
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
-            // Four hits on enemies fill the rest gauge.
+            // Two hits on enemies fill the rest gauge.
             RestingWeaponBehaviorData rest = Data<RestingWeaponBehaviorData>();
-            rest.restValueToAddOnHit.defaultValue = 25f;
+            rest.restValueToAddOnHit.defaultValue = 50f;
+            rest.playerEngaged = new UpdatableGameActionGroup();
+            rest.bookRestAvailable = new UpdatableGameActionGroup();
             root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(rest);
             root.AddComponent<CornerTriggerHandler>();
             DashHelper(root.AddComponent<DashHelperHandler>());
