@@ -6,7 +6,8 @@ namespace Host
     /// One attack state of an animator, as the animator controller asset holds it: while its clip
     /// plays, the keyed objects (attack colliders) are on between activeFrom and activeTo
     /// (normalized time); at the clip's end it sends its end event to the animator's object and
-    /// goes back to the idle state.
+    /// goes back to the idle state. With a fight component, the state is left as soon as that
+    /// fight's attack ends (stopped, or its controller dead).
     /// </summary>
     public class AttackAnimation : MonoBehaviour
     {
@@ -17,11 +18,17 @@ namespace Host
         public float activeFrom;
         public float activeTo = 1f;
         public string endEvent;
+        public FightComponent fight;
 
         private void Update()
         {
             AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
             bool playing = info.IsName(stateName);
+            if (playing && fight != null && !fight.IsInAtk)
+            {
+                animator.Play(idleState);
+                playing = false;
+            }
             bool on = playing && info.normalizedTime >= activeFrom && info.normalizedTime < activeTo;
             foreach (GameObject keyed in keyedObjects)
             {

@@ -3,12 +3,19 @@ using UnityEngine;
 
 namespace Host
 {
-    /// <summary>An enemy prefab's death action: the dying controller's state machine goes to its dead state.</summary>
+    /// <summary>
+    /// An enemy prefab's death action: the dying controller's state machine goes to its dead state,
+    /// and once its death clip has played the enemy is gone.
+    /// </summary>
     public class DeadStateAction : GameAction
     {
+        public float deathClipLength = 1f;
+
         public override void Action(MonoBehaviour actionCaller)
         {
-            GetController(actionCaller).GetSpecificBehaviorOrNull<StateMachine>()?.TransitionTo("Dead", null, true);
+            MagicCustomController controller = GetController(actionCaller);
+            controller.GetSpecificBehaviorOrNull<StateMachine>()?.TransitionTo("Dead", null, true);
+            Object.Destroy(controller.gameObject, deathClipLength);
         }
     }
 }

@@ -106,7 +106,7 @@ namespace Host
             ControllerAnimation anim = root.AddComponent<CheapControllerAnimation>();
             anim.animator = visual;
             anim.rendererObjects.Add(renderer);
-            renderer.AddComponent<EnemyAnimationEventHandler>();
+            AnimationEvents(root, renderer, anim);
 
             ComplexFightComponent fight = root.AddComponent<ComplexFightComponent>();
             fight.allData.SetDefaultData(Data<ComplexFightData>());
@@ -120,6 +120,45 @@ namespace Host
             // The prefab's death action sends the machine to its dead state.
             death.onDeathActions.Add(ScriptableObject.CreateInstance<DeadStateAction>());
             return root;
+        }
+
+        /// <summary>
+        /// A flying enemy asset registered at its key that circles high above the player and dives
+        /// at it (FlyAroundAndChargePlayer); the dive's arrival strikes with its attack, whose hit runs onHit.
+        /// </summary>
+        public static void RegisterCharger(string key, float damage, float life, params GameAction[] onHit)
+        {
+            GameObject root = Make(key, damage, life, true, false, onHit);
+            Object.DestroyImmediate(root.GetComponent<FlyAroundPlayerHandler>());
+            FlyAroundAndChargePlayer charge = root.AddComponent<FlyAroundAndChargePlayer>();
+            FlyAroundAndChargePlayerData data = Data<FlyAroundAndChargePlayerData>();
+            data.flyAroundDuration = new Vector2(1f, 2f);
+            data.flyHight = 3f;
+            data.chargeSpeedRatio = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+            data.chargeOverrideSpeedX = 8f;
+            data.chargeOverrideSpeedY = 8f;
+            data.onHitActions = new GameAction[0];
+            charge.allData.SetDefaultData(data);
+            root.GetComponent<CombatBehaviorHandler>().myCombatBehavior = charge;
+            Object.DontDestroyOnLoad(root);
+            Addressables.Register(key, root);
+        }
+
+        /// <summary>The renderer's clip events: a flyer's turn, move and attack-end events, or a ground enemy's turn and attack-end events.</summary>
+        private static void AnimationEvents(GameObject root, GameObject renderer, ControllerAnimation anim)
+        {
+            if (root.GetComponent<FlyAroundPlayerHandler>() != null)
+            {
+                FlyingEnemiesAnimationEventHandler flyer = renderer.AddComponent<FlyingEnemiesAnimationEventHandler>();
+                flyer.flyAround = root.GetComponent<FlyAroundPlayerHandler>();
+                flyer.uturn = root.GetComponent<UturnHandler>();
+                flyer.playerDetector = root.GetComponent<PlayerDetectorBehavior>();
+                return;
+            }
+            EnemyAnimationEventHandler events = renderer.AddComponent<EnemyAnimationEventHandler>();
+            events.playerControllerAnimation = (CheapControllerAnimation)anim;
+            events.uturn = root.GetComponent<UturnHandler>();
+            events.playerDetector = root.GetComponent<PlayerDetectorBehavior>();
         }
 
         /// <summary>The fight collider, its attack box in front of the enemy and the animator whose attack clip turns the box on.</summary>
@@ -147,10 +186,12 @@ namespace Host
             colsClip.keyedObjects = new[] { box };
             colsClip.activeFrom = 0.3f;
             colsClip.activeTo = 0.8f;
+            colsClip.fight = fight;
             AttackAnimation visualClip = visual.gameObject.AddComponent<AttackAnimation>();
             visualClip.animator = visual;
             visualClip.stateName = AttackState;
             visualClip.endEvent = "AttackEnd";
+            visualClip.fight = fight;
         }
 
         /// <summary>The enemy's weapon: a normal attack set of one attack.</summary>

@@ -15,6 +15,7 @@ namespace Host
     {
         public const string GroundEnemy = "GroundEnemy";
         public const string FlyingEnemy = "FlyingEnemy";
+        public const string ChargingFlyer = "ChargingFlyer";
         public const string KeepAwayEnemy = "KeepAwayEnemy";
         public const string MiniBoss = "MiniBoss";
         public const float EnemyLife = 30f;
@@ -32,11 +33,12 @@ namespace Host
         public const float BreakableLife = 30f;
         public const float SecretRoomY = 20f;
         public const float SecretPropX = 3f;
+        public static readonly Vector3 ChargingFlyerPost = new Vector3(-17f, 6f, 0f);
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
         /// a moment, the flying one's slows it, the keep-away one holds its distance, the mini
-        /// boss's hit leaves the player one life.
+        /// boss's hit leaves the player one life, the charging flyer's dive stuns it too.
         /// </summary>
         public static void RegisterEnemies()
         {
@@ -53,6 +55,7 @@ namespace Host
             EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, false, Give(burning), stun);
             EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, false, Give(slow));
             EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
+            EnemyPrefab.RegisterCharger(ChargingFlyer, EnemyDamage, EnemyLife, stun);
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
             ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
             // The fight rooms' enemies may drop the run's rewards on death, as the shop room's do.
@@ -79,17 +82,20 @@ namespace Host
             return give;
         }
 
-        /// <summary>A ground enemy to the left of where the player comes in.</summary>
+        /// <summary>A ground enemy to the left of where the player comes in, and a charging flyer at the far left.</summary>
         public static void BuildFightRoom()
         {
-            Spawner(Room(RunData.FightRooms[0]), GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Transform room = Room(RunData.FightRooms[0]);
+            Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Spawner(room, ChargingFlyer, ChargingFlyerPost);
         }
 
-        /// <summary>A ground enemy, a flying one above it, and a fight zone past the elevator.</summary>
+        /// <summary>A ground enemy, a flying one above it, a charging flyer at the far left, and a fight zone past the elevator.</summary>
         public static void BuildFightRoomB()
         {
             Transform room = Room(RunData.FightRooms[1]);
             Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Spawner(room, ChargingFlyer, ChargingFlyerPost);
             Spawner(room, FlyingEnemy, new Vector3(-14f, 5f, 0f));
             In(room, FightZone.Build(new Vector3(17f, 0f, 0f), EnemyDamage, 0.5f, 1f, 2f, "Player"));
         }

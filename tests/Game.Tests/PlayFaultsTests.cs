@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Host;
+using Magic.StateMachine;
 using UnityEngine;
 using Xunit;
 
@@ -61,5 +62,51 @@ public class PlayFaultsTests : RunPlay
         Assert.Empty(exceptions);
         ManaManager mana = player.GetComponent<ManaManager>();
         Assert.Equal(mana.CurrentMaxMana, mana.CurrentMana);
+    }
+
+    [Fact]
+    public void AnEnemyKilledMidSwingNeverHitsOrMovesAgainTheChargingFlyerDivesAndAKilledPlayerStaysDead()
+    {
+        StartRun();
+        PlayerDeathApprenticeControllableController player = ToFloor("Fight");
+        Type("-Horizontal 55");
+        ClassicHealthManager enemy = Object.FindObjectsOfType<ClassicHealthManager>().Single(h => h.name.StartsWith(RunRooms.GroundEnemy));
+        StateMachine machine = enemy.GetComponent<StateMachine>();
+        FightCollider enemyCol = enemy.GetComponentInChildren<FightCollider>();
+        DamageReceiver receiver = player.GetComponent<DamageReceiver>();
+        int hitsAfterDeath = 0;
+        receiver.OnReceiveHit += col => hitsAfterDeath += col == enemyCol && enemy.IsDead ? 1 : 0;
+        for (int i = 0; i < 10 && enemy.CurrentLife > PlayerPrefab.AttackDamages[0]; i++)
+        {
+            Type("Attack", "wait 30");
+        }
+        for (int i = 0; i < 300 && !machine.IsStateActive("Attack"); i++)
+        {
+            Type("wait 1");
+        }
+        Type("Attack", "wait 30");
+        Assert.True(enemy.IsDead);
+        Assert.Equal(0, hitsAfterDeath);
+
+        // Ten metres away a live enemy would lose its target; the dead one is gone.
+        Type("-Horizontal 125", "wait 60");
+        Assert.True(enemy == null || machine.IsStateActive("Dead"));
+
+        // The charging flyer at the room's far left circles above the player and dives at it.
+        for (int i = 0; i < 900 && !(receiver.lastFightCollider && receiver.lastFightCollider.transform.root.name.StartsWith(RunRooms.ChargingFlyer)); i++)
+        {
+            Type("wait 1");
+        }
+        Assert.StartsWith(RunRooms.ChargingFlyer, receiver.lastFightCollider.transform.root.name);
+
+        for (int i = 0; i < 1800 && !player.healthManager.IsDead; i++)
+        {
+            Type("wait 1");
+        }
+        Assert.True(player.healthManager.IsDead);
+        float x = player.transform.position.x;
+        Type("wait 30", "Horizontal 60");
+        Assert.True(player.Statemachine.IsStateActive("Dead"));
+        Assert.Equal(x, player.transform.position.x, 2);
     }
 }

@@ -95,8 +95,8 @@ namespace Magic.StateMachine
 
         /// <summary>
         /// Leaves the current state for the state with the tag, handing it the parameter. The
-        /// current state may refuse (CanExitState) or take the transition over; force ignores both
-        /// and GlobalCanChangeState.
+        /// current state may refuse (CanExitState) or take the transition over, and the Dead state
+        /// is not left; force ignores all of these and GlobalCanChangeState.
         /// </summary>
         public bool TransitionTo(string tag, object param = null, bool force = false)
         {
@@ -108,7 +108,7 @@ namespace Magic.StateMachine
             }
             if (!force && currentState != null)
             {
-                if (!GlobalCanChangeState || currentState.TransitionOverride(tag) || !currentState.CanExitState(tag))
+                if (!GlobalCanChangeState || currentState.tags.Contains("Dead") || currentState.TransitionOverride(tag) || !currentState.CanExitState(tag))
                 {
                     return false;
                 }
