@@ -60,7 +60,10 @@ namespace Host
             RunFlow.AddManagers(managers);
             PlayerPrefab.AddManagers(managers);
             SaveSlotsManagers.AddManagers(managers);
-            GameObject playerCamera = new GameObject("Player Camera", typeof(ClassicPlayerCamera));
+            // The main camera is the one the player camera drives: its child when it wakes.
+            GameObject playerCamera = new GameObject("Player Camera");
+            camera.transform.SetParent(playerCamera.transform, false);
+            playerCamera.AddComponent<ClassicPlayerCamera>();
             WorldCamera.AddToCameras(camera, playerCamera);
 
             GameObject canvas = UI("Canvas", null, typeof(Canvas));
@@ -81,7 +84,7 @@ namespace Host
 
             // The cameras, the event system, the managers and the game's UI outlive the title
             // scene, which the title screen unloads once the first room has loaded.
-            foreach (GameObject persistent in new[] { camera, playerCamera, events, managers, canvas })
+            foreach (GameObject persistent in new[] { playerCamera, events, managers, canvas })
             {
                 Object.DontDestroyOnLoad(persistent);
             }

@@ -175,7 +175,9 @@ namespace Host
 
         /// <summary>
         /// The dash helper: for the scythes, an attack soon after a dash takes the player next to
-        /// the nearest enemy within reach, which a zone around the player keeps.
+        /// the nearest enemy within reach, which a zone around the player keeps. The zone is on the
+        /// Ignore Raycast layer, which the project's physics settings let touch no layer, so no
+        /// other query or trigger sees it.
         /// </summary>
         private static void DashHelper(DashHelperHandler helper)
         {
@@ -184,7 +186,11 @@ namespace Host
             ProgressionData.WeaponFlags();
             scythes.concernedWeapons.AddRange(ProgressionData.Scythes);
             helper.Data.paramsByWeapons.Add(scythes);
-            GameObject zone = new GameObject("EnemiesInReach", typeof(BoxCollider2D));
+            GameObject zone = new GameObject("EnemiesInReach", typeof(BoxCollider2D)) { layer = 2 };
+            for (int layer = 0; layer < 32; layer++)
+            {
+                Physics2D.IgnoreLayerCollision(2, layer);
+            }
             zone.transform.SetParent(helper.transform, false);
             BoxCollider2D box = zone.GetComponent<BoxCollider2D>();
             box.isTrigger = true;
@@ -327,6 +333,8 @@ namespace Host
             colData.targetControllerTypes.Add("Enemy");
             colData.targetControllerTypes.Add("GPE");
             colData.targetControllerTypes.Add("Reward");
+            // A hit throws an enemy back.
+            colData.ejection = new EjectionData { ejectionDirection = Vector2.right };
             fightCol.allData.SetDefaultData(colData);
             fight.fightCol = fightCol;
             fight.fightAnimator = cols.GetComponent<Animator>();

@@ -167,7 +167,7 @@ namespace Host
             Transform room = Room(RunData.MiniBossRoom);
             Spawner(room, MiniBoss, new Vector3(MiniBossX, 0f, 0f));
             In(room, WorldElementsMore.ShootTrap(new Vector3(17f, 0f, 0f), EnemyDamage, 1f));
-            In(room, WorldElementsMore.CrushableEnemy(new Vector3(-17f, 0f, 0f), 0.5f));
+            In(room, WorldElementsMore.CrushableEnemy(new Vector3(-19f, 0f, 0f), 50f));
             FreezeStatuData freeze = Status<FreezeStatuData>(1f);
             In(room, FightZone.Build(new Vector3(FrostTrapX, 0f, 0f), 1f, 0.5f, 1f, 2f, "Enemy", Give(freeze)));
             In(room, WorldCamera.Zone(new Vector3(10f, 3f, 0f), new Vector2(20f, 6f), WorldCamera.BossInfluence(new Vector3(MiniBossX, 0f, 0f), 1f)));

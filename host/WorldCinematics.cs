@@ -19,7 +19,10 @@ namespace Host
             {
                 ClassicPlayerCamera camera = Object.FindObjectOfType<ClassicPlayerCamera>();
                 GameObject host = camera != null ? camera.gameObject : new GameObject("Cinematics");
-                host.AddComponent<CameraSwitching>();
+                if (host.GetComponent<CameraSwitching>() == null)
+                {
+                    host.AddComponent<CameraSwitching>();
+                }
                 host.AddComponent<CinematicManager>();
             }
             return CinematicManager.singleton;

@@ -55,7 +55,7 @@ namespace Host
             return lever;
         }
 
-        /// <summary>A door with one lock, opened by the lever numbered leverNumber.</summary>
+        /// <summary>A door with one lock, opened by the lever numbered leverNumber: its leaf blocks the way until then.</summary>
         public static KeyDoorBehaviour KeyDoor(Vector3 position, int leverNumber)
         {
             InputListener listener = Interactable("KeyDoor", position);
@@ -73,7 +73,12 @@ namespace Host
             {
                 new KeyDoorBehaviour.DoorLock { eventToListen = new List<string> { nameof(ActivateLeverGameRunEvent) }, filter = filter },
             };
-            door.toDoOnOpen = new GameAction[0];
+            LeverDoorBehavior leaf = WorldMore.Child("Leaf", root).AddComponent<LeverDoorBehavior>();
+            BoxCollider2D shut = leaf.gameObject.AddComponent<BoxCollider2D>();
+            shut.size = new Vector2(1f, 3f);
+            shut.offset = new Vector2(0f, 1.5f);
+            leaf.doorCollider = shut;
+            door.toDoOnOpen = new GameAction[] { ScriptableObject.CreateInstance<OpenDoorAction>() };
             root.SetActive(true);
             return door;
         }

@@ -201,7 +201,7 @@ namespace Host
             return spikes;
         }
 
-        /// <summary>An enemy whose walls are read from the room's cells and which a wall crushes when ejected into it.</summary>
+        /// <summary>An enemy whose walls are read from the room's cells and which a wall crushes, for lifeRatio percent of its life, when ejected into it.</summary>
         public static WallCrushBehaviour CrushableEnemy(Vector3 position, float lifeRatio)
         {
             GameObject root = EnemyPrefab.Build(position).gameObject;

@@ -109,4 +109,41 @@ public class PlayFaultsTests : RunPlay
         Assert.True(player.Statemachine.IsStateActive("Dead"));
         Assert.Equal(x, player.transform.position.x, 2);
     }
+
+    [Fact]
+    public void TheKeyDoorHoldsThePlayerTillItOpensAShortcutTeleportsAndTheCrusherWallCrushesAnEnemyHitAgainstIt()
+    {
+        StartRun();
+        PlayerDeathApprenticeControllableController player = ToFloor("Traps");
+        Type("Horizontal 60");
+        Assert.True(player.transform.position.x < RunRooms.KeyDoorX - 0.5f);
+        Type("-Horizontal 21", "Interact", "Horizontal 30", "Interact", "Horizontal 30");
+        Assert.True(player.transform.position.x > RunRooms.KeyDoorX + 1f);
+
+        // The shortcut statue at the room's far left, unlocked on the way; held OpenShortcut opens its menu.
+        Type("-Horizontal 300", "Horizontal 150", "OpenShortcut+Vertical 30 Validate");
+        Assert.Equal(-19f, player.transform.position.x, 1);
+
+        Type("cheat GoToLevelMiniBoss", "wait 300", "-Horizontal 175");
+        WallCrushBehaviour crush = Object.FindObjectOfType<WallCrushBehaviour>();
+        float max = crush.healthManager.CurrentMaxLife;
+        for (int i = 0; i < 10 && crush.healthManager.CurrentLife == max; i++)
+        {
+            Type("-Horizontal 2", "Attack", "wait 20");
+        }
+        Assert.Equal(max - PlayerPrefab.AttackDamages[0] - max / 2f, crush.healthManager.CurrentLife);
+    }
+
+    [Fact]
+    public void TheClipPlanesAreOnTheCameraThePlayerCameraDrivesWhichSwitchesToCinematicsOnce()
+    {
+        StartRun();
+        Type("cheat LoadWorldBoss", "wait 300");
+        ClassicPlayerCamera playerCamera = ClassicPlayerCamera.singleton;
+        Assert.Same(playerCamera.CameraComp, Camera.main);
+        Assert.Same(Camera.main, CameraWorldClipPlanes.singleton.clipPlaneWorldSpaces.Single().camera);
+        Assert.Equal(Mathf.Max(0.1f, CameraWorldClipPlanes.singleton.foreground - Camera.main.transform.position.z) - 0.02f, Camera.main.nearClipPlane, 3);
+        Assert.Single(playerCamera.GetComponents<CameraSwitching>());
+    }
+    static void Log(string s) => System.IO.File.AppendAllText("/tmp/h33/log.txt", s + "\n");
 }

@@ -10,6 +10,10 @@ namespace UnityEngine
     {
         private static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         private static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
+        private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         private static readonly Dictionary<(Type, string), MethodInfo> handlers = new Dictionary<(Type, string), MethodInfo>();
 
         public static bool queriesHitTriggers { get; set; } = true;
@@ -27,9 +31,28 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The layer collision matrix: two layers that ignore each other send no trigger messages.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignoredLayers.Add((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            }
+            else
+            {
+                ignoredLayers.Remove((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            }
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return ignoredLayers.Contains((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+        }
+
         private static bool Ignored(Collider2D collider1, Collider2D collider2)
         {
-            return ignored.Contains((collider1, collider2)) || ignored.Contains((collider2, collider1));
+            return ignored.Contains((collider1, collider2)) || ignored.Contains((collider2, collider1))
+                || GetIgnoreLayerCollision(collider1.gameObject.layer, collider2.gameObject.layer);
         }
 
         public static Collider2D[] OverlapPointAll(Vector2 point) => Query(new Bounds(point, Vector3.zero));
@@ -78,12 +101,13 @@ namespace UnityEngine
             return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
         }
 
+        /// <summary>The colliders in the area, but those on a layer out of the default raycast layers (Ignore Raycast).</summary>
         private static Collider2D[] Query(Bounds area)
         {
             List<Collider2D> found = new List<Collider2D>();
             foreach (Collider2D collider in Colliders(queriesHitTriggers))
             {
-                if (Overlaps(area, collider.bounds))
+                if (Overlaps(area, collider.bounds) && (DefaultRaycastLayers & (1 << collider.gameObject.layer)) != 0)
                 {
                     found.Add(collider);
                 }
