@@ -145,5 +145,4 @@ public class PlayFaultsTests : RunPlay
         Assert.Equal(Mathf.Max(0.1f, CameraWorldClipPlanes.singleton.foreground - Camera.main.transform.position.z) - 0.02f, Camera.main.nearClipPlane, 3);
         Assert.Single(playerCamera.GetComponents<CameraSwitching>());
     }
-    static void Log(string s) => System.IO.File.AppendAllText("/tmp/h33/log.txt", s + "\n");
 }
