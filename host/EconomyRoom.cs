@@ -22,6 +22,7 @@ namespace Host
         public const int LifePodPrice = 30;
         public const int CursePrice = 20;
         public const int SpellPrice = 40;
+        public const float ManaGain = 30f;
         public const int EnemyCategory = 1;
 
         public static void Build()
@@ -35,7 +36,10 @@ namespace Host
             CurseGiver(new Vector3(-5f, 0f, 0f)).transform.SetParent(room, true);
             LyingWeapon(new Vector3(-2.5f, 0.5f, 0f), ProgressionData.Spells[2]);
             EconomyMore.Fountain(new Vector3(0f, 0f, 0f), 30, 20, 1).transform.SetParent(room, true);
-            EconomyExtras.Vial(new Vector3(-14f, 0f, 0f)).transform.parent.SetParent(room, true);
+            Transform vial = EconomyExtras.Vial(new Vector3(-14f, 0f, 0f)).transform.parent;
+            vial.SetParent(room, true);
+            // Broken, it gives a charge of anima.
+            vial.GetComponent<SimpleDeathManager>().onDeathActions.Add(Anima());
             PickChoice.Chooser(room, new Vector3(-14.6f, 0f, 0f));
             Forge(new Vector3(19.5f, 0f, 0f)).transform.SetParent(room, true);
             SoulContainer(new Vector3(16f, 0f, 0f)).transform.SetParent(room, true);
@@ -52,7 +56,7 @@ namespace Host
             random.randomListWeapon.allAssets.allAssets.Add(new BuyableItemAndWeight { item = other });
             random.weaponCollectiblePrefab = pickup;
             DAInGameShop shop = EconomyShop.Shop(1, new Vector3(5f, 0f, 0f), 4,
-                new BuyableItem[] { EconomyShop.Item("LifePod", LifePodPrice, EconomyShop.Heal(25f)) },
+                new BuyableItem[] { EconomyShop.Item("LifePod", LifePodPrice, EconomyShop.Heal(25f), Mana()) },
                 new BuyableItem[] { Item<DACurseBuyableItem>("Curse", CursePrice) },
                 new BuyableItem[] { spell },
                 new BuyableItem[] { random });
@@ -73,14 +77,31 @@ namespace Host
             bag.toExecuteOnDrop.Add(Anima());
             managers.GetComponent<RewardManager>().data.rewardPossibilities.Add(bag);
 
-            // Each run started between runs brings luck, which buys the next world a bonus of money.
-            EventBasedQuestContractData started = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
-            ContractsData.Set(started, "limitNumber", 1);
-            started.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) });
-            managers.GetComponent<LuckManager>().data.luckIncreaseEventDatas.Add(new LuckManagerData.LuckIncreaseEventData { questData = started, luckIncreaseValue = 10 });
+            // Each dialog read between runs (the luck quests live from a run's end to the next
+            // run's start) brings luck, which buys the next world a bonus of money.
+            EventBasedQuestContractData read = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
+            ContractsData.Set(read, "limitNumber", 1);
+            read.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DialogReadGameRunEvent) });
+            managers.GetComponent<LuckManager>().data.luckIncreaseEventDatas.Add(new LuckManagerData.LuckIncreaseEventData { questData = read, luckIncreaseValue = 10 });
             MoneyManagerData money = managers.GetComponent<MoneyManager>().data;
             money.chanceToHaveBonusMoney = AnimationCurve.Linear(0f, 0f, 10f, 1f);
             money.bonusMoneyPossibilities.Add(new MoneyManagerData.BonusMoney { luckPrice = 10, moneyBonusValue = 20 });
+
+            // The soul counter starts under its max, and each run started sets its pace by the
+            // runs played and adds a hundred souls.
+            SoulCounterManagerData souls = managers.GetComponent<SoulCounterManager>().data;
+            souls.baseValue = 540;
+            SoulCounterSetPeriodDependingOnAmountOfRunsGameAction pace = ScriptableObject.CreateInstance<SoulCounterSetPeriodDependingOnAmountOfRunsGameAction>();
+            pace.runAmountBeforeBoost = 3;
+            pace.base_MinPeriod = 2;
+            pace.base_MaxPeriod = 10;
+            pace.boost_MinPeriod = 1;
+            pace.boost_MaxPeriod = 5;
+            UpdateSoulCounterManagerAction add = ScriptableObject.CreateInstance<UpdateSoulCounterManagerAction>();
+            add.value = 100;
+            add.setNumber = true;
+            add.setNumberBehavior = UpdateSoulCounterManagerAction.EBehavior.INCREASE;
+            souls.events.Add(new SoulCounterManagerData.Event { gameRunEvent = new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) }, actionsOnEvent = new List<GameAction> { pace, add } });
         }
 
         /// <summary>
@@ -125,12 +146,15 @@ namespace Host
             return fridge;
         }
 
-        /// <summary>The food of the rest room's fridge: a coffee that heals, a snack that gives a charge of anima.</summary>
+        /// <summary>
+        /// The food of the rest room's fridge: a coffee that heals and fills the rest attack's
+        /// gauge, a snack that gives a charge of anima and sets the gauge filling by itself.
+        /// </summary>
         public static RandomList Food()
         {
             RandomList food = ScriptableObject.CreateInstance<RandomList>();
-            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Coffee", 10, EconomyShop.Heal(25f)) });
-            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Snack", 10, Anima()) });
+            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Coffee", 10, EconomyShop.Heal(25f), Frenzy()) });
+            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Snack", 10, Anima(), ScriptableObject.CreateInstance<SetAutofillRestAction>()) });
             return food;
         }
 
@@ -143,6 +167,23 @@ namespace Host
             cost.costHandle.defaultValue = price;
             item.price.Add(cost);
             return item;
+        }
+
+        /// <summary>ManaGain of mana for the buyer.</summary>
+        private static AddManaGameAction Mana()
+        {
+            AddManaGameAction mana = ScriptableObject.CreateInstance<AddManaGameAction>();
+            mana.target = AddManaGameAction.ETarget.FIRST_PLAYER;
+            mana.manaToAdd = ManaGain;
+            return mana;
+        }
+
+        /// <summary>The rest attack's gauge filled.</summary>
+        private static AddRestAtkGameAction Frenzy()
+        {
+            AddRestAtkGameAction frenzy = ScriptableObject.CreateInstance<AddRestAtkGameAction>();
+            frenzy.increaseRestValue = 100f;
+            return frenzy;
         }
 
         private static GameAction Anima()
@@ -231,12 +272,19 @@ namespace Host
             SpawnSoulsAction.ChanceToLootBadSoul drop = new SpawnSoulsAction.ChanceToLootBadSoul { chance = 1f };
             drop.valueToDropHandle.defaultValue = 2;
             container.lootOnDeath.chancesOfLoot.Add(drop);
+            // Its shell breaks in two parts at the hit, and its colliders go.
+            Magic.Visual.DestroyableVisual shell = root.AddComponent<Magic.Visual.DestroyableVisual>();
+            shell.parts.Add(FirstScene.UI("ShellLeft", root.transform));
+            shell.parts.Add(FirstScene.UI("ShellRight", root.transform));
+            GoodSoulsVisualBehavior visual = root.AddComponent<GoodSoulsVisualBehavior>();
+            visual.numberOfPartPerHit = new[] { 2 };
+            visual.allColliders = FirstScene.UI("Colliders", root.transform);
             root.SetActive(true);
             return container;
         }
 
         /// <summary>The pooled text that pops up from what was hit and drifts away, registered under its name.</summary>
-        private static MagicAsset FeedbackText()
+        public static MagicAsset FeedbackText()
         {
             const string key = "FeedbackText";
             if (ResourceLoader.Load(new MagicAsset(key)) == null)
@@ -265,9 +313,34 @@ namespace Host
             {
                 SoulCounterNumberUI digit = FirstScene.UI("Digit" + i, root.transform).AddComponent<SoulCounterNumberUI>();
                 digit.counterNumber = FirstScene.Text("Number", digit.transform);
+                // As the counter's last digits start.
+                digit.counterNumber.text = "0";
                 counter.counterNumbers.Add(digit);
             }
             root.SetActive(true);
+        }
+
+        /// <summary>
+        /// The soul counter data's event: each run started sets the counter's pace by the count of
+        /// runs (faster from the third) and adds a thousand souls.
+        /// </summary>
+        public static void SoulCounterEvents(SoulCounterManagerData data)
+        {
+            SoulCounterSetPeriodDependingOnAmountOfRunsGameAction pace = ScriptableObject.CreateInstance<SoulCounterSetPeriodDependingOnAmountOfRunsGameAction>();
+            pace.runAmountBeforeBoost = 3;
+            pace.base_MinPeriod = 2;
+            pace.base_MaxPeriod = 10;
+            pace.boost_MinPeriod = 1;
+            pace.boost_MaxPeriod = 5;
+            UpdateSoulCounterManagerAction add = ScriptableObject.CreateInstance<UpdateSoulCounterManagerAction>();
+            add.value = 1000;
+            add.setNumber = true;
+            add.setNumberBehavior = UpdateSoulCounterManagerAction.EBehavior.INCREASE;
+            data.events.Add(new SoulCounterManagerData.Event
+            {
+                gameRunEvent = new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) },
+                actionsOnEvent = new List<GameAction> { pace, add },
+            });
         }
 
         /// <summary>A weapon pickup lying on the floor, giving the weapon when taken; a root of the room's scene, as a pickable finds its parts from its root.</summary>

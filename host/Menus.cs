@@ -17,7 +17,15 @@ namespace Host
         /// <summary>The canvas's pause menu, options menu and bug report form.</summary>
         public static void Build(Transform canvas)
         {
-            BuildOptions(canvas, BuildPause(canvas));
+            OptionsMenuUI options = BuildOptions(canvas, BuildPause(canvas));
+            // The questions of the yes/no windows that the options and the game menu open.
+            options.confirmTitleTerm = ContractsData.Term("UI/Options/ApplyTitle", "Apply the changes?");
+            options.confirmDescTerm = ContractsData.Term("UI/Options/ApplyConfirm", "The changed settings are kept.");
+            GameMenu menu = options.pause.GetComponentInChildren<GameMenu>(true);
+            ContractsData.Term(menu.restartTitleTerm, "Restart");
+            ContractsData.Term(menu.restartDescTerm, "Give up this run and go back to the lobby?");
+            ContractsData.Term(menu.quitTitleTerm, "Quit");
+            ContractsData.Term(menu.quitDescTerm, "Quit to the title screen?");
             UserReportingScript reporting = Object.FindObjectOfType<UserReportingScript>();
             BuildReportForm(canvas, reporting);
             reporting.gameObject.AddComponent<FramerateMonitor>();
@@ -35,6 +43,7 @@ namespace Host
             credits.menuRect.sizeDelta = new Vector2(1920f, 1080f);
             credits.contentToScroll = (RectTransform)FirstScene.UI("Content", credits.transform).transform;
             credits.contentToScroll.sizeDelta = new Vector2(1920f, 3000f);
+            FirstScene.Text("CreditsText", credits.contentToScroll).text = "Credits\n\nGame design, programming, art, music and sound\nThe development team\n\nThank you for playing!";
             credits.inputModule = FirstScene.Module<UIModule>("CreditsInputs", credits.transform);
             credits.skipInput = FirstScene.UI("Skip", credits.inputModule.transform);
             credits.cancelInput = FirstScene.UI("Cancel", credits.inputModule.transform);
@@ -57,6 +66,7 @@ namespace Host
             Button cancel = FirstScene.UI("Cancel", form.transform, typeof(Button)).GetComponent<Button>();
             cancel.onClick.AddListener(reporting.CancelUserReport);
             form.AddComponent<ReportFormBack>().reporting = reporting;
+            form.AddComponent<ReportFormFields>();
             reporting.formFirstSelected = summary;
             Column(summary, description, submit);
             Row(submit, cancel);
@@ -231,6 +241,9 @@ namespace Host
                 languages.AddLanguage("French", "fr");
                 LocalizationManager.AddSource(languages);
             }
+            // The language chooser's values, "Languages/" and the language's name, as it shows them.
+            ContractsData.Term("Languages/English", "English");
+            ContractsData.Term("Languages/French", "Français");
             DefaultKeyboardMap();
 
             OptionsMenuUI options = FirstScene.Module<OptionsMenuUI>("OptionsMenu", canvas);
@@ -397,6 +410,7 @@ namespace Host
                     go.AddComponent<Selectable>();
                     entry.valueChooser = go.AddComponent<StringValueChooser>();
                     StringValueChooser chooser = entry.valueChooser;
+                    chooser.valueText = FirstScene.Text("Value", go.transform);
                     FirstScene.UI("Left", go.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => chooser.Step(-1));
                     FirstScene.UI("Right", go.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => chooser.Step(1));
                     break;

@@ -38,7 +38,8 @@ namespace Host
         public static CharacterDialogData Speaker(string name)
         {
             CharacterDialogData speaker = ScriptableObject.CreateInstance<CharacterDialogData>();
-            speaker.name = name;
+            // Named as the game's speakers are, the character's name before a '_' (as MeetAllEmployeesAchievement reads it).
+            speaker.name = name + "_Character";
             speaker.characterName = name;
             return speaker;
         }
@@ -71,6 +72,8 @@ namespace Host
             GameObject root = listener.transform.parent.gameObject;
             root.SetActive(false);
             NPCDialogManagerBehaviour npc = root.AddComponent<NPCDialogManagerBehaviour>();
+            // Its own Awake takes the engine's message, so its controller is set as the prefab holds it.
+            npc.controller = root.GetComponent<MagicCustomController>();
             npc.activationType = activation;
             npc.inputListener = listener;
             npc.nextDialogActionIndex = DA_InputType.Validate;
