@@ -130,9 +130,11 @@ namespace Host
             IdleWaiting(renderer, anim, root.GetComponent<UturnHandler>());
 
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
-            // Four hits on enemies fill the rest gauge.
+            // Two hits on enemies fill the rest gauge.
             RestingWeaponBehaviorData rest = Data<RestingWeaponBehaviorData>();
-            rest.restValueToAddOnHit.defaultValue = 25f;
+            rest.restValueToAddOnHit.defaultValue = 50f;
+            rest.playerEngaged = new UpdatableGameActionGroup();
+            rest.bookRestAvailable = new UpdatableGameActionGroup();
             root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(rest);
             root.AddComponent<DACornerTriggerPatternHandler>();
             // Walking into an enemy pushes the two apart; a dash passes through.
@@ -187,7 +189,9 @@ namespace Host
 
         /// <summary>
         /// The dash helper: for the scythes, an attack soon after a dash takes the player next to
-        /// the nearest enemy within reach, which a zone around the player keeps.
+        /// the nearest enemy within reach, which a zone around the player keeps. The zone is on the
+        /// Ignore Raycast layer, which the project's physics settings let touch no layer, so no
+        /// other query or trigger sees it.
         /// </summary>
         private static void DashHelper(DashHelperHandler helper)
         {
@@ -196,7 +200,11 @@ namespace Host
             ProgressionData.WeaponFlags();
             scythes.concernedWeapons.AddRange(ProgressionData.Scythes);
             helper.Data.paramsByWeapons.Add(scythes);
-            GameObject zone = new GameObject("EnemiesInReach", typeof(BoxCollider2D));
+            GameObject zone = new GameObject("EnemiesInReach", typeof(BoxCollider2D)) { layer = 2 };
+            for (int layer = 0; layer < 32; layer++)
+            {
+                Physics2D.IgnoreLayerCollision(2, layer);
+            }
             zone.transform.SetParent(helper.transform, false);
             BoxCollider2D box = zone.GetComponent<BoxCollider2D>();
             box.isTrigger = true;
@@ -341,6 +349,8 @@ namespace Host
             colData.targetControllerTypes.Add("Enemy");
             colData.targetControllerTypes.Add("GPE");
             colData.targetControllerTypes.Add("Reward");
+            // A hit throws an enemy back.
+            colData.ejection = new EjectionData { ejectionDirection = Vector2.right };
             fightCol.allData.SetDefaultData(colData);
             fight.fightCol = fightCol;
             fight.fightAnimator = cols.GetComponent<Animator>();
