@@ -97,7 +97,7 @@ namespace Host
             GlobalDataModifier.VariableModifier heal = new GlobalDataModifier.VariableModifier { touchedVariable = "AnimaManagerData/AnimaHealingAmount" };
             heal.floatVariable.value = penalty ? -level : level;
             effect.modifiers.Add(heal);
-            return new CursesList.CurseDescriptor
+            CursesList.CurseDescriptor curse = new CursesList.CurseDescriptor
             {
                 name = name,
                 inGameName = ContractsData.Term("Curses/" + name, name),
@@ -109,7 +109,12 @@ namespace Host
                 statusAndChances = status == null || penalty ? new List<CursesList.CurseDescriptor.StatusAndChance>() : new List<CursesList.CurseDescriptor.StatusAndChance> { new CursesList.CurseDescriptor.StatusAndChance { statusData = status } },
                 globalStatus = penalty ? new[] { new GlobalStatusManager.GlobalStatusAndFilter { status = status, controllerTypes = new List<string> { "Enemy" } } } : new GlobalStatusManager.GlobalStatusAndFilter[0],
                 actions = new GameAction[0],
+                // The keyword that the card's info panel explains: the heal of a charge of anima.
+                keywordInfoType = new List<KeywordCurseInfoPanelUI.CurseInfoType> { KeywordCurseInfoPanelUI.CurseInfoType.AnimaHeal },
             };
+            // The same id at each boot, as the asset holds it.
+            ContractsData.Set(curse, "curseDescriptorIndex", "Curse_" + name);
+            return curse;
         }
 
         /// <summary>
@@ -228,7 +233,7 @@ namespace Host
                 upgrades.weaponTransformationData.weaponInfo.Add(new WeaponTransformationData.WeaponTransformationInfo { weaponFlag = scythe, nextLevelTransform = Transforms(scythe.name, 2) });
                 if (i > 0)
                 {
-                    forge.alternativeScytheList.allAssets.allAssets.Add(new FlagAndWeight { flag = scythe });
+                    forge.alternativeScytheList.allAssets.allAssets.Add(new FlagAndWeight { flag = scythe, randomListTags = { scythe.name } });
                 }
             }
             forge.defaultScythe = Scythes[0];
@@ -317,10 +322,11 @@ namespace Host
             moreGold.descriptionTerm = ContractsData.Term("PermanentUpgrades/GoldGain25", "Gold gain +25%");
             moreGold.overrideOtherUpgrade = true;
             moreGold.upgradeToOverride = new PermanentUpgrade[] { gold };
-            // From level 2 the shop may discount one of its items.
+            // From level 2 the shop discounts one of its items.
             ShopPromotionUpgrade promotion = Asset<ShopPromotionUpgrade>("ShopPromotion");
             promotion.upgradeLevel = 2;
-            promotion.descriptionTerm = ContractsData.Term("PermanentUpgrades/ShopPromotion", "The shop may discount an item");
+            promotion.descriptionTerm = ContractsData.Term("PermanentUpgrades/ShopPromotion", "The shop discounts an item");
+            list.shopPromoChance = 100f;
             list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion };
             return list;
         }

@@ -186,11 +186,19 @@ namespace Host
             ScytheSelectionModuleUI module = Inactive<ScytheSelectionModuleUI>("ScytheSelection", canvas);
             module.data = ScriptableObject.CreateInstance<ScytheSelectionData>();
             module.data.weaponRandomList = ForgeSettings.Instance.alternativeScytheList;
-            module.weaponsUI = new ScytheSelWeaponDetailUI[3];
+            // A card for each scythe offered.
+            module.weaponsUI = new ScytheSelWeaponDetailUI[module.data.choosableScytheCount.defaultValue];
             for (int i = 0; i < module.weaponsUI.Length; i++)
             {
                 module.weaponsUI[i] = DeathAndBoss.Filled(FirstScene.Module<ScytheSelWeaponDetailUI>("Weapon" + i, module.transform));
             }
+            // The panel's "Choose" clip, whose end hides the choice.
+            module.panelAnimator = module.gameObject.AddComponent<Animator>();
+            UIPlayedAnimation choose = module.gameObject.AddComponent<UIPlayedAnimation>();
+            choose.animator = module.panelAnimator;
+            choose.state = "Choose";
+            choose.middleEvent = "";
+            choose.endEvent = "OnChooseAnimEnd";
             return DeathAndBoss.Filled(module);
         }
 
@@ -255,6 +263,9 @@ namespace Host
                 // Side by side, so that left and right move between them.
                 card.transform.localPosition = new Vector3(i % CurseCards * 300f, 0f, 0f);
                 WeaponsSelection.On(DeathAndBoss.Filled(card), card.SelectCard, card.UnselectCard);
+                // The keyword panel that tells the heal of a charge of anima, as the curse changes it.
+                card.keywordPanelList[0].animaHealTerm = ContractsData.Term("Keyword/AnimaHeal", "Anima heal");
+                card.keywordPanelList[0].healValuePrefixTerm = ContractsData.Term("Keyword/HealValue", "{0} life");
                 (i < CurseCards ? panel.allCards : panel.allDangerCards)[i % CurseCards] = card;
             }
             panel.cancelInput = FirstScene.UI("CancelInput", panel.transform);
