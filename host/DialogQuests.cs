@@ -233,11 +233,11 @@ namespace Host
             return npc;
         }
 
-        private static CollidingEnumerator Zone(GameObject root)
+        private static CollidingEnumerator Zone(GameObject root, float width = 6f)
         {
             BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
             zone.isTrigger = true;
-            zone.size = new Vector2(6f, 4f);
+            zone.size = new Vector2(width, 4f);
             CollidingEnumerator enumerator = root.AddComponent<CollidingEnumerator>();
             enumerator.zone = zone;
             enumerator.controllerTypes.Add("Player");
@@ -265,6 +265,59 @@ namespace Host
             root.SetActive(true);
             Spot(position, spot, root);
             return npc;
+        }
+
+        /// <summary>
+        /// The tutorial NPC of the run's first room, whose zone starts it: it greets in bubbles,
+        /// then while the player stays, tells a line once the player jumps, once the player dashes
+        /// and once the player has waited waitSeconds; the player's reaching the exit zone ends it
+        /// and the NPC leaves.
+        /// </summary>
+        public static ProofOfConceptDialogBehavior Tutorial(Transform room, Vector3 position, Vector3 exit, float waitSeconds)
+        {
+            CharacterDialogData guide = WorldDialogs.Speaker("Guide");
+            NPCDialogManagerBehaviour npc = WorldDialogs.TalkingNpc("TutorialNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.CollidingEnumerator);
+            GameObject root = npc.gameObject;
+            root.transform.SetParent(room, false);
+            root.transform.position = position;
+            npc.enumerator = Zone(root, 12f);
+            Bubbles(npc, guide, 1f);
+
+            ProofOfConceptDialogBehaviorData data = ScriptableObject.CreateInstance<ProofOfConceptDialogBehaviorData>();
+            data.endBehavior = ProofOfConceptDialogBehaviorData.EEndBehavior.COLLIDER;
+            data.baseDialog = TutorialLine(guide, "Tuto/Hello");
+            ProofOfConceptDialogBehaviorData.ExerciceDialogList steps = new ProofOfConceptDialogBehaviorData.ExerciceDialogList();
+            ProofOfConceptDialogBehaviorData.InputExerciceDialog jumped = new ProofOfConceptDialogBehaviorData.InputExerciceDialog { dialog = TutorialLine(guide, "Tuto/Jumped"), timerAfterDialogToEnable = 0.5f };
+            jumped.listenedInputs.Add(DA_InputType.Jump);
+            EventBasedQuestContractData dash = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
+            dash.name = "Tuto_Dash";
+            ContractsData.Set(dash, "limitNumber", 1);
+            dash.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(OnDashStartGameRunEvent) });
+            steps.exerciceDialogs.Add(jumped);
+            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.QuestExerciceDialog { dialog = TutorialLine(guide, "Tuto/Dashed"), questToFullfill = dash, timerAfterDialogToEnable = 0.5f });
+            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.TimerExerciceDialog { dialog = TutorialLine(guide, "Tuto/Waiting"), waitTimeToDisplay = waitSeconds });
+            foreach (ProofOfConceptDialogBehaviorData.ExerciceDialog step in steps.exerciceDialogs)
+            {
+                step.dialogType = ProofOfConceptDialogBehaviorData.ExerciceDialog.EDialogType.ONE_DIALOG;
+            }
+            data.duringExercicesDialogs.Add(steps);
+
+            ProofOfConceptDialogBehavior tutorial = root.AddComponent<ProofOfConceptDialogBehavior>();
+            tutorial.data = data;
+            tutorial.dialogManagerBehavior = npc;
+            GameObject exitZone = new GameObject("TutorialExit");
+            exitZone.transform.SetParent(root.transform, false);
+            exitZone.transform.position = exit;
+            tutorial.exitCollider = Zone(exitZone);
+            root.SetActive(true);
+            return tutorial;
+        }
+
+        private static DialogData TutorialLine(CharacterDialogData guide, string line)
+        {
+            DialogData dialog = WorldDialogs.Dialog<DialogData>(line.Replace('/', '_'), guide, line);
+            dialog.dialogFormat = DialogData.EDialogFormat.Bubble;
+            return dialog;
         }
 
         /// <summary>The NPC's bubbles: the speaker's shown over it, each for bubbleSeconds.</summary>

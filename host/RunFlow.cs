@@ -39,10 +39,12 @@ namespace Host
             return room;
         }
 
-        /// <summary>The run's first room: also the elevator to the next floor at its right end.</summary>
+        /// <summary>The run's first room: also the elevator to the next floor at its right end, and the tutorial NPC at x -5 (its zone from -11 to 1), whose exit zone is at x 9.</summary>
         public static void BuildStartRoom()
         {
-            RunFlowElevator.Build(BuildRoom(RunData.StartRoom), new Vector3(12f, 0f, 0f));
+            Transform room = BuildRoom(RunData.StartRoom);
+            RunFlowElevator.Build(room, new Vector3(12f, 0f, 0f));
+            DialogQuests.Tutorial(room, new Vector3(-5f, 0f, 0f), new Vector3(9f, 0f, 0f), 3f);
         }
 
         /// <summary>An arena room: its arena, starting at startX, which the room's generator centres on its start.</summary>
