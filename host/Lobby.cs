@@ -29,6 +29,7 @@ namespace Host
         public const float BubbleX = -28f;
         public const float GiftX = -32f;
         public const float GalleryX = -36f;
+        public const float BookStandX = 0f;
 
         public static void Build()
         {
@@ -47,6 +48,7 @@ namespace Host
             DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleSpot, 1f);
             DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
+            BookPrefab.Stand(room, At(BookStandX));
         }
 
         /// <summary>The recycle NPC: near it the recycle menu shows; interacting lets the player pick a weapon to recycle.</summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using UnityEngine;
@@ -21,6 +22,8 @@ namespace Host
         public const float EnemyDamage = 10f;
         public const float BurnDamage = 2f;
         public const float SlowRatio = 0.5f;
+        /// <summary>The maximum life a hit of the keep-away enemy takes for the rest of the run.</summary>
+        public const float PermanentDamage = 5f;
         public const float LeverX = 5f;
         public const float KeyDoorX = 8f;
         public const float ZipLineX = -3f;
@@ -32,11 +35,13 @@ namespace Host
         public const float BreakableLife = 30f;
         public const float SecretRoomY = 20f;
         public const float SecretPropX = 3f;
+        public const float WeaponChestX = 6f;
+        public const float LootSpotX = 18f;
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
         /// a moment, the flying one's slows it, the keep-away one holds its distance, the mini
-        /// boss's hit leaves the player one life.
+        /// boss's hit leaves the player one life, the keep-away one's lowers its maximum life.
         /// </summary>
         public static void RegisterEnemies()
         {
@@ -52,9 +57,18 @@ namespace Host
             slow.useSpeedMultiplierInstead = true;
             EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, false, Give(burning), stun);
             EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, false, Give(slow));
-            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
+            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true, ScriptableObject.CreateInstance<PermanentDamageGameAction>());
+            ((GameObject)ResourceLoader.Load(new MagicAsset(KeepAwayEnemy))).AddComponent<AddPermanentDamageBehaviour>().permanentDamageHandle.defaultValue = PermanentDamage;
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
             ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
+            // The mini boss's attack lasts a quarter second longer than its clip.
+            Attack.AttackData bossAttack = EnemyPrefab.AttackData(MiniBoss);
+            bossAttack.allPossibleSubBehaviorData = bossAttack.allPossibleSubBehaviorData.Append(ScriptableObject.CreateInstance<AtkDurationAttackData>()).ToArray();
+            // The keep-away enemy drops a bag of money where it dies.
+            SpawnCollectibleAction bag = ScriptableObject.CreateInstance<SpawnCollectibleAction>();
+            bag.collectibleToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
+            bag.spawnBehaviour = SpawnCollectibleAction.EBehaviour.WORLD_DROP;
+            ((GameObject)ResourceLoader.Load(new MagicAsset(KeepAwayEnemy))).GetComponent<SimpleDeathManager>().onDeathActions.Add(bag);
             // The fight rooms' enemies may drop the run's rewards on death, as the shop room's do.
             foreach (string key in new[] { GroundEnemy, FlyingEnemy })
             {
@@ -82,7 +96,10 @@ namespace Host
         /// <summary>A ground enemy to the left of where the player comes in.</summary>
         public static void BuildFightRoom()
         {
-            Spawner(Room(RunData.FightRooms[0]), GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Transform room = Room(RunData.FightRooms[0]);
+            Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            // A weapon chest on the way to the elevator.
+            In(room, EconomyMore.WeaponChest(new Vector3(WeaponChestX, 0f, 0f), ProgressionData.Spells[2], BreakableLife));
         }
 
         /// <summary>A ground enemy, a flying one above it, and a fight zone past the elevator.</summary>
@@ -112,13 +129,36 @@ namespace Host
             In(room, WorldMore.DashTrap(new Vector3(-10f, 0f, 0f), EnemyDamage));
             In(room, WorldElementsMore.TimedPlatform(new Vector3(TimedPlatformX, 1f, 0f), 3f, 1f));
             In(room, WorldElementsMore.Shortcut("Traps", new Vector3(-19f, 0f, 0f)));
+            // Past the spikes, a spot drawing a bag of money or a good soul by the room's seed,
+            // and one giving what the floor's category calls for.
+            RandomSpawner loot = LootSpot<RandomSpawner>(room, new Vector3(LootSpotX, 0f, 0f));
+            loot.randomList = ScriptableObject.CreateInstance<RandomList>();
+            loot.randomList.allAssets.allAssets.Add(new AssetAndWeight { asset = new MagicAsset(EconomyScene.SoulBagKey) });
+            loot.randomList.allAssets.allAssets.Add(new AssetAndWeight { asset = new MagicAsset(EconomyScene.GoodSoulKey) });
+            loot.gameObject.SetActive(true);
+            ChunkCategoryGPESpawner byCategory = LootSpot<ChunkCategoryGPESpawner>(room, new Vector3(LootSpotX, 0f, 0f));
+            byCategory.data = ScriptableObject.CreateInstance<ChunkCategoryGPESpawnerData>();
+            RandomList soul = ScriptableObject.CreateInstance<RandomList>();
+            soul.allAssets.allAssets.Add(new AssetAndWeight { asset = new MagicAsset(EconomyScene.GoodSoulKey) });
+            byCategory.data.gpeForCategory.Add(new ChunkCategoryGPESpawnerData.CategoryInfo { category = "Traps", possibleGPE = soul });
+            byCategory.gameObject.SetActive(true);
+        }
+
+        private static T LootSpot<T>(Transform room, Vector3 position) where T : BasicObjectSpawner
+        {
+            GameObject spot = new GameObject(typeof(T).Name);
+            spot.SetActive(false);
+            spot.transform.SetParent(room, false);
+            spot.transform.position = position;
+            spot.AddComponent<MagicCustomController>();
+            return spot.AddComponent<T>();
         }
 
         /// <summary>
         /// The door to the secret room, then a breakable and a bumper left of where the player comes
         /// in; a pair of fast doors and a pair of elevator doors that each
         /// take the player from one end of the room to the other, a shortcut statue on the way to the elevator
-        /// and a keep-away enemy past it.
+        /// and a keep-away enemy past it; the double jump is locked in this room.
         /// </summary>
         public static void BuildForgeRoom()
         {
@@ -132,6 +172,9 @@ namespace Host
             In(room, WorldElementsMore.Shortcut("Forge", new Vector3(9f, 0f, 0f)));
             Spawner(room, KeepAwayEnemy, new Vector3(18f, 0f, 0f));
             In(room, WorldMore.ElevatorDoor("Forge", new Vector3(16f, 0f, 0f)));
+            GameObject rules = new GameObject("AbilityRules");
+            rules.AddComponent<UnrulyGlobalAbilitySet>().lockedAbilities.Add(UnrulyAbilitySet.DoubleJump);
+            rules.transform.SetParent(room, false);
         }
 
         /// <summary>
@@ -165,6 +208,12 @@ namespace Host
             FreezeStatuData freeze = Status<FreezeStatuData>(1f);
             In(room, FightZone.Build(new Vector3(FrostTrapX, 0f, 0f), 1f, 0.5f, 1f, 2f, "Enemy", Give(freeze)));
             In(room, WorldCamera.Zone(new Vector3(10f, 3f, 0f), new Vector2(20f, 6f), WorldCamera.BossInfluence(new Vector3(MiniBossX, 0f, 0f), 1f)));
+            // Past the elevator, one of two props stands, drawn by the floor's seed.
+            GameObject props = new GameObject("Alternatives");
+            props.transform.SetParent(room, false);
+            WorldMore.Breakable(new Vector3(14f, 0f, 0f), BreakableLife).transform.SetParent(props.transform, true);
+            WorldMore.Breakable(new Vector3(15f, 0f, 0f), BreakableLife).transform.SetParent(props.transform, true);
+            props.AddComponent<EnableRandomChild>();
         }
 
         private static void In(Transform room, Component element)
