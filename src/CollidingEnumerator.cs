@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the objects that overlap its trigger collider, a controller counting as its own game
-/// object, and tells when one comes in or goes out.
+/// Keeps the objects whose bodies overlap its trigger collider (another's trigger zone does not
+/// count), a controller counting as its own game object, and tells when one comes in or goes out.
 /// </summary>
 public class CollidingEnumerator : MonoBehaviour
 {
@@ -41,7 +41,7 @@ public class CollidingEnumerator : MonoBehaviour
             Bounds bounds = zone.bounds;
             foreach (Collider2D other in Physics2D.OverlapBoxAll(bounds.center, bounds.size, 0f))
             {
-                if (other == null || other == zone)
+                if (other == null || other == zone || other.isTrigger)
                     continue;
                 MagicCustomController otherController = other.GetComponentInParent<MagicCustomController>();
                 if (controllerTypes.Count > 0 && (otherController == null || !controllerTypes.Contains(otherController.controllerType)))
