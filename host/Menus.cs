@@ -169,7 +169,13 @@ namespace Host
             menu.beforeElevator = FirstScene.UI("Contracts", menu.transform).AddComponent<BeforeElevatorPauseUI>();
             menu.beforeElevator.noContract = FirstScene.UI("NoContract", menu.beforeElevator.transform);
             menu.artifactInfoHolder = FirstScene.UI("Artifacts", menu.transform);
-            menu.artifactsInfo = new GameMenu.ArtifactInfo[0];
+            // One per artefact safe of the save, each showing it locked or open.
+            menu.artifactsInfo = new GameMenu.ArtifactInfo[3];
+            for (int i = 0; i < menu.artifactsInfo.Length; i++)
+            {
+                Transform artifact = FirstScene.UI("Artifact" + i, menu.artifactInfoHolder.transform).transform;
+                menu.artifactsInfo[i] = new GameMenu.ArtifactInfo { lockVisual = FirstScene.UI("Locked", artifact), unlockVisual = FirstScene.UI("Open", artifact) };
+            }
             menu.statsDetailsPanel = FirstScene.Module<PlayerStatsDetailsUI>("StatsDetails", menu.transform);
             menu.statsDetailsPanel.weapons = new StatisticsPanelElementUI[3];
             menu.statsDetailsPanel.weaponsDetail = new GameObject[3];

@@ -49,6 +49,10 @@ public class DialogCinematicTests : RunPlay
         Assert.False(Box.IsDialogActive());
         Assert.True(renderer.activeSelf);
         Assert.Equal(BossFightBehaviour.BossFightState.None, Object.FindObjectOfType<BossFightBehaviour>().CurrentState);
+        // The time boss is beaten: the pause menu shows the artefacts.
+        Assert.True(PersistentGameData.instance.allData.hasBeattenTimeBoss);
+        Type("Pause");
+        Assert.True(((GameMenu)UIModuleManager.singleton.GetModule("GameMenu")).artifactInfoHolder.activeSelf);
     }
 
     [Fact]
