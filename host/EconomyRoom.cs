@@ -257,7 +257,7 @@ namespace Host
         }
 
         /// <summary>The pooled text that pops up from what was hit and drifts away, registered under its name.</summary>
-        public static MagicAsset FeedbackText()
+        private static MagicAsset FeedbackText()
         {
             const string key = "FeedbackText";
             if (ResourceLoader.Load(new MagicAsset(key)) == null)

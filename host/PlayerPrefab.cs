@@ -387,11 +387,27 @@ namespace Host
         private static BackstabModifierAdditionalData DamageNumbers()
         {
             DA_OnHitDisplayDamageAction display = Data<DA_OnHitDisplayDamageAction>();
-            display.damageTextPrefab = EconomyRoom.FeedbackText();
+            display.damageTextPrefab = DamageText();
             display.offset = new Vector3(0f, 2f, 0f);
             BackstabModifierAdditionalData hits = new BackstabModifierAdditionalData();
             hits.onHitAction = new GameAction[] { display };
             return hits;
+        }
+
+        /// <summary>The pooled number that shows a hit's damage for a second.</summary>
+        private static MagicAsset DamageText()
+        {
+            const string key = "DamageText";
+            if (ResourceLoader.Load(new MagicAsset(key)) == null)
+            {
+                GameObject root = new GameObject(key);
+                root.SetActive(false);
+                root.AddComponent<FeedbackTextBehaviour>();
+                FirstScene.Text("Damage", root.transform);
+                Object.DontDestroyOnLoad(root);
+                Addressables.Register(key, root);
+            }
+            return new MagicAsset(key);
         }
 
         /// <summary>The pooled zone a cast leaves: for SlowZoneDuration, the enemies in it move SlowZoneModifier slower.</summary>
@@ -438,7 +454,14 @@ namespace Host
             AutoFlipAttackHandler flip = root.AddComponent<AutoFlipAttackHandler>();
             flip.Data = Data<AutoFlipAttackHandlerData>();
             flip.Data.paramsByWeapons.Add(new AutoFlipAttackHandlerData.AutoFlipParams { concernedWeapons = new List<Flag>(ProgressionData.Scythes) });
+            // On the Ignore Raycast layer, which the project's physics settings keep from touching
+            // anything: the other triggers and queries do not take it for the player's body.
             GameObject zone = new GameObject("EnemiesAround", typeof(BoxCollider2D));
+            zone.layer = Physics2D.IgnoreRaycastLayer;
+            for (int layer = 0; layer < 32; layer++)
+            {
+                Physics2D.IgnoreLayerCollision(Physics2D.IgnoreRaycastLayer, layer);
+            }
             zone.transform.SetParent(root.transform, false);
             BoxCollider2D zoneCol = zone.GetComponent<BoxCollider2D>();
             zoneCol.isTrigger = true;

@@ -1,4 +1,4 @@
-// Stand-in for the game engine: 2D queries over the enabled colliders' boxes, and trigger messages sent from their overlaps.
+// Stand-in for the game engine: 2D queries over the enabled colliders' boxes (the Ignore Raycast layer left out), and trigger messages sent from their overlaps (as the layer collision matrix allows).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -12,7 +12,31 @@ namespace UnityEngine
         private static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
         private static readonly Dictionary<(Type, string), MethodInfo> handlers = new Dictionary<(Type, string), MethodInfo>();
 
+        public const int IgnoreRaycastLayer = 2;
+        /// <summary>The layers a query without a mask looks at: all but the Ignore Raycast layer.</summary>
+        public const int DefaultRaycastLayers = ~(1 << IgnoreRaycastLayer);
+
+        private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
         public static bool queriesHitTriggers { get; set; } = true;
+
+        /// <summary>The layer collision matrix of the project's physics settings: the two layers' colliders do not touch.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignoredLayers.Add((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            }
+            else
+            {
+                ignoredLayers.Remove((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            }
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return ignoredLayers.Contains((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+        }
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
         {
@@ -29,7 +53,8 @@ namespace UnityEngine
 
         private static bool Ignored(Collider2D collider1, Collider2D collider2)
         {
-            return ignored.Contains((collider1, collider2)) || ignored.Contains((collider2, collider1));
+            return ignored.Contains((collider1, collider2)) || ignored.Contains((collider2, collider1))
+                || GetIgnoreLayerCollision(collider1.gameObject.layer, collider2.gameObject.layer);
         }
 
         public static Collider2D[] OverlapPointAll(Vector2 point) => Query(new Bounds(point, Vector3.zero));
@@ -83,7 +108,7 @@ namespace UnityEngine
             List<Collider2D> found = new List<Collider2D>();
             foreach (Collider2D collider in Colliders(queriesHitTriggers))
             {
-                if (Overlaps(area, collider.bounds))
+                if (Overlaps(area, collider.bounds) && (DefaultRaycastLayers & (1 << collider.gameObject.layer)) != 0)
                 {
                     found.Add(collider);
                 }
