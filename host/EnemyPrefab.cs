@@ -19,7 +19,6 @@ namespace Host
         public const string AttackState = "Attack1";
         public const float KeepAwayMin = 3f;
         public const float KeepAwayMax = 5f;
-        public const float FallHeight = 2f;
 
         /// <summary>An active enemy standing at the position, its attack dealing damage to players.</summary>
         public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f, bool flying = false, bool keepAway = false)
@@ -111,10 +110,6 @@ namespace Host
             root.AddComponent<DAEnemyShootTargetManager>();
             // The player walking into it is pushed back.
             root.AddComponent<OverlapRepulsorBehaviour>();
-            if (!flying)
-            {
-                root.AddComponent<FallDamageBehaviour>().data = FallDamage();
-            }
 
             GameObject renderer = Child("Renderer", root, typeof(Animator));
             Animator visual = renderer.GetComponent<Animator>();
@@ -204,15 +199,6 @@ namespace Host
             prepare.animation = anim;
             root.AddComponent<IgnoreOneWayAttackBehaviour>();
             root.AddComponent<AtkDurationAttackBehavior>();
-        }
-
-        /// <summary>A fall of more than FallHeight takes a tenth of its life, and as much from the enemies it lands on.</summary>
-        private static FallDamageData FallDamage()
-        {
-            FallDamageData data = Data<FallDamageData>();
-            data.fallDamageLevels = new[] { new FallDamageData.FallDamageLevelInfo { height = FallHeight, onTouchGround = new GameAction[0] } };
-            data.commonOnTouchGroundAction = new GameAction[0];
-            return data;
         }
 
         /// <summary>The enemy's states, tagged with the names the game's code transitions to.</summary>

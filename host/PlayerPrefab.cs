@@ -36,6 +36,9 @@ namespace Host
         /// <summary>How far the right stick, pushed all the way, moves the camera from the player.</summary>
         public const float CameraOffset = 3f;
 
+        /// <summary>The fall, from the highest point, past which the landing hurts.</summary>
+        public const float FallHeight = 7f;
+
         /// <summary>The zone a spell's cast leaves around the player: how long it lasts, what it adds to the move speed of the enemies in it.</summary>
         public const float SlowZoneDuration = 3f;
         public const float SlowZoneModifier = -0.5f;
@@ -131,6 +134,7 @@ namespace Host
             root.AddComponent<DACornerTriggerPatternHandler>();
             // Walking into an enemy pushes the two apart; a dash passes through.
             root.AddComponent<DAOverlapRepulsorBehaviour>();
+            root.AddComponent<FallDamageBehaviour>().data = FallDamage();
             root.AddComponent<DashHelperHandler>().Data = Data<DashHelperHandlerData>();
             root.AddComponent<PlayerUIBehavior>();
             root.AddComponent<StatusFeedbackHandler>();
@@ -392,6 +396,15 @@ namespace Host
             BackstabModifierAdditionalData hits = new BackstabModifierAdditionalData();
             hits.onHitAction = new GameAction[] { display };
             return hits;
+        }
+
+        /// <summary>A fall of more than FallHeight takes a tenth of the player's life, and as much from the enemies it lands on.</summary>
+        private static FallDamageData FallDamage()
+        {
+            FallDamageData data = Data<FallDamageData>();
+            data.fallDamageLevels = new[] { new FallDamageData.FallDamageLevelInfo { height = FallHeight, onTouchGround = new GameAction[0] } };
+            data.commonOnTouchGroundAction = new GameAction[0];
+            return data;
         }
 
         /// <summary>The pooled number that shows a hit's damage for a second.</summary>

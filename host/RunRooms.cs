@@ -17,14 +17,16 @@ namespace Host
         public const string GroundEnemy = "GroundEnemy";
         public const string FlyingEnemy = "FlyingEnemy";
         public const string KeepAwayEnemy = "KeepAwayEnemy";
+        public const string PlatformEnemy = "PlatformEnemy";
         public const string MiniBoss = "MiniBoss";
         public const float EnemyLife = 30f;
         public const float EnemyDamage = 10f;
         public const float BurnDamage = 2f;
         public const float SlowRatio = 0.5f;
-        /// <summary>The maximum life a hit of the keep-away enemy takes for the rest of the run.</summary>
+        /// <summary>The maximum life a hit of the platform's enemy takes for the rest of the run.</summary>
         public const float PermanentDamage = 5f;
         public const float LeverX = 5f;
+        public const float PlatformEnemyX = -10f;
         public const float KeyDoorX = 8f;
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
@@ -39,7 +41,7 @@ namespace Host
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
         /// a moment, the flying one's slows it, the keep-away one holds its distance, the mini
-        /// boss's hit leaves the player one life, the keep-away one's lowers its maximum life.
+        /// boss's hit leaves the player one life, the one on a platform lowers its maximum life.
         /// </summary>
         public static void RegisterEnemies()
         {
@@ -55,8 +57,9 @@ namespace Host
             slow.useSpeedMultiplierInstead = true;
             EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, false, Give(burning), stun);
             EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, false, Give(slow));
-            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true, ScriptableObject.CreateInstance<PermanentDamageGameAction>());
-            ((GameObject)ResourceLoader.Load(new MagicAsset(KeepAwayEnemy))).AddComponent<AddPermanentDamageBehaviour>().permanentDamageHandle.defaultValue = PermanentDamage;
+            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
+            EnemyPrefab.Register(PlatformEnemy, EnemyDamage, EnemyLife, false, false, ScriptableObject.CreateInstance<PermanentDamageGameAction>());
+            ((GameObject)ResourceLoader.Load(new MagicAsset(PlatformEnemy))).AddComponent<AddPermanentDamageBehaviour>().permanentDamageHandle.defaultValue = PermanentDamage;
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
             ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
             // The mini boss's attack lasts a quarter second longer than its clip.
@@ -86,10 +89,15 @@ namespace Host
             return give;
         }
 
-        /// <summary>A ground enemy to the left of where the player comes in.</summary>
+        /// <summary>
+        /// A ground enemy to the left of where the player comes in, and another on the one-way
+        /// platform above it, which sees the player only once it comes further left.
+        /// </summary>
         public static void BuildFightRoom()
         {
-            Spawner(Room(RunData.FightRooms[0]), GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Transform room = Room(RunData.FightRooms[0]);
+            Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Spawner(room, PlatformEnemy, new Vector3(PlatformEnemyX, 3.5f, 0f));
         }
 
         /// <summary>A ground enemy, a flying one above it, and a fight zone past the elevator.</summary>

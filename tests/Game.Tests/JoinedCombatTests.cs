@@ -31,7 +31,7 @@ public class JoinedCombatTests : RunPlay
         ToFloor("Fight");
         BookHolder holder = Player.GetComponent<BookHolder>();
         Type("-Horizontal 55");
-        BaseControllerMovement enemy = Object.FindObjectsOfType<FallDamageBehaviour>().Single().GetComponent<BaseControllerMovement>();
+        BaseControllerMovement enemy = Object.FindObjectsOfType<BaseControllerMovement>().Single(m => m.name.StartsWith(RunRooms.GroundEnemy));
         float away = Vector2.Distance(holder.AttachedBook.transform.position, holder.bookAttack.transform.position);
         Type("AttackSpecial", "wait 20");
         Assert.True(Vector2.Distance(holder.AttachedBook.transform.position, holder.bookAttack.transform.position) < away - 1f);
