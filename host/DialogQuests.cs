@@ -27,6 +27,8 @@ namespace Host
         public static SelectableDialogData BubbleTalk { get; private set; }
         /// <summary>The contractor's dialog after its menu, once the player holds more than 5 gold.</summary>
         public static QuestDialogData ContractorRich { get; private set; }
+        /// <summary>The contractor's dialog after its menu, once a run was tried and the keeper's talk read, the player whole and armed.</summary>
+        public static QuestDialogData ContractorRegular { get; private set; }
         public static NPCSpotData LobbySpot { get; private set; }
 
         /// <summary>
@@ -43,15 +45,21 @@ namespace Host
                 SpotTalk = WorldDialogs.Dialog<SelectableDialogData>("Spot_Talk", keeper, "Welcome back");
                 AllHeard = AfterAllRead("Spot_AllHeard", keeper, "All heard", KeeperTalk, SpotTalk);
                 AllHeard.priority = 1;
+                // The spot's NPC placed with it has the renovator show its bought item once.
+                AddForcedRenovatorObjectAction forced = ScriptableObject.CreateInstance<AddForcedRenovatorObjectAction>();
+                forced.consumeAfterUse = true;
+                forced.renovatorDatas = new System.Collections.Generic.List<RenovatorData> { ContractsData.BoughtRenovation };
+                AllHeard.onSpawnedActions = new GameAction[] { forced };
                 BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", keeper, "One", "Two");
                 BubbleTalk.dialogFormat = DialogData.EDialogFormat.Bubble;
                 ContractorRich = GoldQuestDialog("Contractor_Rich", WorldDialogs.Speaker("Contractor"), "Rich now", 5);
                 LobbySpot = SpotData("LobbySpot", SpotTalk, AllHeard);
                 ContractsData.Set(ContractorRich.conditionsQuestsContainer.questsData[0], "guid", ContractorRich.name + "_Gold");
+                ContractorRegular = CheckedQuestDialog("Contractor_Regular", WorldDialogs.Speaker("Contractor"), "Back again");
                 ContractsData.Set(AllHeard.unlockQuestsContainer.questsData[0], "guid", AllHeard.name + "_AllRead");
             }
             // Listed in the save database, so a save reads the dialogs, their quests and the spot back.
-            foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, ContractorRich.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })
+            foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, ContractorRich.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0], ContractorRegular, ContractorRegular.conditionsQuestsContainer.questsData[0] })
             {
                 if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(asset))
                 {
@@ -59,7 +67,7 @@ namespace Host
                 }
             }
             DialogManager dialogs = managers.GetComponent<DialogManager>();
-            dialogs.allDialogData.all.AddRange(new DialogData[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich });
+            dialogs.allDialogData.all.AddRange(new DialogData[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, ContractorRegular });
             SendGameRunEventAction send = ScriptableObject.CreateInstance<SendGameRunEventAction>();
             send.creator = ScriptableObject.CreateInstance<DialogReadGameRunEventCreator>();
             dialogs.onReadDialog.Add(send);
@@ -103,6 +111,45 @@ namespace Host
             gold.collectibleCountCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;
             gold.collectibleCountCheck.wantedCount = minGold;
             quest.toCheck.Add(gold);
+            dialog.conditionsQuestsContainer.questsData.Add(quest);
+            return dialog;
+        }
+
+        /// <summary>
+        /// A quest dialog of one line, told once all its checks hold: a run tried, the keeper's talk
+        /// read, and as a group the player's life over half, a weapon held, charges of anima fewer
+        /// than ten, no flag of the keeper's, the date in the year, the renovator's default item in
+        /// place and the soul counter running.
+        /// </summary>
+        public static QuestDialogData CheckedQuestDialog(string name, CharacterDialogData speaker, string line)
+        {
+            QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
+            CheckQuestContractData quest = ScriptableObject.CreateInstance<CheckQuestContractData>();
+            quest.name = name + "_Checks";
+            ContractsData.Set(quest, "guid", quest.name);
+            NbRunTriedCheck runs = new NbRunTriedCheck();
+            runs.nbRunCheck.checkType = IntValueCheck.ECheckType.SUPERIOR_OR_EQUALS;
+            quest.toCheck.Add(runs);
+            quest.toCheck.Add(new DialogReadCheck { dialogData = KeeperTalk });
+            CheckGroup player = new CheckGroup();
+            PlayerHealthCheck life = new PlayerHealthCheck();
+            life.lifeValueCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;
+            life.lifeValueCheck.wantedCount = 0.5f;
+            player.toCheck.Add(life);
+            player.toCheck.Add(new PlayerWeaponCheck());
+            AnimaCheck anima = new AnimaCheck();
+            anima.animaCountCheck.checkType = FloatValueCheck.ECheckType.INFERIOR;
+            anima.animaCountCheck.wantedCount = 10f;
+            player.toCheck.Add(anima);
+            GlobalFlagCheck flags = new GlobalFlagCheck { notPresent = true };
+            flags.flags.Add(ScriptableObject.CreateInstance<Flag>());
+            player.toCheck.Add(flags);
+            player.toCheck.Add(new BetweenDateCheck { startPeriodDay = 1, startPeriodMonth = 1, endPeriodDay = 31, endPeriodMonth = 12 });
+            RenovatorDataActiveCheck renovation = new RenovatorDataActiveCheck();
+            renovation.renovatorDatas.Add(ContractsData.DefaultRenovation);
+            player.toCheck.Add(renovation);
+            player.toCheck.Add(new SoulCounterCheck { checkState = true, wantedState = SoulCounterManager.EState.RUNNING });
+            quest.toCheck.Add(player);
             dialog.conditionsQuestsContainer.questsData.Add(quest);
             return dialog;
         }

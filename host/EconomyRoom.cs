@@ -23,6 +23,9 @@ namespace Host
         public const int CursePrice = 20;
         public const int SpellPrice = 40;
         public const int EnemyCategory = 1;
+        public const int AvatarUpgradePrice = 30;
+        public const float AvatarUpgradeLife = 10f;
+        public const float ExpressoHeal = 10f;
 
         public static void Build()
         {
@@ -123,6 +126,61 @@ namespace Host
             fridge.onCantRefill = new GameAction[0];
             root.SetActive(true);
             return fridge;
+        }
+
+        /// <summary>
+        /// The rest room's avatar upgrade: a shop of one slot, its cover gone once it opens on its
+        /// item, more life for the main currency.
+        /// </summary>
+        public static AvatarUpgradeCountainer AvatarUpgrade(Transform room, Vector3 position)
+        {
+            GameObject root = new GameObject("AvatarUpgrade");
+            root.SetActive(false);
+            root.transform.SetParent(room, false);
+            root.transform.position = position;
+            root.AddComponent<MagicCustomController>();
+            AvatarUpgradeCountainer shop = root.AddComponent<AvatarUpgradeCountainer>();
+            shop.ID = 3;
+            shop.type = DAInGameShop.EShopType.PlayerMove;
+            shop.shopSlotsObjects = new List<InGameShopItemTrigger>();
+            shop.ChildObject = new GameObject[0];
+            shop.weaponBackupSlot = new Transform[0];
+            shop.shopData = ScriptableObject.CreateInstance<DAInGameShopData>();
+            shop.shopData.avaibleSlotsOnStart = 1;
+            shop.shopData.toDoOnBuyItemUpgradeShop = new GameAction[0];
+            GlobalDataModifier life = ScriptableObject.CreateInstance<GlobalDataModifier>();
+            GlobalDataModifier.VariableModifier maxLife = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life" };
+            maxLife.floatVariable.value = AvatarUpgradeLife;
+            life.modifiers.Add(maxLife);
+            AddGlobalDataModifierAction add = ScriptableObject.CreateInstance<AddGlobalDataModifierAction>();
+            add.modifier = life;
+            RandomList items = ScriptableObject.CreateInstance<RandomList>();
+            items.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("AvatarUpgrade", AvatarUpgradePrice, add) });
+            DAInGameShopData.ShopSlot slot = new DAInGameShopData.ShopSlot();
+            slot.itemsDependingOnShopLevel.Add(items);
+            shop.shopData.shopSlots.Add(slot);
+            shop.itemSlot = EconomyShop.Slot(null, position, root.transform).gameObject;
+            shop.VisualToDesactivate = new[] { FirstScene.UI("Cover", root.transform) };
+            root.SetActive(true);
+            return shop;
+        }
+
+        /// <summary>The rest room's coffee machine: interacting takes a coffee, which heals the player.</summary>
+        public static GPEExpressoMachineBehaviour ExpressoMachine(Transform room, Vector3 position)
+        {
+            InputListener listener = WorldElements.Interactable("ExpressoMachine", position);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            root.transform.SetParent(room, true);
+            GPEExpressoMachineBehaviour machine = root.AddComponent<GPEExpressoMachineBehaviour>();
+            machine.inputListener = listener;
+            machine.anim = EconomyExtras.Animation(root).animator;
+            machine.infoModule = FirstScene.Module<Magic.UI.UIModule>("ExpressoInfo", root.transform);
+            machine.data = ScriptableObject.CreateInstance<GPEExpressoMachineData>();
+            machine.data.toDoOnTake = new GameAction[0];
+            machine.data.toDoOnTakeOnPlayer = new[] { EconomyShop.Heal(ExpressoHeal) };
+            root.SetActive(true);
+            return machine;
         }
 
         /// <summary>The food of the rest room's fridge: a coffee that heals, a snack that gives a charge of anima.</summary>

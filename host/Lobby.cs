@@ -20,6 +20,9 @@ namespace Host
         public const float PermaUpgradesX = 22f;
         /// <summary>The elevator into a run; its kiosk stands four steps before it.</summary>
         public const float ElevatorX = 34f;
+        /// <summary>The elevator to the world's boss, from the permanent upgrades' second level.</summary>
+        public const float BossElevatorX = 38f;
+        public const float ResetWeaponsX = 0f;
         public const float EncyclopediaX = -2f;
         public const float ShowRoomX = -6f;
         public const float RecycleX = -10f;
@@ -36,7 +39,8 @@ namespace Host
             Difficulty();
             PermaUpgrades();
             LobbyElevator.Build(room, ElevatorX);
-            DialogQuests.Contractor(At(ContractorX), DialogQuests.ContractorRich);
+            RunFlowElevator.BuildBoss(room, At(BossElevatorX));
+            DialogQuests.Contractor(At(ContractorX), DialogQuests.ContractorRich, DialogQuests.ContractorRegular);
             CodexScene.EncyclopediaKeeper(At(EncyclopediaX));
             WeaponsShowRoom.Build(At(ShowRoomX));
             Recycler();
@@ -45,6 +49,28 @@ namespace Host
             DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
             DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f);
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
+            WeaponsReset(room);
+        }
+
+        /// <summary>
+        /// Left of where the player comes out, a zone that gives the player back the default
+        /// scythe alone, its rest gauge empty, its statuses gone and its life whole.
+        /// </summary>
+        private static void WeaponsReset(Transform room)
+        {
+            GameObject go = new GameObject("ResetWeaponsZone");
+            go.SetActive(false);
+            go.transform.SetParent(room, false);
+            go.transform.position = At(ResetWeaponsX);
+            go.AddComponent<MagicCustomController>();
+            BoxCollider2D zone = go.AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = new Vector2(1f, 3f);
+            zone.offset = new Vector2(0f, 1.5f);
+            ResetWeaponsTrigger reset = go.AddComponent<ResetWeaponsTrigger>();
+            reset.weaponFlag = ForgeSettings.Instance.defaultScythe;
+            reset.actionsWhenResetting = new GameAction[0];
+            go.SetActive(true);
         }
 
         /// <summary>The recycle NPC: near it the recycle menu shows; interacting lets the player pick a weapon to recycle.</summary>
@@ -106,6 +132,16 @@ namespace Host
             DifficultyMenuUI menu = FirstScene.Module<DifficultyMenuUI>("DifficultyMenu", canvas);
             menu.moduleName = "DifficultyMenu";
             npc.difficultyModuleUI = DeathAndBoss.Filled(menu);
+            // Each difficulty chosen is told on the HUD.
+            List<DifficultyModuleUI.DifficultyLevelAction> told = new List<DifficultyModuleUI.DifficultyLevelAction>();
+            foreach (DifficultySystemData.Difficulty difficulty in DifficultySystemManager.singleton.data.difficulties)
+            {
+                DisplayNotificationAction tell = ScriptableObject.CreateInstance<DisplayNotificationAction>();
+                tell.messageFormat = ContractsData.Term("UI/Notification/Difficulty", "Chosen: {0}");
+                tell.formatArgument = new[] { difficulty.difficultyTitleTerm };
+                told.Add(new DifficultyModuleUI.DifficultyLevelAction { onSelectAction = new GameAction[] { tell } });
+            }
+            menu.onSelectSpecificDiffAction = told.ToArray();
             npc.gameObject.SetActive(true);
         }
 

@@ -102,7 +102,8 @@ namespace Host
             root.AddComponent<ClassicZiplineHandler>().ziplineData = Zipline();
             root.AddComponent<HookManager>();
             root.AddComponent<DAStunHandler>().allData.SetDefaultData(Data<StunHandlerData>());
-            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
+            // The player's life can be given back whole (God mode) and read by the quests' life checks.
+            root.AddComponent<GenericControllerHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
             root.AddComponent<DeathManager>();
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
@@ -110,6 +111,8 @@ namespace Host
             root.AddComponent<StatusBehavior>();
             root.AddComponent<AddStunBehavior>().stunDamage = 5f;
             root.AddComponent<RoomChangeDetector>();
+            // Each time the player is enabled in a room, its gravity is turned back on.
+            root.AddComponent<RoomLoadedCheck>();
 
             GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
             renderer.transform.SetParent(root.transform, false);
@@ -238,6 +241,7 @@ namespace Host
         {
             AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]), Attack(AttackStates[3], AttackDamages[3]));
             AttackSetGroup spellGroup = Group(Attack(AttackStates[2], AttackDamages[2]));
+            spellGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0].allData.DefaultData.allGameActions = new[] { new Attack.TimedGameAction { assetReference = WeaponsMore.ByForgeLevel() } };
             ASG_Group weapons = Data<ASG_Group>();
             weapons.allData.SetDefaultData(scytheGroup);
             weapons.allData.flagToDataCouples = ProgressionData.Scythes.Select(scythe => new ASG_Group.Couple { flag = scythe, data = scytheGroup })

@@ -71,6 +71,8 @@ namespace Host
             Status_ModifyHealth_Action heal = Asset<Status_ModifyHealth_Action>("EnemyHeal");
             heal.healthValueHandle.defaultValue = 1f;
             Statu_GameActionOverTimeData regeneration = Status<Statu_GameActionOverTimeData>(s => { s.tickInterval = 1f; s.onTickActions = new GameAction[] { heal }; });
+            // The third penalty of each level also drops a level of one of the player's weapons.
+            GameAction[] defective = { Asset<DefectiveUpgradeGameAction>("DefectiveUpgrade") };
             for (int level = 0; level <= LevelCount; level++)
             {
                 // As many penalties a level as the cards a danger node offers.
@@ -78,6 +80,7 @@ namespace Host
                 {
                     list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level + variant, level, 3, false, regeneration));
                 }
+                list.dangerCurses.bonusCurses[list.dangerCurses.bonusCurses.Count - 1].actions = defective;
             }
             list.nullifyCurse = Curse("Nullify", 0, 99, false, null);
             return list;
@@ -226,6 +229,9 @@ namespace Host
             }
             forge.currentUpgradeList = upgrades;
             forge.weaponRecyclePrices = Asset<WeaponRecycleData>("WeaponRecycleData");
+            // The weapon details count the damage that a weapon's upgrades add.
+            GlobalDataModifier.VariableModifier damage = new GlobalDataModifier.VariableModifier { touchedVariable = "AttackData/Damage" };
+            forge.watchedVariable = new[] { new ForgeSettings.ForgeVariableToWatch { watchedVariable = damage, variableTerm = "UI/Forge/Damage" } };
         }
 
         /// <summary>
@@ -304,7 +310,16 @@ namespace Host
             // From level 2 the shop may discount one of its items.
             ShopPromotionUpgrade promotion = Asset<ShopPromotionUpgrade>("ShopPromotion");
             promotion.upgradeLevel = 2;
-            list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion };
+            // From level 2 the lobby's boss elevator takes the player straight to the world's boss,
+            // and each run starts with a bag of money at the player's feet.
+            BossElevatorUpgrade boss = Asset<BossElevatorUpgrade>("BossElevator");
+            boss.upgradeLevel = 2;
+            boss.data = new BossElevatorSelectionUI.BossElevatorData { bossName = "Boss", levelName = RunData.WorldName, chunkName = "Boss" };
+            GiveItemPermaUpgrade bag = Asset<GiveItemPermaUpgrade>("StartingBag");
+            bag.upgradeLevel = 2;
+            bag.amount = 1;
+            bag.itemToGive = new Magic.Packages.MagicLoading.Runtime.Loading.MagicAsset(EconomyScene.SoulBagKey);
+            list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion, boss, bag };
             return list;
         }
 

@@ -5,11 +5,14 @@ namespace Host
     /// <summary>
     /// The rest room between two worlds, "Room_RestRoom": the elevator the player arrives by and,
     /// at the right end, the elevator whose menu offers the worlds that the last one leads to; the
-    /// fridge on the left and, further left, the race of RestRoomChallenges.
+    /// fridge on the left with the coffee machine beside it and, further left, the race of
+    /// RestRoomChallenges; the avatar upgrade on the way to the elevator.
     /// </summary>
     public static class RestRoom
     {
         public const float ElevatorX = 12f;
+        public const float ExpressoX = -3.5f;
+        public const float AvatarUpgradeX = 6f;
 
         public static void Build()
         {
@@ -21,6 +24,8 @@ namespace Host
             elevator.selectChunkUI = RunFlowElevator.Menu<ElevatorWorldSelectionUI>(room);
             elevator.gameObject.SetActive(true);
             EconomyRoom.Fridge(room, new Vector3(-6f, 0f, 0f));
+            EconomyRoom.ExpressoMachine(room, new Vector3(ExpressoX, 0f, 0f));
+            EconomyRoom.AvatarUpgrade(room, new Vector3(AvatarUpgradeX, 0f, 0f));
             RestRoomChallenges.Race(room);
             // Checks the run's challenges on entering.
             room.gameObject.AddComponent<RestRoomBehaviour>();

@@ -45,7 +45,7 @@ namespace Host
                 mandatoryChunks = new DALevelManagerData.MandatoryChunk[0],
                 categoryStatus = new DALevelManagerData.CategoryStatusInfo[0],
                 startLevelAction = new GameAction[] { ScriptableObject.CreateInstance<SendGameRunEventAction>() },
-                quitLevelAction = new GameAction[0],
+                quitLevelAction = new GameAction[] { QuitWorld() },
                 levelModifiers = new List<DALevelManagerData.LevelModifier>(),
                 unlockQuest = new DALevelManagerData.UnlockQuest { unlockQuests = new List<UnlockLevelQuestData>() },
             };
@@ -67,6 +67,14 @@ namespace Host
             data.proofOfConceptLevel = WorldName;
             data.firstLevel = WorldName;
             return data;
+        }
+
+        /// <summary>Leaving the world for the rest room takes the run's spells and curses away.</summary>
+        private static GameAction QuitWorld()
+        {
+            ResetPlayerStuffGameAction reset = ScriptableObject.CreateInstance<ResetPlayerStuffGameAction>();
+            reset.statusToRemoveException = new List<GenericStatusData>();
+            return reset;
         }
 
         /// <summary>A floor whose elevator menu offers <paramref name="offered"/> of its chunks.</summary>

@@ -5,7 +5,8 @@ namespace Host
 {
     /// <summary>
     /// An arena as an arena room holds it: the start zone, a ground spawner on each side, the
-    /// camera frame, the reward spot, a door on each side (open until the arena starts) and its waves (two, of one then two enemies).
+    /// camera frame, the reward spot, a door on each side (open until the arena starts), its waves (two, of one then two enemies)
+    /// and, once cleared, a second reward.
     /// </summary>
     public static class RunFlowArena
     {
@@ -40,6 +41,15 @@ namespace Host
             arena.arenaData = ScriptableObject.CreateInstance<ArenaSeed>();
             arena.arenaData.wavesData.Add(Wave(1));
             arena.arenaData.wavesData.Add(Wave(2));
+            // Cleared, the arena also gives a reward beside the spot that breaks into two bags of money.
+            RewardActionWithCustomBadSouls bags = ScriptableObject.CreateInstance<RewardActionWithCustomBadSouls>();
+            bags.offset = new Vector3(2f, 1f, 0f);
+            bags.onReceiveGroup = ScriptableObject.CreateInstance<OnReceiveDamageActionGroup>();
+            SpawnCollectibleAction money = ScriptableObject.CreateInstance<SpawnCollectibleAction>();
+            money.collectibleToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
+            money.spawnNumber = 2;
+            bags.onReceiveGroup.actions.Add(money);
+            arena.onArenaCleared.Add(bags);
             root.SetActive(true);
             return arena;
         }

@@ -29,7 +29,32 @@ namespace Host
             digging.animator = elevator.animCtrl.animator;
             digging.stateName = DiggingState;
             digging.endEvent = nameof(LevelTransitionEventHandler.LevelTransition);
-            elevator.selectChunkUI = Menu<ElevatorLevelSelectionUI>(room);
+            ElevatorLevelSelectionUI menu = Menu<ElevatorLevelSelectionUI>(room);
+            // A marker per floor of the world: the next one, the cleared ones and the boss's.
+            menu.chunkLevels = new ElevatorChunkLevelUI[5];
+            for (int i = 0; i < menu.chunkLevels.Length; i++)
+            {
+                menu.chunkLevels[i] = DeathAndBoss.Filled(FirstScene.UI("ChunkLevel" + i, menu.transform).AddComponent<ElevatorChunkLevelUI>());
+            }
+            elevator.selectChunkUI = menu;
+            elevator.gameObject.SetActive(true);
+            return elevator;
+        }
+
+        /// <summary>
+        /// The lobby's elevator to a world's boss, standing once a permanent upgrade has given it a
+        /// boss: its menu offers the bosses, the card chosen takes the player to that boss's room.
+        /// </summary>
+        public static LevelTransitionBehaviour BuildBoss(Transform room, Vector3 position)
+        {
+            LevelTransitionBehaviour elevator = Elevator("BossElevator", room, position, LevelTransitionBehaviour.TransitionType.Boss,
+                new AnimationClip { name = DiggingState, length = DiggingLength });
+            elevator.ElevatorAnimDiggingToPlay = DiggingState;
+            AttackAnimation digging = elevator.animCtrl.gameObject.AddComponent<AttackAnimation>();
+            digging.animator = elevator.animCtrl.animator;
+            digging.stateName = DiggingState;
+            digging.endEvent = nameof(LevelTransitionEventHandler.LevelTransition);
+            elevator.bossSelectUI = Menu<BossElevatorSelectionUI>(room);
             elevator.gameObject.SetActive(true);
             return elevator;
         }

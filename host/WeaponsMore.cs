@@ -28,6 +28,39 @@ namespace Host
             }
         }
 
+        /// <summary>The curse info window's parts that tell the selected curse's bonus, penalty and one more penalty.</summary>
+        public static void CurseInfoLinks(CurseItemInfoUI window)
+        {
+            window.bonusCurseInfo = Link("Bonus", window.transform);
+            window.dangerCurseInfo = Link("Danger", window.transform);
+            window.additionalDangerCurseInfo = new[] { Link("AdditionalDanger", window.transform) };
+        }
+
+        private static CurseItemInfoUI.CurseDestriptorLink Link(string name, Transform window)
+        {
+            GameObject holder = FirstScene.UI(name, window);
+            TMPro.TextMeshProUGUI title = FirstScene.Text("Name", holder.transform);
+            return new CurseItemInfoUI.CurseDestriptorLink
+            {
+                holder = holder,
+                curseName = title.gameObject.AddComponent<I2.Loc.Localize>(),
+                curseNameText = title,
+                curseDescription = FirstScene.UI("Description", holder.transform).AddComponent<I2.Loc.Localize>(),
+                curseDescriptionText = FirstScene.Text("DescriptionText", holder.transform),
+            };
+        }
+
+        /// <summary>A spell's cast, by the spell's level: from the first forged level on, it heals its caster by 5.</summary>
+        public static GameAction ByForgeLevel()
+        {
+            Status_ModifyHealth_Action heal = ScriptableObject.CreateInstance<Status_ModifyHealth_Action>();
+            heal.healthValueHandle.defaultValue = 5f;
+            GameActionDependingOnForgeLevel byLevel = ScriptableObject.CreateInstance<GameActionDependingOnForgeLevel>();
+            byLevel.listActions.Add(new GameActionDependingOnForgeLevel.GameActionByLevel { level = 0 });
+            byLevel.listActions.Add(new GameActionDependingOnForgeLevel.GameActionByLevel { level = 1, gameActions = { heal } });
+            return byLevel;
+        }
+
         /// <summary>The transformation tree's "Transform" clip: it refreshes the tree half way and gives the pause menu its input back at its end.</summary>
         public static void TransformClip(ForgeTransformWeaponUI tree)
         {

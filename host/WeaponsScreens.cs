@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Helpers;
 using Magic.UI;
 using UnityEngine;
@@ -178,7 +179,13 @@ namespace Host
         {
             ScytheSelectionModuleUI module = Inactive<ScytheSelectionModuleUI>("ScytheSelection", canvas);
             module.data = ScriptableObject.CreateInstance<ScytheSelectionData>();
-            module.data.weaponRandomList = ForgeSettings.Instance.alternativeScytheList;
+            // The scythes offered, each as the transformation that the choice equips.
+            module.data.weaponRandomList = ScriptableObject.CreateInstance<RandomList>();
+            ProgressionData.WeaponFlags();
+            foreach (Flag scythe in ProgressionData.Scythes.Skip(1))
+            {
+                module.data.weaponRandomList.allAssets.allAssets.Add(new WeaponUpgradesList.WeaponTransformationAndWeight { weaponInfo = new WeaponUpgradesList.WeaponTranformInfo { weaponFlag = scythe } });
+            }
             module.weaponsUI = new ScytheSelWeaponDetailUI[3];
             for (int i = 0; i < module.weaponsUI.Length; i++)
             {
@@ -222,7 +229,9 @@ namespace Host
             tree.curseItemFolder = FirstScene.UI("Items", content.transform).transform;
             tree.curseLinkFolder = FirstScene.UI("Links", content.transform).transform;
             WeaponsMore.CurseTerms(tree);
-            return Activated(DeathAndBoss.Filled(tree));
+            DeathAndBoss.Filled(tree);
+            WeaponsMore.CurseInfoLinks(tree.curseInfoWindow);
+            return Activated(tree);
         }
 
         private static CurseCardSelectionUI CardPanel(Transform parent)
