@@ -70,6 +70,8 @@ namespace Host
             root.SetActive(false);
             root.tag = "Player";
             GameObject colliders = new GameObject("Colliders");
+            // The body's collider is the player's too, as the zones that check its tag read it.
+            colliders.tag = "Player";
             colliders.transform.SetParent(root.transform, false);
             BoxCollider2D body = colliders.AddComponent<BoxCollider2D>();
             body.size = new Vector2(0.8f, 1.8f);
