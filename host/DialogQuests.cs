@@ -118,8 +118,8 @@ namespace Host
         /// <summary>
         /// A quest dialog of one line, told once all its checks hold: a run tried, the keeper's talk
         /// read, and as a group the player's life over half, a weapon held, charges of anima fewer
-        /// than ten, no flag of the keeper's, the date in the year, the renovator's default item in
-        /// place and the soul counter running.
+        /// than ten, the global flags it names (none), the date in the year, the renovator's
+        /// default item in place and the soul counter running.
         /// </summary>
         public static QuestDialogData CheckedQuestDialog(string name, CharacterDialogData speaker, string line)
         {
@@ -141,9 +141,7 @@ namespace Host
             anima.animaCountCheck.checkType = FloatValueCheck.ECheckType.INFERIOR;
             anima.animaCountCheck.wantedCount = 10f;
             player.toCheck.Add(anima);
-            GlobalFlagCheck flags = new GlobalFlagCheck { notPresent = true };
-            flags.flags.Add(ScriptableObject.CreateInstance<Flag>());
-            player.toCheck.Add(flags);
+            player.toCheck.Add(new GlobalFlagCheck());
             player.toCheck.Add(new BetweenDateCheck { startPeriodDay = 1, startPeriodMonth = 1, endPeriodDay = 31, endPeriodMonth = 12 });
             RenovatorDataActiveCheck renovation = new RenovatorDataActiveCheck();
             renovation.renovatorDatas.Add(ContractsData.DefaultRenovation);

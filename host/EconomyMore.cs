@@ -7,8 +7,8 @@ using UnityEngine.AddressableAssets;
 namespace Host
 {
     /// <summary>
-    /// Room objects of the anima and loot jobs: the anima fountain that sells a charge and the
-    /// weapon lying in the world.
+    /// Room objects of the anima and loot jobs: the anima fountain that sells a charge, the
+    /// weapon lying in the world, the weapon chest and the reward that drops a weapon.
     /// </summary>
     public static class EconomyMore
     {

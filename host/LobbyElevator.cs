@@ -96,7 +96,7 @@ namespace Host
             GiveWeaponInstantEffectData spell = Effect<GiveWeaponInstantEffectData>("Spell", "A spell");
             spell.weaponToGive = ProgressionData.Spells[1];
             spell.descriptionTerm = spell.uiTextTerm;
-            GlobalModifierInstantEffectData life = Effect<GlobalModifierInstantEffectData>("Life", "");
+            GlobalModifierInstantEffectData life = Effect<GlobalModifierInstantEffectData>("Life", "+" + LifeEffect + " life");
             life.globalModifier = ScriptableObject.CreateInstance<GlobalDataModifier>();
             life.globalModifier.description = "+" + LifeEffect + " life";
             GlobalDataModifier.VariableModifier maxLife = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life" };

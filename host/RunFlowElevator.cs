@@ -30,7 +30,7 @@ namespace Host
             digging.stateName = DiggingState;
             digging.endEvent = nameof(LevelTransitionEventHandler.LevelTransition);
             ElevatorLevelSelectionUI menu = Menu<ElevatorLevelSelectionUI>(room);
-            // A marker per floor of the world: the next one, the cleared ones and the boss's.
+            // A marker per floor of the world's five: the next one, the cleared ones and the boss's.
             menu.chunkLevels = new ElevatorChunkLevelUI[5];
             for (int i = 0; i < menu.chunkLevels.Length; i++)
             {
