@@ -41,6 +41,7 @@ namespace Host
             arena.arenaData = ScriptableObject.CreateInstance<ArenaSeed>();
             arena.arenaData.wavesData.Add(Wave(1));
             arena.arenaData.wavesData.Add(Wave(2));
+            arena.onArenaCleared.Add(RunAchievements.Send<ClearArenaGameRunEventCreator>());
             // Cleared, the arena also gives a reward beside the spot that breaks into two bags of money.
             RewardActionWithCustomBadSouls bags = ScriptableObject.CreateInstance<RewardActionWithCustomBadSouls>();
             bags.offset = new Vector3(2f, 1f, 0f);
