@@ -161,6 +161,8 @@ namespace Host
         {
             GameObject root = new GameObject(ArenaRewardKey, typeof(BoxCollider2D), typeof(Animator));
             root.SetActive(false);
+            // Hit, but walked through, opened or not.
+            root.GetComponent<BoxCollider2D>().isTrigger = true;
             root.AddComponent<MagicCustomController>().controllerType = "Reward";
             root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(ScriptableObject.CreateInstance<GenericHealthManagerData>());
             root.AddComponent<SimpleDeathManager>();
@@ -205,16 +207,16 @@ namespace Host
             fight.rewardSpawnPosition = Child("RewardSpot", root, center + new Vector3(0f, 1f, 0f)).transform;
             CharacterDialogData boss = WorldDialogs.Speaker("Boss");
             // The first fight's dialog, read once; the later fights' one, read again at each.
-            SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, "Boss/Versus1", "Boss/Versus2");
+            SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, ContractsData.Term("Boss/Versus1", "You came."), ContractsData.Term("Boss/Versus2", "Now you fall."));
             talk.priority = 1;
-            SelectableDialogData again = WorldDialogs.Dialog<SelectableDialogData>("BossTalkAgain", boss, "Boss/Again1", "Boss/Again2");
+            SelectableDialogData again = WorldDialogs.Dialog<SelectableDialogData>("BossTalkAgain", boss, ContractsData.Term("Boss/Again1", "You again."), ContractsData.Term("Boss/Again2", "Fall again."));
             again.nbRunDisableAfterRead = 0;
             WorldDialogs.EnsureDialogUI(talk, again);
             fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { talk, again }, boss, 1f).director;
             fight.introDirector.played += _ => fight.OnBeginIntro();
             fight.introDirector.stopped += _ => fight.OnAfterIntro();
             fight.onAfterIntroActions = new GameAction[] { ScriptableObject.CreateInstance<GivePlayerControlGameAction>() };
-            World5BossCutsceneHelper cutscene = TimelineCinematics.World5BossCutscene(root.transform, 2d, 1d, WorldDialogs.Dialog<DialogData>("BossLastWords", boss, "Boss/LastWords"));
+            World5BossCutsceneHelper cutscene = TimelineCinematics.World5BossCutscene(root.transform, 2d, 1d, WorldDialogs.Dialog<DialogData>("BossLastWords", boss, ContractsData.Term("Boss/LastWords", "Not yet...")));
             fight.outroDirector = cutscene.director;
             fight.outroDirector.played += _ => fight.OnBeginOutro();
             fight.outroDirector.stopped += _ => fight.OnAfterOutro();
@@ -359,6 +361,11 @@ namespace Host
                 {
                     value = Activator.CreateInstance(type);
                 }
+                else if (target is UIModule && field.Name == nameof(UIModule.canvasGroup))
+                {
+                    // A module fades the group on its own object.
+                    value = owner.GetComponent<CanvasGroup>();
+                }
                 else if (Widget(type) && owner)
                 {
                     value = type.IsInstanceOfType(root) ? root : Make(type, field.Name, owner, root, depth);
@@ -390,6 +397,11 @@ namespace Host
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 return go.transform;
+            }
+            if (type == typeof(Localize))
+            {
+                // The text that the localized term goes into.
+                go.AddComponent<TMPro.TextMeshProUGUI>();
             }
             Component widget = go.GetComponent(type) ?? go.AddComponent(type);
             if (widget is MonoBehaviour && depth > 1)

@@ -36,6 +36,9 @@ namespace Host
         /// <summary>How far the right stick, pushed all the way, moves the camera from the player.</summary>
         public const float CameraOffset = 3f;
 
+        /// <summary>The fall, from the highest point, past which the landing hurts.</summary>
+        public const float FallHeight = 7f;
+
         /// <summary>The zone a spell's cast leaves around the player: how long it lasts, what it adds to the move speed of the enemies in it.</summary>
         public const float SlowZoneDuration = 3f;
         public const float SlowZoneModifier = -0.5f;
@@ -135,13 +138,16 @@ namespace Host
             IdleWaiting(renderer, anim, root.GetComponent<UturnHandler>());
 
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
-            // Four hits on enemies fill the rest gauge.
+            // Two hits on enemies fill the rest gauge.
             RestingWeaponBehaviorData rest = Data<RestingWeaponBehaviorData>();
-            rest.restValueToAddOnHit.defaultValue = 25f;
+            rest.restValueToAddOnHit.defaultValue = 50f;
+            rest.playerEngaged = new UpdatableGameActionGroup();
+            rest.bookRestAvailable = new UpdatableGameActionGroup();
             root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(rest);
             root.AddComponent<DACornerTriggerPatternHandler>();
             // Walking into an enemy pushes the two apart; a dash passes through.
             root.AddComponent<DAOverlapRepulsorBehaviour>();
+            root.AddComponent<FallDamageBehaviour>().data = FallDamage();
             DashHelper(root.AddComponent<DashHelperHandler>());
             root.AddComponent<PlayerUIBehavior>();
             root.AddComponent<StatusFeedbackHandler>();
@@ -192,7 +198,9 @@ namespace Host
 
         /// <summary>
         /// The dash helper: for the scythes, an attack soon after a dash takes the player next to
-        /// the nearest enemy within reach, which a zone around the player keeps.
+        /// the nearest enemy within reach, which a zone around the player keeps. The zone is on the
+        /// Ignore Raycast layer, which the project's physics settings let touch no layer, so no
+        /// other query or trigger sees it.
         /// </summary>
         private static void DashHelper(DashHelperHandler helper)
         {
@@ -201,7 +209,11 @@ namespace Host
             ProgressionData.WeaponFlags();
             scythes.concernedWeapons.AddRange(ProgressionData.Scythes);
             helper.Data.paramsByWeapons.Add(scythes);
-            GameObject zone = new GameObject("EnemiesInReach", typeof(BoxCollider2D));
+            GameObject zone = new GameObject("EnemiesInReach", typeof(BoxCollider2D)) { layer = 2 };
+            for (int layer = 0; layer < 32; layer++)
+            {
+                Physics2D.IgnoreLayerCollision(2, layer);
+            }
             zone.transform.SetParent(helper.transform, false);
             BoxCollider2D box = zone.GetComponent<BoxCollider2D>();
             box.isTrigger = true;
@@ -347,6 +359,8 @@ namespace Host
             colData.targetControllerTypes.Add("Enemy");
             colData.targetControllerTypes.Add("GPE");
             colData.targetControllerTypes.Add("Reward");
+            // A hit throws an enemy back.
+            colData.ejection = new EjectionData { ejectionDirection = Vector2.right };
             fightCol.allData.SetDefaultData(colData);
             fight.fightCol = fightCol;
             fight.fightAnimator = cols.GetComponent<Animator>();
@@ -441,11 +455,36 @@ namespace Host
         private static BackstabModifierAdditionalData DamageNumbers()
         {
             DA_OnHitDisplayDamageAction display = Data<DA_OnHitDisplayDamageAction>();
-            display.damageTextPrefab = EconomyRoom.FeedbackText();
+            display.damageTextPrefab = DamageText();
             display.offset = new Vector3(0f, 2f, 0f);
             BackstabModifierAdditionalData hits = new BackstabModifierAdditionalData();
             hits.onHitAction = new GameAction[] { display };
             return hits;
+        }
+
+        /// <summary>A fall of more than FallHeight takes a tenth of the player's life, and as much from the enemies it lands on.</summary>
+        private static FallDamageData FallDamage()
+        {
+            FallDamageData data = Data<FallDamageData>();
+            data.fallDamageLevels = new[] { new FallDamageData.FallDamageLevelInfo { height = FallHeight, onTouchGround = new GameAction[0] } };
+            data.commonOnTouchGroundAction = new GameAction[0];
+            return data;
+        }
+
+        /// <summary>The pooled number that shows a hit's damage for a second.</summary>
+        private static MagicAsset DamageText()
+        {
+            const string key = "DamageText";
+            if (ResourceLoader.Load(new MagicAsset(key)) == null)
+            {
+                GameObject root = new GameObject(key);
+                root.SetActive(false);
+                root.AddComponent<FeedbackTextBehaviour>();
+                FirstScene.Text("Damage", root.transform);
+                Object.DontDestroyOnLoad(root);
+                Addressables.Register(key, root);
+            }
+            return new MagicAsset(key);
         }
 
         /// <summary>The pooled zone a cast leaves: for SlowZoneDuration, the enemies in it move SlowZoneModifier slower.</summary>
@@ -492,7 +531,14 @@ namespace Host
             AutoFlipAttackHandler flip = root.AddComponent<AutoFlipAttackHandler>();
             flip.Data = Data<AutoFlipAttackHandlerData>();
             flip.Data.paramsByWeapons.Add(new AutoFlipAttackHandlerData.AutoFlipParams { concernedWeapons = new List<Flag>(ProgressionData.Scythes) });
+            // On the Ignore Raycast layer, which the project's physics settings keep from touching
+            // anything: the other triggers and queries do not take it for the player's body.
             GameObject zone = new GameObject("EnemiesAround", typeof(BoxCollider2D));
+            zone.layer = Physics2D.IgnoreRaycastLayer;
+            for (int layer = 0; layer < 32; layer++)
+            {
+                Physics2D.IgnoreLayerCollision(Physics2D.IgnoreRaycastLayer, layer);
+            }
             zone.transform.SetParent(root.transform, false);
             BoxCollider2D zoneCol = zone.GetComponent<BoxCollider2D>();
             zoneCol.isTrigger = true;

@@ -30,8 +30,8 @@ namespace Host
         {
             PauseMenu pause = canvas.GetComponentInChildren<PauseMenu>(true);
             List<PauseMenu.TabInfo> tabs = new List<PauseMenu.TabInfo>(pause.tabList);
-            tabs.Add(new PauseMenu.TabInfo { tabText = "UI/Pause/Forge", tabModule = Forge(pause) });
-            tabs.Add(new PauseMenu.TabInfo { tabText = "UI/Pause/Curses", tabModule = Curses(pause) });
+            tabs.Add(new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Forge", "Forge"), tabModule = Forge(pause) });
+            tabs.Add(new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Curses", "Curses"), tabModule = Curses(pause) });
             pause.tabList = tabs.ToArray();
             RecyclePrices(ForgeSettings.Instance.weaponRecyclePrices);
             Swap = Activated(Badges(DeathAndBoss.Filled(Inactive<SwapWeaponMenuUI>("SwapWeaponMenu", canvas))));
@@ -150,7 +150,10 @@ namespace Host
             {
                 WeaponsSelection.On(weapon, weapon.Select, weapon.Unselect);
             }
-            return Activated(Badges(forge));
+            // A tab is inactive while hidden: its Update and its OnDisable, which ends the upgrade mode, expect it.
+            forge.destroyDisableAfterTime = 0.01f;
+            Activated(Badges(forge)).gameObject.SetActive(false);
+            return forge;
         }
 
         private static RecycleMenuUI RecycleMenu(Transform canvas)
@@ -190,11 +193,19 @@ namespace Host
             {
                 module.data.weaponRandomList.allAssets.allAssets.Add(new WeaponUpgradesList.WeaponTransformationAndWeight { weaponInfo = new WeaponUpgradesList.WeaponTranformInfo { weaponFlag = scythe } });
             }
-            module.weaponsUI = new ScytheSelWeaponDetailUI[3];
+            // A card for each scythe offered.
+            module.weaponsUI = new ScytheSelWeaponDetailUI[module.data.choosableScytheCount.defaultValue];
             for (int i = 0; i < module.weaponsUI.Length; i++)
             {
                 module.weaponsUI[i] = DeathAndBoss.Filled(FirstScene.Module<ScytheSelWeaponDetailUI>("Weapon" + i, module.transform));
             }
+            // The panel's "Choose" clip, whose end hides the choice.
+            module.panelAnimator = module.gameObject.AddComponent<Animator>();
+            UIPlayedAnimation choose = module.gameObject.AddComponent<UIPlayedAnimation>();
+            choose.animator = module.panelAnimator;
+            choose.state = "Choose";
+            choose.middleEvent = "";
+            choose.endEvent = "OnChooseAnimEnd";
             return DeathAndBoss.Filled(module);
         }
 
@@ -233,9 +244,12 @@ namespace Host
             tree.curseItemFolder = FirstScene.UI("Items", content.transform).transform;
             tree.curseLinkFolder = FirstScene.UI("Links", content.transform).transform;
             WeaponsMore.CurseTerms(tree);
+            // A tab is inactive while hidden: its Update and its OnDisable, which ends the unlock mode, expect it.
+            tree.destroyDisableAfterTime = 0.01f;
             DeathAndBoss.Filled(tree);
             WeaponsMore.CurseInfoLinks(tree.curseInfoWindow);
-            return Activated(tree);
+            Activated(tree).gameObject.SetActive(false);
+            return tree;
         }
 
         private static CurseCardSelectionUI CardPanel(Transform parent)
@@ -258,12 +272,18 @@ namespace Host
                 // Side by side, so that left and right move between them.
                 card.transform.localPosition = new Vector3(i % CurseCards * 300f, 0f, 0f);
                 WeaponsSelection.On(DeathAndBoss.Filled(card), card.SelectCard, card.UnselectCard);
+                // The keyword panel that tells the heal of a charge of anima, as the curse changes it.
+                card.keywordPanelList[0].animaHealTerm = ContractsData.Term("Keyword/AnimaHeal", "Anima heal");
+                card.keywordPanelList[0].healValuePrefixTerm = ContractsData.Term("Keyword/HealValue", "{0} life");
                 (i < CurseCards ? panel.allCards : panel.allDangerCards)[i % CurseCards] = card;
             }
             panel.cancelInput = FirstScene.UI("CancelInput", panel.transform);
             panel.curseRerollCollectibleType = CurseRerollType;
             panel.curseRemoverCollectibleType = CurseRemoverType;
-            // Stays inactive until the curse tree opens it.
+            panel.chooseBonusTerm = ContractsData.Term("UI/Curses/ChooseBonus", "Choose a curse");
+            panel.chooseDangerTerm = ContractsData.Term("UI/Curses/ChooseDanger", "Choose a danger");
+            // Stays inactive until the curse tree opens it, and again once hidden, as its Update and OnDisable expect.
+            panel.destroyDisableAfterTime = 0.01f;
             DeathAndBoss.Filled(panel).validateCurse = new GameAction[] { RunAchievements.Send<UnlockCurseGameRunEventCreator>() };
             return panel;
         }
