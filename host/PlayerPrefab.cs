@@ -80,6 +80,8 @@ namespace Host
             root.SetActive(false);
             root.tag = "Player";
             GameObject colliders = new GameObject("Colliders");
+            // The body's collider is the player's too, as the zones that check its tag read it.
+            colliders.tag = "Player";
             colliders.transform.SetParent(root.transform, false);
             BoxCollider2D body = colliders.AddComponent<BoxCollider2D>();
             body.size = new Vector2(0.8f, 1.8f);
@@ -115,7 +117,8 @@ namespace Host
             root.AddComponent<ClassicZiplineHandler>().ziplineData = Zipline();
             root.AddComponent<HookManager>();
             root.AddComponent<DAStunHandler>().allData.SetDefaultData(Data<StunHandlerData>());
-            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
+            // The player's life can be given back whole (God mode) and read by the quests' life checks.
+            root.AddComponent<GenericControllerHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
             root.AddComponent<DeathManager>();
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
@@ -123,6 +126,8 @@ namespace Host
             root.AddComponent<StatusBehavior>();
             root.AddComponent<AddStunBehavior>().stunDamage = 5f;
             root.AddComponent<RoomChangeDetector>();
+            // Each time the player is enabled in a room, its gravity is turned back on.
+            root.AddComponent<RoomLoadedCheck>();
 
             GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
             renderer.transform.SetParent(root.transform, false);
@@ -297,6 +302,7 @@ namespace Host
         {
             AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]), Attack(AttackStates[3], AttackDamages[3]), Attack(AttackStates[4], AttackDamages[4]));
             AttackSetGroup spellGroup = Group(Attack(AttackStates[2], AttackDamages[2]));
+            spellGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0].allData.DefaultData.allGameActions = new[] { new Attack.TimedGameAction { assetReference = WeaponsMore.ByForgeLevel() } };
             scytheGroup.additionnalData = new AttackSetGroupAdditionalData[] { DamageNumbers() };
             SubBehaviours(scytheGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks, spellGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0]);
             ASG_Group weapons = Data<ASG_Group>();

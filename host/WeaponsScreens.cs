@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Helpers;
 using Magic.UI;
 using UnityEngine;
@@ -185,7 +186,13 @@ namespace Host
         {
             ScytheSelectionModuleUI module = Inactive<ScytheSelectionModuleUI>("ScytheSelection", canvas);
             module.data = ScriptableObject.CreateInstance<ScytheSelectionData>();
-            module.data.weaponRandomList = ForgeSettings.Instance.alternativeScytheList;
+            // The scythes offered, each as the transformation that the choice equips.
+            module.data.weaponRandomList = ScriptableObject.CreateInstance<RandomList>();
+            ProgressionData.WeaponFlags();
+            foreach (Flag scythe in ProgressionData.Scythes.Skip(1))
+            {
+                module.data.weaponRandomList.allAssets.allAssets.Add(new WeaponUpgradesList.WeaponTransformationAndWeight { weaponInfo = new WeaponUpgradesList.WeaponTranformInfo { weaponFlag = scythe } });
+            }
             // A card for each scythe offered.
             module.weaponsUI = new ScytheSelWeaponDetailUI[module.data.choosableScytheCount.defaultValue];
             for (int i = 0; i < module.weaponsUI.Length; i++)
@@ -239,7 +246,9 @@ namespace Host
             WeaponsMore.CurseTerms(tree);
             // A tab is inactive while hidden: its Update and its OnDisable, which ends the unlock mode, expect it.
             tree.destroyDisableAfterTime = 0.01f;
-            Activated(DeathAndBoss.Filled(tree)).gameObject.SetActive(false);
+            DeathAndBoss.Filled(tree);
+            WeaponsMore.CurseInfoLinks(tree.curseInfoWindow);
+            Activated(tree).gameObject.SetActive(false);
             return tree;
         }
 
