@@ -23,6 +23,9 @@ namespace Host
         public const float SlowRatio = 0.5f;
         public const float LeverX = 5f;
         public const float KeyDoorX = 8f;
+        public const float BarrierX = 6.5f;
+        public const float SecretDoorX = -2f;
+        public const float FlowerX = -5f;
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
         public const float HookPointX = -6f;
@@ -95,7 +98,7 @@ namespace Host
         }
 
         /// <summary>
-        /// Right of where the player comes in: a lever and the door it unlocks, past the elevator
+        /// Right of where the player comes in: a lever, the barrier it removes and the door it unlocks, past the elevator
         /// spikes under a platform that flips on each jump, and a timed door; to its left a zip
         /// line up to the ceiling, a hook point a jump reaches, a trap that strikes a dash, a timed one-way platform and a shortcut statue.
         /// </summary>
@@ -104,6 +107,7 @@ namespace Host
             Transform room = Room(RunData.TrapRoom);
             In(room, WorldElements.Lever(new Vector3(LeverX, 0f, 0f), 1));
             In(room, WorldElements.KeyDoor(new Vector3(KeyDoorX, 0f, 0f), 1));
+            In(room, WorldElementsDoors.Barrier(new Vector3(BarrierX, 0f, 0f), 1));
             In(room, WorldElementsMore.Spikes(new Vector3(15f, 0f, 0f), EnemyDamage, 2f, 0.5f));
             In(room, WorldMore.JumpPlatform(new Vector3(16f, 2.5f, 0f), true));
             In(room, WorldElements.TimedDoor(new Vector3(19f, 1f, 0f), 1f, 2f, true));
@@ -136,7 +140,9 @@ namespace Host
 
         /// <summary>
         /// The forge level's secret room, above the forge room (its slot is the layout's second):
-        /// the other end of the forge room's door, and a prop kept whole until the player enters.
+        /// the other end of the forge room's door, a prop kept whole until the player enters; to its
+        /// left an info point, a door that a dash breaks, a flower that explodes once hit, a door
+        /// opened by Interact and a wall that falls when hit.
         /// </summary>
         public static void BuildForgeSecretRoom()
         {
@@ -147,6 +153,11 @@ namespace Host
             TestRoom.Solid("Floor", room.transform, new Vector2(0f, SecretRoomY - 1f), new Vector2(20f, 2f));
             In(room.transform, WorldMore.ElevatorDoor("Secret", new Vector3(6f, SecretRoomY, 0f)));
             In(room.transform, WorldMore.SecretRoomProp(new Vector3(SecretPropX, SecretRoomY, 0f), BreakableLife));
+            In(room.transform, WorldElementsDoors.InfoPoint(new Vector3(0f, SecretRoomY, 0f), "GPE/SecretInfo", "A room no map shows"));
+            In(room.transform, WorldElementsDoors.DashableDoor(new Vector3(SecretDoorX, SecretRoomY, 0f), BreakableLife));
+            In(room.transform, WorldElementsDoors.Flower(new Vector3(FlowerX, SecretRoomY, 0f), EnemyDamage));
+            In(room.transform, WorldElementsDoors.InteractiveDoor(new Vector3(-7f, SecretRoomY, 0f)));
+            In(room.transform, WorldElementsDoors.FallingWall(new Vector3(-9f, SecretRoomY, 0f), BreakableLife * 10f));
         }
 
         /// <summary>

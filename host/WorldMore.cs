@@ -178,7 +178,7 @@ namespace Host
         }
 
         /// <summary>An asleep controller of the type with a health manager, its death and a damage receiver.</summary>
-        private static GameObject Hittable(string name, Vector3 position, float life)
+        public static GameObject Hittable(string name, Vector3 position, float life)
         {
             GameObject root = Controller(name, position, "GPE");
             BoxCollider2D body = root.AddComponent<BoxCollider2D>();

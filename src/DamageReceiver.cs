@@ -6,7 +6,7 @@ using Magic.Helpers;
 /// <summary>
 /// Where a controller is hit. A hit goes through the invincibility, the damage modifiers and the
 /// receiver's statuses, lowers the health, then runs the attacker's on-damage and on-kill actions;
-/// a kill of any but the player is sent to the run as an enemy killed.
+/// an enemy's kill is sent to the run.
 /// </summary>
 public class DamageReceiver : MagicBehavior
 {
@@ -170,7 +170,7 @@ public class DamageReceiver : MagicBehavior
             if (offensive is ClassicFightComponent killer)
                 killer.AdditionnalOnKillGroup?.Execute(this, giver);
             allToDoOnDeath.CurrentData?.Execute(this, giver);
-            if (controller != null && controller.controllerType != "Player")
+            if (controller != null && controller.controllerType == "Enemy")
             {
                 MagicCustomController killedBy = offensive != null ? offensive.controller : null;
                 Magic.Gameplay.GameRunEvents.GameRunManager.singleton?.SendGameRunEvent(new Magic.Gameplay.GameRunEvents.EnemyKilledGameRunEvent(1, controller.controllerType, controller.controllerTags, controller,

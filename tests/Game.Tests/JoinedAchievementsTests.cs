@@ -1,8 +1,12 @@
 using Host;
 using Steamworks;
+using UnityEngine;
 using Xunit;
 
-/// <summary>Achievements of the list, each unlocked by play through its own event and filter, up to the store.</summary>
+/// <summary>
+/// Achievements of the list, each unlocked by play through its own event and filter, up to the
+/// store; and level elements that the rooms hold, acting in play.
+/// </summary>
 public class JoinedAchievementsTests : RunPlay
 {
     private static bool Unlocked(string achievement)
@@ -45,5 +49,33 @@ public class JoinedAchievementsTests : RunPlay
         }
         Assert.True(Unlocked(RunAchievements.KillThanagers));
         Assert.Contains(RunAchievements.Thanager, DeathApPlayerData.Instance.GetAchievementData(0).killedThanagers);
+    }
+
+    [Fact]
+    public void InTheForgesSecretRoomTheInfoPointShowsItsPanelADashBreaksTheDoorAndTheHitFlowerExplodes()
+    {
+        StartRun();
+        Type("cheat GoToLevelForge", "wait 300", "-Horizontal 50", "Interact", "wait 120");
+        // Over the room's prop, then to the info point.
+        LobbyTests.Walk(RunRooms.SecretPropX + 0.9f);
+        Type("Jump 25", "-Horizontal 15", "wait 60");
+        LobbyTests.Walk(0f);
+        Type("Interact", "wait 10");
+        Assert.True(Object.FindObjectOfType<SimpleGPE>().onNearUI.IsDisplay);
+
+        DashableDestroyableDoorBehavior door = Object.FindObjectOfType<DashableDestroyableDoorBehavior>();
+        LobbyTests.Walk(RunRooms.SecretDoorX + 0.8f);
+        Assert.False(door.IsDoorOpen);
+        Assert.True(Player.transform.position.x > RunRooms.SecretDoorX);
+        Type("-Horizontal 3", "Skill", "wait 40");
+        Assert.True(door.IsDoorOpen);
+        Assert.True(Player.transform.position.x < RunRooms.FlowerX);
+
+        TriggerExploderBehaviour flower = Object.FindObjectOfType<TriggerExploderBehaviour>();
+        Assert.Equal("Flower", flower.spriteRenderer.sprite.name);
+        LobbyTests.Walk(RunRooms.FlowerX - 1.2f);
+        Type("Horizontal 1", "Attack", "wait 40");
+        Assert.Contains(Object.FindObjectsOfType<ActivatableFightCollider>(), z => z.name.StartsWith("FightZone") && Vector3.Distance(z.transform.position, flower.transform.position) < 0.1f);
+        Assert.Equal("Bud", flower.spriteRenderer.sprite.name);
     }
 }

@@ -1,0 +1,153 @@
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.UI;
+using Magic.Visual;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// A level room's doors and hit-reactive elements as its scene holds them: a barrier that a
+    /// lever's event removes, a door opened by Interact, a door that a dash breaks with its label
+    /// shown near it, a wall that falls away from its hitter, a flower that explodes once hit, and
+    /// an info point that shows its panel on Interact.
+    /// </summary>
+    public static class WorldElementsDoors
+    {
+        public const string ExplosionKey = "GPE/FlowerExplosion";
+
+        /// <summary>A barrier whose bars, in the way, go when the lever numbered leverNumber is pressed.</summary>
+        public static BarrierBehaviour Barrier(Vector3 position, int leverNumber)
+        {
+            GameObject root = WorldMore.Controller("Barrier", position, "GPE");
+            BarrierBehaviour barrier = root.AddComponent<BarrierBehaviour>();
+            barrier.eventToListen = new System.Collections.Generic.List<string> { nameof(ActivateLeverGameRunEvent) };
+            ActivateLeverGameRunEventFilter filter = ScriptableObject.CreateInstance<ActivateLeverGameRunEventFilter>();
+            filter.leverNumber = leverNumber;
+            barrier.filter = filter;
+            barrier.toDoOnDeactivate = new GameAction[0];
+            barrier.toDeactivate = WorldMore.Child("Bars", root);
+            barrier.col = Solid(barrier.toDeactivate, new Vector2(0.5f, 3f));
+            root.SetActive(true);
+            return barrier;
+        }
+
+        /// <summary>A door that swings open, away from the player, when the player interacts at it.</summary>
+        public static PlayerInteractiveDoorBehavior InteractiveDoor(Vector3 position)
+        {
+            GameObject root = WorldElements.Interactable("InteractiveDoor", position).transform.parent.gameObject;
+            root.SetActive(false);
+            PlayerInteractiveDoorBehavior door = root.AddComponent<PlayerInteractiveDoorBehavior>();
+            door.doorCollider = Solid(WorldMore.Child("Leaf", root), new Vector2(0.5f, 3f));
+            door.animator = root.AddComponent<Animator>();
+            root.SetActive(true);
+            return door;
+        }
+
+        /// <summary>
+        /// A door of the given life that a dash into it breaks (a hit of 100 through the player's
+        /// fight), and its label over it, shown while the player is near.
+        /// </summary>
+        public static DashableDestroyableDoorBehavior DashableDoor(Vector3 position, float life)
+        {
+            GameObject root = WorldMore.Hittable("DashableDoor", position, life);
+            root.GetComponent<MagicCustomController>().controllerType = "Door";
+            root.GetComponent<BoxCollider2D>().isTrigger = true;
+            DashableDestroyableDoorBehavior door = root.AddComponent<DashableDestroyableDoorBehavior>();
+            door.doorCollider = Solid(WorldMore.Child("Leaf", root), new Vector2(0.5f, 3f));
+            door.destroyableVisual = root.AddComponent<DestroyableVisual>();
+            door.colEnumerator = Near(WorldMore.Child("DashZone", root), new Vector2(1.5f, 3f));
+
+            DoorInfoUI label = FirstScene.Module<DoorInfoUI>("DoorInfo", FirstScene.UI("DoorInfoCanvas", root.transform, typeof(Canvas)).transform);
+            label.moduleName = "DoorInfo";
+            label.weaponDoor = door;
+            label.typeInfoImage = FirstScene.UI("TypeImage", label.transform, typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+            DisplayUIModuleOnCollide show = root.AddComponent<DisplayUIModuleOnCollide>();
+            show.enumerator = Near(WorldMore.Child("LabelZone", root), new Vector2(6f, 3f));
+            show.uiModule = label;
+            root.SetActive(true);
+            return door;
+        }
+
+        /// <summary>A wall of the given life that falls away from its hitter, then disappears.</summary>
+        public static InteractWallBehaviour FallingWall(Vector3 position, float life)
+        {
+            GameObject root = WorldMore.Hittable("FallingWall", position, life);
+            root.GetComponent<BoxCollider2D>().isTrigger = true;
+            InteractWallBehaviour wall = root.AddComponent<InteractWallBehaviour>();
+            wall.anim = root.GetComponent<CheapControllerAnimation>().animator;
+            wall.physCol = Solid(WorldMore.Child("Wall", root), new Vector2(0.5f, 3f));
+            wall.timeBeforeDissapear = 0.5f;
+            root.SetActive(true);
+            return wall;
+        }
+
+        /// <summary>
+        /// A bud that turns to a flower; hit, the flower explodes after a moment (an explosion that
+        /// strikes the player near it), then buds again for its cooldown.
+        /// </summary>
+        public static TriggerExploderBehaviour Flower(Vector3 position, float damage)
+        {
+            if (ResourceLoader.Load(new MagicAsset(ExplosionKey)) == null)
+            {
+                ContractsScene.Prefab(ExplosionKey, FightZone.Build(Vector3.zero, damage, 0f, 0.3f, 10f, "Player").gameObject);
+            }
+            GameObject root = WorldMore.Controller("Flower", position, "GPE");
+            TriggerExploderBehaviour flower = root.AddComponent<TriggerExploderBehaviour>();
+            flower.spriteRenderer = root.AddComponent<SpriteRenderer>();
+            flower.bud = new Sprite { name = "Bud" };
+            flower.flower = new Sprite { name = "Flower" };
+            GameObject hitBox = WorldMore.Child("HitBox", root);
+            BoxCollider2D box = hitBox.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1f, 1f);
+            box.offset = new Vector2(0f, 0.5f);
+            flower.receive = hitBox.AddComponent<DamageReceiver>();
+            SpawnFxAction explode = ScriptableObject.CreateInstance<SpawnFxAction>();
+            explode.fxToSpawn = new MagicAsset(ExplosionKey);
+            explode.lifeTime = 1f;
+            flower.data = ScriptableObject.CreateInstance<TriggerExploderData>();
+            flower.data.onExplode = new System.Collections.Generic.List<GameAction> { explode };
+            flower.data.cooldownTime = 3f;
+            flower.data.timeBeforeExplodeAfterHit = 0.5f;
+            root.SetActive(true);
+            return flower;
+        }
+
+        /// <summary>An info point: interacting at it shows its panel, until the player walks away.</summary>
+        public static SimpleGPE InfoPoint(Vector3 position, string term, string text)
+        {
+            InputListener listener = WorldElements.Interactable("InfoPoint", position);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            SimpleGPE info = root.AddComponent<SimpleGPE>();
+            info.inputListener = listener;
+            info.isCloseCollider = Near(root, new Vector2(4f, 3f));
+            info.onNearUI = FirstScene.Module<UIModule>("InfoPanel", FirstScene.UI("InfoCanvas", root.transform, typeof(Canvas)).transform);
+            info.onNearUI.gameObject.AddComponent<I2.Loc.Localize>().Term = ContractsData.Term(term, text);
+            FirstScene.Text("InfoText", info.onNearUI.transform).text = text;
+            root.SetActive(true);
+            return info;
+        }
+
+        private static BoxCollider2D Solid(GameObject part, Vector2 size)
+        {
+            BoxCollider2D box = part.AddComponent<BoxCollider2D>();
+            box.size = size;
+            box.offset = new Vector2(0f, size.y / 2f);
+            return box;
+        }
+
+        /// <summary>A zone of the given size around the object that counts the players in it.</summary>
+        private static CollidingEnumerator Near(GameObject holder, Vector2 size)
+        {
+            BoxCollider2D zone = holder.AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = size;
+            zone.offset = new Vector2(0f, size.y / 2f);
+            CollidingEnumerator enumerator = holder.AddComponent<CollidingEnumerator>();
+            enumerator.zone = zone;
+            enumerator.controllerTypes.Add("Player");
+            return enumerator;
+        }
+    }
+}
