@@ -27,7 +27,9 @@ namespace Host
         public const float KeeperX = -18f;
         public const float SpotX = -22f;
         public const float BubbleX = -28f;
+        public const float GiftX = -32f;
         public const float GalleryX = -36f;
+        public const float BookStandX = 0f;
 
         public static void Build()
         {
@@ -41,10 +43,13 @@ namespace Host
             WeaponsShowRoom.Build(At(ShowRoomX));
             Recycler();
             ScytheChoice();
-            WorldDialogs.Npc("Keeper", At(KeeperX), DialogQuests.KeeperTalk).openDialogActions = new GameAction[] { RunAchievements.Interact("Keeper") };
+            DialogQuests.Keeper(At(KeeperX)).openDialogActions = new GameAction[] { RunAchievements.Interact("Keeper") };
             DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
-            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f).openDialogActions = new GameAction[] { RunAchievements.Interact("Bubble") };
+            NPCDialogManagerBehaviour bubble = DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleSpot, 1f);
+            bubble.openDialogActions = new List<GameAction>(bubble.openDialogActions) { RunAchievements.Interact("Talker") }.ToArray();
+            DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
+            BookPrefab.Stand(room, At(BookStandX));
         }
 
         /// <summary>The recycle NPC: near it the recycle menu shows; interacting lets the player pick a weapon to recycle.</summary>
