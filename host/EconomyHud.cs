@@ -7,7 +7,7 @@ namespace Host
 {
     /// <summary>
     /// The in-game HUD as the gameplay canvas holds it: a HUD link with the life, mana and rest
-    /// bars, the currency counters and the anima row, which a spawned player takes over.
+    /// bars, the currency counters, the collectibles' counter and the anima row, which a spawned player takes over.
     /// </summary>
     public static class EconomyHud
     {
@@ -60,6 +60,15 @@ namespace Host
             link.uiAnima = Anima(root.transform);
             link.statuUIManager = FirstScene.Module<EffectFeedbackUIManager>("StatusRow", root.transform);
             link.additionnalHUDElements = new GameObject[0];
+            // The collectibles' counter, shown and hidden with the HUD by the player's UI.
+            CollectibleInfoUI collectibles = FirstScene.Module<CollectibleInfoUI>("CollectibleInfo", root.transform);
+            collectibles.counter = collectibles.gameObject.AddComponent<CounterUI>();
+            collectibles.counter.counterText = FirstScene.Text("Collectibles", collectibles.transform);
+            // The life bar keeps its horizontal scale in ratio to its width (1 at its first width).
+            MaintainScaleRatio ratio = life.gameObject.AddComponent<MaintainScaleRatio>();
+            ratio.rectTransform = (RectTransform)life.transform;
+            ratio.applyToHorizontalScale = true;
+            ratio.horizontalInfo = new MaintainScaleRatio.ScaleInfo { size = Mathf.Max(1f, ratio.rectTransform.rect.width), scale = 1f };
 
             RestWeaponUI rest = FirstScene.Module<RestWeaponUI>("RestWeaponUI", canvas);
             rest.restBar = Bar<DeathApprenticeRestBarUI>("RestBar", rest.transform);

@@ -5,7 +5,7 @@ namespace Host
 {
     /// <summary>
     /// An arena as an arena room holds it: the start zone, a ground spawner on each side, the
-    /// camera frame, the reward spot, a door on each side (open until the arena starts) and its waves (two, of one then two enemies).
+    /// camera frame (a virtual camera), the reward spot, a door on each side (open until the arena starts) and its waves (two, of one then two enemies).
     /// </summary>
     public static class RunFlowArena
     {
@@ -25,6 +25,9 @@ namespace Host
             arena.SpawnersGround.Add(DeathAndBoss.Child("SpawnerLeft", root, start + new Vector3(-5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
             arena.SpawnersGround.Add(DeathAndBoss.Child("SpawnerRight", root, start + new Vector3(5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
             arena.cameraFrame = DeathAndBoss.Child("CameraFrame", root, start);
+            // The frame's virtual camera: while the arena is on, the clip planes count it.
+            arena.cameraFrame.AddComponent<Cinemachine.CinemachineVirtualCamera>();
+            arena.cameraFrame.AddComponent<LinkVirtualCameraToWorldClipPlanes>();
             arena.cameraFrame.SetActive(false);
             arena.rewardSpawnPosition = DeathAndBoss.Child("RewardSpot", root, start + new Vector3(0f, 1f, 0f)).transform;
             foreach (float side in new[] { -7f, 6f })

@@ -183,7 +183,7 @@ namespace Host
 
         /// <summary>
         /// The forge level's secret room, above the forge room (its slot is the layout's second):
-        /// the other end of the forge room's door, a prop kept whole until the player enters; to its
+        /// the other end of the forge room's door, where the player discovers the room, a prop kept whole until the player enters; to its
         /// left an info point, a door that a dash breaks, a flower that explodes once hit, a door
         /// opened by Interact and a wall that falls when hit.
         /// </summary>
@@ -196,6 +196,7 @@ namespace Host
             TestRoom.Solid("Floor", room.transform, new Vector2(0f, SecretRoomY - 1f), new Vector2(20f, 2f));
             In(room.transform, WorldMore.ElevatorDoor("Secret", new Vector3(6f, SecretRoomY, 0f)));
             In(room.transform, WorldMore.SecretRoomProp(new Vector3(SecretPropX, SecretRoomY, 0f), BreakableLife));
+            In(room.transform, WorldElementsDoors.SecretPassage(new Vector3(6f, SecretRoomY, 0f)));
             In(room.transform, WorldElementsDoors.InfoPoint(new Vector3(0f, SecretRoomY, 0f), "GPE/SecretInfo", "A room no map shows"));
             In(room.transform, WorldElementsDoors.DashableDoor(new Vector3(SecretDoorX, SecretRoomY, 0f), BreakableLife));
             In(room.transform, WorldElementsDoors.Flower(new Vector3(FlowerX, SecretRoomY, 0f), EnemyDamage));

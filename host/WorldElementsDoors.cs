@@ -1,4 +1,5 @@
 using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.RoomEditor;
 using Magic.UI;
 using Magic.Visual;
 using UnityEngine;
@@ -8,8 +9,8 @@ namespace Host
     /// <summary>
     /// A level room's doors and hit-reactive elements as its scene holds them: a barrier that a
     /// lever's event removes, a door opened by Interact, a door that a dash breaks with its label
-    /// shown near it, a wall that falls away from its hitter, a flower that explodes once hit, and
-    /// an info point that shows its panel on Interact.
+    /// shown near it, a wall that falls away from its hitter, a flower that explodes once hit, an
+    /// info point that shows its panel on Interact, and a secret room's way in.
     /// </summary>
     public static class WorldElementsDoors
     {
@@ -127,6 +128,19 @@ namespace Host
             FirstScene.Text("InfoText", info.onNearUI.transform).text = text;
             root.SetActive(true);
             return info;
+        }
+
+        /// <summary>A secret room's way in: the first time the player walks into it, the room is discovered and the run told.</summary>
+        public static SecretDoor SecretPassage(Vector3 position)
+        {
+            GameObject root = WorldMore.Controller("SecretDoor", position, "GPE");
+            SecretDoor door = root.AddComponent<SecretDoor>();
+            BoxCollider2D doorway = Solid(root, new Vector2(2f, 3f));
+            doorway.isTrigger = true;
+            door.doorway = doorway;
+            door.onPlayerDiscoverRoom.Add(RunAchievements.Send<DiscoverSecretRoomGameRunEventCreator>());
+            root.SetActive(true);
+            return door;
         }
 
         private static BoxCollider2D Solid(GameObject part, Vector2 size)
