@@ -140,6 +140,7 @@ namespace Host
             insight.failedTerm = ContractsData.Term("BeforeElevator/Failed", "Contract broken");
             insight.succeedColor = new BeforeElevatorInsighElement.StateColor { textColor = Color.green, backgroundColor = Color.white };
             insight.failedColor = new BeforeElevatorInsighElement.StateColor { textColor = Color.red, backgroundColor = Color.black };
+            WorldVisuals.CutoutMask(insight.transform);
             return insight;
         }
 

@@ -133,6 +133,7 @@ namespace Host
             // Four hits on enemies fill the rest gauge.
             RestingWeaponBehaviorData rest = Data<RestingWeaponBehaviorData>();
             rest.restValueToAddOnHit.defaultValue = 25f;
+            rest.toDoOnEngagedPlayer = new GameAction[] { RunAchievements.Send<UseRestAttackGameRunEventCreator>() };
             root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(rest);
             root.AddComponent<DACornerTriggerPatternHandler>();
             // Walking into an enemy pushes the two apart; a dash passes through.

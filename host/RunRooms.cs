@@ -185,7 +185,7 @@ namespace Host
         /// The forge level's secret room, above the forge room (its slot is the layout's second):
         /// the other end of the forge room's door, where the player discovers the room, a prop kept whole until the player enters; to its
         /// left an info point, a door that a dash breaks, a flower that explodes once hit, a door
-        /// opened by Interact and a wall that falls when hit.
+        /// opened by Interact and a wall that falls when hit; a lamp and a tuft of grass.
         /// </summary>
         public static void BuildForgeSecretRoom()
         {
@@ -202,6 +202,8 @@ namespace Host
             In(room.transform, WorldElementsDoors.Flower(new Vector3(FlowerX, SecretRoomY, 0f), EnemyDamage));
             In(room.transform, WorldElementsDoors.InteractiveDoor(new Vector3(-7f, SecretRoomY, 0f)));
             In(room.transform, WorldElementsDoors.FallingWall(new Vector3(-9f, SecretRoomY, 0f), BreakableLife * 10f));
+            In(room.transform, WorldVisuals.Lamp(new Vector3(0f, SecretRoomY + 4f, 0f), 0.5f));
+            In(room.transform, WorldVisuals.Grass(new Vector3(-4f, SecretRoomY, 0f), 3));
         }
 
         /// <summary>

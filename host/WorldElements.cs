@@ -94,7 +94,7 @@ namespace Host
             return door;
         }
 
-        /// <summary>A zip line from its starting point up to its end point, which the player rides holding up.</summary>
+        /// <summary>A zip line from its starting point up to its end point, which the player rides holding up; its cable between them.</summary>
         public static GPEZipLineHandler ZipLine(Vector3 bottom, Vector3 top)
         {
             GameObject root = WorldMore.Controller("ZipLine", bottom, null);
@@ -104,6 +104,7 @@ namespace Host
             zipLine.zipLineData = ScriptableObject.CreateInstance<GPEZipLineHandlerData>();
             zipLine.isStartingPoint = true;
             zipLine.linkedPoint = end;
+            WorldVisuals.Cable(root, end.transform);
             root.SetActive(true);
             return zipLine;
         }

@@ -58,7 +58,9 @@ namespace Host
             door.destroyableVisual = root.AddComponent<DestroyableVisual>();
             door.colEnumerator = Near(WorldMore.Child("DashZone", root), new Vector2(1.5f, 3f));
 
-            DoorInfoUI label = FirstScene.Module<DoorInfoUI>("DoorInfo", FirstScene.UI("DoorInfoCanvas", root.transform, typeof(Canvas)).transform);
+            GameObject canvas = FirstScene.UI("DoorInfoCanvas", root.transform, typeof(Canvas));
+            WorldVisuals.KeptAtHeight(canvas, position.y + 3.5f);
+            DoorInfoUI label = FirstScene.Module<DoorInfoUI>("DoorInfo", canvas.transform);
             label.moduleName = "DoorInfo";
             label.weaponDoor = door;
             label.typeInfoImage = FirstScene.UI("TypeImage", label.transform, typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
@@ -84,13 +86,15 @@ namespace Host
 
         /// <summary>
         /// A bud that turns to a flower; hit, the flower explodes after a moment (an explosion that
-        /// strikes the player near it), then buds again for its cooldown.
+        /// strikes the player near it, with its flash), then buds again for its cooldown.
         /// </summary>
         public static TriggerExploderBehaviour Flower(Vector3 position, float damage)
         {
             if (ResourceLoader.Load(new MagicAsset(ExplosionKey)) == null)
             {
-                ContractsScene.Prefab(ExplosionKey, FightZone.Build(Vector3.zero, damage, 0f, 0.3f, 10f, "Player").gameObject);
+                GameObject explosion = FightZone.Build(Vector3.zero, damage, 0f, 0.3f, 10f, "Player").gameObject;
+                WorldVisuals.Flash(explosion, 0.5f);
+                ContractsScene.Prefab(ExplosionKey, explosion);
             }
             GameObject root = WorldMore.Controller("Flower", position, "GPE");
             TriggerExploderBehaviour flower = root.AddComponent<TriggerExploderBehaviour>();
