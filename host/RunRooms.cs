@@ -29,6 +29,8 @@ namespace Host
         public const float BarrierX = 6.5f;
         public const float SecretDoorX = -2f;
         public const float FlowerX = -5f;
+        public const float AnimaStationX = 8.5f;
+        public const int AnimaStationPrice = 10;
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
         public const float HookPointX = -6f;
@@ -183,7 +185,8 @@ namespace Host
 
         /// <summary>
         /// The forge level's secret room, above the forge room (its slot is the layout's second):
-        /// the other end of the forge room's door, where the player discovers the room, a prop kept whole until the player enters; to its
+        /// the other end of the forge room's door, where the player discovers the room, right of it a
+        /// station selling anima for gold, a prop kept whole until the player enters; to its
         /// left an info point, a door that a dash breaks, a flower that explodes once hit, a door
         /// opened by Interact and a wall that falls when hit; a lamp and a tuft of grass.
         /// </summary>
@@ -197,6 +200,7 @@ namespace Host
             In(room.transform, WorldMore.ElevatorDoor("Secret", new Vector3(6f, SecretRoomY, 0f)));
             In(room.transform, WorldMore.SecretRoomProp(new Vector3(SecretPropX, SecretRoomY, 0f), BreakableLife));
             In(room.transform, WorldElementsDoors.SecretPassage(new Vector3(6f, SecretRoomY, 0f)));
+            In(room.transform, WorldElementsDoors.AnimaStation(new Vector3(AnimaStationX, SecretRoomY, 0f), AnimaStationPrice));
             In(room.transform, WorldElementsDoors.InfoPoint(new Vector3(0f, SecretRoomY, 0f), "GPE/SecretInfo", "A room no map shows"));
             In(room.transform, WorldElementsDoors.DashableDoor(new Vector3(SecretDoorX, SecretRoomY, 0f), BreakableLife));
             In(room.transform, WorldElementsDoors.Flower(new Vector3(FlowerX, SecretRoomY, 0f), EnemyDamage));

@@ -10,7 +10,7 @@ namespace Host
     /// A level room's doors and hit-reactive elements as its scene holds them: a barrier that a
     /// lever's event removes, a door opened by Interact, a door that a dash breaks with its label
     /// shown near it, a wall that falls away from its hitter, a flower that explodes once hit, an
-    /// info point that shows its panel on Interact, and a secret room's way in.
+    /// info point that shows its panel on Interact, a paid station, and a secret room's way in.
     /// </summary>
     public static class WorldElementsDoors
     {
@@ -132,6 +132,37 @@ namespace Host
             FirstScene.Text("InfoText", info.onNearUI.transform).text = text;
             root.SetActive(true);
             return info;
+        }
+
+        /// <summary>
+        /// A station that sells one anima charge: near it its title and price show; Interact, while
+        /// the player holds more gold than the price, pays it and gives the charge, once.
+        /// </summary>
+        public static BasicInteractionGPE AnimaStation(Vector3 position, int price)
+        {
+            InputListener listener = WorldElements.Interactable("AnimaStation", position);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            BasicInteractionGPE station = root.AddComponent<BasicInteractionGPE>();
+            station.inputListener = listener;
+            station.ui = DeathAndBoss.Filled(FirstScene.Module<PickablePriceUI>("StationPrice", FirstScene.UI("StationCanvas", root.transform, typeof(Canvas)).transform));
+            station.data = ScriptableObject.CreateInstance<BasicInteractionGPEData>();
+            station.data.uiTitleTerm = ContractsData.Term("GPE/AnimaStation", "Anima for gold");
+            CollectibleCheck gold = new CollectibleCheck { collectibleType = CollectibleType.GOLD };
+            gold.collectibleCountCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;
+            gold.collectibleCountCheck.wantedCount = price;
+            station.data.interactionConditions.Add(gold);
+            ChangeCollectibleAction pay = ScriptableObject.CreateInstance<ChangeCollectibleAction>();
+            pay.collectibleType = CollectibleType.GOLD;
+            pay.changeType = ChangeCollectibleAction.ChangeType.Remove;
+            pay.value = price;
+            AddAnimaAction anima = ScriptableObject.CreateInstance<AddAnimaAction>();
+            anima.animaAmount = 1;
+            anima.chanceToLoot = 100f;
+            station.data.onInteractActions.Add(pay);
+            station.data.onInteractActions.Add(anima);
+            root.SetActive(true);
+            return station;
         }
 
         /// <summary>A secret room's way in: the first time the player walks into it, the room is discovered and the run told.</summary>

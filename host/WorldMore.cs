@@ -134,6 +134,8 @@ namespace Host
             door.endPositionBeforeElevator = Child("BeforeElevator", root);
             door.endPositionInElevator = Child("InElevator", root);
             door.endPositionInElevator.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            door.bookPosition = Child("BookPosition", root);
+            door.bookPosition.transform.localPosition = new Vector3(-0.5f, 1f, 0f);
             door.mask = Child("Mask", root);
             door.mask.SetActive(false);
             door.fakePlayer = Child("FakePlayer", root);
