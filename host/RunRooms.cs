@@ -30,6 +30,7 @@ namespace Host
         public const float SecretDoorX = -2f;
         public const float FlowerX = -5f;
         public const float AnimaStationX = 8.5f;
+        public const float WakingTrapX = -19f;
         public const int AnimaStationPrice = 10;
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
@@ -164,7 +165,7 @@ namespace Host
         /// The door to the secret room, then a breakable and a bumper left of where the player comes
         /// in; a pair of fast doors and a pair of elevator doors that each
         /// take the player from one end of the room to the other, a shortcut statue on the way to the elevator
-        /// and a keep-away enemy past it; the double jump is locked in this room.
+        /// and a keep-away enemy past it, at the far left a trap that wakes as the player comes near; the double jump is locked in this room.
         /// </summary>
         public static void BuildForgeRoom()
         {
@@ -178,6 +179,7 @@ namespace Host
             In(room, WorldElementsMore.Shortcut("Forge", new Vector3(9f, 0f, 0f)));
             Spawner(room, KeepAwayEnemy, new Vector3(18f, 0f, 0f));
             In(room, WorldMore.ElevatorDoor("Forge", new Vector3(16f, 0f, 0f)));
+            In(room, WorldElementsDoors.WakingTrap(new Vector3(WakingTrapX, 0f, 0f), EnemyDamage, BreakableLife));
             GameObject rules = new GameObject("AbilityRules");
             rules.AddComponent<UnrulyGlobalAbilitySet>().lockedAbilities.Add(UnrulyAbilitySet.DoubleJump);
             rules.transform.SetParent(room, false);

@@ -10,7 +10,8 @@ namespace Host
     /// A level room's doors and hit-reactive elements as its scene holds them: a barrier that a
     /// lever's event removes, a door opened by Interact, a door that a dash breaks with its label
     /// shown near it, a wall that falls away from its hitter, a flower that explodes once hit, an
-    /// info point that shows its panel on Interact, a paid station, and a secret room's way in.
+    /// info point that shows its panel on Interact, a paid station, a trap that wakes and strikes,
+    /// and a secret room's way in.
     /// </summary>
     public static class WorldElementsDoors
     {
@@ -145,6 +146,12 @@ namespace Host
             root.SetActive(false);
             BasicInteractionGPE station = root.AddComponent<BasicInteractionGPE>();
             station.inputListener = listener;
+            // Its prompt shows the Interact glyph of the device in use.
+            DAChangeImgDependingOnDevice glyph = listener.inputIcon.AddComponent<DAChangeImgDependingOnDevice>();
+            glyph.daActionNeeded = RewiredActions.Interact;
+            glyph.image = listener.inputIcon.AddComponent<UnityEngine.UI.Image>();
+            glyph.keyboardGlyph = new Sprite { name = "KeyE" };
+            glyph.gamepadGlyph = new Sprite { name = "ButtonWest" };
             station.ui = DeathAndBoss.Filled(FirstScene.Module<PickablePriceUI>("StationPrice", FirstScene.UI("StationCanvas", root.transform, typeof(Canvas)).transform));
             station.data = ScriptableObject.CreateInstance<BasicInteractionGPEData>();
             station.data.uiTitleTerm = ContractsData.Term("GPE/AnimaStation", "Anima for gold");
@@ -163,6 +170,50 @@ namespace Host
             station.data.onInteractActions.Add(anima);
             root.SetActive(true);
             return station;
+        }
+
+        /// <summary>
+        /// A trap that wakes when the player comes near (then it can be hit), prepares and strikes the
+        /// box above it each cooldown while the player is in its range, and goes back to sleep once the
+        /// player is far; killed, it comes back after a while.
+        /// </summary>
+        public static DestructibleDamageTrigger WakingTrap(Vector3 position, float damage, float life)
+        {
+            GameObject root = WorldMore.Controller("WakingTrap", position, "GPE");
+            GenericHealthManagerData lifeData = ScriptableObject.CreateInstance<GenericHealthManagerData>();
+            lifeData.maxLifeHandle.defaultValue = life;
+            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(lifeData);
+            root.AddComponent<DeathManager>();
+            DestructibleDamageTrigger trap = root.AddComponent<DestructibleDamageTrigger>();
+            trap.myCol = Solid(root, new Vector2(5f, 3f));
+            trap.myCol.isTrigger = true;
+            trap.receiveCollider = WorldMore.Child("HitBox", root);
+            Solid(trap.receiveCollider, new Vector2(1f, 1f)).isTrigger = true;
+            trap.receiveCollider.AddComponent<DamageReceiver>();
+            trap.receiveCollider.SetActive(false);
+            trap.fightComponent = WorldMore.Striker(root, damage);
+            trap.colliderGO = trap.fightComponent.fightCol.atkCols[0].gameObject;
+            trap.spriteRenderer = WorldMore.Child("Renderer", root);
+            Animator animator = trap.spriteRenderer.AddComponent<Animator>();
+            trap.controllerAnim = root.AddComponent<CheapControllerAnimation>();
+            trap.controllerAnim.animator = animator;
+            UIStateAnimation attack = trap.spriteRenderer.AddComponent<UIStateAnimation>();
+            attack.animator = animator;
+            attack.parameter = attack.state = "Attack";
+            attack.length = 0.5f;
+            attack.endEvent = nameof(DestructibleDamageTriggerAnimEventHandler.EndOfAttack);
+            trap.spriteRenderer.AddComponent<DestructibleDamageTriggerAnimEventHandler>().destructibleDamage = trap;
+            trap.AwakenIdleCip = new AnimationClip { name = "AwakenIdle", length = 0.5f };
+            Solid(WorldMore.Child("AwakenZone", root), new Vector2(4f, 3f)).isTrigger = true;
+            trap.transform.Find("AwakenZone").gameObject.AddComponent<DestructibleDamageAwaken>().destructibleDamage = trap;
+            Solid(WorldMore.Child("OutRange", root), new Vector2(10f, 4f)).isTrigger = true;
+            trap.transform.Find("OutRange").gameObject.AddComponent<DestructibleDamageOutRange>().destructibleDamage = trap;
+            trap.data = ScriptableObject.CreateInstance<DestructibleDamageTriggerData>();
+            trap.data.attackCooldown = 2f;
+            trap.data.preparationAnimationTimer = 0.5f;
+            trap.data.respawnTime = 3f;
+            root.SetActive(true);
+            return trap;
         }
 
         /// <summary>A secret room's way in: the first time the player walks into it, the room is discovered and the run told.</summary>
