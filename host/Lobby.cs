@@ -30,6 +30,7 @@ namespace Host
         public const float GiftX = -32f;
         public const float GalleryX = -36f;
         public const float BookStandX = 0f;
+        public const float ArtefactSafeX = 26f;
 
         public static void Build()
         {
@@ -50,6 +51,7 @@ namespace Host
             DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
             BookPrefab.Stand(room, At(BookStandX));
+            WorldElementsDoors.ArtefactSafe(At(ArtefactSafeX), 1);
         }
 
         /// <summary>The recycle NPC: near it the recycle menu shows; interacting lets the player pick a weapon to recycle.</summary>

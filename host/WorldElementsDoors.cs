@@ -11,11 +11,12 @@ namespace Host
     /// lever's event removes, a door opened by Interact, a door that a dash breaks with its label
     /// shown near it, a wall that falls away from its hitter, a flower that explodes once hit, an
     /// info point that shows its panel on Interact, a paid station, a trap that wakes and strikes,
-    /// and a secret room's way in.
+    /// a secret room's way in, and the artefact safe.
     /// </summary>
     public static class WorldElementsDoors
     {
         public const string ExplosionKey = "GPE/FlowerExplosion";
+        public const string ArtefactKey = "GPE/Artefact";
 
         /// <summary>A barrier whose bars, in the way, go when the lever numbered leverNumber is pressed.</summary>
         public static BarrierBehaviour Barrier(Vector3 position, int leverNumber)
@@ -214,6 +215,48 @@ namespace Host
             trap.data.respawnTime = 3f;
             root.SetActive(true);
             return trap;
+        }
+
+        /// <summary>
+        /// The artefact safe, there once the time boss is beaten: each Interact pays it one good soul;
+        /// paid, it opens and its opening clip's end throws out an artefact, which taken counts one more.
+        /// </summary>
+        public static ArtefactSafeBehaviour ArtefactSafe(Vector3 position, int goodSouls)
+        {
+            if (ResourceLoader.Load(new MagicAsset(ArtefactKey)) == null)
+            {
+                EconomyScene.Pickable(ArtefactKey, 0, CollectibleType.GOLD, ScriptableObject.CreateInstance<GiveArtefactGameAction>());
+            }
+            InputListener listener = WorldElements.Interactable("ArtefactSafe", position);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            ArtefactSafeBehaviour safe = root.AddComponent<ArtefactSafeBehaviour>();
+            safe.safeType = ArtefactSafeBehaviour.SafeType.Money;
+            safe.neededPrismiumAmount = goodSouls;
+            safe.itemToSpawn = new MagicAsset(ArtefactKey);
+            safe.spawnPos = WorldMore.Child("SpawnPos", root).transform;
+            safe.spawnPos.localPosition = new Vector3(0f, 1f, 0f);
+            safe.ejectionData = new EjectionData();
+            safe.inputListener = listener;
+            GameObject visual = WorldMore.Child("Visual", root);
+            safe.controllerAnimation = root.AddComponent<CheapControllerAnimation>();
+            safe.controllerAnimation.animator = visual.AddComponent<Animator>();
+            UIStateAnimation open = visual.AddComponent<UIStateAnimation>();
+            open.animator = safe.controllerAnimation.animator;
+            open.parameter = open.state = "OpenMoney";
+            open.length = 0.5f;
+            open.endEvent = nameof(ArtefactSafeTimingHelper.SpawnArtefact);
+            visual.AddComponent<ArtefactSafeTimingHelper>().safeBehaviour = safe;
+            safe.animaOrnaments = WorldMore.Child("AnimaOrnaments", root);
+            safe.bossOrnaments = WorldMore.Child("BossOrnaments", root);
+            safe.moneyOrnaments = WorldMore.Child("MoneyOrnaments", root);
+            safe.infoWindowAnim = WorldMore.Child("InfoWindow", root).AddComponent<Animator>();
+            safe.actionsOnSuccessfulInputPress = new GameAction[0];
+            safe.actionsOnOpen = new GameAction[0];
+            safe.actionsOnCannotOpen = new GameAction[0];
+            safe.OnSuccesfulInputFirstSlot = safe.OnSuccesfulInputSecondSlot = safe.OnSuccesfulInputThirdSlot = new GameAction[0];
+            root.SetActive(true);
+            return safe;
         }
 
         /// <summary>A secret room's way in: the first time the player walks into it, the room is discovered and the run told.</summary>
