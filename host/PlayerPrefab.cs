@@ -310,7 +310,8 @@ namespace Host
             mana.refillSpeed = 20f;
             mana.emptyRefillSpeed = 20f;
             mana.gameActionOnRefill = new UpdatableGameActionGroup();
-            mana.gameactionOnFullRefillEnded = new GameAction[0];
+            // A full refill's end keeps the HUD's mana bar from its enlarge effect a moment.
+            mana.gameactionOnFullRefillEnded = new GameAction[] { ScriptableObject.CreateInstance<DisableManaBarEnlargeAction>() };
             return mana;
         }
 

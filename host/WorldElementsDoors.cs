@@ -73,7 +73,7 @@ namespace Host
             return door;
         }
 
-        /// <summary>A wall of the given life that falls away from its hitter, then disappears.</summary>
+        /// <summary>A wall of the given life that falls away from its hitter (turned round to fall left), then disappears.</summary>
         public static InteractWallBehaviour FallingWall(Vector3 position, float life)
         {
             GameObject root = WorldMore.Hittable("FallingWall", position, life);
@@ -82,6 +82,13 @@ namespace Host
             wall.anim = root.GetComponent<CheapControllerAnimation>().animator;
             wall.physCol = Solid(WorldMore.Child("Wall", root), new Vector2(0.5f, 3f));
             wall.timeBeforeDissapear = 0.5f;
+            // One fall clip: falling left, its end turns the wall round.
+            UIStateAnimation fallLeft = wall.anim.gameObject.AddComponent<UIStateAnimation>();
+            fallLeft.animator = wall.anim;
+            fallLeft.parameter = fallLeft.state = "FallLeft";
+            fallLeft.length = 0.3f;
+            fallLeft.endEvent = nameof(AnimEvent.FlipCharacter);
+            wall.anim.gameObject.AddComponent<AnimEvent>();
             root.SetActive(true);
             return wall;
         }
