@@ -128,6 +128,7 @@ namespace Host
             anim.playerVFXFolder = new GameObject("VFX");
             anim.playerVFXFolder.transform.SetParent(root.transform, false);
             IdleWaiting(renderer, anim, root.GetComponent<UturnHandler>());
+            WorldVisuals.Tether(root, anim, WorldVisuals.HandBone);
 
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
             // Four hits on enemies fill the rest gauge.

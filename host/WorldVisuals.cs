@@ -4,12 +4,15 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The visual helpers that rooms and prefabs hold beside their elements: a zip line's cable, a
+    /// The visual helpers that rooms and prefabs hold beside their elements: a zip line's cable, the
+    /// player's tether to its hand, a
     /// blinking lamp, a tuft of grass whose blades come one a frame and each vary, a flash that
     /// fades out, a label kept at its height, a notice's cut-out mask, a moving object's trail.
     /// </summary>
     public static class WorldVisuals
     {
+        public const string HandBone = "Hand";
+
         /// <summary>A line drawn from the object to the end, kept on them as they move.</summary>
         public static AdaptLineRenderer Cable(GameObject from, Transform to)
         {
@@ -19,6 +22,20 @@ namespace Host
             cable.start = from.transform;
             cable.end = to;
             return cable;
+        }
+
+        /// <summary>A line from the object to a bone of the skeleton's current renderer (the bone made there), following its moves.</summary>
+        public static AdaptLineRendererToBone Tether(GameObject from, ControllerAnimation skeleton, string bone)
+        {
+            GameObject hand = WorldMore.Child(bone, skeleton.GetCurrentRendererObject());
+            hand.transform.localPosition = new Vector3(0.4f, 1f, 0f);
+            GameObject line = WorldMore.Child("Tether", from);
+            AdaptLineRendererToBone tether = line.AddComponent<AdaptLineRendererToBone>();
+            tether.lineRenderer = line.AddComponent<LineRenderer>();
+            tether.start = from.transform;
+            tether.skeletonToFollow = skeleton;
+            tether.boneName = bone;
+            return tether;
         }
 
         /// <summary>A lamp that may flicker: every rate seconds its light and its dark part may swap.</summary>
