@@ -127,7 +127,7 @@ namespace Host
             return flower;
         }
 
-        /// <summary>An info point: interacting at it shows its panel, until the player walks away.</summary>
+        /// <summary>An info point: interacting at it shows its tutorial window, which pauses the game until Validate closes it.</summary>
         public static SimpleGPE InfoPoint(Vector3 position, string term, string text)
         {
             InputListener listener = WorldElements.Interactable("InfoPoint", position);
@@ -136,7 +136,7 @@ namespace Host
             SimpleGPE info = root.AddComponent<SimpleGPE>();
             info.inputListener = listener;
             info.isCloseCollider = Near(root, new Vector2(4f, 3f));
-            info.onNearUI = FirstScene.Module<UIModule>("InfoPanel", FirstScene.UI("InfoCanvas", root.transform, typeof(Canvas)).transform);
+            info.onNearUI = FirstScene.Module<UITutorialWindow>("InfoPanel", FirstScene.UI("InfoCanvas", root.transform, typeof(Canvas)).transform);
             info.onNearUI.gameObject.AddComponent<I2.Loc.Localize>().Term = ContractsData.Term(term, text);
             FirstScene.Text("InfoText", info.onNearUI.transform).text = text;
             root.SetActive(true);

@@ -52,7 +52,7 @@ public class JoinedAchievementsTests : RunPlay
     }
 
     [Fact]
-    public void InTheForgesSecretRoomTheInfoPointShowsItsPanelADashBreaksTheDoorAndTheHitFlowerExplodes()
+    public void InTheForgesSecretRoomTheInfoPointShowsItsTutorialADashBreaksTheDoorAndTheHitFlowerExplodes()
     {
         StartRun();
         Type("cheat GoToLevelForge", "wait 300", "-Horizontal 50", "Interact", "wait 120");
@@ -61,7 +61,9 @@ public class JoinedAchievementsTests : RunPlay
         Type("Jump 25", "-Horizontal 15", "wait 60");
         LobbyTests.Walk(0f);
         Type("Interact", "wait 10");
-        Assert.True(Object.FindObjectOfType<SimpleGPE>().onNearUI.IsDisplay);
+        Assert.True(Object.FindObjectOfType<SimpleGPE>().onNearUI.IsDisplay && PauseManager.IsPaused);
+        Type("wait 40", "Validate", "wait 10");
+        Assert.False(PauseManager.IsPaused);
 
         DashableDestroyableDoorBehavior door = Object.FindObjectOfType<DashableDestroyableDoorBehavior>();
         LobbyTests.Walk(RunRooms.SecretDoorX + 0.8f);
