@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using UnityEngine;
@@ -47,7 +48,7 @@ namespace Host
             DialogQuests.Keeper(At(KeeperX)).openDialogActions = new GameAction[] { RunAchievements.Interact("Keeper") };
             DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
             NPCDialogManagerBehaviour bubble = DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleSpot, 1f);
-            bubble.openDialogActions = new List<GameAction>(bubble.openDialogActions) { RunAchievements.Interact("Talker") }.ToArray();
+            bubble.openDialogActions = bubble.openDialogActions.Append(RunAchievements.Interact("Bubble")).ToArray();
             DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
             BookPrefab.Stand(room, At(BookStandX));
