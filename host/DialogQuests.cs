@@ -77,6 +77,8 @@ namespace Host
                 ContractsData.Set(ContractorRich.conditionsQuestsContainer.questsData[0], "guid", ContractorRich.name + "_Gold");
                 ContractorRegular = CheckedQuestDialog("Contractor_Regular", contractor, "Back again");
                 ContractsData.Set(AllHeard.unlockQuestsContainer.questsData[0], "guid", AllHeard.name + "_AllRead");
+                SpotTalk.onSelectedGameActions = new GameAction[] { RunAchievements.Send<DialogSelectedGameRunEventCreator>() };
+                RunAchievements.Dialogs(keeper, AllHeard, ContractorRich);
                 GiftSpot = ScriptableObject.CreateInstance<BasicObjectSpotData>();
                 GiftSpot.name = "GiftSpot";
                 ContractsData.Set(GiftSpot, "guid", GiftSpot.name);
@@ -85,8 +87,6 @@ namespace Host
                 GiftSpot.objectToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
                 GiftSpot.questsToDo.Add(ReadQuest("GiftSpot_KeeperRead", KeeperTalk));
                 ContractsData.Set(GiftSpot.questsToDo[0], "guid", GiftSpot.questsToDo[0].name);
-                SpotTalk.onSelectedGameActions = new GameAction[] { RunAchievements.Send<DialogSelectedGameRunEventCreator>() };
-                RunAchievements.Dialogs(keeper, AllHeard, ContractorRich);
             }
             // Listed in the save database, so a save reads the dialogs, their quests and the spots back.
             foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, KeeperSpot, BubbleSpot, GiftSpot, GiftSpot.questsToDo[0], ContractorRich.conditionsQuestsContainer.questsData[0], ContractorRegular, ContractorRegular.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })

@@ -34,6 +34,7 @@ namespace Host
         public const float GiftX = -32f;
         public const float GalleryX = -36f;
         public const float BookStandX = 0f;
+        public const float ArtefactSafeX = 26f;
 
         public static void Build()
         {
@@ -55,6 +56,7 @@ namespace Host
             DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
             BookPrefab.Stand(room, At(BookStandX));
+            WorldElementsDoors.ArtefactSafe(At(ArtefactSafeX), 1);
             WeaponsReset(room);
         }
 

@@ -136,6 +136,7 @@ namespace Host
             anim.playerVFXFolder = new GameObject("VFX");
             anim.playerVFXFolder.transform.SetParent(root.transform, false);
             IdleWaiting(renderer, anim, root.GetComponent<UturnHandler>());
+            WorldVisuals.Tether(root, anim, WorldVisuals.HandBone);
 
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
             // Two hits on enemies fill the rest gauge.
@@ -143,6 +144,7 @@ namespace Host
             rest.restValueToAddOnHit.defaultValue = 50f;
             rest.playerEngaged = new UpdatableGameActionGroup();
             rest.bookRestAvailable = new UpdatableGameActionGroup();
+            rest.toDoOnEngagedPlayer = new GameAction[] { RunAchievements.Send<UseRestAttackGameRunEventCreator>() };
             root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(rest);
             root.AddComponent<DACornerTriggerPatternHandler>();
             // Walking into an enemy pushes the two apart; a dash passes through.
@@ -327,7 +329,8 @@ namespace Host
             mana.refillSpeed = 20f;
             mana.emptyRefillSpeed = 20f;
             mana.gameActionOnRefill = new UpdatableGameActionGroup();
-            mana.gameactionOnFullRefillEnded = new GameAction[0];
+            // A full refill's end keeps the HUD's mana bar from its enlarge effect a moment.
+            mana.gameactionOnFullRefillEnded = new GameAction[] { ScriptableObject.CreateInstance<DisableManaBarEnlargeAction>() };
             return mana;
         }
 
