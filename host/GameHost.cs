@@ -152,9 +152,11 @@ namespace Host
             Frame();
         }
 
+        /// <summary>An action goes down only while an enabled map of player 0 holds it, as a key of that map would.</summary>
         private static void Hold(string action, bool down)
         {
             InputAction input = ReInput.mapping.GetAction(action.TrimStart('-'));
+            down &= Mapped(input.id);
             if (input.type == InputActionType.Axis)
             {
                 ReInput.SetAxis(input.id, down ? (action.StartsWith("-") ? -1f : 1f) : 0f);
@@ -167,6 +169,12 @@ namespace Host
             {
                 ReInput.Release(input.id);
             }
+        }
+
+        private static bool Mapped(int actionId)
+        {
+            Player.ControllerHelper.MapHelper maps = ReInput.players.GetPlayer(0).controllers.maps;
+            return maps.GetAllMaps(ControllerType.Keyboard).Concat(maps.GetAllMaps(ControllerType.Joystick)).Any(map => map.enabled && map.ElementMapsWithAction(actionId).Any());
         }
     }
 }

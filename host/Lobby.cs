@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using UnityEngine;
+using UnityEngine.Playables;
 using UnityEngine.UI;
 using UnityEngine.VFX;
 
@@ -186,10 +187,36 @@ namespace Host
             Solid("WallLeft", room.transform, new Vector2(-41f, 5f), new Vector2(2f, 14f));
             Solid("WallRight", room.transform, new Vector2(41f, 5f), new Vector2(2f, 14f));
             GameObject spawnerObject = new GameObject("PlayerSpawner");
+            spawnerObject.SetActive(false);
             spawnerObject.transform.SetParent(room.transform);
             spawnerObject.transform.position = new Vector3(2f, 2f, 0f);
-            spawnerObject.AddComponent<DAPlayerSpawner>().toSpawnOnStart = new List<MagicAsset> { PlayerPrefab.Asset() };
+            spawnerObject.AddComponent<MagicCustomController>();
+            DAPlayerSpawner spawner = spawnerObject.AddComponent<DAPlayerSpawner>();
+            spawner.toSpawnOnStart = new List<MagicAsset> { PlayerPrefab.Asset() };
+            LobbySpawner(spawnerObject, spawner);
+            spawnerObject.SetActive(true);
             return room.transform;
+        }
+
+        /// <summary>
+        /// The lobby's own spawner: the player comes out in the spawn cinematic, a second long,
+        /// whose last signal gives the player back its control and the pause menu its input.
+        /// </summary>
+        private static void LobbySpawner(GameObject spawnerObject, DAPlayerSpawner spawner)
+        {
+            WorldCinematics.EnsureCinematicManager();
+            LobbyPlayerSpawnerBehaviour lobbySpawner = spawnerObject.AddComponent<LobbyPlayerSpawnerBehaviour>();
+            lobbySpawner.playerspawner = spawner;
+            GameObject cinematic = new GameObject("SpawnCinematic");
+            cinematic.transform.SetParent(spawnerObject.transform, false);
+            PlayableDirector director = cinematic.AddComponent<PlayableDirector>();
+            director.playableAsset = TimelineCinematics.Timeline("LobbySpawn", 1d, (0.9d, () =>
+            {
+                PlayerSpawner.GetFirstPlayer().Statemachine.TransitionTo("NormalMovement");
+                lobbySpawner.ResetPlayerRoot();
+            }));
+            lobbySpawner.customTimeline = cinematic.AddComponent<DA_CustomTimelineCinematic>();
+            lobbySpawner.customTimeline.director = director;
         }
 
         private static void Solid(string name, Transform parent, Vector2 position, Vector2 size)

@@ -42,6 +42,8 @@ namespace Rewired
             private readonly List<InputAction> actions = new List<InputAction>();
             internal readonly List<ControllerMapLayoutManager.RuleSet> layoutRuleSets = new List<ControllerMapLayoutManager.RuleSet>();
 
+            public IList<InputAction> Actions => actions.AsReadOnly();
+
             public InputAction GetAction(int actionId)
             {
                 return actions.Find(a => a.id == actionId);

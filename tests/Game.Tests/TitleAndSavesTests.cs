@@ -77,4 +77,24 @@ public class TitleAndSavesTests : RunPlay
         Boot();
         Assert.True(started.State);
     }
+
+    [Fact]
+    public void AfterASaveIsLoadedIntoTheLobbyPauseOpensAndAMenuKeepsThePlayerStill()
+    {
+        StartRun();
+        Type("cheat LoadWorld Lobby", "wait 600", "Pause", "wait 2", "UIVertical", "UIValidate", "UIValidate", "wait 180");
+        Type("Jump", "UIValidate", "wait 30", "UIValidate", "wait 600");
+        Assert.Equal("Room_Lobby", Object.FindObjectOfType<RoomData>().gameObject.scene.name);
+        PauseMenu pause = (PauseMenu)UIModuleManager.singleton.GetModule("PauseMenu");
+        Type("Pause", "wait 2");
+        Assert.True(pause.IsPaused);
+
+        // The run summary switches the menu input rule on: the gameplay moves are off.
+        Type("UICancel", "wait 2");
+        LobbyTests.Walk(Lobby.RunSummaryX);
+        Type("Interact", "wait 30");
+        float x = Player.transform.position.x;
+        Type("Horizontal 30");
+        Assert.Equal(x, Player.transform.position.x, 0.5f);
+    }
 }
