@@ -129,7 +129,7 @@ namespace Host
         private static UIAnima Anima(Transform parent)
         {
             UIAnima anima = FirstScene.UI("Anima", parent).AddComponent<UIAnima>();
-            anima.baseCanvas = (RectTransform)parent.root;
+            anima.baseCanvas = (RectTransform)parent.GetComponentInParent<Canvas>(true).transform;
             anima.animaParticle = new AnimaUIParticle[AnimaSlots];
             for (int i = 0; i < AnimaSlots; i++)
             {

@@ -4,6 +4,7 @@ using Magic.UI;
 using Rewired.Integration.UnityUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
@@ -16,6 +17,8 @@ namespace Host
     /// </summary>
     public static class FirstScene
     {
+        public const string UICanvasAddress = "UI/Canvas";
+
         /// <summary>The title screen of the scene last built.</summary>
         public static SplashScreen Splash { get; private set; }
 
@@ -55,6 +58,7 @@ namespace Host
             managers.AddComponent<PlatformManagerLoader>();
             managers.AddComponent<OnGameLaunchBehaviour>();
             managers.AddComponent<DAInputHelper>();
+            managers.AddComponent<MouseCursorManager>();
             DeathAndBoss.AddManagers(managers);
             RunScene.AddManagers(managers);
             RunFlow.AddManagers(managers);
@@ -63,7 +67,12 @@ namespace Host
             GameObject playerCamera = new GameObject("Player Camera", typeof(ClassicPlayerCamera));
             WorldCamera.AddToCameras(camera, playerCamera);
 
-            GameObject canvas = UI("Canvas", null, typeof(Canvas));
+            // The game's UI canvas is a prefab, an asset kept out of play under an inactive holder,
+            // that the scene's UI starter instantiates.
+            GameObject canvasAsset = new GameObject("UICanvasAsset");
+            canvasAsset.SetActive(false);
+            GameObject canvas = UI("Canvas", canvasAsset.transform, typeof(Canvas), typeof(GameUIRoot));
+            GameUIRoot.Prefab = canvas;
             UIModuleManager moduleManager = canvas.AddComponent<UIModuleManager>();
             LoadingScreen loading = Module<LoadingScreen>("LoadingScreen", canvas.transform);
             loading.canvasGroup = loading.GetComponent<CanvasGroup>();
@@ -79,9 +88,13 @@ namespace Host
             WorldElementsMore.AddShortcuts(managers, canvas.transform);
             ContractsScene.Build(managers, canvas.transform);
 
+            Addressables.Register(UICanvasAddress, canvas);
+            GameObject starter = new GameObject("UIStarter");
+            starter.AddComponent<UIStarterBehaviour>().UIPrefab = new MagicAsset(UICanvasAddress);
+
             // The cameras, the event system, the managers and the game's UI outlive the title
             // scene, which the title screen unloads once the first room has loaded.
-            foreach (GameObject persistent in new[] { camera, playerCamera, events, managers, canvas })
+            foreach (GameObject persistent in new[] { camera, playerCamera, events, managers, canvasAsset, starter })
             {
                 Object.DontDestroyOnLoad(persistent);
             }

@@ -16,7 +16,8 @@ namespace Host
         public const int MenuCategory = 1;
 
         /// <summary>Besides the UI's own actions, those that the menus read while they switch the menu maps on.</summary>
-        private static readonly int[] MenuActions = { RewiredActions.Jump, RewiredActions.Validate, RewiredActions.Cancel, RewiredActions.Select, RewiredActions.Pause, RewiredActions.Skill, RewiredActions.AttackMana };
+        private static readonly int[] MenuActions = { RewiredActions.Jump, RewiredActions.Validate, RewiredActions.Cancel, RewiredActions.Select, RewiredActions.Pause,
+            RewiredActions.Skill, RewiredActions.AttackMana, RewiredActions.Interact, RewiredActions.Vertical };
 
         public static void Register()
         {

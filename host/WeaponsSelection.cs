@@ -1,5 +1,5 @@
-using System;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace Host
@@ -10,24 +10,24 @@ namespace Host
     /// </summary>
     public class WeaponsSelection : MonoBehaviour, ISelectHandler, IDeselectHandler
     {
-        public Action onSelect;
-        public Action onDeselect;
+        public UnityEvent onSelect = new UnityEvent();
+        public UnityEvent onDeselect = new UnityEvent();
 
         public void OnSelect(BaseEventData eventData)
         {
-            onSelect?.Invoke();
+            onSelect.Invoke();
         }
 
         public void OnDeselect(BaseEventData eventData)
         {
-            onDeselect?.Invoke();
+            onDeselect.Invoke();
         }
 
-        public static void On(Component target, Action select, Action deselect = null)
+        public static void On(Component target, UnityAction select, UnityAction deselect = null)
         {
             WeaponsSelection selection = target.gameObject.AddComponent<WeaponsSelection>();
-            selection.onSelect = select;
-            selection.onDeselect = deselect;
+            selection.onSelect.AddListener(select);
+            selection.onDeselect.AddListener(deselect);
         }
     }
 }

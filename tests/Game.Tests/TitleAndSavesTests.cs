@@ -39,10 +39,12 @@ public class TitleAndSavesTests : RunPlay
     }
 
     [Fact]
-    public void TheZoomAxisScalesThePausedMap()
+    public void TheCursorHidesInPlayAndTheZoomAxisScalesThePausedMap()
     {
         StartRun();
+        Assert.False(Cursor.visible);
         Type("Pause", "wait 2", "Select");
+        Assert.True(Cursor.visible);
         RectTransform content = Object.FindObjectOfType<DAMapModule>().mapHandler.mapContent;
         Assert.Equal(1f, content.localScale.x);
         Type("UIZoom 30");

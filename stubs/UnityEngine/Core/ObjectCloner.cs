@@ -129,8 +129,22 @@ namespace UnityEngine
                 copy = map.TryGetValue(obj, out object mapped) ? mapped : obj;
                 return true;
             }
-            if (type.IsPrimitive || type.IsEnum || (type.IsValueType && type.Assembly == typeof(Object).Assembly))
+            if (value is Events.UnityEventBase unityEvent)
             {
+                copy = unityEvent.CopyWith(call => Listener(call, map));
+                return true;
+            }
+            if (type.IsPrimitive || type.IsEnum)
+            {
+                return true;
+            }
+            if (type.IsValueType && type.Assembly == typeof(Object).Assembly)
+            {
+                // A value holding engine objects (a selectable's navigation) names their copies.
+                if (Array.Exists(SerializedFields(type), field => typeof(Object).IsAssignableFrom(field.FieldType)))
+                {
+                    CopyFields(value, value, map, depth + 1);
+                }
                 return true;
             }
             if (depth >= MaxDepth)
@@ -196,6 +210,47 @@ namespace UnityEngine
             }
             CopyFields(value, copy, map, depth + 1);
             return true;
+        }
+
+        /// <summary>
+        /// The listener as the copy's event calls it: on the copy of its target when the target is in
+        /// the copied hierarchy, or captured from it (a lambda's captured objects are mapped too).
+        /// </summary>
+        private static Delegate Listener(Delegate call, Dictionary<object, object> map)
+        {
+            object target = Target(call.Target, map, 0);
+            return ReferenceEquals(target, call.Target) ? call : Delegate.CreateDelegate(call.GetType(), target, call.Method);
+        }
+
+        private static object Target(object target, Dictionary<object, object> map, int depth)
+        {
+            if (target is Object obj)
+            {
+                return map.TryGetValue(obj, out object mapped) ? mapped : obj;
+            }
+            if (target == null || depth > 3 || !target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false))
+            {
+                return target;
+            }
+            if (map.TryGetValue(target, out object done))
+            {
+                return done;
+            }
+            object copy = RuntimeHelpers.GetUninitializedObject(target.GetType());
+            bool changed = false;
+            foreach (FieldInfo field in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                object value = field.GetValue(target);
+                object mapped = Target(value, map, depth + 1);
+                changed |= !ReferenceEquals(value, mapped);
+                field.SetValue(copy, mapped);
+            }
+            if (!changed)
+            {
+                return target;
+            }
+            map[target] = copy;
+            return copy;
         }
 
         /// <summary>

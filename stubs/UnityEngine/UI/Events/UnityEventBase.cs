@@ -1,4 +1,4 @@
-// Stand-in for the game engine: the base of UI events, holding the listeners added in code.
+// Stand-in for the game engine: the base of UI events, holding the listeners added in code; an instantiated copy keeps them, as the engine keeps a prefab's persistent listeners.
 using System;
 using System.Collections.Generic;
 
@@ -22,6 +22,17 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             listeners.Clear();
+        }
+
+        /// <summary>A new event of the same kind whose listeners are these, each passed through remap.</summary>
+        internal UnityEventBase CopyWith(Func<Delegate, Delegate> remap)
+        {
+            UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            foreach (Delegate call in listeners)
+            {
+                copy.listeners.Add(remap(call));
+            }
+            return copy;
         }
     }
 }
