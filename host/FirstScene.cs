@@ -64,7 +64,10 @@ namespace Host
             RunFlow.AddManagers(managers);
             PlayerPrefab.AddManagers(managers);
             SaveSlotsManagers.AddManagers(managers);
-            GameObject playerCamera = new GameObject("Player Camera", typeof(ClassicPlayerCamera));
+            // The main camera is the one the player camera drives: its child when it wakes.
+            GameObject playerCamera = new GameObject("Player Camera");
+            camera.transform.SetParent(playerCamera.transform, false);
+            playerCamera.AddComponent<ClassicPlayerCamera>();
             WorldCamera.AddToCameras(camera, playerCamera);
 
             // The game's UI canvas is a prefab, an asset kept out of play under an inactive holder,
@@ -94,7 +97,7 @@ namespace Host
 
             // The cameras, the event system, the managers and the game's UI outlive the title
             // scene, which the title screen unloads once the first room has loaded.
-            foreach (GameObject persistent in new[] { camera, playerCamera, events, managers, canvasAsset, starter })
+            foreach (GameObject persistent in new[] { playerCamera, events, managers, canvasAsset, starter })
             {
                 Object.DontDestroyOnLoad(persistent);
             }

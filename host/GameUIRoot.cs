@@ -65,12 +65,12 @@ namespace Host
         {
             foreach (FieldInfo field in fields)
             {
-                if (field.IsLiteral || field.IsInitOnly || !(typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || typeof(IList).IsAssignableFrom(field.FieldType)))
+                if (field.IsLiteral || !(typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || typeof(IList).IsAssignableFrom(field.FieldType)))
                 {
                     continue;
                 }
                 object value = field.GetValue(owner);
-                if (value != null && map.TryGetValue(value, out object instance))
+                if (value != null && !field.IsInitOnly && map.TryGetValue(value, out object instance))
                 {
                     field.SetValue(owner, instance);
                 }

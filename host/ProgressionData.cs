@@ -97,9 +97,11 @@ namespace Host
             GlobalDataModifier.VariableModifier heal = new GlobalDataModifier.VariableModifier { touchedVariable = "AnimaManagerData/AnimaHealingAmount" };
             heal.floatVariable.value = penalty ? -level : level;
             effect.modifiers.Add(heal);
-            return new CursesList.CurseDescriptor
+            CursesList.CurseDescriptor curse = new CursesList.CurseDescriptor
             {
                 name = name,
+                inGameName = ContractsData.Term("Curses/" + name, name),
+                inGameDescription = ContractsData.Term("Curses/" + name + "_Desc", (penalty ? "Anima heals less: -" : "Anima heals more: +") + level),
                 level = level,
                 quantity = quantity,
                 isFinalCurse = final,
@@ -107,7 +109,12 @@ namespace Host
                 statusAndChances = status == null || penalty ? new List<CursesList.CurseDescriptor.StatusAndChance>() : new List<CursesList.CurseDescriptor.StatusAndChance> { new CursesList.CurseDescriptor.StatusAndChance { statusData = status } },
                 globalStatus = penalty ? new[] { new GlobalStatusManager.GlobalStatusAndFilter { status = status, controllerTypes = new List<string> { "Enemy" } } } : new GlobalStatusManager.GlobalStatusAndFilter[0],
                 actions = new GameAction[0],
+                // The keyword that the card's info panel explains: the heal of a charge of anima.
+                keywordInfoType = new List<KeywordCurseInfoPanelUI.CurseInfoType> { KeywordCurseInfoPanelUI.CurseInfoType.AnimaHeal },
             };
+            // The same id at each boot, as the asset holds it.
+            ContractsData.Set(curse, "curseDescriptorIndex", "Curse_" + name);
+            return curse;
         }
 
         /// <summary>
@@ -226,7 +233,7 @@ namespace Host
                 upgrades.weaponTransformationData.weaponInfo.Add(new WeaponTransformationData.WeaponTransformationInfo { weaponFlag = scythe, nextLevelTransform = Transforms(scythe.name, 2) });
                 if (i > 0)
                 {
-                    forge.alternativeScytheList.allAssets.allAssets.Add(new FlagAndWeight { flag = scythe });
+                    forge.alternativeScytheList.allAssets.allAssets.Add(new FlagAndWeight { flag = scythe, randomListTags = { scythe.name } });
                 }
             }
             forge.defaultScythe = Scythes[0];
@@ -303,18 +310,23 @@ namespace Host
             IncreaseGoldGainUpgrade gold = Asset<IncreaseGoldGainUpgrade>("GoldGain10");
             gold.upgradeLevel = 1;
             gold.increaseGoldGainPercentage = 10;
+            gold.descriptionTerm = ContractsData.Term("PermanentUpgrades/GoldGain10", "Gold gain +10%");
             AddGlobalDataModifierPermanentUpgrade modifier = Asset<AddGlobalDataModifierPermanentUpgrade>("Modifier");
             modifier.upgradeLevel = 2;
             modifier.unique = true;
             modifier.modifier = Asset<GlobalDataModifier>("PermanentModifier");
+            modifier.descriptionTerm = ContractsData.Term("PermanentUpgrades/Modifier", "A lasting bonus");
             IncreaseGoldGainUpgrade moreGold = Asset<IncreaseGoldGainUpgrade>("GoldGain25");
             moreGold.upgradeLevel = 3;
             moreGold.increaseGoldGainPercentage = 25;
+            moreGold.descriptionTerm = ContractsData.Term("PermanentUpgrades/GoldGain25", "Gold gain +25%");
             moreGold.overrideOtherUpgrade = true;
             moreGold.upgradeToOverride = new PermanentUpgrade[] { gold };
-            // From level 2 the shop may discount one of its items.
+            // From level 2 the shop discounts one of its items.
             ShopPromotionUpgrade promotion = Asset<ShopPromotionUpgrade>("ShopPromotion");
             promotion.upgradeLevel = 2;
+            promotion.descriptionTerm = ContractsData.Term("PermanentUpgrades/ShopPromotion", "The shop discounts an item");
+            list.shopPromoChance = 100f;
             list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion };
             return list;
         }
@@ -333,7 +345,7 @@ namespace Host
                 effect.actionsToLaunch.Add(add);
                 effect.onUnselectActions.Add(remove);
                 // The first difficulty is the base one: it changes nothing.
-                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, difficultyTitleTerm = ContractsData.Term("Difficulty/" + i, "Difficulty " + i), effects = new List<DifficultySystemData.DifficultyEffect>(i == 0 ? new DifficultySystemData.DifficultyEffect[0] : new[] { effect }) });
+                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, difficultyTitleTerm = ContractsData.Term("Difficulty/" + i, "Difficulty " + i), difficultyDescTerm = ContractsData.Term("Difficulty/" + i + "_Desc", i == 0 ? "The base difficulty" : "Difficulty level " + i), effects = new List<DifficultySystemData.DifficultyEffect>(i == 0 ? new DifficultySystemData.DifficultyEffect[0] : new[] { effect }) });
             }
             return data;
         }

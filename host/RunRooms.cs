@@ -16,15 +16,18 @@ namespace Host
     {
         public const string GroundEnemy = "GroundEnemy";
         public const string FlyingEnemy = "FlyingEnemy";
+        public const string ChargingFlyer = "ChargingFlyer";
         public const string KeepAwayEnemy = "KeepAwayEnemy";
+        public const string PlatformEnemy = "PlatformEnemy";
         public const string MiniBoss = "MiniBoss";
         public const float EnemyLife = 30f;
         public const float EnemyDamage = 10f;
         public const float BurnDamage = 2f;
         public const float SlowRatio = 0.5f;
-        /// <summary>The maximum life a hit of the keep-away enemy takes for the rest of the run.</summary>
+        /// <summary>The maximum life a hit of the platform's enemy takes for the rest of the run.</summary>
         public const float PermanentDamage = 5f;
         public const float LeverX = 5f;
+        public const float PlatformEnemyX = -10f;
         public const float KeyDoorX = 8f;
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
@@ -37,11 +40,13 @@ namespace Host
         public const float SecretPropX = 3f;
         public const float WeaponChestX = 6f;
         public const float LootSpotX = 18f;
+        public static readonly Vector3 ChargingFlyerPost = new Vector3(-17f, 6f, 0f);
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
         /// a moment, the flying one's slows it, the keep-away one holds its distance, the mini
-        /// boss's hit leaves the player one life, the keep-away one's lowers its maximum life.
+        /// boss's hit leaves the player one life, the one on a platform lowers its maximum life, the
+        /// charging flyer's dive stuns it as the ground enemy's does.
         /// </summary>
         public static void RegisterEnemies()
         {
@@ -57,10 +62,12 @@ namespace Host
             slow.useSpeedMultiplierInstead = true;
             EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, false, Give(burning), stun);
             EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, false, Give(slow));
-            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true, ScriptableObject.CreateInstance<PermanentDamageGameAction>());
-            ((GameObject)ResourceLoader.Load(new MagicAsset(KeepAwayEnemy))).AddComponent<AddPermanentDamageBehaviour>().permanentDamageHandle.defaultValue = PermanentDamage;
+            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
+            EnemyPrefab.Register(PlatformEnemy, EnemyDamage, EnemyLife, false, false, ScriptableObject.CreateInstance<PermanentDamageGameAction>());
+            ((GameObject)ResourceLoader.Load(new MagicAsset(PlatformEnemy))).AddComponent<AddPermanentDamageBehaviour>().permanentDamageHandle.defaultValue = PermanentDamage;
+            EnemyPrefab.RegisterCharger(ChargingFlyer, EnemyDamage, EnemyLife, stun);
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
-            ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.Add("MiniBoss");
+            ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.AddRange(new[] { "MiniBoss", RunAchievements.Thanager });
             // The mini boss's attack lasts a quarter second longer than its clip.
             Attack.AttackData bossAttack = EnemyPrefab.AttackData(MiniBoss);
             bossAttack.allPossibleSubBehaviorData = bossAttack.allPossibleSubBehaviorData.Append(ScriptableObject.CreateInstance<AtkDurationAttackData>()).ToArray();
@@ -93,20 +100,27 @@ namespace Host
             return give;
         }
 
-        /// <summary>A ground enemy to the left of where the player comes in.</summary>
+        /// <summary>
+        /// A ground enemy to the left of where the player comes in, another on the one-way platform
+        /// above it, which sees the player only once it comes further left, and a charging flyer at
+        /// the far left.
+        /// </summary>
         public static void BuildFightRoom()
         {
             Transform room = Room(RunData.FightRooms[0]);
             Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Spawner(room, PlatformEnemy, new Vector3(PlatformEnemyX, 3.5f, 0f));
+            Spawner(room, ChargingFlyer, ChargingFlyerPost);
             // A weapon chest on the way to the elevator.
             In(room, EconomyMore.WeaponChest(new Vector3(WeaponChestX, 0f, 0f), ProgressionData.Spells[2], BreakableLife));
         }
 
-        /// <summary>A ground enemy, a flying one above it, and a fight zone past the elevator.</summary>
+        /// <summary>A ground enemy, a flying one above it, a charging flyer at the far left, and a fight zone past the elevator.</summary>
         public static void BuildFightRoomB()
         {
             Transform room = Room(RunData.FightRooms[1]);
             Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Spawner(room, ChargingFlyer, ChargingFlyerPost);
             Spawner(room, FlyingEnemy, new Vector3(-14f, 5f, 0f));
             In(room, FightZone.Build(new Vector3(17f, 0f, 0f), EnemyDamage, 0.5f, 1f, 2f, "Player"));
         }
@@ -204,7 +218,7 @@ namespace Host
             Transform room = Room(RunData.MiniBossRoom);
             Spawner(room, MiniBoss, new Vector3(MiniBossX, 0f, 0f));
             In(room, WorldElementsMore.ShootTrap(new Vector3(17f, 0f, 0f), EnemyDamage, 1f));
-            In(room, WorldElementsMore.CrushableEnemy(new Vector3(-17f, 0f, 0f), 0.5f));
+            In(room, WorldElementsMore.CrushableEnemy(new Vector3(-19f, 0f, 0f), 50f));
             FreezeStatuData freeze = Status<FreezeStatuData>(1f);
             In(room, FightZone.Build(new Vector3(FrostTrapX, 0f, 0f), 1f, 0.5f, 1f, 2f, "Enemy", Give(freeze)));
             In(room, WorldCamera.Zone(new Vector3(10f, 3f, 0f), new Vector2(20f, 6f), WorldCamera.BossInfluence(new Vector3(MiniBossX, 0f, 0f), 1f)));
