@@ -3,6 +3,7 @@ using System.Linq;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using UnityEngine;
+using UnityEngine.Playables;
 using UnityEngine.UI;
 using UnityEngine.VFX;
 
@@ -34,6 +35,7 @@ namespace Host
         public const float GiftX = -32f;
         public const float GalleryX = -36f;
         public const float BookStandX = 0f;
+        public const float ArtefactSafeX = 26f;
 
         public static void Build()
         {
@@ -55,6 +57,7 @@ namespace Host
             DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
             BookPrefab.Stand(room, At(BookStandX));
+            WorldElementsDoors.ArtefactSafe(At(ArtefactSafeX), 1);
             WeaponsReset(room);
         }
 
@@ -230,10 +233,36 @@ namespace Host
             Solid("WallLeft", room.transform, new Vector2(-41f, 5f), new Vector2(2f, 14f));
             Solid("WallRight", room.transform, new Vector2(41f, 5f), new Vector2(2f, 14f));
             GameObject spawnerObject = new GameObject("PlayerSpawner");
+            spawnerObject.SetActive(false);
             spawnerObject.transform.SetParent(room.transform);
             spawnerObject.transform.position = new Vector3(2f, 2f, 0f);
-            spawnerObject.AddComponent<DAPlayerSpawner>().toSpawnOnStart = new List<MagicAsset> { PlayerPrefab.Asset() };
+            spawnerObject.AddComponent<MagicCustomController>();
+            DAPlayerSpawner spawner = spawnerObject.AddComponent<DAPlayerSpawner>();
+            spawner.toSpawnOnStart = new List<MagicAsset> { PlayerPrefab.Asset() };
+            LobbySpawner(spawnerObject, spawner);
+            spawnerObject.SetActive(true);
             return room.transform;
+        }
+
+        /// <summary>
+        /// The lobby's own spawner: the player comes out in the spawn cinematic, a second long,
+        /// whose last signal gives the player back its control and the pause menu its input.
+        /// </summary>
+        private static void LobbySpawner(GameObject spawnerObject, DAPlayerSpawner spawner)
+        {
+            WorldCinematics.EnsureCinematicManager();
+            LobbyPlayerSpawnerBehaviour lobbySpawner = spawnerObject.AddComponent<LobbyPlayerSpawnerBehaviour>();
+            lobbySpawner.playerspawner = spawner;
+            GameObject cinematic = new GameObject("SpawnCinematic");
+            cinematic.transform.SetParent(spawnerObject.transform, false);
+            PlayableDirector director = cinematic.AddComponent<PlayableDirector>();
+            director.playableAsset = TimelineCinematics.Timeline("LobbySpawn", 1d, (0.9d, () =>
+            {
+                PlayerSpawner.GetFirstPlayer().Statemachine.TransitionTo("NormalMovement");
+                lobbySpawner.ResetPlayerRoot();
+            }));
+            lobbySpawner.customTimeline = cinematic.AddComponent<DA_CustomTimelineCinematic>();
+            lobbySpawner.customTimeline.director = director;
         }
 
         private static void Solid(string name, Transform parent, Vector2 position, Vector2 size)
