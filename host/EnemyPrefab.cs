@@ -157,6 +157,8 @@ namespace Host
             data.onHitActions = new GameAction[0];
             charge.allData.SetDefaultData(data);
             root.GetComponent<CombatBehaviorHandler>().myCombatBehavior = charge;
+            // From high up it sees farther than a ground enemy.
+            root.GetComponent<PlayerDetectorBehavior>().allData.DefaultData.detectionRadius = 9f;
             Object.DontDestroyOnLoad(root);
             Addressables.Register(key, root);
         }
