@@ -349,8 +349,6 @@ namespace Host
             colData.targetControllerTypes.Add("Enemy");
             colData.targetControllerTypes.Add("GPE");
             colData.targetControllerTypes.Add("Reward");
-            // A hit throws an enemy back.
-            colData.ejection = new EjectionData { ejectionDirection = Vector2.right };
             fightCol.allData.SetDefaultData(colData);
             fight.fightCol = fightCol;
             fight.fightAnimator = cols.GetComponent<Animator>();

@@ -203,7 +203,7 @@ namespace Host
             return spikes;
         }
 
-        /// <summary>An enemy whose walls are read from the room's cells and which a wall crushes, for lifeRatio percent of its life, when ejected into it.</summary>
+        /// <summary>An enemy whose walls are read from the room's cells, thrown back by a hit, which a wall crushes, for lifeRatio percent of its life, when ejected into it.</summary>
         public static WallCrushBehaviour CrushableEnemy(Vector3 position, float lifeRatio)
         {
             GameObject root = EnemyPrefab.Build(position).gameObject;
@@ -214,6 +214,8 @@ namespace Host
             crush.data = ScriptableObject.CreateInstance<WallCrushData>();
             crush.data.onCrushAction = new GameAction[0];
             crush.data.wallCrushDamageRatio.defaultValue = lifeRatio;
+            // A light enemy: a hit throws it back.
+            root.GetComponent<DamageReceiver>().ejectionOnHit = new EjectionData { ejectionDirection = Vector2.right };
             root.SetActive(true);
             return crush;
         }

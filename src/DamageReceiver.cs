@@ -38,6 +38,11 @@ public class DamageReceiver : MagicBehavior
     public ControllerMovement move;
     public EjectionManager ejectionManager;
     /// <summary>
+    /// The ejection a hit gives it while alive, its direction's x turned away from the attacker;
+    /// none when null.
+    /// </summary>
+    public EjectionData ejectionOnHit;
+    /// <summary>
     /// Run with the receiver and the attacker when a hit kills.
     /// </summary>
     public CustomFlagToData allToDoOnDeath = new CustomFlagToData();
@@ -154,6 +159,12 @@ public class DamageReceiver : MagicBehavior
 
         if (healthManager != null)
             healthManager.ApplyDamage(Mathf.Max(0f, damage), ignoreArmor, offensive);
+        if (ejectionOnHit != null && ejectionManager != null && offensive != null && !(healthManager != null && healthManager.IsDead))
+        {
+            float side = Mathf.Sign(transform.position.x - offensive.transform.position.x);
+            ejectionManager.basicEjection(new Vector2(ejectionOnHit.ejectionDirection.x * side, ejectionOnHit.ejectionDirection.y), ejectionOnHit.ejectionForce,
+                ejectionOnHit.ejectionTime, ejectionOnHit.ejectionCurve, ejectionOnHit.ejectionFreeze, ejectionOnHit.ejectionPriority);
+        }
         OnReceiveHit?.Invoke(src);
 
         MonoBehaviour giver = offensive != null ? offensive : (MonoBehaviour)src;

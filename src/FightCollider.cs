@@ -91,13 +91,6 @@ public class FightCollider : MagicBehavior, IOnFixedUpdate
         fight.OnAttackJustBeforeHit(receiver, this);
         float damage = fight.GetDamageWithModificator(CurrentDamage, receiver);
         receiver.OnTouch(this, damage, default, fight, data);
-        if (data.ejection != null && receiver.ejectionManager != null && !(receiver.healthManager != null && receiver.healthManager.IsDead))
-        {
-            float side = Mathf.Sign(receiver.transform.position.x - fight.transform.position.x);
-            EjectionData ejection = data.ejection;
-            receiver.ejectionManager.basicEjection(new Vector2(ejection.ejectionDirection.x * side, ejection.ejectionDirection.y), ejection.ejectionForce,
-                ejection.ejectionTime, ejection.ejectionCurve, ejection.ejectionFreeze, ejection.ejectionPriority);
-        }
         // A hit from a controller with stun damage wears down the stun shield of what it hits.
         if (fight.controller != null && fight.controller.TryGetSpecificBehavior(out AddStunBehavior stun)
             && receiver.controller != null && receiver.controller.TryGetSpecificBehavior(out StunHandler stunHandler))

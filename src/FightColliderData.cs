@@ -18,9 +18,4 @@ public class FightColliderData : GameData
     /// </summary>
     [DamageType]
     public int damageType = DamageReceiver.StatusType.Normal;
-    /// <summary>
-    /// The ejection its hits give to a live receiver, its direction's x turned away from the
-    /// attacker; none when null.
-    /// </summary>
-    public EjectionData ejection;
 }
