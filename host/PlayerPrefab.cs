@@ -36,6 +36,9 @@ namespace Host
         /// <summary>How far the right stick, pushed all the way, moves the camera from the player.</summary>
         public const float CameraOffset = 3f;
 
+        /// <summary>The fall, from the highest point, past which the landing hurts.</summary>
+        public const float FallHeight = 7f;
+
         /// <summary>The zone a spell's cast leaves around the player: how long it lasts, what it adds to the move speed of the enemies in it.</summary>
         public const float SlowZoneDuration = 3f;
         public const float SlowZoneModifier = -0.5f;
@@ -77,6 +80,8 @@ namespace Host
             root.SetActive(false);
             root.tag = "Player";
             GameObject colliders = new GameObject("Colliders");
+            // The body's collider is the player's too, as the zones that check its tag read it.
+            colliders.tag = "Player";
             colliders.transform.SetParent(root.transform, false);
             BoxCollider2D body = colliders.AddComponent<BoxCollider2D>();
             body.size = new Vector2(0.8f, 1.8f);
@@ -112,7 +117,8 @@ namespace Host
             root.AddComponent<ClassicZiplineHandler>().ziplineData = Zipline();
             root.AddComponent<HookManager>();
             root.AddComponent<DAStunHandler>().allData.SetDefaultData(Data<StunHandlerData>());
-            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
+            // The player's life can be given back whole (God mode) and read by the quests' life checks.
+            root.AddComponent<GenericControllerHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
             root.AddComponent<DeathManager>();
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
@@ -120,6 +126,8 @@ namespace Host
             root.AddComponent<StatusBehavior>();
             root.AddComponent<AddStunBehavior>().stunDamage = 5f;
             root.AddComponent<RoomChangeDetector>();
+            // Each time the player is enabled in a room, its gravity is turned back on.
+            root.AddComponent<RoomLoadedCheck>();
 
             GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
             renderer.transform.SetParent(root.transform, false);
@@ -128,6 +136,7 @@ namespace Host
             anim.playerVFXFolder = new GameObject("VFX");
             anim.playerVFXFolder.transform.SetParent(root.transform, false);
             IdleWaiting(renderer, anim, root.GetComponent<UturnHandler>());
+            WorldVisuals.Tether(root, anim, WorldVisuals.HandBone);
 
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
             // Two hits on enemies fill the rest gauge.
@@ -135,10 +144,12 @@ namespace Host
             rest.restValueToAddOnHit.defaultValue = 50f;
             rest.playerEngaged = new UpdatableGameActionGroup();
             rest.bookRestAvailable = new UpdatableGameActionGroup();
+            rest.toDoOnEngagedPlayer = new GameAction[] { RunAchievements.Send<UseRestAttackGameRunEventCreator>() };
             root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(rest);
             root.AddComponent<DACornerTriggerPatternHandler>();
             // Walking into an enemy pushes the two apart; a dash passes through.
             root.AddComponent<DAOverlapRepulsorBehaviour>();
+            root.AddComponent<FallDamageBehaviour>().data = FallDamage();
             DashHelper(root.AddComponent<DashHelperHandler>());
             root.AddComponent<PlayerUIBehavior>();
             root.AddComponent<StatusFeedbackHandler>();
@@ -293,6 +304,7 @@ namespace Host
         {
             AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]), Attack(AttackStates[3], AttackDamages[3]), Attack(AttackStates[4], AttackDamages[4]));
             AttackSetGroup spellGroup = Group(Attack(AttackStates[2], AttackDamages[2]));
+            spellGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0].allData.DefaultData.allGameActions = new[] { new Attack.TimedGameAction { assetReference = WeaponsMore.ByForgeLevel() } };
             scytheGroup.additionnalData = new AttackSetGroupAdditionalData[] { DamageNumbers() };
             SubBehaviours(scytheGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks, spellGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0]);
             ASG_Group weapons = Data<ASG_Group>();
@@ -317,7 +329,8 @@ namespace Host
             mana.refillSpeed = 20f;
             mana.emptyRefillSpeed = 20f;
             mana.gameActionOnRefill = new UpdatableGameActionGroup();
-            mana.gameactionOnFullRefillEnded = new GameAction[0];
+            // A full refill's end keeps the HUD's mana bar from its enlarge effect a moment.
+            mana.gameactionOnFullRefillEnded = new GameAction[] { ScriptableObject.CreateInstance<DisableManaBarEnlargeAction>() };
             return mana;
         }
 
@@ -443,11 +456,36 @@ namespace Host
         private static BackstabModifierAdditionalData DamageNumbers()
         {
             DA_OnHitDisplayDamageAction display = Data<DA_OnHitDisplayDamageAction>();
-            display.damageTextPrefab = EconomyRoom.FeedbackText();
+            display.damageTextPrefab = DamageText();
             display.offset = new Vector3(0f, 2f, 0f);
             BackstabModifierAdditionalData hits = new BackstabModifierAdditionalData();
             hits.onHitAction = new GameAction[] { display };
             return hits;
+        }
+
+        /// <summary>A fall of more than FallHeight takes a tenth of the player's life, and as much from the enemies it lands on.</summary>
+        private static FallDamageData FallDamage()
+        {
+            FallDamageData data = Data<FallDamageData>();
+            data.fallDamageLevels = new[] { new FallDamageData.FallDamageLevelInfo { height = FallHeight, onTouchGround = new GameAction[0] } };
+            data.commonOnTouchGroundAction = new GameAction[0];
+            return data;
+        }
+
+        /// <summary>The pooled number that shows a hit's damage for a second.</summary>
+        private static MagicAsset DamageText()
+        {
+            const string key = "DamageText";
+            if (ResourceLoader.Load(new MagicAsset(key)) == null)
+            {
+                GameObject root = new GameObject(key);
+                root.SetActive(false);
+                root.AddComponent<FeedbackTextBehaviour>();
+                FirstScene.Text("Damage", root.transform);
+                Object.DontDestroyOnLoad(root);
+                Addressables.Register(key, root);
+            }
+            return new MagicAsset(key);
         }
 
         /// <summary>The pooled zone a cast leaves: for SlowZoneDuration, the enemies in it move SlowZoneModifier slower.</summary>
@@ -494,7 +532,14 @@ namespace Host
             AutoFlipAttackHandler flip = root.AddComponent<AutoFlipAttackHandler>();
             flip.Data = Data<AutoFlipAttackHandlerData>();
             flip.Data.paramsByWeapons.Add(new AutoFlipAttackHandlerData.AutoFlipParams { concernedWeapons = new List<Flag>(ProgressionData.Scythes) });
+            // On the Ignore Raycast layer, which the project's physics settings keep from touching
+            // anything: the other triggers and queries do not take it for the player's body.
             GameObject zone = new GameObject("EnemiesAround", typeof(BoxCollider2D));
+            zone.layer = Physics2D.IgnoreRaycastLayer;
+            for (int layer = 0; layer < 32; layer++)
+            {
+                Physics2D.IgnoreLayerCollision(Physics2D.IgnoreRaycastLayer, layer);
+            }
             zone.transform.SetParent(root.transform, false);
             BoxCollider2D zoneCol = zone.GetComponent<BoxCollider2D>();
             zoneCol.isTrigger = true;

@@ -20,9 +20,11 @@ public class EconomyPlayTests : ShopPlay
         MoneyManager.ControllerWithMoney enemy = (MoneyManager.ControllerWithMoney)Assert.Single(given);
         ClassicHealthManager life = enemy.spawner.SpawnedObj[0].GetComponent<ClassicHealthManager>();
         Type("-Horizontal 140", "wait 200");
-        for (int i = 0; i < 10 && !life.IsDead; i++)
+        // Struck when in reach, else walked to.
+        for (int i = 0; i < 30 && !life.IsDead; i++)
         {
-            Type("Attack", "wait 30");
+            float toEnemy = life.transform.position.x - Player.transform.position.x;
+            Type(Mathf.Abs(toEnemy) > 1.5f ? (toEnemy < 0f ? "-" : "") + "Horizontal 5" : "Attack", "wait 20");
         }
         Type("Horizontal 60", "wait 240");
         Assert.Equal(EconomyScene.SoulBagValue + enemy.moneyAmount + enemy.bonusMoney, Gold);
@@ -60,5 +62,123 @@ public class EconomyPlayTests : ShopPlay
         LobbyTests.Walk(Lobby.KeeperX);
         Type("Interact", "wait 60", "Validate", "wait 60", "Validate", "wait 10");
         Assert.Equal(10, loot.LuckManager.CurrentLuckValue);
+    }
+}
+
+/// <summary>The shop's promotion and upgrade stand, and an arena's reward.</summary>
+public class ShopPlayTests : ShopPlay
+{
+    [Fact]
+    public void FromLevelTwoTheShopDiscountsAnItemAndItsUpgradeStandTellsItsLastLevel()
+    {
+        Boot();
+        Type("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat LoadWorld Lobby", "wait 360", "cheat LevelUp", "cheat LevelUp");
+        LobbyTests.TakeElevator();
+        Type("cheat GoToLevelShop", "wait 600");
+        DAShopItemTrigger discounted = Assert.Single(Object.FindObjectsOfType<DAShopItemTrigger>(), s => ((DABuyableItem)s.AssociatedBuyableItem).isDiscount);
+        Assert.True(((DAInGameShopItemUI)discounted.uiInfo).discountVisual.activeSelf);
+
+        DAShopUpgrade upgrade = Object.FindObjectOfType<DAShopUpgrade>();
+        Money(10);
+        Type("Horizontal 150", "Interact", "wait 240");
+        Assert.False(upgrade.uiInfo.buySection.activeSelf);
+        Assert.Equal("The shop is at its best", upgrade.uiInfo.descriptionText.text);
+    }
+}
+
+public class ArenaRewardPlayTests : RunPlay
+{
+    [Fact]
+    public void AnArenasOpenedRewardIsWalkedThroughToTheElevator()
+    {
+        StartRun();
+        ToFloor("Arena");
+        LeverDoorBehavior[] doors = Object.FindObjectsOfType<LeverDoorBehavior>();
+        float toStart = Object.FindObjectOfType<DA_GPEArenaManager>().StartColliders[0].transform.position.x - Player.transform.position.x;
+        Type((toStart < 0f ? "-" : "") + "Horizontal " + Mathf.RoundToInt(Mathf.Abs(toStart) * 10f), "wait 60");
+        for (int i = 0; i < 80 && !doors[0].IsDoorOpen; i++)
+        {
+            Type("Attack", "wait 15", i % 4 < 2 ? "Horizontal 10" : "-Horizontal 10");
+        }
+        // Opened from its left, the reward lets the player walk on to the elevator.
+        DA_ArenaReward reward = Object.FindObjectOfType<DA_ArenaReward>();
+        LobbyTests.Walk(reward.transform.position.x - 2f);
+        for (int i = 0; i < 10 && !reward.GetComponent<ClassicHealthManager>().IsDead; i++)
+        {
+            Type("Horizontal 3", "Attack", "wait 30");
+        }
+        Assert.True(reward.GetComponent<ClassicHealthManager>().IsDead);
+        Type("wait 120", "Horizontal 40");
+        Assert.True(Player.transform.position.x > reward.transform.position.x + 1f);
+    }
+}
+
+public class CursePlayTests : ShopPlay
+{
+    [Fact]
+    public void CursesOfferedInTheShopTellTheirKeywordTheGiverOpensAgainAfterACancelNoPenaltyIsEmptyAndFoundCursesStayFound()
+    {
+        ShopRoom();
+        CurseCardSelectionUI cards = (CurseCardSelectionUI)Magic.UI.UIModuleManager.singleton.GetModule("CurseCards");
+        // The curse offered beside the arrival, taken, opens the cards; one is chosen.
+        Type("Interact", "wait 90");
+        Assert.True(cards.IsDisplay);
+        KeywordCurseInfoPanelUI keyword = cards.allCards[1].keywordPanelList[0];
+        Assert.True(keyword.gameObject.activeSelf);
+        Assert.StartsWith("25 life", keyword.descriptionText.text);
+        string found = cards.allCards[1].AssociatedNode.Descriptor.CurseDescriptorIndex;
+        Type("UIValidate", "wait 90");
+        Assert.True(UnlockedItemManager.singleton.IsCurseUnlocked(found));
+
+        // The giver, cancelled, then walked away from and back to: it opens again.
+        Type("-Horizontal 70", "Interact", "wait 90", "UICancel", "wait 60");
+        Assert.False(cards.IsDisplay);
+        Type("Horizontal 30", "wait 30", "-Horizontal 30", "wait 30", "Interact", "wait 90");
+        Assert.True(cards.IsDisplay);
+        Type("UIValidate", "wait 90");
+
+        // Curses drawn until penalties are offered: every penalty card has a curse of the node's
+        // rank, as there are enough of each rank.
+        int penalties = 0;
+        for (int i = 0; i < 12; i++)
+        {
+            Type("cheat ObtainCurse", "wait 90", "UIValidate", "wait 90");
+            if (cards.State == CurseCardSelectionUI.ECardSelectionState.SelectDanger)
+            {
+                penalties++;
+                Assert.Single(cards.allDangerCards.Where(c => c.gameObject.activeSelf).Select(c => c.AssociatedNode.DangerDescriptor.level).Distinct());
+                Type("UIValidate", "wait 90");
+            }
+        }
+        Assert.True(penalties > 1);
+
+        // Saved in the lobby, the curse is still found after a reboot.
+        Type("cheat LoadWorld Lobby", "wait 360");
+        Boot();
+        Type("Jump", "UIValidate", "wait 120", "UIValidate", "wait 360");
+        Assert.True(UnlockedItemManager.singleton.IsCurseUnlocked(found));
+    }
+}
+
+public class ScytheChoicePlayTests : RunPlay
+{
+    [Fact]
+    public void TheScytheChoiceClosesEquipsTheChosenScytheAndGivesBackTime()
+    {
+        Boot();
+        Type("Jump", "UIValidate", "wait 120", "UIValidate", "wait 960", "cheat LoadWorld Lobby", "wait 360", "cheat IncreaseRunTried", "cheat IncreaseRunTried", "cheat IncreaseRunTried", "cheat LoadWorld Lobby", "wait 360");
+        LobbyTests.Walk(Lobby.ScytheX + 1.5f);
+        ScytheSelectionModuleUI choice = WeaponsScreens.ScytheSelection;
+        Assert.True(choice.IsDisplay);
+        Type("wait 40", "UIHorizontal", "wait 10");
+        Flag offered = choice.weaponsUI[1].AssociatedFlag;
+        Type("UIValidate", "wait 60");
+        Assert.False(choice.IsDisplay);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Same(offered, Player.GetComponent<PlayerMeleeFightComponent>().CurrentNormalWeaponFlag);
+        Assert.Same(offered, ForgeSettings.Instance.ScytheTransformTree[0].scytheFlag);
+        float x = Player.transform.position.x;
+        Type("Horizontal 20");
+        Assert.True(Player.transform.position.x > x + 1f);
     }
 }

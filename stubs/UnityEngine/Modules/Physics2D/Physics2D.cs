@@ -1,4 +1,4 @@
-// Stand-in for the game engine: 2D queries over the enabled colliders' boxes, and trigger messages sent from their overlaps.
+// Stand-in for the game engine: 2D queries over the enabled colliders' boxes (the Ignore Raycast layer left out), and trigger messages sent from their overlaps (as the layer collision matrix allows).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -10,28 +10,17 @@ namespace UnityEngine
     {
         private static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         private static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
-        private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
-
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         private static readonly Dictionary<(Type, string), MethodInfo> handlers = new Dictionary<(Type, string), MethodInfo>();
+
+        public const int IgnoreRaycastLayer = 2;
+        /// <summary>The layers a query without a mask looks at: all but the Ignore Raycast layer.</summary>
+        public const int DefaultRaycastLayers = ~(1 << IgnoreRaycastLayer);
+
+        private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
         public static bool queriesHitTriggers { get; set; } = true;
 
-        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
-        {
-            if (ignore)
-            {
-                ignored.Add((collider1, collider2));
-            }
-            else
-            {
-                ignored.Remove((collider1, collider2));
-                ignored.Remove((collider2, collider1));
-            }
-        }
-
-        /// <summary>The layer collision matrix: two layers that ignore each other send no trigger messages.</summary>
+        /// <summary>The layer collision matrix of the project's physics settings: the two layers' colliders do not touch.</summary>
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {
             if (ignore)
@@ -47,6 +36,19 @@ namespace UnityEngine
         public static bool GetIgnoreLayerCollision(int layer1, int layer2)
         {
             return ignoredLayers.Contains((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+        }
+
+        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignored.Add((collider1, collider2));
+            }
+            else
+            {
+                ignored.Remove((collider1, collider2));
+                ignored.Remove((collider2, collider1));
+            }
         }
 
         private static bool Ignored(Collider2D collider1, Collider2D collider2)
