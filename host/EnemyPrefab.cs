@@ -177,7 +177,9 @@ namespace Host
             data.visualAnimationStateName = AttackState;
             data.actionsToAdd = Data<OnReceiveDamageActionGroup>();
             data.actionsToAdd.actions.AddRange(onHit);
-            data.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { Data<PrepareAttackDurationData>(), Data<IgnoreOneWayAttackData>() };
+            PrepareAttackDurationData prepare = Data<PrepareAttackDurationData>();
+            prepare.releaseAfter = 0.25f;
+            data.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { prepare, Data<IgnoreOneWayAttackData>() };
             attack.allData.SetDefaultData(data);
             AttackSetGroup group = Data<AttackSetGroup>();
             group.allAttackSetsData[AttackSetTypeList.GetType("Normal")] = new AttackSet { allAttacks = new[] { attack } };
@@ -187,7 +189,7 @@ namespace Host
         }
 
         /// <summary>
-        /// What its attacks do besides their hit: the wind-up's release half a second in, a drop
+        /// What its attacks do besides their hit: the wind-up's release a quarter second in, a drop
         /// through the one-way platform it lands on above the player, a longer attack where the
         /// data says (the mini boss's).
         /// </summary>
