@@ -10,8 +10,9 @@ namespace Host
 {
     /// <summary>
     /// The lobby's and levels' NPCs that quests and spots drive, as their scenes hold them: the
-    /// contractor who opens the contractor menu and may tell a quest dialog after it, an NPC spot
-    /// that places an NPC with the dialog it chose, an NPC that talks in bubbles in its zone; and
+    /// contractor who opens the contractor menu and may tell a quest dialog or a chatter after it,
+    /// an NPC spot that places an NPC with the dialog it chose, the spots that hand the keeper and
+    /// an NPC that talks in bubbles in its zone their dialogs, a spot that leaves a gift once; and
     /// the quest assets they read.
     /// </summary>
     public static class DialogQuests
@@ -27,7 +28,17 @@ namespace Host
         public static SelectableDialogData BubbleTalk { get; private set; }
         /// <summary>The contractor's dialog after its menu, once the player holds more than 5 gold.</summary>
         public static QuestDialogData ContractorRich { get; private set; }
+        /// <summary>The contractor's dialog after its menu, once a run was tried and the keeper's talk read, the player whole and armed.</summary>
+        public static QuestDialogData ContractorRegular { get; private set; }
         public static NPCSpotData LobbySpot { get; private set; }
+        public static NPCSpotData KeeperSpot { get; private set; }
+        public static NPCSpotData BubbleSpot { get; private set; }
+        /// <summary>The gift spot's data: a soul bag, left once the keeper's talk is read.</summary>
+        public static BasicObjectSpotData GiftSpot { get; private set; }
+        public static RandomList SpotChatter { get; private set; }
+        public static RandomList KeeperChatter { get; private set; }
+        public static RandomList BubbleChatter { get; private set; }
+        public static RandomList ContractorChatter { get; private set; }
 
         /// <summary>
         /// The first scene's part of dialogs: the run's dialog list, the spots' list and the dialog
@@ -38,20 +49,47 @@ namespace Host
         {
             if (KeeperTalk == null)
             {
+                // Each spot's NPC speaks for itself, so the spots of the lobby never share a speaker.
                 CharacterDialogData keeper = WorldDialogs.Speaker("Keeper");
+                CharacterDialogData visitor = WorldDialogs.Speaker("Visitor");
+                CharacterDialogData talker = WorldDialogs.Speaker("Talker");
                 KeeperTalk = WorldDialogs.Dialog<SelectableDialogData>("Keeper_Talk", keeper, "Hello", "Goodbye");
-                SpotTalk = WorldDialogs.Dialog<SelectableDialogData>("Spot_Talk", keeper, "Welcome back");
-                AllHeard = AfterAllRead("Spot_AllHeard", keeper, "All heard", KeeperTalk, SpotTalk);
+                SpotTalk = WorldDialogs.Dialog<SelectableDialogData>("Spot_Talk", visitor, "Welcome back");
+                AllHeard = AfterAllRead("Spot_AllHeard", visitor, "All heard", KeeperTalk, SpotTalk);
                 AllHeard.priority = 1;
-                BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", keeper, "One", "Two");
+                // The spot's NPC placed with it has the renovator show its bought item once.
+                AddForcedRenovatorObjectAction forced = ScriptableObject.CreateInstance<AddForcedRenovatorObjectAction>();
+                forced.consumeAfterUse = true;
+                forced.renovatorDatas = new System.Collections.Generic.List<RenovatorData> { ContractsData.BoughtRenovation };
+                AllHeard.onSpawnedActions = new GameAction[] { forced };
+                BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", talker, ContractsData.Term("One", "One"), ContractsData.Term("Two", "Two"));
                 BubbleTalk.dialogFormat = DialogData.EDialogFormat.Bubble;
-                ContractorRich = GoldQuestDialog("Contractor_Rich", WorldDialogs.Speaker("Contractor"), "Rich now", 5);
+                CharacterDialogData contractor = WorldDialogs.Speaker("Contractor");
+                ContractorRich = GoldQuestDialog("Contractor_Rich", contractor, "Rich now", 5);
                 LobbySpot = SpotData("LobbySpot", SpotTalk, AllHeard);
+                SpotChatter = Chatter(visitor, DialogData.EDialogFormat.Classic, "Nice day", "Busy day");
+                LobbySpot.randomDialogs.randomL = SpotChatter;
+                KeeperSpot = SpotData("KeeperSpot", KeeperTalk);
+                BubbleSpot = SpotData("BubbleSpot", BubbleTalk);
+                KeeperChatter = Chatter(keeper, DialogData.EDialogFormat.Classic, "Still here?", "Off you go");
+                BubbleChatter = Chatter(talker, DialogData.EDialogFormat.Bubble, "Hum", "La la");
+                ContractorChatter = Chatter(contractor, DialogData.EDialogFormat.Bubble, "Come again", "Good luck");
                 ContractsData.Set(ContractorRich.conditionsQuestsContainer.questsData[0], "guid", ContractorRich.name + "_Gold");
+                ContractorRegular = CheckedQuestDialog("Contractor_Regular", contractor, "Back again");
                 ContractsData.Set(AllHeard.unlockQuestsContainer.questsData[0], "guid", AllHeard.name + "_AllRead");
+                SpotTalk.onSelectedGameActions = new GameAction[] { RunAchievements.Send<DialogSelectedGameRunEventCreator>() };
+                RunAchievements.Dialogs(keeper, AllHeard, ContractorRich);
+                GiftSpot = ScriptableObject.CreateInstance<BasicObjectSpotData>();
+                GiftSpot.name = "GiftSpot";
+                ContractsData.Set(GiftSpot, "guid", GiftSpot.name);
+                GiftSpot.chanceToDisplayNothing = 0f;
+                GiftSpot.spawnOneTime = true;
+                GiftSpot.objectToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
+                GiftSpot.questsToDo.Add(ReadQuest("GiftSpot_KeeperRead", KeeperTalk));
+                ContractsData.Set(GiftSpot.questsToDo[0], "guid", GiftSpot.questsToDo[0].name);
             }
-            // Listed in the save database, so a save reads the dialogs, their quests and the spot back.
-            foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, ContractorRich.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })
+            // Listed in the save database, so a save reads the dialogs, their quests and the spots back.
+            foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, KeeperSpot, BubbleSpot, GiftSpot, GiftSpot.questsToDo[0], ContractorRich.conditionsQuestsContainer.questsData[0], ContractorRegular, ContractorRegular.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })
             {
                 if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(asset))
                 {
@@ -59,11 +97,13 @@ namespace Host
                 }
             }
             DialogManager dialogs = managers.GetComponent<DialogManager>();
-            dialogs.allDialogData.all.AddRange(new DialogData[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich });
+            dialogs.allDialogData.all.AddRange(new DialogData[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, ContractorRegular });
             SendGameRunEventAction send = ScriptableObject.CreateInstance<SendGameRunEventAction>();
             send.creator = ScriptableObject.CreateInstance<DialogReadGameRunEventCreator>();
             dialogs.onReadDialog.Add(send);
-            managers.GetComponent<ObjectSpotManager>().spotDataList.all.Add(LobbySpot);
+            ObjectSpotManager spots = managers.GetComponent<ObjectSpotManager>();
+            spots.spotDataList.all.AddRange(new ObjectSpotData[] { LobbySpot, KeeperSpot, BubbleSpot, GiftSpot });
+            spots.deathCharacter = WorldDialogs.Speaker("Death");
             if (ResourceLoader.Load(new MagicAsset(SpotNpcKey)) == null)
             {
                 ContractsScene.Prefab(SpotNpcKey, WorldDialogs.TalkingNpc("SpotNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.InputListener).gameObject);
@@ -83,9 +123,11 @@ namespace Host
             data.nearUiModuleName = "";
             data.menuModuleName = "ContractorUI";
             data.afterMenuQuestDialogs.AddRange(afterMenuDialogs);
+            data.onValidateAfterMenuRandomDials.randomL = data.onCancelAfterMenuRandomDials.randomL = ContractorChatter;
             typeof(GameplayNPC<GameplayNPCData>).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(npc, data);
             npc.inputListener = root.GetComponentInChildren<InputListener>();
             npc.dialogManagerBehaviour = root.GetComponent<NPCDialogManagerBehaviour>();
+            Bubbles(npc.dialogManagerBehaviour, ContractorRich.dialogLinesData.dialogLines[0].speaker.speakerData, 1f);
             npc.possiblesSentences.Add(ContractsData.Term("NPC/Contractor_Hello", "Contracts!"));
             npc.TMPContractorNPCText = FirstScene.UI("Sentence", root.transform).AddComponent<TextMeshProUGUI>();
             npc.animator = root.AddComponent<Animator>();
@@ -107,10 +149,54 @@ namespace Host
             return dialog;
         }
 
+        /// <summary>
+        /// A quest dialog of one line, told once all its checks hold: a run tried, the keeper's talk
+        /// read, and as a group the player's life over half, a weapon held, charges of anima fewer
+        /// than ten, the global flags it names (none), the date in the year, the renovator's
+        /// default item in place and the soul counter running.
+        /// </summary>
+        public static QuestDialogData CheckedQuestDialog(string name, CharacterDialogData speaker, string line)
+        {
+            QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
+            CheckQuestContractData quest = ScriptableObject.CreateInstance<CheckQuestContractData>();
+            quest.name = name + "_Checks";
+            ContractsData.Set(quest, "guid", quest.name);
+            NbRunTriedCheck runs = new NbRunTriedCheck();
+            runs.nbRunCheck.checkType = IntValueCheck.ECheckType.SUPERIOR_OR_EQUALS;
+            quest.toCheck.Add(runs);
+            quest.toCheck.Add(new DialogReadCheck { dialogData = KeeperTalk });
+            CheckGroup player = new CheckGroup();
+            PlayerHealthCheck life = new PlayerHealthCheck();
+            life.lifeValueCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;
+            life.lifeValueCheck.wantedCount = 0.5f;
+            player.toCheck.Add(life);
+            player.toCheck.Add(new PlayerWeaponCheck());
+            AnimaCheck anima = new AnimaCheck();
+            anima.animaCountCheck.checkType = FloatValueCheck.ECheckType.INFERIOR;
+            anima.animaCountCheck.wantedCount = 10f;
+            player.toCheck.Add(anima);
+            player.toCheck.Add(new GlobalFlagCheck());
+            player.toCheck.Add(new BetweenDateCheck { startPeriodDay = 1, startPeriodMonth = 1, endPeriodDay = 31, endPeriodMonth = 12 });
+            RenovatorDataActiveCheck renovation = new RenovatorDataActiveCheck();
+            renovation.renovatorDatas.Add(ContractsData.DefaultRenovation);
+            player.toCheck.Add(renovation);
+            player.toCheck.Add(new SoulCounterCheck { checkState = true, wantedState = SoulCounterManager.EState.RUNNING });
+            quest.toCheck.Add(player);
+            dialog.conditionsQuestsContainer.questsData.Add(quest);
+            return dialog;
+        }
+
         /// <summary>A quest dialog of one line, unlocked by a dialog read once every dialog of chatter is read.</summary>
         public static QuestDialogData AfterAllRead(string name, CharacterDialogData speaker, string line, params DialogData[] chatter)
         {
             QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
+            dialog.unlockQuestsContainer.questsData.Add(ReadQuest(name + "_AllRead", chatter));
+            return dialog;
+        }
+
+        /// <summary>A quest done by a dialog read once every dialog of chatter is read.</summary>
+        private static EventBasedQuestContractData ReadQuest(string name, params DialogData[] chatter)
+        {
             RandomList list = ScriptableObject.CreateInstance<RandomList>();
             foreach (DialogData read in chatter)
             {
@@ -119,11 +205,26 @@ namespace Host
             DialogReadGameRunEventFilterData filter = ScriptableObject.CreateInstance<DialogReadGameRunEventFilterData>();
             filter.checkDialogRandomList.randomLists.Add(list);
             EventBasedQuestContractData quest = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
-            quest.name = name + "_AllRead";
+            quest.name = name;
             ContractsData.Set(quest, "limitNumber", 1);
             quest.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DialogReadGameRunEvent), filters = { filter } });
-            dialog.unlockQuestsContainer.questsData.Add(quest);
-            return dialog;
+            return quest;
+        }
+
+        /// <summary>A weighted list of one-line dialogs of the speaker, one each line, as much weight each.</summary>
+        private static RandomList Chatter(CharacterDialogData speaker, DialogData.EDialogFormat format, params string[] lines)
+        {
+            RandomList list = ScriptableObject.CreateInstance<RandomList>();
+            list.name = speaker.name + "_Chatter";
+            foreach (string line in lines)
+            {
+                // A bubble prints its line's term only: each line is a term of its own words.
+                SelectableDialogData dialog = WorldDialogs.Dialog<SelectableDialogData>(speaker.name + "_" + line, speaker, ContractsData.Term(line, line));
+                dialog.dialogFormat = format;
+                dialog.toSpawnOnSlot = new MagicAsset(SpotNpcKey);
+                list.allAssets.allAssets.Add(new DialogDataAndWeight { item = dialog });
+            }
+            return list;
         }
 
         /// <summary>A spot's data: it may show one of dialogs, each placing the spot NPC prefab.</summary>
@@ -141,36 +242,136 @@ namespace Host
             return data;
         }
 
-        /// <summary>A spot at the position that places the spot NPC with the dialog it chose.</summary>
-        public static NPCSpotBehavior Spot(Vector3 position, NPCSpotData data)
+        /// <summary>A spot at the position that places the spot NPC with the dialog it chose, or hands it to target, an NPC standing there.</summary>
+        public static NPCSpotBehavior Spot(Vector3 position, NPCSpotData data, GameObject target = null)
         {
-            GameObject root = new GameObject("NPCSpot");
+            return SpotOf<NPCSpotBehavior>("NPCSpot", position, data, target);
+        }
+
+        /// <summary>The gift spot at the position: it leaves its soul bag there once its quest is done.</summary>
+        public static BasicObjectSpotBehavior Gift(Vector3 position)
+        {
+            return SpotOf<BasicObjectSpotBehavior>("GiftSpot", position, GiftSpot, null);
+        }
+
+        private static T SpotOf<T>(string name, Vector3 position, ObjectSpotData data, GameObject target) where T : Component
+        {
+            GameObject root = new GameObject(name);
             root.SetActive(false);
             root.transform.position = position;
             root.AddComponent<MagicCustomController>();
-            NPCSpotBehavior spot = root.AddComponent<NPCSpotBehavior>();
+            T spot = root.AddComponent<T>();
             ContractsData.Set(spot, "data", data);
+            ContractsData.Set(spot, "targetNPC", target);
             root.SetActive(true);
             return spot;
         }
 
         /// <summary>
-        /// An NPC that tells dialog in bubbles over it while the player stands in its zone, each
-        /// bubble shown for bubbleSeconds (Validate skips one).
+        /// The keeper: it tells what its spot hands it when the player interacts with it, and once
+        /// all is read, its chatter when the player stays near it.
         /// </summary>
-        public static NPCDialogManagerBehaviour BubbleNpc(Vector3 position, DialogData dialog, float bubbleSeconds)
+        public static NPCDialogManagerBehaviour Keeper(Vector3 position)
+        {
+            NPCDialogManagerBehaviour npc = WorldDialogs.TalkingNpc("Keeper", position, NPCDialogManagerBehaviour.ActivationType.InputListener);
+            npc.enumerator = Zone(npc.gameObject);
+            npc.overStayRLDialogs.randomL = KeeperChatter;
+            npc.gameObject.SetActive(true);
+            Spot(position, KeeperSpot, npc.gameObject);
+            return npc;
+        }
+
+        private static CollidingEnumerator Zone(GameObject root, float width = 6f)
+        {
+            BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = new Vector2(width, 4f);
+            CollidingEnumerator enumerator = root.AddComponent<CollidingEnumerator>();
+            enumerator.zone = zone;
+            enumerator.controllerTypes.Add("Player");
+            return enumerator;
+        }
+
+        /// <summary>
+        /// An NPC that tells what its spot hands it in bubbles over it while the player stands in
+        /// its zone, each bubble shown for bubbleSeconds (Validate skips one), then once all is
+        /// read, its chatter; opening a dialog makes its bubbles last twice as long.
+        /// </summary>
+        public static NPCDialogManagerBehaviour BubbleNpc(Vector3 position, NPCSpotData spot, float bubbleSeconds)
         {
             NPCDialogManagerBehaviour npc = WorldDialogs.TalkingNpc("BubbleNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.CollidingEnumerator);
             GameObject root = npc.gameObject;
             root.transform.position = position;
-            BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
-            zone.isTrigger = true;
-            zone.size = new Vector2(6f, 4f);
-            npc.enumerator = root.AddComponent<CollidingEnumerator>();
-            npc.enumerator.zone = zone;
-            npc.enumerator.controllerTypes.Add("Player");
+            npc.enumerator = Zone(root);
             npc.closeOnLeaveActivation = true;
+            npc.overStayRLDialogs.randomL = BubbleChatter;
+            OverrideBubbleTimerForDialogAction longer = ScriptableObject.CreateInstance<OverrideBubbleTimerForDialogAction>();
+            longer.behavior = OverrideBubbleTimerForDialogAction.EBehavior.ALL_BUBBLES;
+            longer.overrideTimer = 2f * bubbleSeconds;
+            npc.openDialogActions = new GameAction[] { longer };
+            Bubbles(npc, spot.authorizedDialogs[0].dialogLinesData.dialogLines[0].speaker.speakerData, bubbleSeconds);
+            root.SetActive(true);
+            Spot(position, spot, root);
+            return npc;
+        }
 
+        /// <summary>
+        /// The tutorial NPC of the run's first room, whose zone starts it: it greets in bubbles,
+        /// then while the player stays, tells a line once the player jumps, once the player dashes
+        /// and once the player has waited waitSeconds; the player's reaching the exit zone ends it
+        /// and the NPC leaves.
+        /// </summary>
+        public static ProofOfConceptDialogBehavior Tutorial(Transform room, Vector3 position, Vector3 exit, float waitSeconds)
+        {
+            CharacterDialogData guide = WorldDialogs.Speaker("Guide");
+            NPCDialogManagerBehaviour npc = WorldDialogs.TalkingNpc("TutorialNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.CollidingEnumerator);
+            GameObject root = npc.gameObject;
+            root.transform.SetParent(room, false);
+            root.transform.position = position;
+            npc.enumerator = Zone(root, 12f);
+            Bubbles(npc, guide, 1f);
+
+            ProofOfConceptDialogBehaviorData data = ScriptableObject.CreateInstance<ProofOfConceptDialogBehaviorData>();
+            data.endBehavior = ProofOfConceptDialogBehaviorData.EEndBehavior.COLLIDER;
+            data.baseDialog = TutorialLine(guide, "Tuto/Hello");
+            ProofOfConceptDialogBehaviorData.ExerciceDialogList steps = new ProofOfConceptDialogBehaviorData.ExerciceDialogList();
+            ProofOfConceptDialogBehaviorData.InputExerciceDialog jumped = new ProofOfConceptDialogBehaviorData.InputExerciceDialog { dialog = TutorialLine(guide, "Tuto/Jumped"), timerAfterDialogToEnable = 0.5f };
+            jumped.listenedInputs.Add(DA_InputType.Jump);
+            EventBasedQuestContractData dash = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
+            dash.name = "Tuto_Dash";
+            ContractsData.Set(dash, "limitNumber", 1);
+            dash.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(OnDashStartGameRunEvent) });
+            steps.exerciceDialogs.Add(jumped);
+            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.QuestExerciceDialog { dialog = TutorialLine(guide, "Tuto/Dashed"), questToFullfill = dash, timerAfterDialogToEnable = 0.5f });
+            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.TimerExerciceDialog { dialog = TutorialLine(guide, "Tuto/Waiting"), waitTimeToDisplay = waitSeconds });
+            foreach (ProofOfConceptDialogBehaviorData.ExerciceDialog step in steps.exerciceDialogs)
+            {
+                step.dialogType = ProofOfConceptDialogBehaviorData.ExerciceDialog.EDialogType.ONE_DIALOG;
+            }
+            data.duringExercicesDialogs.Add(steps);
+
+            ProofOfConceptDialogBehavior tutorial = root.AddComponent<ProofOfConceptDialogBehavior>();
+            tutorial.data = data;
+            tutorial.dialogManagerBehavior = npc;
+            GameObject exitZone = new GameObject("TutorialExit");
+            exitZone.transform.SetParent(root.transform, false);
+            exitZone.transform.position = exit;
+            tutorial.exitCollider = Zone(exitZone);
+            root.SetActive(true);
+            return tutorial;
+        }
+
+        private static DialogData TutorialLine(CharacterDialogData guide, string line)
+        {
+            DialogData dialog = WorldDialogs.Dialog<DialogData>(line.Replace('/', '_'), guide, line);
+            dialog.dialogFormat = DialogData.EDialogFormat.Bubble;
+            return dialog;
+        }
+
+        /// <summary>The NPC's bubbles: the speaker's shown over it, each for bubbleSeconds.</summary>
+        private static void Bubbles(NPCDialogManagerBehaviour npc, CharacterDialogData speaker, float bubbleSeconds)
+        {
+            GameObject root = npc.gameObject;
             BubbleDialogBehaviour bubbles = root.AddComponent<BubbleDialogBehaviour>();
             bubbles.dialogManager = npc;
             bubbles.bubblePrefab = new MagicAsset(BubbleKey);
@@ -178,12 +379,8 @@ namespace Host
             bubbles.defaultBubbleDuration = bubbleSeconds;
             bubbles.delayBeforeCloseDialog = bubbleSeconds;
             bubbles.onOpenBubbleAction = new GameAction[0];
-            CharacterDialogData speaker = dialog.dialogLinesData.dialogLines[0].speaker.speakerData;
             bubbles.speakersPositions.Add(new BubbleDialogBehaviour.SpeakerPosition { speakerData = speaker, position = root.transform });
             npc.bubbleDialogBehaviour = bubbles;
-            root.SetActive(true);
-            npc.SetDialog(dialog);
-            return npc;
         }
 
         private static GameObject Bubble()
@@ -193,7 +390,7 @@ namespace Host
             bubble.myRectTransform = (RectTransform)go.transform;
             bubble.bubbleVisualTransform = (RectTransform)FirstScene.UI("Visual", go.transform).transform;
             bubble.bubbleTransform = (RectTransform)FirstScene.UI("Bubble", bubble.bubbleVisualTransform).transform;
-            bubble.textTransform = (RectTransform)FirstScene.UI("Text", bubble.bubbleTransform).transform;
+            bubble.textTransform = (RectTransform)FirstScene.Text("Text", bubble.bubbleTransform).transform;
             bubble.dialogText = bubble.textTransform.gameObject.AddComponent<Localize>();
             bubble.skipButton = FirstScene.UI("Skip", go.transform);
             bubble.appendice = (RectTransform)FirstScene.UI("Appendice", bubble.bubbleVisualTransform).transform;

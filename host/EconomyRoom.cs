@@ -24,6 +24,11 @@ namespace Host
         public const int SpellPrice = 40;
         public const float ManaGain = 30f;
         public const int EnemyCategory = 1;
+        public const int AvatarUpgradePrice = 30;
+        public const float AvatarUpgradeLife = 10f;
+        public const float ExpressoHeal = 10f;
+        public const string CurseOfferKey = "CurseOffer";
+        public const float CurseOfferX = 2.5f;
 
         public static void Build()
         {
@@ -35,8 +40,13 @@ namespace Host
             EconomyExtras.Roulette(new Vector3(-8f, 0f, 0f), EconomyExtras.Reward(1, Gold(25)), EconomyExtras.Reward(1, Gold(5))).transform.SetParent(room, true);
             CurseGiver(new Vector3(-5f, 0f, 0f)).transform.SetParent(room, true);
             LyingWeapon(new Vector3(-2.5f, 0.5f, 0f), ProgressionData.Spells[2]);
+            // A curse offered beside the arrival: taken, it opens the curse cards.
+            PoolManager.InstantiateAtPos(PickChoice.Pickable(CurseOfferKey, ScriptableObject.CreateInstance<CurseGiverGameAction>()), new Vector3(CurseOfferX, 0f, 0f)).Item1.SetActive(true);
             EconomyMore.Fountain(new Vector3(0f, 0f, 0f), 30, 20, 1).transform.SetParent(room, true);
-            EconomyExtras.Vial(new Vector3(-14f, 0f, 0f)).transform.parent.SetParent(room, true);
+            Transform vial = EconomyExtras.Vial(new Vector3(-14f, 0f, 0f)).transform.parent;
+            vial.SetParent(room, true);
+            // Broken, it gives a charge of anima.
+            vial.GetComponent<SimpleDeathManager>().onDeathActions.Add(Anima());
             PickChoice.Chooser(room, new Vector3(-14.6f, 0f, 0f));
             Forge(new Vector3(19.5f, 0f, 0f)).transform.SetParent(room, true);
             SoulContainer(new Vector3(16f, 0f, 0f)).transform.SetParent(room, true);
@@ -74,14 +84,31 @@ namespace Host
             bag.toExecuteOnDrop.Add(Anima());
             managers.GetComponent<RewardManager>().data.rewardPossibilities.Add(bag);
 
-            // Each run started between runs brings luck, which buys the next world a bonus of money.
-            EventBasedQuestContractData started = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
-            ContractsData.Set(started, "limitNumber", 1);
-            started.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) });
-            managers.GetComponent<LuckManager>().data.luckIncreaseEventDatas.Add(new LuckManagerData.LuckIncreaseEventData { questData = started, luckIncreaseValue = 10 });
+            // Each dialog read between runs (the luck quests live from a run's end to the next
+            // run's start) brings luck, which buys the next world a bonus of money.
+            EventBasedQuestContractData read = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
+            ContractsData.Set(read, "limitNumber", 1);
+            read.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(DialogReadGameRunEvent) });
+            managers.GetComponent<LuckManager>().data.luckIncreaseEventDatas.Add(new LuckManagerData.LuckIncreaseEventData { questData = read, luckIncreaseValue = 10 });
             MoneyManagerData money = managers.GetComponent<MoneyManager>().data;
             money.chanceToHaveBonusMoney = AnimationCurve.Linear(0f, 0f, 10f, 1f);
             money.bonusMoneyPossibilities.Add(new MoneyManagerData.BonusMoney { luckPrice = 10, moneyBonusValue = 20 });
+
+            // The soul counter starts under its max, and each run started sets its pace by the
+            // runs played and adds a hundred souls.
+            SoulCounterManagerData souls = managers.GetComponent<SoulCounterManager>().data;
+            souls.baseValue = 540;
+            SoulCounterSetPeriodDependingOnAmountOfRunsGameAction pace = ScriptableObject.CreateInstance<SoulCounterSetPeriodDependingOnAmountOfRunsGameAction>();
+            pace.runAmountBeforeBoost = 3;
+            pace.base_MinPeriod = 2;
+            pace.base_MaxPeriod = 10;
+            pace.boost_MinPeriod = 1;
+            pace.boost_MaxPeriod = 5;
+            UpdateSoulCounterManagerAction add = ScriptableObject.CreateInstance<UpdateSoulCounterManagerAction>();
+            add.value = 100;
+            add.setNumber = true;
+            add.setNumberBehavior = UpdateSoulCounterManagerAction.EBehavior.INCREASE;
+            souls.events.Add(new SoulCounterManagerData.Event { gameRunEvent = new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) }, actionsOnEvent = new List<GameAction> { pace, add } });
         }
 
         /// <summary>
@@ -124,6 +151,61 @@ namespace Host
             fridge.onCantRefill = new GameAction[0];
             root.SetActive(true);
             return fridge;
+        }
+
+        /// <summary>
+        /// The rest room's avatar upgrade: a shop of one slot, its cover gone once it opens on its
+        /// item, more life for the main currency.
+        /// </summary>
+        public static AvatarUpgradeCountainer AvatarUpgrade(Transform room, Vector3 position)
+        {
+            GameObject root = new GameObject("AvatarUpgrade");
+            root.SetActive(false);
+            root.transform.SetParent(room, false);
+            root.transform.position = position;
+            root.AddComponent<MagicCustomController>();
+            AvatarUpgradeCountainer shop = root.AddComponent<AvatarUpgradeCountainer>();
+            shop.ID = 3;
+            shop.type = DAInGameShop.EShopType.PlayerMove;
+            shop.shopSlotsObjects = new List<InGameShopItemTrigger>();
+            shop.ChildObject = new GameObject[0];
+            shop.weaponBackupSlot = new Transform[0];
+            shop.shopData = ScriptableObject.CreateInstance<DAInGameShopData>();
+            shop.shopData.avaibleSlotsOnStart = 1;
+            shop.shopData.toDoOnBuyItemUpgradeShop = new GameAction[0];
+            GlobalDataModifier life = ScriptableObject.CreateInstance<GlobalDataModifier>();
+            GlobalDataModifier.VariableModifier maxLife = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life" };
+            maxLife.floatVariable.value = AvatarUpgradeLife;
+            life.modifiers.Add(maxLife);
+            AddGlobalDataModifierAction add = ScriptableObject.CreateInstance<AddGlobalDataModifierAction>();
+            add.modifier = life;
+            RandomList items = ScriptableObject.CreateInstance<RandomList>();
+            items.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("AvatarUpgrade", AvatarUpgradePrice, add) });
+            DAInGameShopData.ShopSlot slot = new DAInGameShopData.ShopSlot();
+            slot.itemsDependingOnShopLevel.Add(items);
+            shop.shopData.shopSlots.Add(slot);
+            shop.itemSlot = EconomyShop.Slot(null, position, root.transform).gameObject;
+            shop.VisualToDesactivate = new[] { FirstScene.UI("Cover", root.transform) };
+            root.SetActive(true);
+            return shop;
+        }
+
+        /// <summary>The rest room's coffee machine: interacting takes a coffee, which heals the player.</summary>
+        public static GPEExpressoMachineBehaviour ExpressoMachine(Transform room, Vector3 position)
+        {
+            InputListener listener = WorldElements.Interactable("ExpressoMachine", position);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            root.transform.SetParent(room, true);
+            GPEExpressoMachineBehaviour machine = root.AddComponent<GPEExpressoMachineBehaviour>();
+            machine.inputListener = listener;
+            machine.anim = EconomyExtras.Animation(root).animator;
+            machine.infoModule = FirstScene.Module<Magic.UI.UIModule>("ExpressoInfo", root.transform);
+            machine.data = ScriptableObject.CreateInstance<GPEExpressoMachineData>();
+            machine.data.toDoOnTake = new GameAction[0];
+            machine.data.toDoOnTakeOnPlayer = new[] { EconomyShop.Heal(ExpressoHeal) };
+            root.SetActive(true);
+            return machine;
         }
 
         /// <summary>
@@ -252,6 +334,13 @@ namespace Host
             SpawnSoulsAction.ChanceToLootBadSoul drop = new SpawnSoulsAction.ChanceToLootBadSoul { chance = 1f };
             drop.valueToDropHandle.defaultValue = 2;
             container.lootOnDeath.chancesOfLoot.Add(drop);
+            // Its shell breaks in two parts at the hit, and its colliders go.
+            Magic.Visual.DestroyableVisual shell = root.AddComponent<Magic.Visual.DestroyableVisual>();
+            shell.parts.Add(FirstScene.UI("ShellLeft", root.transform));
+            shell.parts.Add(FirstScene.UI("ShellRight", root.transform));
+            GoodSoulsVisualBehavior visual = root.AddComponent<GoodSoulsVisualBehavior>();
+            visual.numberOfPartPerHit = new[] { 2 };
+            visual.allColliders = FirstScene.UI("Colliders", root.transform);
             root.SetActive(true);
             return container;
         }
@@ -266,6 +355,7 @@ namespace Host
                 root.SetActive(false);
                 DAFeedbackTextBehaviour feedback = root.AddComponent<DAFeedbackTextBehaviour>();
                 feedback.artTransform = FirstScene.Text("Text", root.transform).transform;
+                feedback.artTransform.gameObject.AddComponent<I2.Loc.Localize>().Term = ContractsData.Term("Feedback/Hit", "Crack!");
                 feedback.data = ScriptableObject.CreateInstance<DAFeedbackTextData>();
                 feedback.data.moveCurse = AnimationCurve.Linear(0f, 0f, 1f, 1f);
                 Object.DontDestroyOnLoad(root);
@@ -286,9 +376,34 @@ namespace Host
             {
                 SoulCounterNumberUI digit = FirstScene.UI("Digit" + i, root.transform).AddComponent<SoulCounterNumberUI>();
                 digit.counterNumber = FirstScene.Text("Number", digit.transform);
+                // As the counter's last digits start.
+                digit.counterNumber.text = "0";
                 counter.counterNumbers.Add(digit);
             }
             root.SetActive(true);
+        }
+
+        /// <summary>
+        /// The soul counter data's event: each run started sets the counter's pace by the count of
+        /// runs (faster from the third) and adds a thousand souls.
+        /// </summary>
+        public static void SoulCounterEvents(SoulCounterManagerData data)
+        {
+            SoulCounterSetPeriodDependingOnAmountOfRunsGameAction pace = ScriptableObject.CreateInstance<SoulCounterSetPeriodDependingOnAmountOfRunsGameAction>();
+            pace.runAmountBeforeBoost = 3;
+            pace.base_MinPeriod = 2;
+            pace.base_MaxPeriod = 10;
+            pace.boost_MinPeriod = 1;
+            pace.boost_MaxPeriod = 5;
+            UpdateSoulCounterManagerAction add = ScriptableObject.CreateInstance<UpdateSoulCounterManagerAction>();
+            add.value = 1000;
+            add.setNumber = true;
+            add.setNumberBehavior = UpdateSoulCounterManagerAction.EBehavior.INCREASE;
+            data.events.Add(new SoulCounterManagerData.Event
+            {
+                gameRunEvent = new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) },
+                actionsOnEvent = new List<GameAction> { pace, add },
+            });
         }
 
         /// <summary>A weapon pickup lying on the floor, giving the weapon when taken; a root of the room's scene, as a pickable finds its parts from its root.</summary>

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using UnityEngine;
+using UnityEngine.Playables;
 using UnityEngine.UI;
 using UnityEngine.VFX;
 
@@ -20,6 +22,9 @@ namespace Host
         public const float PermaUpgradesX = 22f;
         /// <summary>The elevator into a run; its kiosk stands four steps before it.</summary>
         public const float ElevatorX = 34f;
+        /// <summary>The elevator to the world's boss, from the permanent upgrades' second level.</summary>
+        public const float BossElevatorX = 38f;
+        public const float ResetWeaponsX = 0f;
         public const float EncyclopediaX = -2f;
         public const float ShowRoomX = -6f;
         public const float RecycleX = -10f;
@@ -27,8 +32,10 @@ namespace Host
         public const float KeeperX = -18f;
         public const float SpotX = -22f;
         public const float BubbleX = -28f;
+        public const float GiftX = -32f;
         public const float GalleryX = -36f;
         public const float BookStandX = 0f;
+        public const float ArtefactSafeX = 26f;
 
         public static void Build()
         {
@@ -37,16 +44,42 @@ namespace Host
             Difficulty();
             PermaUpgrades();
             LobbyElevator.Build(room, ElevatorX);
-            DialogQuests.Contractor(At(ContractorX), DialogQuests.ContractorRich);
+            RunFlowElevator.BuildBoss(room, At(BossElevatorX));
+            DialogQuests.Contractor(At(ContractorX), DialogQuests.ContractorRich, DialogQuests.ContractorRegular);
             CodexScene.EncyclopediaKeeper(At(EncyclopediaX));
             WeaponsShowRoom.Build(At(ShowRoomX));
             Recycler();
             ScytheChoice();
-            WorldDialogs.Npc("Keeper", At(KeeperX), DialogQuests.KeeperTalk);
+            DialogQuests.Keeper(At(KeeperX)).openDialogActions = new GameAction[] { RunAchievements.Interact("Keeper") };
             DialogQuests.Spot(At(SpotX), DialogQuests.LobbySpot);
-            DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleTalk, 1f);
+            NPCDialogManagerBehaviour bubble = DialogQuests.BubbleNpc(At(BubbleX), DialogQuests.BubbleSpot, 1f);
+            bubble.openDialogActions = bubble.openDialogActions.Append(RunAchievements.Interact("Bubble")).ToArray();
+            DialogQuests.Gift(At(GiftX));
             CodexScene.Gallery(At(GalleryX), ContractsData.Weapon);
             BookPrefab.Stand(room, At(BookStandX));
+            WorldElementsDoors.ArtefactSafe(At(ArtefactSafeX), 1);
+            WeaponsReset(room);
+        }
+
+        /// <summary>
+        /// Left of where the player comes out, a zone that gives the player back the default
+        /// scythe alone, its rest gauge empty, its statuses gone and its life whole.
+        /// </summary>
+        private static void WeaponsReset(Transform room)
+        {
+            GameObject go = new GameObject("ResetWeaponsZone");
+            go.SetActive(false);
+            go.transform.SetParent(room, false);
+            go.transform.position = At(ResetWeaponsX);
+            go.AddComponent<MagicCustomController>();
+            BoxCollider2D zone = go.AddComponent<BoxCollider2D>();
+            zone.isTrigger = true;
+            zone.size = new Vector2(1f, 3f);
+            zone.offset = new Vector2(0f, 1.5f);
+            ResetWeaponsTrigger reset = go.AddComponent<ResetWeaponsTrigger>();
+            reset.weaponFlag = ForgeSettings.Instance.defaultScythe;
+            reset.actionsWhenResetting = new GameAction[0];
+            go.SetActive(true);
         }
 
         /// <summary>The recycle NPC: near it the recycle menu shows; interacting lets the player pick a weapon to recycle.</summary>
@@ -108,6 +141,16 @@ namespace Host
             DifficultyMenuUI menu = FirstScene.Module<DifficultyMenuUI>("DifficultyMenu", canvas);
             menu.moduleName = "DifficultyMenu";
             npc.difficultyModuleUI = DeathAndBoss.Filled(menu);
+            // Each difficulty chosen is told on the HUD.
+            List<DifficultyModuleUI.DifficultyLevelAction> told = new List<DifficultyModuleUI.DifficultyLevelAction>();
+            foreach (DifficultySystemData.Difficulty difficulty in DifficultySystemManager.singleton.data.difficulties)
+            {
+                DisplayNotificationAction tell = ScriptableObject.CreateInstance<DisplayNotificationAction>();
+                tell.messageFormat = ContractsData.Term("UI/Notification/Difficulty", "Chosen: {0}");
+                tell.formatArgument = new[] { difficulty.difficultyTitleTerm };
+                told.Add(new DifficultyModuleUI.DifficultyLevelAction { onSelectAction = new GameAction[] { tell } });
+            }
+            menu.onSelectSpecificDiffAction = told.ToArray();
             npc.gameObject.SetActive(true);
         }
 
@@ -130,6 +173,8 @@ namespace Host
             Object.DontDestroyOnLoad(slot);
             slot.AddComponent<PermanentUpgradeUISlot>().lvlTerm = menu.levelTerm;
             DeathAndBoss.Filled(slot.GetComponent<PermanentUpgradeUISlot>());
+            // Active, as the prefab is: the rows made from it show.
+            slot.SetActive(true);
             menu.slotPrefab = slot;
             menu.parent = gpe;
             DeathAndBoss.Filled(menu);
@@ -188,10 +233,36 @@ namespace Host
             Solid("WallLeft", room.transform, new Vector2(-41f, 5f), new Vector2(2f, 14f));
             Solid("WallRight", room.transform, new Vector2(41f, 5f), new Vector2(2f, 14f));
             GameObject spawnerObject = new GameObject("PlayerSpawner");
+            spawnerObject.SetActive(false);
             spawnerObject.transform.SetParent(room.transform);
             spawnerObject.transform.position = new Vector3(2f, 2f, 0f);
-            spawnerObject.AddComponent<DAPlayerSpawner>().toSpawnOnStart = new List<MagicAsset> { PlayerPrefab.Asset() };
+            spawnerObject.AddComponent<MagicCustomController>();
+            DAPlayerSpawner spawner = spawnerObject.AddComponent<DAPlayerSpawner>();
+            spawner.toSpawnOnStart = new List<MagicAsset> { PlayerPrefab.Asset() };
+            LobbySpawner(spawnerObject, spawner);
+            spawnerObject.SetActive(true);
             return room.transform;
+        }
+
+        /// <summary>
+        /// The lobby's own spawner: the player comes out in the spawn cinematic, a second long,
+        /// whose last signal gives the player back its control and the pause menu its input.
+        /// </summary>
+        private static void LobbySpawner(GameObject spawnerObject, DAPlayerSpawner spawner)
+        {
+            WorldCinematics.EnsureCinematicManager();
+            LobbyPlayerSpawnerBehaviour lobbySpawner = spawnerObject.AddComponent<LobbyPlayerSpawnerBehaviour>();
+            lobbySpawner.playerspawner = spawner;
+            GameObject cinematic = new GameObject("SpawnCinematic");
+            cinematic.transform.SetParent(spawnerObject.transform, false);
+            PlayableDirector director = cinematic.AddComponent<PlayableDirector>();
+            director.playableAsset = TimelineCinematics.Timeline("LobbySpawn", 1d, (0.9d, () =>
+            {
+                PlayerSpawner.GetFirstPlayer().Statemachine.TransitionTo("NormalMovement");
+                lobbySpawner.ResetPlayerRoot();
+            }));
+            lobbySpawner.customTimeline = cinematic.AddComponent<DA_CustomTimelineCinematic>();
+            lobbySpawner.customTimeline.director = director;
         }
 
         private static void Solid(string name, Transform parent, Vector2 position, Vector2 size)

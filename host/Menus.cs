@@ -17,7 +17,15 @@ namespace Host
         /// <summary>The canvas's pause menu, options menu and bug report form.</summary>
         public static void Build(Transform canvas)
         {
-            BuildOptions(canvas, BuildPause(canvas));
+            OptionsMenuUI options = BuildOptions(canvas, BuildPause(canvas));
+            // The questions of the yes/no windows that the options and the game menu open.
+            options.confirmTitleTerm = ContractsData.Term("UI/Options/ApplyTitle", "Apply the changes?");
+            options.confirmDescTerm = ContractsData.Term("UI/Options/ApplyConfirm", "The changed settings are kept.");
+            GameMenu menu = options.pause.GetComponentInChildren<GameMenu>(true);
+            ContractsData.Term(menu.restartTitleTerm, "Restart");
+            ContractsData.Term(menu.restartDescTerm, "Give up this run and go back to the lobby?");
+            ContractsData.Term(menu.quitTitleTerm, "Quit");
+            ContractsData.Term(menu.quitDescTerm, "Quit to the title screen?");
             UserReportingScript reporting = Object.FindObjectOfType<UserReportingScript>();
             BuildReportForm(canvas, reporting);
             reporting.gameObject.AddComponent<FramerateMonitor>();
@@ -35,6 +43,7 @@ namespace Host
             credits.menuRect.sizeDelta = new Vector2(1920f, 1080f);
             credits.contentToScroll = (RectTransform)FirstScene.UI("Content", credits.transform).transform;
             credits.contentToScroll.sizeDelta = new Vector2(1920f, 3000f);
+            FirstScene.Text("CreditsText", credits.contentToScroll).text = "Credits\n\nGame design, programming, art, music and sound\nThe development team\n\nThank you for playing!";
             credits.inputModule = FirstScene.Module<UIModule>("CreditsInputs", credits.transform);
             credits.skipInput = FirstScene.UI("Skip", credits.inputModule.transform);
             credits.cancelInput = FirstScene.UI("Cancel", credits.inputModule.transform);
@@ -57,6 +66,7 @@ namespace Host
             Button cancel = FirstScene.UI("Cancel", form.transform, typeof(Button)).GetComponent<Button>();
             cancel.onClick.AddListener(reporting.CancelUserReport);
             form.AddComponent<ReportFormBack>().reporting = reporting;
+            form.AddComponent<ReportFormFields>();
             reporting.formFirstSelected = summary;
             Column(summary, description, submit);
             Row(submit, cancel);
@@ -121,9 +131,9 @@ namespace Host
             pause.tabInput = new[] { FirstScene.UI("TabLeftInput", pause.tabsHandler.transform), FirstScene.UI("TabRightInput", pause.tabsHandler.transform) };
             pause.tabList = new[]
             {
-                new PauseMenu.TabInfo { tabText = "UI/Pause/Menu", tabModule = BuildGameMenu(pause) },
-                new PauseMenu.TabInfo { tabText = "UI/Pause/Map", tabModule = BuildMap(pause) },
-                new PauseMenu.TabInfo { tabText = "UI/Pause/Guide", tabModule = CodexScene.BuildGuide(pause.transform) }
+                new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Menu", "Menu"), tabModule = BuildGameMenu(pause) },
+                new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Map", "Map"), tabModule = BuildMap(pause) },
+                new PauseMenu.TabInfo { tabText = ContractsData.Term("UI/Pause/Guide", "Guide"), tabModule = CodexScene.BuildGuide(pause.transform) }
             };
             return pause;
         }
@@ -155,11 +165,17 @@ namespace Host
             menu.lifeText = FirstScene.Text("Life", menu.transform);
             menu.manaText = FirstScene.Text("Mana", menu.transform);
             menu.currencies = new List<GameMenu.CurrencyInfo>();
-            menu.difficultyText = FirstScene.UI("Difficulty", menu.transform).AddComponent<Localize>();
+            menu.difficultyText = FirstScene.Text("Difficulty", menu.transform).gameObject.AddComponent<Localize>();
             menu.beforeElevator = FirstScene.UI("Contracts", menu.transform).AddComponent<BeforeElevatorPauseUI>();
             menu.beforeElevator.noContract = FirstScene.UI("NoContract", menu.beforeElevator.transform);
             menu.artifactInfoHolder = FirstScene.UI("Artifacts", menu.transform);
-            menu.artifactsInfo = new GameMenu.ArtifactInfo[0];
+            // One per artefact safe of the save, each showing it locked or open.
+            menu.artifactsInfo = new GameMenu.ArtifactInfo[3];
+            for (int i = 0; i < menu.artifactsInfo.Length; i++)
+            {
+                Transform artifact = FirstScene.UI("Artifact" + i, menu.artifactInfoHolder.transform).transform;
+                menu.artifactsInfo[i] = new GameMenu.ArtifactInfo { lockVisual = FirstScene.UI("Locked", artifact), unlockVisual = FirstScene.UI("Open", artifact) };
+            }
             menu.statsDetailsPanel = FirstScene.Module<PlayerStatsDetailsUI>("StatsDetails", menu.transform);
             menu.statsDetailsPanel.weapons = new StatisticsPanelElementUI[3];
             menu.statsDetailsPanel.weaponsDetail = new GameObject[3];
@@ -231,6 +247,9 @@ namespace Host
                 languages.AddLanguage("French", "fr");
                 LocalizationManager.AddSource(languages);
             }
+            // The language chooser's values, "Languages/" and the language's name, as it shows them.
+            ContractsData.Term("Languages/English", "English");
+            ContractsData.Term("Languages/French", "Français");
             DefaultKeyboardMap();
 
             OptionsMenuUI options = FirstScene.Module<OptionsMenuUI>("OptionsMenu", canvas);
@@ -397,6 +416,7 @@ namespace Host
                     go.AddComponent<Selectable>();
                     entry.valueChooser = go.AddComponent<StringValueChooser>();
                     StringValueChooser chooser = entry.valueChooser;
+                    chooser.valueText = FirstScene.Text("Value", go.transform);
                     FirstScene.UI("Left", go.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => chooser.Step(-1));
                     FirstScene.UI("Right", go.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => chooser.Step(1));
                     break;

@@ -25,9 +25,9 @@ namespace Host
         /// <summary>The flag category of the additional weapons (spells), held in two slots and a trash slot.</summary>
         public const string SpellCategory = "SpecialAttack";
 
-        /// <summary>The animator states of the scythe's two combo attacks, of the spell's cast and of the scythe's charged attack, their damage and length.</summary>
-        public static readonly string[] AttackStates = { "Scythe_Attack1", "Scythe_Attack2", "Spell_Cast", "Scythe_Charged" };
-        public static readonly float[] AttackDamages = { 10f, 15f, 20f, 30f };
+        /// <summary>The animator states of the scythe's two combo attacks, of the spell's cast, of the scythe's charged attack and of its rest attack, their damage and length.</summary>
+        public static readonly string[] AttackStates = { "Scythe_Attack1", "Scythe_Attack2", "Spell_Cast", "Scythe_Charged", "Scythe_Rest" };
+        public static readonly float[] AttackDamages = { 10f, 15f, 20f, 30f, 40f };
         public const float AttackLength = 0.4f;
 
         /// <summary>The mana a spell cast costs, of the player's 100.</summary>
@@ -80,6 +80,8 @@ namespace Host
             root.SetActive(false);
             root.tag = "Player";
             GameObject colliders = new GameObject("Colliders");
+            // The body's collider is the player's too, as the zones that check its tag read it.
+            colliders.tag = "Player";
             colliders.transform.SetParent(root.transform, false);
             BoxCollider2D body = colliders.AddComponent<BoxCollider2D>();
             body.size = new Vector2(0.8f, 1.8f);
@@ -93,7 +95,8 @@ namespace Host
             // moves, then the checks read where the body stands.
             StateMachine machine = root.AddComponent<StateMachine>();
             root.AddComponent<DAInputHandler>().allData.SetDefaultData(Data<DAInputMappingData>());
-            // The jump and dash presses wait in the first buffer; the attack presses in the fight's own.
+            // The jump presses wait in the first buffer, the dash presses in the dash's own (added
+            // below); the attack presses in the fight's own.
             root.AddComponent<InputBuffer>();
             root.AddComponent<DeathApprenticeInputBuffer>();
             root.AddComponent<PatternDetector>();
@@ -105,14 +108,17 @@ namespace Host
             root.AddComponent<WallCheckController>();
             root.AddComponent<UturnHandler>().allData.SetDefaultData(Data<UturnHandlerData>());
             root.AddComponent<DAJumpHandler>();
-            root.AddComponent<ClassicDashHandler>().allData.SetDefaultData(Data<DashHandlerData>());
+            ClassicDashHandler dash = root.AddComponent<ClassicDashHandler>();
+            dash.allData.SetDefaultData(Data<DashHandlerData>());
+            dash.inputBuffer = root.AddComponent<InputBuffer>();
             root.AddComponent<SkillsManager>();
             root.AddComponent<FallFromOneWayHandler>().data = Data<FallFromOneWayHandlerData>();
             root.AddComponent<StickOnWallHandler>();
             root.AddComponent<ClassicZiplineHandler>().ziplineData = Zipline();
             root.AddComponent<HookManager>();
             root.AddComponent<DAStunHandler>().allData.SetDefaultData(Data<StunHandlerData>());
-            root.AddComponent<ClassicHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
+            // The player's life can be given back whole (God mode) and read by the quests' life checks.
+            root.AddComponent<GenericControllerHealthManager>().allData.SetDefaultData(Data<GenericHealthManagerData>());
             root.AddComponent<DeathManager>();
             root.AddComponent<EjectionManager>();
             root.AddComponent<DamageReceiver>();
@@ -120,6 +126,8 @@ namespace Host
             root.AddComponent<StatusBehavior>();
             root.AddComponent<AddStunBehavior>().stunDamage = 5f;
             root.AddComponent<RoomChangeDetector>();
+            // Each time the player is enabled in a room, its gravity is turned back on.
+            root.AddComponent<RoomLoadedCheck>();
 
             GameObject renderer = new GameObject("Renderer", typeof(Animator), typeof(SpriteRenderer));
             renderer.transform.SetParent(root.transform, false);
@@ -128,14 +136,21 @@ namespace Host
             anim.playerVFXFolder = new GameObject("VFX");
             anim.playerVFXFolder.transform.SetParent(root.transform, false);
             IdleWaiting(renderer, anim, root.GetComponent<UturnHandler>());
+            WorldVisuals.Tether(root, anim, WorldVisuals.HandBone);
 
             root.AddComponent<ManaManager>().allData.SetDefaultData(Mana());
-            root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(Data<RestingWeaponBehaviorData>());
+            // Two hits on enemies fill the rest gauge.
+            RestingWeaponBehaviorData rest = Data<RestingWeaponBehaviorData>();
+            rest.restValueToAddOnHit.defaultValue = 50f;
+            rest.playerEngaged = new UpdatableGameActionGroup();
+            rest.bookRestAvailable = new UpdatableGameActionGroup();
+            rest.toDoOnEngagedPlayer = new GameAction[] { RunAchievements.Send<UseRestAttackGameRunEventCreator>() };
+            root.AddComponent<RestingWeaponBehavior>().allData.SetDefaultData(rest);
             root.AddComponent<DACornerTriggerPatternHandler>();
             // Walking into an enemy pushes the two apart; a dash passes through.
             root.AddComponent<DAOverlapRepulsorBehaviour>();
             root.AddComponent<FallDamageBehaviour>().data = FallDamage();
-            root.AddComponent<DashHelperHandler>().Data = Data<DashHelperHandlerData>();
+            DashHelper(root.AddComponent<DashHelperHandler>());
             root.AddComponent<PlayerUIBehavior>();
             root.AddComponent<StatusFeedbackHandler>();
             AnimaManager anima = root.AddComponent<AnimaManager>();
@@ -158,12 +173,14 @@ namespace Host
             root.AddComponent<ComboHandler>().allData.SetDefaultData(normalCombos.groundCombo);
             ChargeFX(normalCombos.charge);
             ComboSetData spellCombos = SpellCombos();
-            fight.allAdditionalAtk.SetDefaultData(spellCombos);
+            // An empty spell slot has no combo.
+            fight.allAdditionalAtk.SetDefaultData(Data<ComboSetData>());
             fight.allAdditionalAtk.flagToDataCouples = ProgressionData.Spells.Select(spell => new PlayerMeleeFightComponent.ComboSetDataCouple { flag = spell, data = spellCombos }).ToArray();
             fight.allSpecialComboData.SetDefaultData(Data<ComboSetData>());
             fight.allManaComboData.SetDefaultData(Data<ComboSetData>());
             fight.allAttackSetGroups = Weapons();
             BuildFightCollider(root, fight, renderer.GetComponent<Animator>());
+            ChargeFX(fight, anim.playerVFXFolder.transform);
             WeaponHolderData holder = Data<WeaponHolderData>();
             holder.defaultWeapon = scythe;
             root.AddComponent<WeaponHolder>().allData.SetDefaultData(holder);
@@ -179,6 +196,33 @@ namespace Host
             machine.states = States();
             machine.defaultState = "NormalMovement";
             return root;
+        }
+
+        /// <summary>
+        /// The dash helper: for the scythes, an attack soon after a dash takes the player next to
+        /// the nearest enemy within reach, which a zone around the player keeps. The zone is on the
+        /// Ignore Raycast layer, which the project's physics settings let touch no layer, so no
+        /// other query or trigger sees it.
+        /// </summary>
+        private static void DashHelper(DashHelperHandler helper)
+        {
+            helper.Data = Data<DashHelperHandlerData>();
+            DashHelperHandlerData.DashParams scythes = new DashHelperHandlerData.DashParams();
+            ProgressionData.WeaponFlags();
+            scythes.concernedWeapons.AddRange(ProgressionData.Scythes);
+            helper.Data.paramsByWeapons.Add(scythes);
+            GameObject zone = new GameObject("EnemiesInReach", typeof(BoxCollider2D)) { layer = 2 };
+            for (int layer = 0; layer < 32; layer++)
+            {
+                Physics2D.IgnoreLayerCollision(2, layer);
+            }
+            zone.transform.SetParent(helper.transform, false);
+            BoxCollider2D box = zone.GetComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(2f * scythes.maxDistanceToProc + 1f, 4f);
+            box.offset = new Vector2(0f, 0.9f);
+            helper.collidingEnumerator = zone.AddComponent<CollidingEnumerator>();
+            helper.collidingEnumerator.controllerTypes.Add("Enemy");
         }
 
         /// <summary>The ride up a zip line: full speed after a quarter second, a short boost jump at the top.</summary>
@@ -223,6 +267,10 @@ namespace Host
             ComboData combo = Data<ComboData>();
             ComboData.ComboElement first = Element(0);
             first.nextPossibleInput.Add(Element(1));
+            // With the rest gauge full and the rest input held, the first attack is the rest attack.
+            first.restWeaponAttack = true;
+            first.restAttackSetIndex = first.AttackSetIndex;
+            first.restAttackIndex = 3;
             combo.comboList.Add(first);
             return combo;
         }
@@ -251,11 +299,12 @@ namespace Host
             return combos;
         }
 
-        /// <summary>The attack set groups: each scythe's normal set of the two attacks of its combo and its charged attack (the default), each spell's of its cast.</summary>
+        /// <summary>The attack set groups: each scythe's normal set of the two attacks of its combo, its charged attack and its rest attack (the default), each spell's of its cast.</summary>
         private static ASG_Group Weapons()
         {
-            AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]), Attack(AttackStates[3], AttackDamages[3]));
+            AttackSetGroup scytheGroup = Group(Attack(AttackStates[0], AttackDamages[0]), Attack(AttackStates[1], AttackDamages[1]), Attack(AttackStates[3], AttackDamages[3]), Attack(AttackStates[4], AttackDamages[4]));
             AttackSetGroup spellGroup = Group(Attack(AttackStates[2], AttackDamages[2]));
+            spellGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0].allData.DefaultData.allGameActions = new[] { new Attack.TimedGameAction { assetReference = WeaponsMore.ByForgeLevel() } };
             scytheGroup.additionnalData = new AttackSetGroupAdditionalData[] { DamageNumbers() };
             SubBehaviours(scytheGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks, spellGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0]);
             ASG_Group weapons = Data<ASG_Group>();
@@ -280,7 +329,8 @@ namespace Host
             mana.refillSpeed = 20f;
             mana.emptyRefillSpeed = 20f;
             mana.gameActionOnRefill = new UpdatableGameActionGroup();
-            mana.gameactionOnFullRefillEnded = new GameAction[0];
+            // A full refill's end keeps the HUD's mana bar from its enlarge effect a moment.
+            mana.gameactionOnFullRefillEnded = new GameAction[] { ScriptableObject.CreateInstance<DisableManaBarEnlargeAction>() };
             return mana;
         }
 
@@ -312,6 +362,8 @@ namespace Host
             colData.targetControllerTypes.Add("Enemy");
             colData.targetControllerTypes.Add("GPE");
             colData.targetControllerTypes.Add("Reward");
+            // A hit throws an enemy back.
+            colData.ejection = new EjectionData { ejectionDirection = Vector2.right };
             fightCol.allData.SetDefaultData(colData);
             fight.fightCol = fightCol;
             fight.fightAnimator = cols.GetComponent<Animator>();
@@ -336,6 +388,21 @@ namespace Host
             }
             fight.fightAnimator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
             visual.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
+        }
+
+        /// <summary>The charge's effects under the player's VFX: one on while charging, one more once fully charged; both off at the release.</summary>
+        private static void ChargeFX(PlayerMeleeFightComponent fight, Transform folder)
+        {
+            GameObject charge = new GameObject("ChargeFX");
+            GameObject full = new GameObject("FullChargeFX");
+            foreach (GameObject fx in new[] { charge, full })
+            {
+                fx.transform.SetParent(folder, false);
+                fx.SetActive(false);
+            }
+            fight.FXToActivate = new[] { charge };
+            fight.FXToActivateWhenFullCharge = new[] { full };
+            fight.FXToDesactivate = new[] { charge, full };
         }
 
         /// <summary>The player's states, tagged with the names the game's code transitions to.</summary>

@@ -73,6 +73,8 @@ namespace Host
             Status_ModifyHealth_Action heal = Asset<Status_ModifyHealth_Action>("EnemyHeal");
             heal.healthValueHandle.defaultValue = 1f;
             Statu_GameActionOverTimeData regeneration = Status<Statu_GameActionOverTimeData>(s => { s.tickInterval = 1f; s.onTickActions = new GameAction[] { heal }; });
+            // The third penalty of each level also drops a level of one of the player's weapons.
+            GameAction[] defective = { Asset<DefectiveUpgradeGameAction>("DefectiveUpgrade") };
             for (int level = 0; level <= LevelCount; level++)
             {
                 // As many penalties a level as the cards a danger node offers.
@@ -80,6 +82,7 @@ namespace Host
                 {
                     list.dangerCurses.bonusCurses.Add(Curse("Danger L" + level + variant, level, 3, false, regeneration));
                 }
+                list.dangerCurses.bonusCurses[list.dangerCurses.bonusCurses.Count - 1].actions = defective;
             }
             list.nullifyCurse = Curse("Nullify", 0, 99, false, null);
             return list;
@@ -97,9 +100,11 @@ namespace Host
             GlobalDataModifier.VariableModifier heal = new GlobalDataModifier.VariableModifier { touchedVariable = "AnimaManagerData/AnimaHealingAmount" };
             heal.floatVariable.value = penalty ? -level : level;
             effect.modifiers.Add(heal);
-            return new CursesList.CurseDescriptor
+            CursesList.CurseDescriptor curse = new CursesList.CurseDescriptor
             {
                 name = name,
+                inGameName = ContractsData.Term("Curses/" + name, name),
+                inGameDescription = ContractsData.Term("Curses/" + name + "_Desc", (penalty ? "Anima heals less: -" : "Anima heals more: +") + level),
                 level = level,
                 quantity = quantity,
                 isFinalCurse = final,
@@ -107,7 +112,12 @@ namespace Host
                 statusAndChances = status == null || penalty ? new List<CursesList.CurseDescriptor.StatusAndChance>() : new List<CursesList.CurseDescriptor.StatusAndChance> { new CursesList.CurseDescriptor.StatusAndChance { statusData = status } },
                 globalStatus = penalty ? new[] { new GlobalStatusManager.GlobalStatusAndFilter { status = status, controllerTypes = new List<string> { "Enemy" } } } : new GlobalStatusManager.GlobalStatusAndFilter[0],
                 actions = new GameAction[0],
+                // The keyword that the card's info panel explains: the heal of a charge of anima.
+                keywordInfoType = new List<KeywordCurseInfoPanelUI.CurseInfoType> { KeywordCurseInfoPanelUI.CurseInfoType.AnimaHeal },
             };
+            // The same id at each boot, as the asset holds it.
+            ContractsData.Set(curse, "curseDescriptorIndex", "Curse_" + name);
+            return curse;
         }
 
         /// <summary>
@@ -226,7 +236,7 @@ namespace Host
                 upgrades.weaponTransformationData.weaponInfo.Add(new WeaponTransformationData.WeaponTransformationInfo { weaponFlag = scythe, nextLevelTransform = Transforms(scythe.name, 2) });
                 if (i > 0)
                 {
-                    forge.alternativeScytheList.allAssets.allAssets.Add(new FlagAndWeight { flag = scythe });
+                    forge.alternativeScytheList.allAssets.allAssets.Add(new FlagAndWeight { flag = scythe, randomListTags = { scythe.name } });
                 }
             }
             forge.defaultScythe = Scythes[0];
@@ -237,6 +247,9 @@ namespace Host
             }
             forge.currentUpgradeList = upgrades;
             forge.weaponRecyclePrices = Asset<WeaponRecycleData>("WeaponRecycleData");
+            // The weapon details count the damage that a weapon's upgrades add.
+            GlobalDataModifier.VariableModifier damage = new GlobalDataModifier.VariableModifier { touchedVariable = "AttackData/Damage" };
+            forge.watchedVariable = new[] { new ForgeSettings.ForgeVariableToWatch { watchedVariable = damage, variableTerm = "UI/Forge/Damage" } };
         }
 
         /// <summary>
@@ -303,19 +316,33 @@ namespace Host
             IncreaseGoldGainUpgrade gold = Asset<IncreaseGoldGainUpgrade>("GoldGain10");
             gold.upgradeLevel = 1;
             gold.increaseGoldGainPercentage = 10;
+            gold.descriptionTerm = ContractsData.Term("PermanentUpgrades/GoldGain10", "Gold gain +10%");
             AddGlobalDataModifierPermanentUpgrade modifier = Asset<AddGlobalDataModifierPermanentUpgrade>("Modifier");
             modifier.upgradeLevel = 2;
             modifier.unique = true;
             modifier.modifier = Asset<GlobalDataModifier>("PermanentModifier");
+            modifier.descriptionTerm = ContractsData.Term("PermanentUpgrades/Modifier", "A lasting bonus");
             IncreaseGoldGainUpgrade moreGold = Asset<IncreaseGoldGainUpgrade>("GoldGain25");
             moreGold.upgradeLevel = 3;
             moreGold.increaseGoldGainPercentage = 25;
+            moreGold.descriptionTerm = ContractsData.Term("PermanentUpgrades/GoldGain25", "Gold gain +25%");
             moreGold.overrideOtherUpgrade = true;
             moreGold.upgradeToOverride = new PermanentUpgrade[] { gold };
-            // From level 2 the shop may discount one of its items.
+            // From level 2 the shop discounts one of its items.
             ShopPromotionUpgrade promotion = Asset<ShopPromotionUpgrade>("ShopPromotion");
             promotion.upgradeLevel = 2;
-            list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion };
+            promotion.descriptionTerm = ContractsData.Term("PermanentUpgrades/ShopPromotion", "The shop discounts an item");
+            list.shopPromoChance = 100f;
+            // From level 2 the lobby's boss elevator takes the player straight to the world's boss,
+            // and each run starts with a bag of money at the player's feet.
+            BossElevatorUpgrade boss = Asset<BossElevatorUpgrade>("BossElevator");
+            boss.upgradeLevel = 2;
+            boss.data = new BossElevatorSelectionUI.BossElevatorData { bossName = "Boss", levelName = RunData.WorldName, chunkName = "Boss" };
+            GiveItemPermaUpgrade bag = Asset<GiveItemPermaUpgrade>("StartingBag");
+            bag.upgradeLevel = 2;
+            bag.amount = 1;
+            bag.itemToGive = new Magic.Packages.MagicLoading.Runtime.Loading.MagicAsset(EconomyScene.SoulBagKey);
+            list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion, boss, bag };
             return list;
         }
 
@@ -333,7 +360,7 @@ namespace Host
                 effect.actionsToLaunch.Add(add);
                 effect.onUnselectActions.Add(remove);
                 // The first difficulty is the base one: it changes nothing.
-                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, difficultyTitleTerm = ContractsData.Term("Difficulty/" + i, "Difficulty " + i), effects = new List<DifficultySystemData.DifficultyEffect>(i == 0 ? new DifficultySystemData.DifficultyEffect[0] : new[] { effect }) });
+                data.difficulties.Add(new DifficultySystemData.Difficulty { ID = i, difficultyTitleTerm = ContractsData.Term("Difficulty/" + i, "Difficulty " + i), difficultyDescTerm = ContractsData.Term("Difficulty/" + i + "_Desc", i == 0 ? "The base difficulty" : "Difficulty level " + i), effects = new List<DifficultySystemData.DifficultyEffect>(i == 0 ? new DifficultySystemData.DifficultyEffect[0] : new[] { effect }) });
             }
             return data;
         }

@@ -45,7 +45,7 @@ namespace Host
                 mandatoryChunks = new DALevelManagerData.MandatoryChunk[0],
                 categoryStatus = new DALevelManagerData.CategoryStatusInfo[0],
                 startLevelAction = new GameAction[] { ScriptableObject.CreateInstance<SendGameRunEventAction>() },
-                quitLevelAction = new GameAction[0],
+                quitLevelAction = new GameAction[] { QuitWorld() },
                 levelModifiers = new List<DALevelManagerData.LevelModifier>(),
                 unlockQuest = new DALevelManagerData.UnlockQuest { unlockQuests = new List<UnlockLevelQuestData>() },
             };
@@ -69,6 +69,14 @@ namespace Host
             return data;
         }
 
+        /// <summary>Leaving the world for the rest room takes the run's spells and curses away.</summary>
+        private static GameAction QuitWorld()
+        {
+            ResetPlayerStuffGameAction reset = ScriptableObject.CreateInstance<ResetPlayerStuffGameAction>();
+            reset.statusToRemoveException = new List<GenericStatusData>();
+            return reset;
+        }
+
         /// <summary>A floor whose elevator menu offers <paramref name="offered"/> of its chunks.</summary>
         private static DALevelManagerData.DASubLevelInfo SubLevel(int offered, params LevelChunkData[] chunks)
         {
@@ -80,7 +88,7 @@ namespace Host
             return new DALevelManagerData.DASubLevelInfo { chunkList = list, chunkCount = new Vector2Int(offered, offered) };
         }
 
-        /// <summary>A chunk whose one generator builds a level of one room, drawn from the candidates.</summary>
+        /// <summary>A chunk whose one generator builds a level of one room, drawn from the candidates; kept in the save database.</summary>
         public static LevelChunkData Chunk(string name, string category, params string[] roomScenes)
         {
             LevelChunkData chunk = ScriptableObject.CreateInstance<LevelChunkData>();
@@ -89,6 +97,7 @@ namespace Host
             chunk.category = category;
             chunk.descriptorList = new[] { new LevelChunkData.GenDescriptorInfo { genDescriptor = Descriptor(name, roomScenes), ID = 0 } };
             chunk.iconicDescriptorList = new LevelChunkData.GenDescriptorInfo[0];
+            ScriptableSaveDatabase.Instance.savedObjects.Add(chunk);
             return chunk;
         }
 

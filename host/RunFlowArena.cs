@@ -5,7 +5,8 @@ namespace Host
 {
     /// <summary>
     /// An arena as an arena room holds it: the start zone, a ground spawner on each side, the
-    /// camera frame, the reward spot, a door on each side (open until the arena starts) and its waves (two, of one then two enemies).
+    /// camera frame (a virtual camera), the reward spot, a door on each side (open until the arena starts), its waves (two, of one then two enemies)
+    /// and, once cleared, a second reward.
     /// </summary>
     public static class RunFlowArena
     {
@@ -25,6 +26,9 @@ namespace Host
             arena.SpawnersGround.Add(DeathAndBoss.Child("SpawnerLeft", root, start + new Vector3(-5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
             arena.SpawnersGround.Add(DeathAndBoss.Child("SpawnerRight", root, start + new Vector3(5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
             arena.cameraFrame = DeathAndBoss.Child("CameraFrame", root, start);
+            // The frame's virtual camera: while the arena is on, the clip planes count it.
+            arena.cameraFrame.AddComponent<Cinemachine.CinemachineVirtualCamera>();
+            arena.cameraFrame.AddComponent<LinkVirtualCameraToWorldClipPlanes>();
             arena.cameraFrame.SetActive(false);
             arena.rewardSpawnPosition = DeathAndBoss.Child("RewardSpot", root, start + new Vector3(0f, 1f, 0f)).transform;
             foreach (float side in new[] { -7f, 6f })
@@ -40,6 +44,16 @@ namespace Host
             arena.arenaData = ScriptableObject.CreateInstance<ArenaSeed>();
             arena.arenaData.wavesData.Add(Wave(1));
             arena.arenaData.wavesData.Add(Wave(2));
+            arena.onArenaCleared.Add(RunAchievements.Send<ClearArenaGameRunEventCreator>());
+            // Cleared, the arena also gives a reward beside the spot that breaks into two bags of money.
+            RewardActionWithCustomBadSouls bags = ScriptableObject.CreateInstance<RewardActionWithCustomBadSouls>();
+            bags.offset = new Vector3(2f, 1f, 0f);
+            bags.onReceiveGroup = ScriptableObject.CreateInstance<OnReceiveDamageActionGroup>();
+            SpawnCollectibleAction money = ScriptableObject.CreateInstance<SpawnCollectibleAction>();
+            money.collectibleToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
+            money.spawnNumber = 2;
+            bags.onReceiveGroup.actions.Add(money);
+            arena.onArenaCleared.Add(bags);
             root.SetActive(true);
             return arena;
         }

@@ -42,6 +42,8 @@ namespace Rewired
             private readonly List<InputAction> actions = new List<InputAction>();
             internal readonly List<ControllerMapLayoutManager.RuleSet> layoutRuleSets = new List<ControllerMapLayoutManager.RuleSet>();
 
+            public IList<InputAction> Actions => actions.AsReadOnly();
+
             public InputAction GetAction(int actionId)
             {
                 return actions.Find(a => a.id == actionId);
@@ -97,6 +99,15 @@ namespace Rewired
                 {
                     mapping.Add(new InputAction((int)field.GetRawConstantValue(), field.Name, info.friendlyName, info.categoryName));
                 }
+            }
+        }
+
+        /// <summary>The actions of the input setup that are axes; the others are buttons.</summary>
+        public static void RegisterAxisActions(params int[] actionIds)
+        {
+            foreach (int actionId in actionIds)
+            {
+                mapping.GetAction(actionId).type = InputActionType.Axis;
             }
         }
 

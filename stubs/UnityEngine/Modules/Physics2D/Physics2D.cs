@@ -103,6 +103,7 @@ namespace UnityEngine
             return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
         }
 
+        /// <summary>The colliders in the area, but those on a layer out of the default raycast layers (Ignore Raycast).</summary>
         private static Collider2D[] Query(Bounds area)
         {
             List<Collider2D> found = new List<Collider2D>();
