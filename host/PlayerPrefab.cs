@@ -433,8 +433,8 @@ namespace Host
         /// <summary>
         /// What the weapons' attacks do besides their hit: the scythe's first attack turns the
         /// player toward the nearest enemy behind it and makes the dash ready again, its second
-        /// pushes through enemies; its charged attack roots the player and holds the next attack
-        /// back; a spell's cast sends the book in front of the player.
+        /// pushes through enemies; its charged attack roots the player and cannot come
+        /// again for half a second; a spell's cast sends the book in front of the player.
         /// </summary>
         private static void SubBehaviours(Attack[] scythe, Attack cast)
         {
@@ -445,6 +445,8 @@ namespace Host
             rooted.canMoveDuringAttack = false;
             DACooldownHoldAttackData hold = Data<DACooldownHoldAttackData>();
             hold.cooldownHandle.defaultValue = 0.5f;
+            hold.onSpecificAttack = true;
+            hold.atkList = new[] { scythe[2] };
             scythe[2].allData.DefaultData.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { rooted, hold };
             SetBookAttackData book = Data<SetBookAttackData>();
             book.OffsetFromPlayer = BookPrefab.AttackOffset;
