@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using Steamworks;
 using UnityEngine;
@@ -43,8 +44,14 @@ public class JoinedAchievementsTests : RunPlay
         SteamUserStats.ResetAll(true);
         StartRun();
         Type("cheat GoToLevelMiniBoss", "wait 300", "-Horizontal 50");
-        for (int i = 0; i < 30 && !Unlocked(RunAchievements.KillThanagers); i++)
+        Transform boss = Object.FindObjectsOfType<MagicCustomController>().Single(c => c.controllerTags.Contains(RunAchievements.Thanager)).transform;
+        // The boss, pushed back by each hit, is followed and struck until it dies.
+        for (int i = 0; i < 80 && !Unlocked(RunAchievements.KillThanagers); i++)
         {
+            if (Player.transform.position.x - boss.position.x > 1.5f)
+            {
+                Type("-Horizontal 4");
+            }
             Type("Attack", "wait 15");
         }
         Assert.True(Unlocked(RunAchievements.KillThanagers));
