@@ -6,7 +6,8 @@ namespace Host
 {
     /// <summary>
     /// The input setup's data in its plainest form: its axis actions, the gameplay ("Default") and menu map
-    /// categories with player 0's pad maps (the pad that typed actions stand for) and menu keys, player 0's map enabler rule sets that DAPauseManager switches ("MenuRule" turns
+    /// categories with player 0's pad maps (the pad that typed actions stand for) and menu keys,
+    /// player 0's map enabler rule sets that DAPauseManager switches ("MenuRule" turns
     /// the menu maps on and the gameplay maps off, "IngameRule" the gameplay maps on again), and the
     /// layout rule set that the input mapping data names, of the setup's one layout.
     /// </summary>
