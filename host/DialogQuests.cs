@@ -28,6 +28,8 @@ namespace Host
         public static SelectableDialogData BubbleTalk { get; private set; }
         /// <summary>The contractor's dialog after its menu, once the player holds more than 5 gold.</summary>
         public static QuestDialogData ContractorRich { get; private set; }
+        /// <summary>The contractor's dialog after its menu, once a run was tried and the keeper's talk read, the player whole and armed.</summary>
+        public static QuestDialogData ContractorRegular { get; private set; }
         public static NPCSpotData LobbySpot { get; private set; }
         public static NPCSpotData KeeperSpot { get; private set; }
         public static NPCSpotData BubbleSpot { get; private set; }
@@ -55,7 +57,12 @@ namespace Host
                 SpotTalk = WorldDialogs.Dialog<SelectableDialogData>("Spot_Talk", visitor, "Welcome back");
                 AllHeard = AfterAllRead("Spot_AllHeard", visitor, "All heard", KeeperTalk, SpotTalk);
                 AllHeard.priority = 1;
-                BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", talker, "One", "Two");
+                // The spot's NPC placed with it has the renovator show its bought item once.
+                AddForcedRenovatorObjectAction forced = ScriptableObject.CreateInstance<AddForcedRenovatorObjectAction>();
+                forced.consumeAfterUse = true;
+                forced.renovatorDatas = new System.Collections.Generic.List<RenovatorData> { ContractsData.BoughtRenovation };
+                AllHeard.onSpawnedActions = new GameAction[] { forced };
+                BubbleTalk = WorldDialogs.Dialog<SelectableDialogData>("Bubble_Talk", talker, ContractsData.Term("One", "One"), ContractsData.Term("Two", "Two"));
                 BubbleTalk.dialogFormat = DialogData.EDialogFormat.Bubble;
                 CharacterDialogData contractor = WorldDialogs.Speaker("Contractor");
                 ContractorRich = GoldQuestDialog("Contractor_Rich", contractor, "Rich now", 5);
@@ -68,7 +75,10 @@ namespace Host
                 BubbleChatter = Chatter(talker, DialogData.EDialogFormat.Bubble, "Hum", "La la");
                 ContractorChatter = Chatter(contractor, DialogData.EDialogFormat.Bubble, "Come again", "Good luck");
                 ContractsData.Set(ContractorRich.conditionsQuestsContainer.questsData[0], "guid", ContractorRich.name + "_Gold");
+                ContractorRegular = CheckedQuestDialog("Contractor_Regular", contractor, "Back again");
                 ContractsData.Set(AllHeard.unlockQuestsContainer.questsData[0], "guid", AllHeard.name + "_AllRead");
+                SpotTalk.onSelectedGameActions = new GameAction[] { RunAchievements.Send<DialogSelectedGameRunEventCreator>() };
+                RunAchievements.Dialogs(keeper, AllHeard, ContractorRich);
                 GiftSpot = ScriptableObject.CreateInstance<BasicObjectSpotData>();
                 GiftSpot.name = "GiftSpot";
                 ContractsData.Set(GiftSpot, "guid", GiftSpot.name);
@@ -77,11 +87,9 @@ namespace Host
                 GiftSpot.objectToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
                 GiftSpot.questsToDo.Add(ReadQuest("GiftSpot_KeeperRead", KeeperTalk));
                 ContractsData.Set(GiftSpot.questsToDo[0], "guid", GiftSpot.questsToDo[0].name);
-                SpotTalk.onSelectedGameActions = new GameAction[] { RunAchievements.Send<DialogSelectedGameRunEventCreator>() };
-                RunAchievements.Dialogs(keeper, AllHeard, ContractorRich);
             }
             // Listed in the save database, so a save reads the dialogs, their quests and the spots back.
-            foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, KeeperSpot, BubbleSpot, GiftSpot, GiftSpot.questsToDo[0], ContractorRich.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })
+            foreach (ScriptableObject asset in new ScriptableObject[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, LobbySpot, KeeperSpot, BubbleSpot, GiftSpot, GiftSpot.questsToDo[0], ContractorRich.conditionsQuestsContainer.questsData[0], ContractorRegular, ContractorRegular.conditionsQuestsContainer.questsData[0], AllHeard.unlockQuestsContainer.questsData[0] })
             {
                 if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(asset))
                 {
@@ -89,7 +97,7 @@ namespace Host
                 }
             }
             DialogManager dialogs = managers.GetComponent<DialogManager>();
-            dialogs.allDialogData.all.AddRange(new DialogData[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich });
+            dialogs.allDialogData.all.AddRange(new DialogData[] { KeeperTalk, SpotTalk, AllHeard, BubbleTalk, ContractorRich, ContractorRegular });
             SendGameRunEventAction send = ScriptableObject.CreateInstance<SendGameRunEventAction>();
             send.creator = ScriptableObject.CreateInstance<DialogReadGameRunEventCreator>();
             dialogs.onReadDialog.Add(send);
@@ -141,6 +149,43 @@ namespace Host
             return dialog;
         }
 
+        /// <summary>
+        /// A quest dialog of one line, told once all its checks hold: a run tried, the keeper's talk
+        /// read, and as a group the player's life over half, a weapon held, charges of anima fewer
+        /// than ten, the global flags it names (none), the date in the year, the renovator's
+        /// default item in place and the soul counter running.
+        /// </summary>
+        public static QuestDialogData CheckedQuestDialog(string name, CharacterDialogData speaker, string line)
+        {
+            QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
+            CheckQuestContractData quest = ScriptableObject.CreateInstance<CheckQuestContractData>();
+            quest.name = name + "_Checks";
+            ContractsData.Set(quest, "guid", quest.name);
+            NbRunTriedCheck runs = new NbRunTriedCheck();
+            runs.nbRunCheck.checkType = IntValueCheck.ECheckType.SUPERIOR_OR_EQUALS;
+            quest.toCheck.Add(runs);
+            quest.toCheck.Add(new DialogReadCheck { dialogData = KeeperTalk });
+            CheckGroup player = new CheckGroup();
+            PlayerHealthCheck life = new PlayerHealthCheck();
+            life.lifeValueCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;
+            life.lifeValueCheck.wantedCount = 0.5f;
+            player.toCheck.Add(life);
+            player.toCheck.Add(new PlayerWeaponCheck());
+            AnimaCheck anima = new AnimaCheck();
+            anima.animaCountCheck.checkType = FloatValueCheck.ECheckType.INFERIOR;
+            anima.animaCountCheck.wantedCount = 10f;
+            player.toCheck.Add(anima);
+            player.toCheck.Add(new GlobalFlagCheck());
+            player.toCheck.Add(new BetweenDateCheck { startPeriodDay = 1, startPeriodMonth = 1, endPeriodDay = 31, endPeriodMonth = 12 });
+            RenovatorDataActiveCheck renovation = new RenovatorDataActiveCheck();
+            renovation.renovatorDatas.Add(ContractsData.DefaultRenovation);
+            player.toCheck.Add(renovation);
+            player.toCheck.Add(new SoulCounterCheck { checkState = true, wantedState = SoulCounterManager.EState.RUNNING });
+            quest.toCheck.Add(player);
+            dialog.conditionsQuestsContainer.questsData.Add(quest);
+            return dialog;
+        }
+
         /// <summary>A quest dialog of one line, unlocked by a dialog read once every dialog of chatter is read.</summary>
         public static QuestDialogData AfterAllRead(string name, CharacterDialogData speaker, string line, params DialogData[] chatter)
         {
@@ -173,7 +218,8 @@ namespace Host
             list.name = speaker.name + "_Chatter";
             foreach (string line in lines)
             {
-                SelectableDialogData dialog = WorldDialogs.Dialog<SelectableDialogData>(speaker.name + "_" + line, speaker, line);
+                // A bubble prints its line's term only: each line is a term of its own words.
+                SelectableDialogData dialog = WorldDialogs.Dialog<SelectableDialogData>(speaker.name + "_" + line, speaker, ContractsData.Term(line, line));
                 dialog.dialogFormat = format;
                 dialog.toSpawnOnSlot = new MagicAsset(SpotNpcKey);
                 list.allAssets.allAssets.Add(new DialogDataAndWeight { item = dialog });
@@ -235,11 +281,11 @@ namespace Host
             return npc;
         }
 
-        private static CollidingEnumerator Zone(GameObject root)
+        private static CollidingEnumerator Zone(GameObject root, float width = 6f)
         {
             BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
             zone.isTrigger = true;
-            zone.size = new Vector2(6f, 4f);
+            zone.size = new Vector2(width, 4f);
             CollidingEnumerator enumerator = root.AddComponent<CollidingEnumerator>();
             enumerator.zone = zone;
             enumerator.controllerTypes.Add("Player");
@@ -269,6 +315,59 @@ namespace Host
             return npc;
         }
 
+        /// <summary>
+        /// The tutorial NPC of the run's first room, whose zone starts it: it greets in bubbles,
+        /// then while the player stays, tells a line once the player jumps, once the player dashes
+        /// and once the player has waited waitSeconds; the player's reaching the exit zone ends it
+        /// and the NPC leaves.
+        /// </summary>
+        public static ProofOfConceptDialogBehavior Tutorial(Transform room, Vector3 position, Vector3 exit, float waitSeconds)
+        {
+            CharacterDialogData guide = WorldDialogs.Speaker("Guide");
+            NPCDialogManagerBehaviour npc = WorldDialogs.TalkingNpc("TutorialNpc", Vector3.zero, NPCDialogManagerBehaviour.ActivationType.CollidingEnumerator);
+            GameObject root = npc.gameObject;
+            root.transform.SetParent(room, false);
+            root.transform.position = position;
+            npc.enumerator = Zone(root, 12f);
+            Bubbles(npc, guide, 1f);
+
+            ProofOfConceptDialogBehaviorData data = ScriptableObject.CreateInstance<ProofOfConceptDialogBehaviorData>();
+            data.endBehavior = ProofOfConceptDialogBehaviorData.EEndBehavior.COLLIDER;
+            data.baseDialog = TutorialLine(guide, "Tuto/Hello");
+            ProofOfConceptDialogBehaviorData.ExerciceDialogList steps = new ProofOfConceptDialogBehaviorData.ExerciceDialogList();
+            ProofOfConceptDialogBehaviorData.InputExerciceDialog jumped = new ProofOfConceptDialogBehaviorData.InputExerciceDialog { dialog = TutorialLine(guide, "Tuto/Jumped"), timerAfterDialogToEnable = 0.5f };
+            jumped.listenedInputs.Add(DA_InputType.Jump);
+            EventBasedQuestContractData dash = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
+            dash.name = "Tuto_Dash";
+            ContractsData.Set(dash, "limitNumber", 1);
+            dash.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(OnDashStartGameRunEvent) });
+            steps.exerciceDialogs.Add(jumped);
+            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.QuestExerciceDialog { dialog = TutorialLine(guide, "Tuto/Dashed"), questToFullfill = dash, timerAfterDialogToEnable = 0.5f });
+            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.TimerExerciceDialog { dialog = TutorialLine(guide, "Tuto/Waiting"), waitTimeToDisplay = waitSeconds });
+            foreach (ProofOfConceptDialogBehaviorData.ExerciceDialog step in steps.exerciceDialogs)
+            {
+                step.dialogType = ProofOfConceptDialogBehaviorData.ExerciceDialog.EDialogType.ONE_DIALOG;
+            }
+            data.duringExercicesDialogs.Add(steps);
+
+            ProofOfConceptDialogBehavior tutorial = root.AddComponent<ProofOfConceptDialogBehavior>();
+            tutorial.data = data;
+            tutorial.dialogManagerBehavior = npc;
+            GameObject exitZone = new GameObject("TutorialExit");
+            exitZone.transform.SetParent(root.transform, false);
+            exitZone.transform.position = exit;
+            tutorial.exitCollider = Zone(exitZone);
+            root.SetActive(true);
+            return tutorial;
+        }
+
+        private static DialogData TutorialLine(CharacterDialogData guide, string line)
+        {
+            DialogData dialog = WorldDialogs.Dialog<DialogData>(line.Replace('/', '_'), guide, line);
+            dialog.dialogFormat = DialogData.EDialogFormat.Bubble;
+            return dialog;
+        }
+
         /// <summary>The NPC's bubbles: the speaker's shown over it, each for bubbleSeconds.</summary>
         private static void Bubbles(NPCDialogManagerBehaviour npc, CharacterDialogData speaker, float bubbleSeconds)
         {
@@ -291,7 +390,7 @@ namespace Host
             bubble.myRectTransform = (RectTransform)go.transform;
             bubble.bubbleVisualTransform = (RectTransform)FirstScene.UI("Visual", go.transform).transform;
             bubble.bubbleTransform = (RectTransform)FirstScene.UI("Bubble", bubble.bubbleVisualTransform).transform;
-            bubble.textTransform = (RectTransform)FirstScene.UI("Text", bubble.bubbleTransform).transform;
+            bubble.textTransform = (RectTransform)FirstScene.Text("Text", bubble.bubbleTransform).transform;
             bubble.dialogText = bubble.textTransform.gameObject.AddComponent<Localize>();
             bubble.skipButton = FirstScene.UI("Skip", go.transform);
             bubble.appendice = (RectTransform)FirstScene.UI("Appendice", bubble.bubbleVisualTransform).transform;

@@ -24,6 +24,9 @@ namespace Host
         public const int SpellPrice = 40;
         public const float ManaGain = 30f;
         public const int EnemyCategory = 1;
+        public const int AvatarUpgradePrice = 30;
+        public const float AvatarUpgradeLife = 10f;
+        public const float ExpressoHeal = 10f;
         public const string CurseOfferKey = "CurseOffer";
         public const float CurseOfferX = 2.5f;
 
@@ -148,6 +151,61 @@ namespace Host
             fridge.onCantRefill = new GameAction[0];
             root.SetActive(true);
             return fridge;
+        }
+
+        /// <summary>
+        /// The rest room's avatar upgrade: a shop of one slot, its cover gone once it opens on its
+        /// item, more life for the main currency.
+        /// </summary>
+        public static AvatarUpgradeCountainer AvatarUpgrade(Transform room, Vector3 position)
+        {
+            GameObject root = new GameObject("AvatarUpgrade");
+            root.SetActive(false);
+            root.transform.SetParent(room, false);
+            root.transform.position = position;
+            root.AddComponent<MagicCustomController>();
+            AvatarUpgradeCountainer shop = root.AddComponent<AvatarUpgradeCountainer>();
+            shop.ID = 3;
+            shop.type = DAInGameShop.EShopType.PlayerMove;
+            shop.shopSlotsObjects = new List<InGameShopItemTrigger>();
+            shop.ChildObject = new GameObject[0];
+            shop.weaponBackupSlot = new Transform[0];
+            shop.shopData = ScriptableObject.CreateInstance<DAInGameShopData>();
+            shop.shopData.avaibleSlotsOnStart = 1;
+            shop.shopData.toDoOnBuyItemUpgradeShop = new GameAction[0];
+            GlobalDataModifier life = ScriptableObject.CreateInstance<GlobalDataModifier>();
+            GlobalDataModifier.VariableModifier maxLife = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life" };
+            maxLife.floatVariable.value = AvatarUpgradeLife;
+            life.modifiers.Add(maxLife);
+            AddGlobalDataModifierAction add = ScriptableObject.CreateInstance<AddGlobalDataModifierAction>();
+            add.modifier = life;
+            RandomList items = ScriptableObject.CreateInstance<RandomList>();
+            items.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("AvatarUpgrade", AvatarUpgradePrice, add) });
+            DAInGameShopData.ShopSlot slot = new DAInGameShopData.ShopSlot();
+            slot.itemsDependingOnShopLevel.Add(items);
+            shop.shopData.shopSlots.Add(slot);
+            shop.itemSlot = EconomyShop.Slot(null, position, root.transform).gameObject;
+            shop.VisualToDesactivate = new[] { FirstScene.UI("Cover", root.transform) };
+            root.SetActive(true);
+            return shop;
+        }
+
+        /// <summary>The rest room's coffee machine: interacting takes a coffee, which heals the player.</summary>
+        public static GPEExpressoMachineBehaviour ExpressoMachine(Transform room, Vector3 position)
+        {
+            InputListener listener = WorldElements.Interactable("ExpressoMachine", position);
+            GameObject root = listener.transform.parent.gameObject;
+            root.SetActive(false);
+            root.transform.SetParent(room, true);
+            GPEExpressoMachineBehaviour machine = root.AddComponent<GPEExpressoMachineBehaviour>();
+            machine.inputListener = listener;
+            machine.anim = EconomyExtras.Animation(root).animator;
+            machine.infoModule = FirstScene.Module<Magic.UI.UIModule>("ExpressoInfo", root.transform);
+            machine.data = ScriptableObject.CreateInstance<GPEExpressoMachineData>();
+            machine.data.toDoOnTake = new GameAction[0];
+            machine.data.toDoOnTakeOnPlayer = new[] { EconomyShop.Heal(ExpressoHeal) };
+            root.SetActive(true);
+            return machine;
         }
 
         /// <summary>
@@ -288,7 +346,7 @@ namespace Host
         }
 
         /// <summary>The pooled text that pops up from what was hit and drifts away, registered under its name.</summary>
-        public static MagicAsset FeedbackText()
+        private static MagicAsset FeedbackText()
         {
             const string key = "FeedbackText";
             if (ResourceLoader.Load(new MagicAsset(key)) == null)
@@ -297,6 +355,7 @@ namespace Host
                 root.SetActive(false);
                 DAFeedbackTextBehaviour feedback = root.AddComponent<DAFeedbackTextBehaviour>();
                 feedback.artTransform = FirstScene.Text("Text", root.transform).transform;
+                feedback.artTransform.gameObject.AddComponent<I2.Loc.Localize>().Term = ContractsData.Term("Feedback/Hit", "Crack!");
                 feedback.data = ScriptableObject.CreateInstance<DAFeedbackTextData>();
                 feedback.data.moveCurse = AnimationCurve.Linear(0f, 0f, 1f, 1f);
                 Object.DontDestroyOnLoad(root);

@@ -19,7 +19,6 @@ namespace Host
         public const string AttackState = "Attack1";
         public const float KeepAwayMin = 3f;
         public const float KeepAwayMax = 5f;
-        public const float FallHeight = 2f;
         public const string LifeTag = "Enemy";
 
         /// <summary>An active enemy standing at the position, its attack dealing damage to players.</summary>
@@ -114,10 +113,6 @@ namespace Host
             root.AddComponent<DAEnemyShootTargetManager>();
             // The player walking into it is pushed back.
             root.AddComponent<OverlapRepulsorBehaviour>();
-            if (!flying)
-            {
-                root.AddComponent<FallDamageBehaviour>().data = FallDamage();
-            }
 
             GameObject renderer = Child("Renderer", root, typeof(Animator));
             Animator visual = renderer.GetComponent<Animator>();
@@ -125,7 +120,7 @@ namespace Host
             ControllerAnimation anim = root.AddComponent<CheapControllerAnimation>();
             anim.animator = visual;
             anim.rendererObjects.Add(renderer);
-            renderer.AddComponent<EnemyAnimationEventHandler>();
+            AnimationEvents(root, renderer, anim);
             AttackBehaviours(root, controller, anim);
 
             ComplexFightComponent fight = root.AddComponent<ComplexFightComponent>();
@@ -140,6 +135,47 @@ namespace Host
             // The prefab's death action sends the machine to its dead state.
             death.onDeathActions.Add(ScriptableObject.CreateInstance<DeadStateAction>());
             return root;
+        }
+
+        /// <summary>
+        /// A flying enemy asset registered at its key that circles high above the player and dives
+        /// at it (FlyAroundAndChargePlayer); the dive's arrival strikes with its attack, whose hit runs onHit.
+        /// </summary>
+        public static void RegisterCharger(string key, float damage, float life, params GameAction[] onHit)
+        {
+            GameObject root = Make(key, damage, life, true, false, onHit);
+            Object.DestroyImmediate(root.GetComponent<FlyAroundPlayerHandler>());
+            FlyAroundAndChargePlayer charge = root.AddComponent<FlyAroundAndChargePlayer>();
+            FlyAroundAndChargePlayerData data = Data<FlyAroundAndChargePlayerData>();
+            data.flyAroundDuration = new Vector2(1f, 2f);
+            data.flyHight = 3f;
+            data.chargeSpeedRatio = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+            data.chargeOverrideSpeedX = 8f;
+            data.chargeOverrideSpeedY = 8f;
+            data.onHitActions = new GameAction[0];
+            charge.allData.SetDefaultData(data);
+            root.GetComponent<CombatBehaviorHandler>().myCombatBehavior = charge;
+            // From high up it sees farther than a ground enemy.
+            root.GetComponent<PlayerDetectorBehavior>().allData.DefaultData.detectionRadius = 9f;
+            Object.DontDestroyOnLoad(root);
+            Addressables.Register(key, root);
+        }
+
+        /// <summary>The renderer's clip events: a flyer's turn, move and attack-end events, or a ground enemy's turn and attack-end events.</summary>
+        private static void AnimationEvents(GameObject root, GameObject renderer, ControllerAnimation anim)
+        {
+            if (root.GetComponent<FlyAroundPlayerHandler>() != null)
+            {
+                FlyingEnemiesAnimationEventHandler flyer = renderer.AddComponent<FlyingEnemiesAnimationEventHandler>();
+                flyer.flyAround = root.GetComponent<FlyAroundPlayerHandler>();
+                flyer.uturn = root.GetComponent<UturnHandler>();
+                flyer.playerDetector = root.GetComponent<PlayerDetectorBehavior>();
+                return;
+            }
+            EnemyAnimationEventHandler events = renderer.AddComponent<EnemyAnimationEventHandler>();
+            events.playerControllerAnimation = (CheapControllerAnimation)anim;
+            events.uturn = root.GetComponent<UturnHandler>();
+            events.playerDetector = root.GetComponent<PlayerDetectorBehavior>();
         }
 
         /// <summary>The fight collider, its attack box in front of the enemy and the animator whose attack clip turns the box on.</summary>
@@ -167,10 +203,12 @@ namespace Host
             colsClip.keyedObjects = new[] { box };
             colsClip.activeFrom = 0.3f;
             colsClip.activeTo = 0.8f;
+            colsClip.fight = fight;
             AttackAnimation visualClip = visual.gameObject.AddComponent<AttackAnimation>();
             visualClip.animator = visual;
             visualClip.stateName = AttackState;
             visualClip.endEvent = "AttackEnd";
+            visualClip.fight = fight;
         }
 
         /// <summary>The enemy's weapon: a normal attack set of one attack.</summary>
@@ -185,7 +223,9 @@ namespace Host
             data.visualAnimationStateName = AttackState;
             data.actionsToAdd = Data<OnReceiveDamageActionGroup>();
             data.actionsToAdd.actions.AddRange(onHit);
-            data.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { Data<PrepareAttackDurationData>(), Data<IgnoreOneWayAttackData>() };
+            PrepareAttackDurationData prepare = Data<PrepareAttackDurationData>();
+            prepare.releaseAfter = 0.25f;
+            data.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { prepare, Data<IgnoreOneWayAttackData>() };
             attack.allData.SetDefaultData(data);
             AttackSetGroup group = Data<AttackSetGroup>();
             group.allAttackSetsData[AttackSetTypeList.GetType("Normal")] = new AttackSet { allAttacks = new[] { attack } };
@@ -195,7 +235,7 @@ namespace Host
         }
 
         /// <summary>
-        /// What its attacks do besides their hit: the wind-up's release half a second in, a drop
+        /// What its attacks do besides their hit: the wind-up's release a quarter second in, a drop
         /// through the one-way platform it lands on above the player, a longer attack where the
         /// data says (the mini boss's).
         /// </summary>
@@ -207,15 +247,6 @@ namespace Host
             prepare.animation = anim;
             root.AddComponent<IgnoreOneWayAttackBehaviour>();
             root.AddComponent<AtkDurationAttackBehavior>();
-        }
-
-        /// <summary>A fall of more than FallHeight takes a tenth of its life, and as much from the enemies it lands on.</summary>
-        private static FallDamageData FallDamage()
-        {
-            FallDamageData data = Data<FallDamageData>();
-            data.fallDamageLevels = new[] { new FallDamageData.FallDamageLevelInfo { height = FallHeight, onTouchGround = new GameAction[0] } };
-            data.commonOnTouchGroundAction = new GameAction[0];
-            return data;
         }
 
         /// <summary>The enemy's states, tagged with the names the game's code transitions to.</summary>

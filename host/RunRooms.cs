@@ -16,16 +16,25 @@ namespace Host
     {
         public const string GroundEnemy = "GroundEnemy";
         public const string FlyingEnemy = "FlyingEnemy";
+        public const string ChargingFlyer = "ChargingFlyer";
         public const string KeepAwayEnemy = "KeepAwayEnemy";
+        public const string PlatformEnemy = "PlatformEnemy";
         public const string MiniBoss = "MiniBoss";
         public const float EnemyLife = 30f;
         public const float EnemyDamage = 10f;
         public const float BurnDamage = 2f;
         public const float SlowRatio = 0.5f;
-        /// <summary>The maximum life a hit of the keep-away enemy takes for the rest of the run.</summary>
+        /// <summary>The maximum life a hit of the platform's enemy takes for the rest of the run.</summary>
         public const float PermanentDamage = 5f;
         public const float LeverX = 5f;
+        public const float PlatformEnemyX = -10f;
         public const float KeyDoorX = 8f;
+        public const float BarrierX = 6.5f;
+        public const float SecretDoorX = -2f;
+        public const float FlowerX = -5f;
+        public const float AnimaStationX = 8.5f;
+        public const float WakingTrapX = -19f;
+        public const int AnimaStationPrice = 10;
         public const float ZipLineX = -3f;
         public const float TimedPlatformX = -14f;
         public const float HookPointX = -6f;
@@ -37,11 +46,13 @@ namespace Host
         public const float SecretPropX = 3f;
         public const float WeaponChestX = 6f;
         public const float LootSpotX = 18f;
+        public static readonly Vector3 ChargingFlyerPost = new Vector3(-17f, 6f, 0f);
 
         /// <summary>
         /// The enemy assets the spawners name: the ground enemy's hit burns the player and stuns it
         /// a moment, the flying one's slows it, the keep-away one holds its distance, the mini
-        /// boss's hit leaves the player one life, the keep-away one's lowers its maximum life.
+        /// boss's hit leaves the player one life, the one on a platform lowers its maximum life, the
+        /// charging flyer's dive stuns it as the ground enemy's does.
         /// </summary>
         public static void RegisterEnemies()
         {
@@ -57,8 +68,10 @@ namespace Host
             slow.useSpeedMultiplierInstead = true;
             EnemyPrefab.Register(GroundEnemy, EnemyDamage, EnemyLife, false, false, Give(burning), stun);
             EnemyPrefab.Register(FlyingEnemy, EnemyDamage / 2f, EnemyLife, true, false, Give(slow));
-            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true, ScriptableObject.CreateInstance<PermanentDamageGameAction>());
-            ((GameObject)ResourceLoader.Load(new MagicAsset(KeepAwayEnemy))).AddComponent<AddPermanentDamageBehaviour>().permanentDamageHandle.defaultValue = PermanentDamage;
+            EnemyPrefab.Register(KeepAwayEnemy, EnemyDamage, EnemyLife, false, true);
+            EnemyPrefab.Register(PlatformEnemy, EnemyDamage, EnemyLife, false, false, ScriptableObject.CreateInstance<PermanentDamageGameAction>());
+            ((GameObject)ResourceLoader.Load(new MagicAsset(PlatformEnemy))).AddComponent<AddPermanentDamageBehaviour>().permanentDamageHandle.defaultValue = PermanentDamage;
+            EnemyPrefab.RegisterCharger(ChargingFlyer, EnemyDamage, EnemyLife, stun);
             EnemyPrefab.Register(MiniBoss, EnemyDamage * 2f, EnemyLife * 4f, false, false, ScriptableObject.CreateInstance<LeaveOneHPToPlayer>());
             ((GameObject)ResourceLoader.Load(new MagicAsset(MiniBoss))).GetComponent<MagicCustomController>().controllerTags.AddRange(new[] { "MiniBoss", RunAchievements.Thanager });
             // The mini boss's attack lasts a quarter second longer than its clip.
@@ -93,26 +106,33 @@ namespace Host
             return give;
         }
 
-        /// <summary>A ground enemy to the left of where the player comes in.</summary>
+        /// <summary>
+        /// A ground enemy to the left of where the player comes in, another on the one-way platform
+        /// above it, which sees the player only once it comes further left, and a charging flyer at
+        /// the far left.
+        /// </summary>
         public static void BuildFightRoom()
         {
             Transform room = Room(RunData.FightRooms[0]);
             Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Spawner(room, PlatformEnemy, new Vector3(PlatformEnemyX, 3.5f, 0f));
+            Spawner(room, ChargingFlyer, ChargingFlyerPost);
             // A weapon chest on the way to the elevator.
             In(room, EconomyMore.WeaponChest(new Vector3(WeaponChestX, 0f, 0f), ProgressionData.Spells[2], BreakableLife));
         }
 
-        /// <summary>A ground enemy, a flying one above it, and a fight zone past the elevator.</summary>
+        /// <summary>A ground enemy, a flying one above it, a charging flyer at the far left, and a fight zone past the elevator.</summary>
         public static void BuildFightRoomB()
         {
             Transform room = Room(RunData.FightRooms[1]);
             Spawner(room, GroundEnemy, new Vector3(-8f, 0f, 0f));
+            Spawner(room, ChargingFlyer, ChargingFlyerPost);
             Spawner(room, FlyingEnemy, new Vector3(-14f, 5f, 0f));
             In(room, FightZone.Build(new Vector3(17f, 0f, 0f), EnemyDamage, 0.5f, 1f, 2f, "Player"));
         }
 
         /// <summary>
-        /// Right of where the player comes in: a lever and the door it unlocks, past the elevator
+        /// Right of where the player comes in: a lever, the barrier it removes and the door it unlocks, past the elevator
         /// spikes under a platform that flips on each jump, and a timed door; to its left a zip
         /// line up to the ceiling, a hook point a jump reaches, a trap that strikes a dash, a timed one-way platform and a shortcut statue.
         /// </summary>
@@ -121,6 +141,7 @@ namespace Host
             Transform room = Room(RunData.TrapRoom);
             In(room, WorldElements.Lever(new Vector3(LeverX, 0f, 0f), 1));
             In(room, WorldElements.KeyDoor(new Vector3(KeyDoorX, 0f, 0f), 1));
+            In(room, WorldElementsDoors.Barrier(new Vector3(BarrierX, 0f, 0f), 1));
             In(room, WorldElementsMore.Spikes(new Vector3(15f, 0f, 0f), EnemyDamage, 2f, 0.5f));
             In(room, WorldMore.JumpPlatform(new Vector3(16f, 2.5f, 0f), true));
             In(room, WorldElements.TimedDoor(new Vector3(19f, 1f, 0f), 1f, 2f, true));
@@ -158,7 +179,7 @@ namespace Host
         /// The door to the secret room, then a breakable and a bumper left of where the player comes
         /// in; a pair of fast doors and a pair of elevator doors that each
         /// take the player from one end of the room to the other, a shortcut statue on the way to the elevator
-        /// and a keep-away enemy past it; the double jump is locked in this room.
+        /// and a keep-away enemy past it, at the far left a trap that wakes as the player comes near; the double jump is locked in this room.
         /// </summary>
         public static void BuildForgeRoom()
         {
@@ -172,6 +193,7 @@ namespace Host
             In(room, WorldElementsMore.Shortcut("Forge", new Vector3(9f, 0f, 0f)));
             Spawner(room, KeepAwayEnemy, new Vector3(18f, 0f, 0f));
             In(room, WorldMore.ElevatorDoor("Forge", new Vector3(16f, 0f, 0f)));
+            In(room, WorldElementsDoors.WakingTrap(new Vector3(WakingTrapX, 0f, 0f), EnemyDamage, BreakableLife));
             GameObject rules = new GameObject("AbilityRules");
             rules.AddComponent<UnrulyGlobalAbilitySet>().lockedAbilities.Add(UnrulyAbilitySet.DoubleJump);
             rules.transform.SetParent(room, false);
@@ -179,7 +201,10 @@ namespace Host
 
         /// <summary>
         /// The forge level's secret room, above the forge room (its slot is the layout's second):
-        /// the other end of the forge room's door, and a prop kept whole until the player enters.
+        /// the other end of the forge room's door, where the player discovers the room, right of it a
+        /// station selling anima for gold, a prop kept whole until the player enters; to its
+        /// left an info point, a door that a dash breaks, a flower that explodes once hit, a door
+        /// opened by Interact and a wall that falls when hit; a lamp and a tuft of grass.
         /// </summary>
         public static void BuildForgeSecretRoom()
         {
@@ -190,6 +215,15 @@ namespace Host
             TestRoom.Solid("Floor", room.transform, new Vector2(0f, SecretRoomY - 1f), new Vector2(20f, 2f));
             In(room.transform, WorldMore.ElevatorDoor("Secret", new Vector3(6f, SecretRoomY, 0f)));
             In(room.transform, WorldMore.SecretRoomProp(new Vector3(SecretPropX, SecretRoomY, 0f), BreakableLife));
+            In(room.transform, WorldElementsDoors.SecretPassage(new Vector3(6f, SecretRoomY, 0f)));
+            In(room.transform, WorldElementsDoors.AnimaStation(new Vector3(AnimaStationX, SecretRoomY, 0f), AnimaStationPrice));
+            In(room.transform, WorldElementsDoors.InfoPoint(new Vector3(0f, SecretRoomY, 0f), "GPE/SecretInfo", "A room no map shows"));
+            In(room.transform, WorldElementsDoors.DashableDoor(new Vector3(SecretDoorX, SecretRoomY, 0f), BreakableLife));
+            In(room.transform, WorldElementsDoors.Flower(new Vector3(FlowerX, SecretRoomY, 0f), EnemyDamage));
+            In(room.transform, WorldElementsDoors.InteractiveDoor(new Vector3(-7f, SecretRoomY, 0f)));
+            In(room.transform, WorldElementsDoors.FallingWall(new Vector3(-9f, SecretRoomY, 0f), BreakableLife * 10f));
+            In(room.transform, WorldVisuals.Lamp(new Vector3(0f, SecretRoomY + 4f, 0f), 0.5f));
+            In(room.transform, WorldVisuals.Grass(new Vector3(-4f, SecretRoomY, 0f), 3));
         }
 
         /// <summary>
@@ -204,7 +238,7 @@ namespace Host
             Transform room = Room(RunData.MiniBossRoom);
             Spawner(room, MiniBoss, new Vector3(MiniBossX, 0f, 0f));
             In(room, WorldElementsMore.ShootTrap(new Vector3(17f, 0f, 0f), EnemyDamage, 1f));
-            In(room, WorldElementsMore.CrushableEnemy(new Vector3(-17f, 0f, 0f), 0.5f));
+            In(room, WorldElementsMore.CrushableEnemy(new Vector3(-19f, 0f, 0f), 50f));
             FreezeStatuData freeze = Status<FreezeStatuData>(1f);
             In(room, FightZone.Build(new Vector3(FrostTrapX, 0f, 0f), 1f, 0.5f, 1f, 2f, "Enemy", Give(freeze)));
             In(room, WorldCamera.Zone(new Vector3(10f, 3f, 0f), new Vector2(20f, 6f), WorldCamera.BossInfluence(new Vector3(MiniBossX, 0f, 0f), 1f)));

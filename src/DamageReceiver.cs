@@ -6,7 +6,7 @@ using Magic.Helpers;
 /// <summary>
 /// Where a controller is hit. A hit goes through the invincibility, the damage modifiers and the
 /// receiver's statuses, lowers the health, then runs the attacker's on-damage and on-kill actions;
-/// a kill of any but the player is sent to the run as an enemy killed.
+/// an enemy's kill is sent to the run.
 /// </summary>
 public class DamageReceiver : MagicBehavior
 {
@@ -37,6 +37,11 @@ public class DamageReceiver : MagicBehavior
     public ClassicHealthManager healthManager;
     public ControllerMovement move;
     public EjectionManager ejectionManager;
+    /// <summary>
+    /// The ejection a hit gives it while alive, its direction's x turned away from the attacker;
+    /// none when null.
+    /// </summary>
+    public EjectionData ejectionOnHit;
     /// <summary>
     /// Run with the receiver and the attacker when a hit kills.
     /// </summary>
@@ -154,6 +159,12 @@ public class DamageReceiver : MagicBehavior
 
         if (healthManager != null)
             healthManager.ApplyDamage(Mathf.Max(0f, damage), ignoreArmor, offensive);
+        if (ejectionOnHit != null && ejectionManager != null && offensive != null && !(healthManager != null && healthManager.IsDead))
+        {
+            float side = Mathf.Sign(transform.position.x - offensive.transform.position.x);
+            ejectionManager.basicEjection(new Vector2(ejectionOnHit.ejectionDirection.x * side, ejectionOnHit.ejectionDirection.y), ejectionOnHit.ejectionForce,
+                ejectionOnHit.ejectionTime, ejectionOnHit.ejectionCurve, ejectionOnHit.ejectionFreeze, ejectionOnHit.ejectionPriority);
+        }
         OnReceiveHit?.Invoke(src);
 
         MonoBehaviour giver = offensive != null ? offensive : (MonoBehaviour)src;
@@ -170,7 +181,7 @@ public class DamageReceiver : MagicBehavior
             if (offensive is ClassicFightComponent killer)
                 killer.AdditionnalOnKillGroup?.Execute(this, giver);
             allToDoOnDeath.CurrentData?.Execute(this, giver);
-            if (controller != null && controller.controllerType != "Player")
+            if (controller != null && controller.controllerType == "Enemy")
             {
                 MagicCustomController killedBy = offensive != null ? offensive.controller : null;
                 Magic.Gameplay.GameRunEvents.GameRunManager.singleton?.SendGameRunEvent(new Magic.Gameplay.GameRunEvents.EnemyKilledGameRunEvent(1, controller.controllerType, controller.controllerTags, controller,

@@ -39,10 +39,12 @@ public class TitleAndSavesTests : RunPlay
     }
 
     [Fact]
-    public void TheZoomAxisScalesThePausedMap()
+    public void TheCursorHidesInPlayAndTheZoomAxisScalesThePausedMap()
     {
         StartRun();
+        Assert.False(Cursor.visible);
         Type("Pause", "wait 2", "Select");
+        Assert.True(Cursor.visible);
         RectTransform content = Object.FindObjectOfType<DAMapModule>().mapHandler.mapContent;
         Assert.Equal(1f, content.localScale.x);
         Type("UIZoom 30");
@@ -76,5 +78,25 @@ public class TitleAndSavesTests : RunPlay
         Assert.True(started.State);
         Boot();
         Assert.True(started.State);
+    }
+
+    [Fact]
+    public void AfterASaveIsLoadedIntoTheLobbyPauseOpensAndAMenuKeepsThePlayerStill()
+    {
+        StartRun();
+        Type("cheat LoadWorld Lobby", "wait 600", "Pause", "wait 2", "UIVertical", "UIValidate", "UIValidate", "wait 180");
+        Type("Jump", "UIValidate", "wait 30", "UIValidate", "wait 600");
+        Assert.Equal("Room_Lobby", Object.FindObjectOfType<RoomData>().gameObject.scene.name);
+        PauseMenu pause = (PauseMenu)UIModuleManager.singleton.GetModule("PauseMenu");
+        Type("Pause", "wait 2");
+        Assert.True(pause.IsPaused);
+
+        // The run summary switches the menu input rule on: the gameplay moves are off.
+        Type("UICancel", "wait 2");
+        LobbyTests.Walk(Lobby.RunSummaryX);
+        Type("Interact", "wait 30");
+        float x = Player.transform.position.x;
+        Type("Horizontal 30");
+        Assert.Equal(x, Player.transform.position.x, 0.5f);
     }
 }
