@@ -16,9 +16,14 @@ public class EconomyPlayTests : ShopPlay
         ToFloor("Forge");
         ToFloor("Shop");
         // The money the manager gave the shop's enemy when the floor loaded.
-        IList given = (IList)typeof(MoneyManager).GetField("allMoneyControllers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Object.FindObjectOfType<MoneyManager>());
-        MoneyManager.ControllerWithMoney enemy = (MoneyManager.ControllerWithMoney)Assert.Single(given);
-        ClassicHealthManager life = enemy.spawner.SpawnedObj[0].GetComponent<ClassicHealthManager>();
+        // The manager's plan for the world puts money on some floors: on this one, its enemy has it.
+        MoneyManager money = Object.FindObjectOfType<MoneyManager>();
+        IList planned = (IList)typeof(MoneyManager).GetField("subLevelWithMoneys", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(money);
+        IList given = (IList)typeof(MoneyManager).GetField("allMoneyControllers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(money);
+        bool here = planned.Cast<MoneyManager.SubLevelWithMoney>().Any(f => f.subLevelIndex == DALevelManager.singleton.CurrentSubLevel && f.money + f.bonusMoney > 0);
+        Assert.Equal(here, given.Count > 0);
+        int dropped = given.Cast<MoneyManager.ControllerWithMoney>().Sum(c => c.moneyAmount + c.bonusMoney);
+        ClassicHealthManager life = Object.FindObjectsOfType<BasicObjectSpawner>().Single(s => s.category == EconomyRoom.EnemyCategory).SpawnedObj[0].GetComponent<ClassicHealthManager>();
         Type("-Horizontal 140", "wait 200");
         // Struck when in reach, else walked to.
         for (int i = 0; i < 30 && !life.IsDead; i++)
@@ -27,7 +32,7 @@ public class EconomyPlayTests : ShopPlay
             Type(Mathf.Abs(toEnemy) > 1.5f ? (toEnemy < 0f ? "-" : "") + "Horizontal 5" : "Attack", "wait 20");
         }
         Type("Horizontal 60", "wait 240");
-        Assert.Equal(EconomyScene.SoulBagValue + enemy.moneyAmount + enemy.bonusMoney, Gold);
+        Assert.Equal(EconomyScene.SoulBagValue + dropped, Gold);
     }
 
     [Fact]
@@ -101,6 +106,7 @@ public class ArenaRewardPlayTests : RunPlay
             Type("Attack", "wait 15", i % 4 < 2 ? "Horizontal 10" : "-Horizontal 10");
         }
         // Opened from its left, the reward lets the player walk on to the elevator.
+        Type("wait 60");
         DA_ArenaReward reward = Object.FindObjectOfType<DA_ArenaReward>();
         LobbyTests.Walk(reward.transform.position.x - 2f);
         for (int i = 0; i < 10 && !reward.GetComponent<ClassicHealthManager>().IsDead; i++)
@@ -189,7 +195,7 @@ public class RacePlayTests : RunPlay
     public void TheRestRoomRaceShowsItsTimerWhileItRuns()
     {
         StartRun();
-        Type("cheat LoadWorld Restroom", "wait 600", "-Horizontal 50", "-Horizontal 20");
+        Type("cheat LoadWorld Restroom", "wait 600", "-Horizontal 110", "-Horizontal 20");
         TimerUI timer = Object.FindObjectOfType<ChallengeGPEUI>().timerUI;
         Assert.Equal(ChallengeGPE.EState.RUNNING, Object.FindObjectOfType<ChallengeGPE>().CurrentState);
         Assert.True(timer.gameObject.activeSelf);
