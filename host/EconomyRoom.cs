@@ -83,6 +83,10 @@ namespace Host
             RewardManagerData.RewardPossibility bag = EconomyExtras.RewardPossibility(0, EnemyCategory, 1f, AnimationCurve.Constant(0f, 1f, 0f), new MagicAsset(EconomyScene.SoulBagKey));
             bag.toExecuteOnDrop.Add(Anima());
             managers.GetComponent<RewardManager>().data.rewardPossibilities.Add(bag);
+            // A reward is set down beside its enemy at once: a longer drop would give gravity back
+            // while it already flies to the player, which then never reaches it.
+            RewardManagerData rewardData = managers.GetComponent<RewardManager>().data;
+            rewardData.xEjectionCurve = rewardData.yEjectionCurve = AnimationCurve.Constant(0f, 0f, 1f);
 
             // Each dialog read between runs (the luck quests live from a run's end to the next
             // run's start) brings luck, which buys the next world a bonus of money.
