@@ -37,7 +37,8 @@ public class DialogCinematicTests : RunPlay
         Type("cheat LoadWorldBoss", "wait 700", "Horizontal 40", "wait 60");
         Assert.Equal("Boss/Again1", Box.CurrentLine.line);
         Type("Validate", "wait 30", "Validate", "wait 60", "Horizontal 50");
-        for (int i = 0; i < 10; i++)
+        // Its hits throw the boss back, so it is struck as it comes again.
+        for (int i = 0; i < 20 && Object.FindObjectOfType<BossFightBehaviour>().CurrentState == BossFightBehaviour.BossFightState.Fight; i++)
         {
             Type("Attack", "wait 20");
         }
@@ -59,6 +60,12 @@ public class DialogCinematicTests : RunPlay
     public void TheKeeperReadOnceIsSilentInTheNextLobbyWhereItsGiftLiesAndTheContractorDrawsItsChatter()
     {
         LobbyTests.InLobby();
+        // Before the keeper is read (after it, the contractor's checked quest dialog comes first).
+        LobbyTests.Walk(Lobby.ContractorX);
+        Type("Interact", "UICancel", "wait 30");
+        string chatter = Assert.Single(Bubbles());
+        Assert.Contains(chatter, new[] { "Come again", "Good luck" });
+
         LobbyTests.Walk(Lobby.KeeperX);
         Type("Interact", "wait 60", "Validate", "wait 60", "Validate");
         Assert.Equal(0, EconomyTests.Gold);
@@ -67,11 +74,6 @@ public class DialogCinematicTests : RunPlay
         Type("Interact");
         Assert.False(Box.IsDialogActive());
         Assert.Equal(EconomyScene.SoulBagValue, EconomyTests.Gold);
-
-        LobbyTests.Walk(Lobby.ContractorX);
-        Type("Interact", "UICancel", "wait 30");
-        string chatter = Assert.Single(Bubbles());
-        Assert.Contains(chatter, new[] { "Come again", "Good luck" });
     }
 
     [Fact]

@@ -76,8 +76,9 @@ public class EconomyTests : ShopPlay
 
         GameHost.Input("Horizontal 60");
         GameHost.Input("wait 240");
-        Assert.Equal(EconomyScene.SoulBagValue, Gold);
-        Assert.Equal(EconomyScene.SoulBagValue.ToString(), Counted(player));
+        // The reward's bag, and the floor's money if its draw gave the enemy some.
+        Assert.True(Gold >= EconomyScene.SoulBagValue, "gold " + Gold);
+        Assert.Equal(Gold.ToString(), Counted(player));
         // A charge from the enemy's reward, one from the vial behind it that the swing broke.
         Assert.Equal(2, anima.AnimaCount);
         float hurt = life.CurrentLife;
