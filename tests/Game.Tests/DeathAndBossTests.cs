@@ -52,8 +52,7 @@ public class DeathAndBossTests
         Assert.True(ClassicPlayerCamera.singleton.GetCamTarget().x > PlayerSpawner.GetFirstPlayer().controller.transform.position.x + 2f);
 
         StartTests.Inputs("Horizontal 50");
-        // Its hits throw the boss back, so it is struck as it comes again.
-        for (int i = 0; i < 20 && arena.CurrentState == BossFightBehaviour.BossFightState.Fight; i++)
+        for (int i = 0; i < 10; i++)
         {
             StartTests.Inputs("Attack", "wait 20");
         }

@@ -37,8 +37,7 @@ public class DialogCinematicTests : RunPlay
         Type("cheat LoadWorldBoss", "wait 700", "Horizontal 40", "wait 60");
         Assert.Equal("Boss/Again1", Box.CurrentLine.line);
         Type("Validate", "wait 30", "Validate", "wait 60", "Horizontal 50");
-        // Its hits throw the boss back, so it is struck as it comes again.
-        for (int i = 0; i < 20 && Object.FindObjectOfType<BossFightBehaviour>().CurrentState == BossFightBehaviour.BossFightState.Fight; i++)
+        for (int i = 0; i < 10; i++)
         {
             Type("Attack", "wait 20");
         }
