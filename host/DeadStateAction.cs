@@ -5,7 +5,7 @@ namespace Host
 {
     /// <summary>
     /// An enemy prefab's death action: the dying controller's state machine goes to its dead state,
-    /// and once its death clip has played the enemy is gone.
+    /// and once its death clip has played the enemy is gone (switched off).
     /// </summary>
     public class DeadStateAction : GameAction
     {
@@ -15,7 +15,13 @@ namespace Host
         {
             MagicCustomController controller = GetController(actionCaller);
             controller.GetSpecificBehaviorOrNull<StateMachine>()?.TransitionTo("Dead", null, true);
-            Object.Destroy(controller.gameObject, deathClipLength);
+            Magic.Helpers.MagicUtility.RunAfter(() =>
+            {
+                if (controller)
+                {
+                    controller.gameObject.SetActive(false);
+                }
+            }, deathClipLength);
         }
     }
 }
