@@ -220,7 +220,15 @@ namespace Host
             fight.outroDirector = cutscene.director;
             fight.outroDirector.played += _ => fight.OnBeginOutro();
             fight.outroDirector.stopped += _ => fight.OnAfterOutro();
-            fight.onAfterOutroActions = new List<GameAction>(RunAchievements.BossBeatenActions()) { ScriptableObject.CreateInstance<BeatTimeBossGameAction>() }.ToArray();
+            // After the outro, a second reward beside the first, which breaks into two bags of money.
+            RewardActionWithCustomBadSouls bags = ScriptableObject.CreateInstance<RewardActionWithCustomBadSouls>();
+            bags.offset = new Vector3(2f, 0f, 0f);
+            bags.onReceiveGroup = ScriptableObject.CreateInstance<OnReceiveDamageActionGroup>();
+            SpawnCollectibleAction money = ScriptableObject.CreateInstance<SpawnCollectibleAction>();
+            money.collectibleToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
+            money.spawnNumber = 2;
+            bags.onReceiveGroup.actions.Add(money);
+            fight.onAfterOutroActions = new List<GameAction>(RunAchievements.BossBeatenActions()) { ScriptableObject.CreateInstance<BeatTimeBossGameAction>(), bags }.ToArray();
 
             MagicCustomController bossController = EnemyPrefab.Build(center + new Vector3(4f, 0f, 0f), BossDamage, BossLife);
             bossController.gameObject.SetActive(false);

@@ -28,7 +28,7 @@ namespace Host
         public static SelectableDialogData BubbleTalk { get; private set; }
         /// <summary>The contractor's dialog after its menu, once the player holds more than 5 gold.</summary>
         public static QuestDialogData ContractorRich { get; private set; }
-        /// <summary>The contractor's dialog after its menu, once a run was tried and the keeper's talk read, the player whole and armed.</summary>
+        /// <summary>The contractor's dialog after its menu, once a run was tried and the spot's quest dialog read, the player whole and armed.</summary>
         public static QuestDialogData ContractorRegular { get; private set; }
         public static NPCSpotData LobbySpot { get; private set; }
         public static NPCSpotData KeeperSpot { get; private set; }
@@ -150,8 +150,8 @@ namespace Host
         }
 
         /// <summary>
-        /// A quest dialog of one line, told once all its checks hold: a run tried, the keeper's talk
-        /// read, and as a group the player's life over half, a weapon held, charges of anima fewer
+        /// A quest dialog of one line, told once all its checks hold: a run tried, the spot's quest
+        /// dialog read, and as a group the player's life over half, a weapon held, charges of anima fewer
         /// than ten, the global flags it names (none), the date in the year, the renovator's
         /// default item in place and the soul counter running.
         /// </summary>
@@ -164,7 +164,7 @@ namespace Host
             NbRunTriedCheck runs = new NbRunTriedCheck();
             runs.nbRunCheck.checkType = IntValueCheck.ECheckType.SUPERIOR_OR_EQUALS;
             quest.toCheck.Add(runs);
-            quest.toCheck.Add(new DialogReadCheck { dialogData = KeeperTalk });
+            quest.toCheck.Add(new DialogReadCheck { dialogData = AllHeard });
             CheckGroup player = new CheckGroup();
             PlayerHealthCheck life = new PlayerHealthCheck();
             life.lifeValueCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;

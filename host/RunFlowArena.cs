@@ -5,8 +5,7 @@ namespace Host
 {
     /// <summary>
     /// An arena as an arena room holds it: the start zone, a ground spawner on each side, the
-    /// camera frame (a virtual camera), the reward spot, a door on each side (open until the arena starts), its waves (two, of one then two enemies)
-    /// and, once cleared, a second reward.
+    /// camera frame (a virtual camera), the reward spot, a door on each side (open until the arena starts) and its waves (two, of one then two enemies).
     /// </summary>
     public static class RunFlowArena
     {
@@ -45,15 +44,6 @@ namespace Host
             arena.arenaData.wavesData.Add(Wave(1));
             arena.arenaData.wavesData.Add(Wave(2));
             arena.onArenaCleared.Add(RunAchievements.Send<ClearArenaGameRunEventCreator>());
-            // Cleared, the arena also gives a reward beside the spot that breaks into two bags of money.
-            RewardActionWithCustomBadSouls bags = ScriptableObject.CreateInstance<RewardActionWithCustomBadSouls>();
-            bags.offset = new Vector3(2f, 1f, 0f);
-            bags.onReceiveGroup = ScriptableObject.CreateInstance<OnReceiveDamageActionGroup>();
-            SpawnCollectibleAction money = ScriptableObject.CreateInstance<SpawnCollectibleAction>();
-            money.collectibleToSpawn = new MagicAsset(EconomyScene.SoulBagKey);
-            money.spawnNumber = 2;
-            bags.onReceiveGroup.actions.Add(money);
-            arena.onArenaCleared.Add(bags);
             root.SetActive(true);
             return arena;
         }
