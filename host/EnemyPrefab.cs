@@ -19,6 +19,7 @@ namespace Host
         public const string AttackState = "Attack1";
         public const float KeepAwayMin = 3f;
         public const float KeepAwayMax = 5f;
+        public const string LifeTag = "Enemy";
 
         /// <summary>An active enemy standing at the position, its attack dealing damage to players.</summary>
         public static MagicCustomController Build(Vector3 position, float damage = 10f, float life = 30f, bool flying = false, bool keepAway = false)
@@ -103,6 +104,8 @@ namespace Host
             root.AddComponent<EjectionManager>();
             GenericHealthManagerData lifeData = Data<GenericHealthManagerData>();
             lifeData.maxLifeHandle.defaultValue = life;
+            // The tag of an enemy's life, which the difficulties raise.
+            lifeData.maxLifeHandle.variableTags.Add(LifeTag);
             root.AddComponent<GenericControllerHealthManager>().allData.SetDefaultData(lifeData);
             SimpleDeathManager death = root.AddComponent<SimpleDeathManager>();
             root.AddComponent<DamageReceiver>();
@@ -152,6 +155,8 @@ namespace Host
             data.onHitActions = new GameAction[0];
             charge.allData.SetDefaultData(data);
             root.GetComponent<CombatBehaviorHandler>().myCombatBehavior = charge;
+            // From high up it sees farther than a ground enemy.
+            root.GetComponent<PlayerDetectorBehavior>().allData.DefaultData.detectionRadius = 9f;
             Object.DontDestroyOnLoad(root);
             Addressables.Register(key, root);
         }
@@ -218,7 +223,9 @@ namespace Host
             data.visualAnimationStateName = AttackState;
             data.actionsToAdd = Data<OnReceiveDamageActionGroup>();
             data.actionsToAdd.actions.AddRange(onHit);
-            data.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { Data<PrepareAttackDurationData>(), Data<IgnoreOneWayAttackData>() };
+            PrepareAttackDurationData prepare = Data<PrepareAttackDurationData>();
+            prepare.releaseAfter = 0.25f;
+            data.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { prepare, Data<IgnoreOneWayAttackData>() };
             attack.allData.SetDefaultData(data);
             AttackSetGroup group = Data<AttackSetGroup>();
             group.allAttackSetsData[AttackSetTypeList.GetType("Normal")] = new AttackSet { allAttacks = new[] { attack } };
@@ -228,7 +235,7 @@ namespace Host
         }
 
         /// <summary>
-        /// What its attacks do besides their hit: the wind-up's release half a second in, a drop
+        /// What its attacks do besides their hit: the wind-up's release a quarter second in, a drop
         /// through the one-way platform it lands on above the player, a longer attack where the
         /// data says (the mini boss's).
         /// </summary>

@@ -182,3 +182,89 @@ public class ScytheChoicePlayTests : RunPlay
         Assert.True(Player.transform.position.x > x + 1f);
     }
 }
+
+public class RacePlayTests : RunPlay
+{
+    [Fact]
+    public void TheRestRoomRaceShowsItsTimerWhileItRuns()
+    {
+        StartRun();
+        Type("cheat LoadWorld Restroom", "wait 600", "-Horizontal 50", "-Horizontal 20");
+        TimerUI timer = Object.FindObjectOfType<ChallengeGPEUI>().timerUI;
+        Assert.Equal(ChallengeGPE.EState.RUNNING, Object.FindObjectOfType<ChallengeGPE>().CurrentState);
+        Assert.True(timer.gameObject.activeSelf);
+        Assert.Equal("  00:00", timer.timerText.text);
+        Assert.Equal(2, timer.milliTimerText.text.Length);
+    }
+}
+
+public class LobbyPlayTests : ShopPlay
+{
+    [Fact]
+    public void TheUpgradeRowsShowAndAHigherDifficultyGivesTheEnemiesMoreLife()
+    {
+        LobbyTests.InLobby();
+        LobbyTests.Walk(Lobby.PermaUpgradesX);
+        Type("Interact");
+        PermaUpgradesUI upgrades = Object.FindObjectOfType<PermaUpgradesUI>();
+        Assert.Equal(3, upgrades.contentTransform.GetComponentsInChildren<PermanentUpgradeUISlot>().Count(s => s.gameObject.activeInHierarchy));
+        Type("UICancel");
+
+        LobbyTests.Walk(Lobby.DifficultyX);
+        Type("Interact", "UIHorizontal", "wait 40", "UIHorizontal", "wait 40", "UICancel");
+        LobbyTests.TakeElevator();
+        Type("cheat GoToLevelShop", "wait 600");
+        ClassicHealthManager enemy = Object.FindObjectsOfType<BasicObjectSpawner>().Single(s => s.category == EconomyRoom.EnemyCategory).SpawnedObj[0].GetComponent<ClassicHealthManager>();
+        Assert.Equal(60f, enemy.CurrentMaxLife);
+    }
+}
+
+public class StatsPanelPlayTests : RunPlay
+{
+    [Fact]
+    public void ThePauseMenusStatsPanelShowsThePlayersStats()
+    {
+        StartRun();
+        Type("Pause", "wait 30", "UIYmenu", "wait 10");
+        GameMenu menu = Object.FindObjectOfType<GameMenu>();
+        Assert.True(menu.statsDetailsPanel.IsDisplay);
+        Assert.Equal(new[] { "0", "20 /s", "25 life" }, menu.statsDetailsPanel.statsElements.Select(r => r.simpleValueText.text));
+    }
+}
+
+public class RenovationPlayTests : ShopPlay
+{
+    [Fact]
+    public void TheChosenRenovationStandsInTheLobby()
+    {
+        LobbyTests.InLobby();
+        Transform spot = Object.FindObjectOfType<RenovatorObjectSlot>().visualFolder;
+        Assert.Equal(ContractsData.DefaultRenovation.name, Assert.Single(spot.GetComponentsInChildren<Transform>().Where(t => t != spot && t.gameObject.activeInHierarchy)).name.Replace("(Clone)", ""));
+
+        LobbyTests.Walk(Lobby.RenovatorX);
+        Money(ContractsData.RenovationPrice / EconomyScene.SoulBagValue);
+        Type("Interact", "-Vertical", "Validate", "wait 5", "Validate", "Pause", "wait 10");
+        Assert.Equal(ContractsData.BoughtRenovation.name, Assert.Single(spot.GetComponentsInChildren<Transform>().Where(t => t != spot && t.gameObject.activeInHierarchy)).name.Replace("(Clone)", ""));
+    }
+}
+
+public class ContractTabsPlayTests : ShopPlay
+{
+    [Fact]
+    public void AContractOfEachTabIsBoughtAndItsRewardActsInTheNextRun()
+    {
+        LobbyTests.InLobby();
+        LobbyTests.Walk(Lobby.ContractorX);
+        Money(3 * ContractsData.ContractPrice / EconomyScene.SoulBagValue);
+        // The menu opens on the weapons' tab; the food's is left of it, the misc one's right.
+        Type("Interact", "Interact", "UIPrevious", "wait 2", "Interact", "Interact", "UINext", "wait 2", "Interact", "UICancel");
+        Assert.All(new[] { ContractsData.Food, ContractsData.Weapon, ContractsData.Misc }, c => Assert.True(ContractorManager.singleton.Contracts.Single(k => k.Data == c).IsBuyed));
+        Assert.Equal(0, Gold);
+
+        LobbyTests.TakeElevator();
+        Type("Pause", "wait 30", "UIYmenu", "wait 10");
+        GameMenu menu = Object.FindObjectOfType<GameMenu>();
+        Assert.EndsWith("/120", menu.lifeText.text);
+        Assert.Equal(new[] { "0", "30 /s", "30 life" }, menu.statsDetailsPanel.statsElements.Select(r => r.simpleValueText.text));
+    }
+}
