@@ -153,8 +153,8 @@ namespace DefaultNamespace.General
             }
             int seed = settings.IsDebugSeed ? settings.DebugSeed : settings.seed;
             // A save made in this level generates it again from the same seed.
-            if (PlayerData.instance != null)
-                PlayerData.instance.GetPlayerData().currentSeed = seed;
+            if (PlayerData.instance != null && PlayerData.instance.allPlayersData.Count > 0)
+                PlayerData.instance.allPlayersData[0].currentSeed = seed;
             currentLevelLayout = LevelGenerator.Instance.Generate(levelDescriptor, seed);
             isNewRun = false;
             onChangeLevel?.Invoke();
