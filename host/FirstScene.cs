@@ -58,7 +58,6 @@ namespace Host
             managers.AddComponent<PlatformManagerLoader>();
             managers.AddComponent<OnGameLaunchBehaviour>();
             managers.AddComponent<DAInputHelper>();
-            managers.AddComponent<MouseCursorManager>();
             DeathAndBoss.AddManagers(managers);
             RunScene.AddManagers(managers);
             RunFlow.AddManagers(managers);
@@ -70,12 +69,7 @@ namespace Host
             playerCamera.AddComponent<ClassicPlayerCamera>();
             WorldCamera.AddToCameras(camera, playerCamera);
 
-            // The game's UI canvas is a prefab, an asset kept out of play under an inactive holder,
-            // that the scene's UI starter instantiates.
-            GameObject canvasAsset = new GameObject("UICanvasAsset");
-            canvasAsset.SetActive(false);
-            GameObject canvas = UI("Canvas", canvasAsset.transform, typeof(Canvas), typeof(GameUIRoot));
-            GameUIRoot.Prefab = canvas;
+            GameObject canvas = UI("Canvas", null, typeof(Canvas));
             UIModuleManager moduleManager = canvas.AddComponent<UIModuleManager>();
             LoadingScreen loading = Module<LoadingScreen>("LoadingScreen", canvas.transform);
             loading.canvasGroup = loading.GetComponent<CanvasGroup>();
@@ -91,6 +85,14 @@ namespace Host
             WorldElementsMore.AddShortcuts(managers, canvas.transform);
             ContractsScene.Build(managers, canvas.transform);
 
+            managers.AddComponent<MouseCursorManager>();
+            // The game's UI canvas is a prefab, an asset kept out of play under an inactive holder,
+            // that the scene's UI starter instantiates.
+            GameObject canvasAsset = new GameObject("UICanvasAsset");
+            canvasAsset.SetActive(false);
+            canvas.transform.SetParent(canvasAsset.transform, false);
+            canvas.AddComponent<GameUIRoot>();
+            GameUIRoot.Prefab = canvas;
             Addressables.Register(UICanvasAddress, canvas);
             GameObject starter = new GameObject("UIStarter");
             starter.AddComponent<UIStarterBehaviour>().UIPrefab = new MagicAsset(UICanvasAddress);
