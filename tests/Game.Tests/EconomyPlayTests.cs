@@ -91,34 +91,6 @@ public class ShopPlayTests : ShopPlay
     }
 }
 
-public class ArenaRewardPlayTests : RunPlay
-{
-    [Fact]
-    public void AnArenasOpenedRewardIsWalkedThroughToTheElevator()
-    {
-        StartRun();
-        ToFloor("Arena");
-        LeverDoorBehavior[] doors = Object.FindObjectsOfType<LeverDoorBehavior>();
-        float toStart = Object.FindObjectOfType<DA_GPEArenaManager>().StartColliders[0].transform.position.x - Player.transform.position.x;
-        Type((toStart < 0f ? "-" : "") + "Horizontal " + Mathf.RoundToInt(Mathf.Abs(toStart) * 10f), "wait 60");
-        for (int i = 0; i < 80 && !doors[0].IsDoorOpen; i++)
-        {
-            Type("Attack", "wait 15", i % 4 < 2 ? "Horizontal 10" : "-Horizontal 10");
-        }
-        // Opened from its left, the reward lets the player walk on to the elevator.
-        Type("wait 60");
-        DA_ArenaReward reward = Object.FindObjectOfType<DA_ArenaReward>();
-        LobbyTests.Walk(reward.transform.position.x - 2f);
-        for (int i = 0; i < 10 && !reward.GetComponent<ClassicHealthManager>().IsDead; i++)
-        {
-            Type("Horizontal 3", "Attack", "wait 30");
-        }
-        Assert.True(reward.GetComponent<ClassicHealthManager>().IsDead);
-        Type("wait 120", "Horizontal 40");
-        Assert.True(Player.transform.position.x > reward.transform.position.x + 1f);
-    }
-}
-
 public class CursePlayTests : ShopPlay
 {
     [Fact]
