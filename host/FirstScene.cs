@@ -83,6 +83,8 @@ namespace Host
             fade.fadeGroup = fade.GetComponent<CanvasGroup>();
             // The debug panel, where the level manager writes the level's seed.
             Module<DebugUIAll>("DebugUI", canvas.transform);
+            // The bars that frame a cinematic while it plays.
+            Module<CinematicBlackBarUI>(nameof(CinematicBlackBarUI), canvas.transform);
 
             WorldDialogs.BuildDialogBox(canvas.transform);
             Menus.Build(canvas.transform);

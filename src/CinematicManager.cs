@@ -58,6 +58,7 @@ public class CinematicManager : SerializedSingletonMagic<CinematicManager>
         }
 
         isInCinematic = true;
+        DisplayBlackBars(true);
         manager.currentCinematic = cinematic;
         manager.cutOut = cutOut;
         manager.useMainCamera = useMainCamera;
@@ -111,7 +112,20 @@ public class CinematicManager : SerializedSingletonMagic<CinematicManager>
 
         CustomTimelineCinematic cinematic = manager.currentCinematic;
         manager.currentCinematic = null;
+        DisplayBlackBars(false);
         cinematic.OnCinematicEnd();
+    }
+
+    /// <summary>The canvas's black bars, shown once per cinematic and hidden when it ends.</summary>
+    private static void DisplayBlackBars(bool display)
+    {
+        Magic.UI.UIModule bars = Magic.UI.UIModuleManager.singleton ? Magic.UI.UIModuleManager.singleton.GetModule(nameof(CinematicBlackBarUI)) : null;
+        if (bars == null)
+            return;
+        if (display)
+            bars.DisplayUI();
+        else
+            bars.HideUI();
     }
 
     public static void MakeAllPlayerVisibleAgain()
