@@ -65,6 +65,13 @@ namespace Host
             managers.AddComponent<SpecialRules>();
             managers.AddComponent<FightZoom>();
             managers.AddComponent<Magic.UI.InputVisual>();
+            // The input prompt that an interaction point takes from the pool while a player is near.
+            GameObject prompt = FirstScene.UI(nameof(DAInputListenerUI), null);
+            prompt.SetActive(false);
+            prompt.AddComponent<DAInputListenerUI>();
+            Object.DontDestroyOnLoad(prompt);
+            Addressables.Register(prompt.name, prompt);
+            UIObjectsList.List.inputListenerUI = new MagicAsset(prompt.name);
             CheatConsole.Build(managers.transform);
         }
 

@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.UI;
 using TMPro;
 using UnityEngine;
 
 /// <summary>
 /// An interaction point: the players whose bounds are inside its zone are near it, and a near
 /// player pressing its input (an input type, DA_InputType) runs toRunOnPress. While a player is
-/// near, the input icon shows (when showIcon) with the interaction verb.
+/// near, the input icon shows (when showIcon) with the interaction verb, and holds the input prompt
+/// (the UI list's InputListenerUI) taken from the pool until it hides.
 /// </summary>
 public class InputListener : MagicBehavior, IOnUpdate, IOnDisable
 {
@@ -32,6 +35,7 @@ public class InputListener : MagicBehavior, IOnUpdate, IOnDisable
     private readonly List<UserControllableSimple> playersInZone = new List<UserControllableSimple>();
     private float cooldownLeft;
     private bool colliderEnabled = true;
+    private PooledObject prompt;
 
     public int GetPlayerInZoneCount()
     {
@@ -117,6 +121,26 @@ public class InputListener : MagicBehavior, IOnUpdate, IOnDisable
         if (inputIcon != null)
         {
             inputIcon.SetActive(showIcon && isActiveAndEnabled && playersInZone.Count > 0);
+            RefreshPrompt(inputIcon.activeSelf);
+        }
+    }
+
+    private void RefreshPrompt(bool show)
+    {
+        if (show && prompt == null)
+        {
+            MagicAsset asset = SingletonSerializedScriptableObject<GenericUIObjectsList>.Instance.InputListenerUI;
+            SingletonNoEdit<ResourceLoader>.singleton.LoadSingle(asset, true);
+            prompt = PoolManager.Instantiate(asset, inputIcon.transform).Item2;
+            if (prompt != null)
+            {
+                prompt.GetComponent<UIModule>().DisplayUI();
+            }
+        }
+        else if (!show && prompt != null)
+        {
+            PoolManager.Release(prompt);
+            prompt = null;
         }
     }
 
