@@ -59,6 +59,12 @@ public class DialogCinematicTests : RunPlay
     public void TheKeeperReadOnceIsSilentInTheNextLobbyWhereItsGiftLiesAndTheContractorDrawsItsChatter()
     {
         LobbyTests.InLobby();
+        // Before the keeper is read (after it, the contractor's checked quest dialog comes first).
+        LobbyTests.Walk(Lobby.ContractorX);
+        Type("Interact", "UICancel", "wait 30");
+        string chatter = Assert.Single(Bubbles());
+        Assert.Contains(chatter, new[] { "Come again", "Good luck" });
+
         LobbyTests.Walk(Lobby.KeeperX);
         Type("Interact", "wait 60", "Validate", "wait 60", "Validate");
         Assert.Equal(0, EconomyTests.Gold);
@@ -67,11 +73,6 @@ public class DialogCinematicTests : RunPlay
         Type("Interact");
         Assert.False(Box.IsDialogActive());
         Assert.Equal(EconomyScene.SoulBagValue, EconomyTests.Gold);
-
-        LobbyTests.Walk(Lobby.ContractorX);
-        Type("Interact", "UICancel", "wait 30");
-        string chatter = Assert.Single(Bubbles());
-        Assert.Contains(chatter, new[] { "Come again", "Good luck" });
     }
 
     [Fact]
