@@ -118,7 +118,8 @@ public class PlayFaultsTests : RunPlay
         PlayerDeathApprenticeControllableController player = ToFloor("Traps");
         Type("Horizontal 60");
         Assert.True(player.transform.position.x < RunRooms.KeyDoorX - 0.5f);
-        Type("-Horizontal 21", "Interact", "Horizontal 30", "Interact", "Horizontal 30");
+        // The lever, then the door, where the leaf stops the player.
+        Type("-Horizontal 21", "Interact", "Horizontal 40", "Interact", "Horizontal 30");
         Assert.True(player.transform.position.x > RunRooms.KeyDoorX + 1f);
 
         // The shortcut statue at the room's far left, unlocked on the way; held OpenShortcut opens its menu.
