@@ -52,7 +52,6 @@ namespace Host
             root.AddComponent<GroundCheck>();
             root.AddComponent<EjectionManager>();
             EconomyExtras.Animation(root);
-            WorldVisuals.Trail(root, 2);
 
             ChangeCollectibleAction gain = ScriptableObject.CreateInstance<ChangeCollectibleAction>();
             gain.collectibleType = collectibleType;

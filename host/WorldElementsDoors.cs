@@ -103,6 +103,7 @@ namespace Host
             {
                 GameObject explosion = FightZone.Build(Vector3.zero, damage, 0f, 0.3f, 10f, "Player").gameObject;
                 WorldVisuals.Flash(explosion, 0.5f);
+                WorldVisuals.Trail(explosion, 2);
                 ContractsScene.Prefab(ExplosionKey, explosion);
             }
             GameObject root = WorldMore.Controller("Flower", position, "GPE");
