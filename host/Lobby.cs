@@ -18,6 +18,7 @@ namespace Host
         public const float ContractorX = 6f;
         public const float RunSummaryX = 10f;
         public const float RenovatorX = 14f;
+        public const float RenovationSpotX = 12f;
         public const float DifficultyX = 18f;
         public const float PermaUpgradesX = 22f;
         /// <summary>The elevator into a run; its kiosk stands four steps before it.</summary>
@@ -41,6 +42,7 @@ namespace Host
         {
             Transform room = Room("Room_Lobby");
             Renovator();
+            RenovationSpot(room);
             Difficulty();
             PermaUpgrades();
             LobbyElevator.Build(room, ElevatorX);
@@ -118,6 +120,20 @@ namespace Host
             npc.gameObject.SetActive(true);
         }
 
+        /// <summary>The lobby's spot of the renovation slot, left of the renovator: the chosen item's visual stands there.</summary>
+        private static void RenovationSpot(Transform room)
+        {
+            GameObject spot = new GameObject("RenovatorObjectSlot");
+            spot.SetActive(false);
+            spot.transform.SetParent(room, false);
+            spot.transform.position = At(RenovationSpotX);
+            spot.AddComponent<MagicCustomController>();
+            RenovatorObjectSlot slot = spot.AddComponent<RenovatorObjectSlot>();
+            slot.associatedSlotData = ContractsData.RenovationSlot;
+            slot.visualFolder = spot.transform;
+            spot.SetActive(true);
+        }
+
         /// <summary>
         /// The difficulty NPC: near it the current difficulty's title shows; interacting lets the
         /// player pick another unlocked difficulty (left and right), chosen on leaving (cancel).
@@ -168,9 +184,11 @@ namespace Host
             menu.scrollRect.viewport = (RectTransform)FirstScene.UI("Viewport", menu.scrollRect.transform).transform;
             menu.scrollRect.content = (RectTransform)FirstScene.UI("Content", menu.scrollRect.viewport).transform;
             menu.contentTransform = menu.scrollRect.content;
-            GameObject slot = FirstScene.UI("PermaUpgradeSlot", null);
-            slot.SetActive(false);
-            Object.DontDestroyOnLoad(slot);
+            // The row prefab is active, as the menu instantiates it as is; its holder keeps it asleep.
+            GameObject holder = new GameObject("PermaUpgradeSlotPrefab");
+            holder.SetActive(false);
+            Object.DontDestroyOnLoad(holder);
+            GameObject slot = FirstScene.UI("PermaUpgradeSlot", holder.transform);
             slot.AddComponent<PermanentUpgradeUISlot>().lvlTerm = menu.levelTerm;
             DeathAndBoss.Filled(slot.GetComponent<PermanentUpgradeUISlot>());
             // Active, as the prefab is: the rows made from it show.

@@ -362,8 +362,6 @@ namespace Host
             colData.targetControllerTypes.Add("Enemy");
             colData.targetControllerTypes.Add("GPE");
             colData.targetControllerTypes.Add("Reward");
-            // A hit throws an enemy back.
-            colData.ejection = new EjectionData { ejectionDirection = Vector2.right };
             fightCol.allData.SetDefaultData(colData);
             fight.fightCol = fightCol;
             fight.fightAnimator = cols.GetComponent<Animator>();
@@ -433,8 +431,8 @@ namespace Host
         /// <summary>
         /// What the weapons' attacks do besides their hit: the scythe's first attack turns the
         /// player toward the nearest enemy behind it and makes the dash ready again, its second
-        /// pushes through enemies; its charged attack roots the player and holds the next attack
-        /// back; a spell's cast sends the book in front of the player.
+        /// pushes through enemies; its charged attack roots the player and cannot come
+        /// again for half a second; a spell's cast sends the book in front of the player.
         /// </summary>
         private static void SubBehaviours(Attack[] scythe, Attack cast)
         {
@@ -445,6 +443,8 @@ namespace Host
             rooted.canMoveDuringAttack = false;
             DACooldownHoldAttackData hold = Data<DACooldownHoldAttackData>();
             hold.cooldownHandle.defaultValue = 0.5f;
+            hold.onSpecificAttack = true;
+            hold.atkList = new[] { scythe[2] };
             scythe[2].allData.DefaultData.allPossibleSubBehaviorData = new AttackSubBehaviorData[] { rooted, hold };
             SetBookAttackData book = Data<SetBookAttackData>();
             book.OffsetFromPlayer = BookPrefab.AttackOffset;
