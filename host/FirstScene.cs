@@ -18,6 +18,7 @@ namespace Host
     public static class FirstScene
     {
         public const string UICanvasAddress = "UI/Canvas";
+        public const string ToolScene = "Tool";
 
         /// <summary>The title screen of the scene last built.</summary>
         public static SplashScreen Splash { get; private set; }
@@ -122,9 +123,12 @@ namespace Host
             splash.creditUI = Menus.BuildCredits(canvas);
             splash.saveSlotUI = SaveSlotsMenu.Build(splash);
 
+            // The tool scene, loaded next to the title when Play is pressed.
+            LoadAsyncScene toolLoader = root.AddComponent<LoadAsyncScene>();
+            toolLoader.scene = new Object { name = ToolScene };
             splash.menuButtons = new[]
             {
-                MenuButton("Play", splash, 0, splash.OnPressPlay),
+                MenuButton("Play", splash, 0, splash.OnPressPlay, toolLoader.LoadScene),
                 MenuButton("Options", splash, 1, splash.OnPressOptions),
                 MenuButton("Credits", splash, 2, splash.OnPressCredits),
                 MenuButton("Report", splash, 3, splash.OnPressReport),
@@ -151,10 +155,13 @@ namespace Host
             return splash;
         }
 
-        private static Button MenuButton(string name, SplashScreen splash, int index, UnityEngine.Events.UnityAction onClick)
+        private static Button MenuButton(string name, SplashScreen splash, int index, params UnityEngine.Events.UnityAction[] onClick)
         {
             Button button = UI(name, splash.menuFolder.transform).AddComponent<Button>();
-            button.onClick.AddListener(onClick);
+            foreach (UnityEngine.Events.UnityAction action in onClick)
+            {
+                button.onClick.AddListener(action);
+            }
             button.gameObject.AddComponent<MenuButtonSelection>().Set(splash, index);
             return button;
         }

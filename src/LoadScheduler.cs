@@ -5,8 +5,8 @@ using Magic.SceneManagement;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Loads scenes by their key and unloads everything it loaded. The scenes that the engine loaded
-/// at start are not its own and stay.
+/// Loads scenes by their key and unloads every scene loaded, its own and those loaded next to
+/// them (the tool scene, which objects made after the title's unload go to).
 /// </summary>
 public static class LoadScheduler
 {
@@ -56,6 +56,9 @@ public static class LoadScheduler
     {
         LoadSchedulerNotifier.NotifyUnloadStart();
         List<string> toUnload = new List<string>(loadedScenes);
+        for (int i = 0; i < SceneManager.sceneCount; i++)
+            if (!toUnload.Contains(SceneManager.GetSceneAt(i).name))
+                toUnload.Add(SceneManager.GetSceneAt(i).name);
         loadedScenes.Clear();
         int left = toUnload.Count;
         Action ended = () =>

@@ -99,4 +99,14 @@ public class TitleAndSavesTests : RunPlay
         Type("Horizontal 30");
         Assert.Equal(x, Player.transform.position.x, 0.5f);
     }
+    [Fact]
+    public void PlayLoadsTheToolSceneAndPlayAfterQuittingStandsOnePlayerInTheLobby()
+    {
+        Boot();
+        Type("Jump", "UIValidate", "wait 30", "UIValidate", "wait 1200");
+        Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName(FirstScene.ToolScene).isLoaded);
+        Type("Pause", "wait 2", "UIVertical", "UIValidate", "UIValidate", "wait 180", "Jump", "UIValidate", "wait 30", "UIValidate", "wait 1200");
+        Assert.Single(Object.FindObjectsOfType<PlayerDeathApprenticeControllableController>());
+        Assert.Equal(0f, Player.transform.position.y, 0.5f);
+    }
 }

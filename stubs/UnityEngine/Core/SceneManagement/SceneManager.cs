@@ -47,6 +47,13 @@ namespace UnityEngine.SceneManagement
             builders[name] = build;
         }
 
+        public static int sceneCount => loadedScenes.Count;
+
+        public static Scene GetSceneAt(int index)
+        {
+            return new Scene(loadedScenes[index].handle);
+        }
+
         public static Scene GetActiveScene()
         {
             return new Scene(active.handle);
