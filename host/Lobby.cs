@@ -156,6 +156,8 @@ namespace Host
             npc.nearDifficultyModuleUI = DeathAndBoss.Filled(FirstScene.Module<DifficultySmallUI>("DifficultySmall", canvas));
             DifficultyMenuUI menu = FirstScene.Module<DifficultyMenuUI>("DifficultyMenu", canvas);
             menu.moduleName = "DifficultyMenu";
+            // One line for an effect's description, as easy mode's.
+            menu.difficultyEffects.Add(FirstScene.Text("DifficultyEffectText", menu.transform));
             npc.difficultyModuleUI = DeathAndBoss.Filled(menu);
             // Each difficulty chosen is told on the HUD.
             List<DifficultyModuleUI.DifficultyLevelAction> told = new List<DifficultyModuleUI.DifficultyLevelAction>();

@@ -350,6 +350,19 @@ namespace Host
         {
             DifficultySystemData data = Asset<DifficultySystemData>("DifficultySystemData");
             data.easyModeData = Asset<EasyModeDifficultyData>("EasyModeDifficultyData");
+            data.easyModeData.title = ContractsData.Term("Difficulty/Easy", "Easy mode");
+            data.easyModeData.desc = ContractsData.Term("Difficulty/Easy_Desc", "The enemies are weaker");
+            // While easy mode is chosen the enemies have half their life.
+            AddGlobalDataModifierAction weaker = Asset<AddGlobalDataModifierAction>("AddEasyMode");
+            weaker.modifier = Asset<GlobalDataModifier>("EasyMode");
+            GlobalDataModifier.VariableModifier halfLife = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life", variableTagsFilter = { EnemyPrefab.LifeTag } };
+            halfLife.floatVariable.operation = GlobalDataModifier.NumericOperation.Multiplication;
+            halfLife.floatVariable.value = -50f;
+            weaker.modifier.modifiers.Add(halfLife);
+            RemoveGlobalDataModifierAction stronger = Asset<RemoveGlobalDataModifierAction>("RemoveEasyMode");
+            stronger.modifier = weaker.modifier;
+            EasyModeDifficultyData.Actions tier = new EasyModeDifficultyData.Actions { onEffectActions = { weaker }, onModeUnchoosedActions = { stronger } };
+            data.easyModeData.easyModeEffects.Add(new EasyModeDifficultyData.EffectData { ID = 0, applyEffectOnChoosedActions = true, eachDeathActions = { tier }, descriptionTerm = ContractsData.Term("Difficulty/Easy_Effect", "Enemies have half their life") });
             for (int i = 0; i < 3; i++)
             {
                 AddGlobalDataModifierAction add = Asset<AddGlobalDataModifierAction>("AddDifficulty" + i);
