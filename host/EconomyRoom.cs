@@ -115,26 +115,34 @@ namespace Host
             souls.events.Add(new SoulCounterManagerData.Event { gameRunEvent = new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) }, actionsOnEvent = new List<GameAction> { pace, add } });
         }
 
+        /// <summary>An inactive shop of one slot, of the id, that the player walks to.</summary>
+        private static T OneSlotShop<T>(string name, int id, Transform room, Vector3 position) where T : DAInGameShop
+        {
+            GameObject root = new GameObject(name);
+            root.SetActive(false);
+            root.transform.SetParent(room, false);
+            root.transform.position = position;
+            root.AddComponent<MagicCustomController>();
+            T shop = root.AddComponent<T>();
+            shop.ID = id;
+            shop.type = DAInGameShop.EShopType.PlayerMove;
+            shop.shopSlotsObjects = new List<InGameShopItemTrigger>();
+            shop.ChildObject = new GameObject[0];
+            shop.weaponBackupSlot = new Transform[0];
+            shop.shopData = ScriptableObject.CreateInstance<DAInGameShopData>();
+            shop.shopData.avaibleSlotsOnStart = 1;
+            shop.shopData.toDoOnBuyItemUpgradeShop = new GameAction[0];
+            return shop;
+        }
+
         /// <summary>
         /// The rest room's fridge: interacting opens it on a food of its list, interacting again
         /// takes the food; emptied, it is refilled for money.
         /// </summary>
         public static RestroomFridgeBehaviour Fridge(Transform room, Vector3 position)
         {
-            GameObject root = new GameObject("Fridge");
-            root.SetActive(false);
-            root.transform.SetParent(room, false);
-            root.transform.position = position;
-            root.AddComponent<MagicCustomController>();
-            RestroomFridgeBehaviour fridge = root.AddComponent<RestroomFridgeBehaviour>();
-            fridge.ID = 2;
-            fridge.type = DAInGameShop.EShopType.PlayerMove;
-            fridge.shopSlotsObjects = new List<InGameShopItemTrigger>();
-            fridge.ChildObject = new GameObject[0];
-            fridge.weaponBackupSlot = new Transform[0];
-            fridge.shopData = ScriptableObject.CreateInstance<DAInGameShopData>();
-            fridge.shopData.avaibleSlotsOnStart = 1;
-            fridge.shopData.toDoOnBuyItemUpgradeShop = new GameAction[0];
+            RestroomFridgeBehaviour fridge = OneSlotShop<RestroomFridgeBehaviour>("Fridge", 2, room, position);
+            GameObject root = fridge.gameObject;
             DAInGameShopData.ShopSlot slot = new DAInGameShopData.ShopSlot();
             slot.itemsDependingOnShopLevel.Add(Food());
             fridge.shopData.shopSlots.Add(slot);
@@ -163,20 +171,8 @@ namespace Host
         /// </summary>
         public static AvatarUpgradeCountainer AvatarUpgrade(Transform room, Vector3 position)
         {
-            GameObject root = new GameObject("AvatarUpgrade");
-            root.SetActive(false);
-            root.transform.SetParent(room, false);
-            root.transform.position = position;
-            root.AddComponent<MagicCustomController>();
-            AvatarUpgradeCountainer shop = root.AddComponent<AvatarUpgradeCountainer>();
-            shop.ID = 3;
-            shop.type = DAInGameShop.EShopType.PlayerMove;
-            shop.shopSlotsObjects = new List<InGameShopItemTrigger>();
-            shop.ChildObject = new GameObject[0];
-            shop.weaponBackupSlot = new Transform[0];
-            shop.shopData = ScriptableObject.CreateInstance<DAInGameShopData>();
-            shop.shopData.avaibleSlotsOnStart = 1;
-            shop.shopData.toDoOnBuyItemUpgradeShop = new GameAction[0];
+            AvatarUpgradeCountainer shop = OneSlotShop<AvatarUpgradeCountainer>("AvatarUpgrade", 3, room, position);
+            GameObject root = shop.gameObject;
             GlobalDataModifier life = ScriptableObject.CreateInstance<GlobalDataModifier>();
             GlobalDataModifier.VariableModifier maxLife = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life" };
             maxLife.floatVariable.value = AvatarUpgradeLife;

@@ -22,13 +22,7 @@ namespace Host
 
         public static LevelTransitionBehaviour Build(Transform room, Vector3 position)
         {
-            LevelTransitionBehaviour elevator = Elevator("Elevator", room, position, LevelTransitionBehaviour.TransitionType.NextSubLevel,
-                new AnimationClip { name = DiggingState, length = DiggingLength });
-            elevator.ElevatorAnimDiggingToPlay = DiggingState;
-            AttackAnimation digging = elevator.animCtrl.gameObject.AddComponent<AttackAnimation>();
-            digging.animator = elevator.animCtrl.animator;
-            digging.stateName = DiggingState;
-            digging.endEvent = nameof(LevelTransitionEventHandler.LevelTransition);
+            LevelTransitionBehaviour elevator = Digging("Elevator", room, position, LevelTransitionBehaviour.TransitionType.NextSubLevel);
             ElevatorLevelSelectionUI menu = Menu<ElevatorLevelSelectionUI>(room);
             // A marker per floor of the world's five: the next one, the cleared ones and the boss's.
             menu.chunkLevels = new ElevatorChunkLevelUI[5];
@@ -41,19 +35,25 @@ namespace Host
             return elevator;
         }
 
+        /// <summary>An elevator whose digging clip's end makes the level transition.</summary>
+        private static LevelTransitionBehaviour Digging(string name, Transform room, Vector3 position, LevelTransitionBehaviour.TransitionType type)
+        {
+            LevelTransitionBehaviour elevator = Elevator(name, room, position, type, new AnimationClip { name = DiggingState, length = DiggingLength });
+            elevator.ElevatorAnimDiggingToPlay = DiggingState;
+            AttackAnimation digging = elevator.animCtrl.gameObject.AddComponent<AttackAnimation>();
+            digging.animator = elevator.animCtrl.animator;
+            digging.stateName = DiggingState;
+            digging.endEvent = nameof(LevelTransitionEventHandler.LevelTransition);
+            return elevator;
+        }
+
         /// <summary>
         /// The lobby's elevator to a world's boss, standing once a permanent upgrade has given it a
         /// boss: its menu offers the bosses, the card chosen takes the player to that boss's room.
         /// </summary>
         public static LevelTransitionBehaviour BuildBoss(Transform room, Vector3 position)
         {
-            LevelTransitionBehaviour elevator = Elevator("BossElevator", room, position, LevelTransitionBehaviour.TransitionType.Boss,
-                new AnimationClip { name = DiggingState, length = DiggingLength });
-            elevator.ElevatorAnimDiggingToPlay = DiggingState;
-            AttackAnimation digging = elevator.animCtrl.gameObject.AddComponent<AttackAnimation>();
-            digging.animator = elevator.animCtrl.animator;
-            digging.stateName = DiggingState;
-            digging.endEvent = nameof(LevelTransitionEventHandler.LevelTransition);
+            LevelTransitionBehaviour elevator = Digging("BossElevator", room, position, LevelTransitionBehaviour.TransitionType.Boss);
             elevator.bossSelectUI = Menu<BossElevatorSelectionUI>(room);
             elevator.gameObject.SetActive(true);
             return elevator;
