@@ -127,6 +127,8 @@ namespace Host
             typeof(GameplayNPC<GameplayNPCData>).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(npc, data);
             npc.inputListener = root.GetComponentInChildren<InputListener>();
             npc.dialogManagerBehaviour = root.GetComponent<NPCDialogManagerBehaviour>();
+            // Off from the press that opens the menu until the menu closes, so the menu's buy press does not open it again.
+            npc.dialogManagerBehaviour.inputListener.onlyWorkOnce = true;
             Bubbles(npc.dialogManagerBehaviour, ContractorRich.dialogLinesData.dialogLines[0].speaker.speakerData, 1f);
             npc.possiblesSentences.Add(ContractsData.Term("NPC/Contractor_Hello", "Contracts!"));
             npc.TMPContractorNPCText = FirstScene.UI("Sentence", root.transform).AddComponent<TextMeshProUGUI>();

@@ -15,14 +15,14 @@ namespace Host
     /// </summary>
     public static class WeaponsShowRoom
     {
-        /// <summary>The first scene's unlock list: the default scythe and the first spell unlocked, the others locked.</summary>
+        /// <summary>The first scene's unlock list: the default scythe and the first spell unlocked, the others locked; each entry tagged with its weapon's name, which a contract's modifier unlocks.</summary>
         public static void Register(GameObject managers)
         {
             RandomList unlockable = ScriptableObject.CreateInstance<RandomList>();
             unlockable.name = "UnlockableWeapons";
             foreach (Flag weapon in Weapons())
             {
-                unlockable.allAssets.allAssets.Add(new FlagAndWeight { flag = weapon, isInactive = weapon != ProgressionData.Scythes[0] && weapon != ProgressionData.Spells[0] });
+                unlockable.allAssets.allAssets.Add(new FlagAndWeight { flag = weapon, randomListTags = { weapon.name }, isInactive = weapon != ProgressionData.Scythes[0] && weapon != ProgressionData.Spells[0] });
             }
             managers.GetComponent<UnlockedItemManager>().data.allItemsRandomLists.Add(unlockable);
         }
