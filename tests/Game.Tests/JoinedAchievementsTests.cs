@@ -16,12 +16,12 @@ public class JoinedAchievementsTests : RunPlay
     }
 
     [Fact]
-    public void BuyingTheContractAndReadingTheKeepersWordsUnlockTheirAchievements()
+    public void BuyingTheWeaponContractsAndReadingTheKeepersWordsUnlockTheirAchievements()
     {
         SteamUserStats.ResetAll(true);
         StartRun();
         Type("cheat LoadWorld Lobby", "wait 360");
-        for (int i = 0; i < ContractsData.ContractPrice / EconomyScene.SoulBagValue; i++)
+        for (int i = 0; i < 3 * ContractsData.ContractPrice / EconomyScene.SoulBagValue; i++)
         {
             Type("cheat SpawnPickable " + EconomyScene.SoulBagKey);
         }
@@ -29,8 +29,13 @@ public class JoinedAchievementsTests : RunPlay
         LobbyTests.Walk(Lobby.ContractorX);
         Type("Interact", "wait 30");
         Assert.False(Unlocked(RunAchievements.BuyContract));
-        Type("Interact", "wait 30", "UICancel", "wait 30");
+        Type("Interact", "wait 60");
         Assert.True(Unlocked(RunAchievements.BuyContract));
+        Assert.False(Unlocked("BUY_ALL_CAPES"));
+        // Each buy selects the tab's next contract: the spell's, then the cape's.
+        Type("Interact", "wait 60", "Interact", "wait 60", "UICancel", "wait 30");
+        Assert.True(Unlocked("BUY_ALL_SPELLS"));
+        Assert.True(Unlocked("BUY_ALL_CAPES"));
 
         Assert.False(Unlocked(RunAchievements.ReadQuinn));
         LobbyTests.Walk(Lobby.KeeperX);
