@@ -234,9 +234,8 @@ public class ContractTabsPlayTests : ShopPlay
         LobbyTests.InLobby();
         LobbyTests.Walk(Lobby.ContractorX);
         Money(3 * ContractsData.ContractPrice / EconomyScene.SoulBagValue);
-        // The menu opens on the weapons' tab; the food's is left of it, the misc one's right. A tab
-        // whose contracts are all bought gives way to the weapons' tab.
-        Type("Interact", "Interact", "UIPrevious", "wait 2", "Interact", "UINext", "wait 2", "Interact", "UICancel");
+        // The menu opens on the weapons' tab; the food's is left of it, the misc one's right.
+        Type("Interact", "Interact", "UIPrevious", "wait 2", "Interact", "UINext", "wait 2", "UINext", "wait 2", "Interact", "UICancel");
         Assert.All(new[] { ContractsData.Food, ContractsData.Weapon, ContractsData.Misc }, c => Assert.True(ContractorManager.singleton.Contracts.Single(k => k.Data == c).IsBuyed));
         Assert.Equal(0, Gold);
 

@@ -32,8 +32,8 @@ public class JoinedAchievementsTests : RunPlay
         Type("Interact", "wait 60");
         Assert.True(Unlocked(RunAchievements.BuyContract));
         Assert.False(Unlocked("BUY_ALL_CAPES"));
-        // Each buy selects the tab's next contract: the spell's, then the cape's.
-        Type("Interact", "wait 60", "Interact", "wait 60", "UICancel", "wait 30");
+        // Down selects the tab's next contract: the spell's, then the cape's.
+        Type("-UIVertical", "Interact", "wait 60", "-UIVertical", "Interact", "wait 60", "UICancel", "wait 30");
         Assert.True(Unlocked("BUY_ALL_SPELLS"));
         Assert.True(Unlocked("BUY_ALL_CAPES"));
 
