@@ -85,7 +85,7 @@ namespace Host
             chest.data.toDoOnBreak = new GameAction[0];
             chest.data.toDoOnSwitch = new GameAction[0];
             chest.data.toDoOnClose = new GameAction[0];
-            chest.data.toDoOnChange = new GameAction[0];
+            chest.data.toDoOnChange = new GameAction[] { RunAchievements.Send<EquipWeaponGameRunEventCreator>() };
             root.SetActive(true);
             return chest;
         }
@@ -147,6 +147,7 @@ namespace Host
                 weapon.data.name = WeaponPickupKey;
                 weapon.data.pickUpType = PickableObjectData.EPickUpType.INTERACTABLE;
                 weapon.data.ejectionOnTakeData = new EjectionData();
+                weapon.data.toDoOnClose.Add(RunAchievements.Send<EquipWeaponGameRunEventCreator>());
                 weapon.listenerTrigger = listener;
                 weapon.ejectionManager = ejection;
                 weapon.groundCheck = ground;

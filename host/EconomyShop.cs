@@ -146,6 +146,7 @@ namespace Host
                 panel.weaponDisplay = WeaponsScreens.Badges(DeathAndBoss.Filled(FirstScene.Module<WeaponComparisonUI>("WeaponDisplay", panel.transform)));
             }
             slot.uiInfo = panel;
+            slot.onBuyWithoutSwapMenu.Add(RunAchievements.Send<EquipWeaponGameRunEventCreator>());
 
             root.SetActive(true);
             if (item != null)
