@@ -1,3 +1,4 @@
+using Magic.Gameplay.GameRunEvents.Actions;
 using Magic.Packages.MagicLoading.Runtime.Loading;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -29,6 +30,9 @@ namespace Host
             data.allActionsOnAnimaSpawn = new GameAction[0];
             data.allActionsOnRareAnimaSpawn = new GameAction[0];
             data.allActionsOnHealing = new GameAction[] { RunAchievements.Send<UseAnimaGameRunEventCreator>() };
+            SendGameRunEventAction rare = RunAchievements.Send<UseAnimaGameRunEventCreator>();
+            ((UseAnimaGameRunEventCreator)rare.creator).isRareAnima = true;
+            data.allActionsOnHealingWithRareAnima = new GameAction[] { rare };
             return data;
         }
 

@@ -24,7 +24,8 @@ namespace Host
             arena.StartColliders.Add(zone);
             arena.SpawnersGround.Add(DeathAndBoss.Child("SpawnerLeft", root, start + new Vector3(-5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
             arena.SpawnersGround.Add(DeathAndBoss.Child("SpawnerRight", root, start + new Vector3(5f, 0f, 0f)).AddComponent<GPEArenaSpawnEnnemies>());
-            arena.cameraFrame = DeathAndBoss.Child("CameraFrame", root, start);
+            // Where the player camera would stand over the start, at its depth.
+            arena.cameraFrame = DeathAndBoss.Child("CameraFrame", root, start + new Vector3(0f, 2f, -15f));
             // The frame's virtual camera: while the arena is on, the clip planes count it.
             arena.cameraFrame.AddComponent<Cinemachine.CinemachineVirtualCamera>();
             arena.cameraFrame.AddComponent<LinkVirtualCameraToWorldClipPlanes>();

@@ -49,12 +49,14 @@ namespace Host
 
         /// <summary>
         /// What the first scene's cameras hold besides the follow camera: the switching between the
-        /// game's and the cinematics' cameras on the player camera, and on the main camera its clip
+        /// game's and the cinematics' cameras on the player camera, and on the main camera its brain, its clip
         /// planes kept at world depths (from the foreground on), with the particles' camera under it.
         /// </summary>
         public static void AddToCameras(GameObject camera, GameObject playerCamera)
         {
             playerCamera.AddComponent<CameraSwitching>();
+            // The brain moves the main camera to a live virtual camera, such as an arena's frame.
+            camera.AddComponent<Cinemachine.CinemachineBrain>();
             CameraWorldClipPlanes planes = camera.AddComponent<CameraWorldClipPlanes>();
             planes.particulesCam = WorldMore.Child("ParticlesCamera", camera).transform;
             planes.clipPlaneWorldSpaces = new[]
