@@ -23,10 +23,7 @@ public class RunAchievementsPlayTests : RunPlay
         float toStart = Object.FindObjectOfType<DA_GPEArenaManager>().StartColliders[0].transform.position.x - Player.transform.position.x;
         Type((toStart < 0f ? "-" : "") + "Horizontal " + Mathf.RoundToInt(Mathf.Abs(toStart) * 10f), "wait 60");
         Assert.False(Unlocked(RunAchievements.ClearArena));
-        for (int i = 0; i < 80 && !Unlocked(RunAchievements.ClearArena); i++)
-        {
-            Type("Attack", "wait 15", i % 4 < 2 ? "Horizontal 10" : "-Horizontal 10");
-        }
+        FightUntil(() => Unlocked(RunAchievements.ClearArena));
         Assert.True(Unlocked(RunAchievements.ClearArena));
 
         // The shop's vial, struck, gives a charge.

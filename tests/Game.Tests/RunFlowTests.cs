@@ -73,10 +73,7 @@ public class RunFlowTests : RunPlay
         float toStart = Object.FindObjectOfType<DA_GPEArenaManager>().StartColliders[0].transform.position.x - Player.transform.position.x;
         Type((toStart < 0f ? "-" : "") + "Horizontal " + Mathf.RoundToInt(Mathf.Abs(toStart) * 10f), "wait 60");
         Assert.All(doors, d => Assert.False(d.IsDoorOpen));
-        for (int i = 0; i < 80 && !doors[0].IsDoorOpen; i++)
-        {
-            Type("Attack", "wait 15", i % 4 < 2 ? "Horizontal 10" : "-Horizontal 10");
-        }
+        FightUntil(() => doors[0].IsDoorOpen);
         Assert.All(doors, d => Assert.True(d.IsDoorOpen));
         Assert.NotNull(Object.FindObjectOfType<DA_ArenaReward>());
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -63,6 +64,17 @@ public abstract class RunPlay : IDisposable
         }
         Type("UIValidate", "wait 600");
         return Player;
+    }
+
+    /// <summary>Until done, or 80 rounds: steps toward the nearest living enemy, as a player sees it, and strikes.</summary>
+    protected static void FightUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 80 && !done(); i++)
+        {
+            ClassicHealthManager enemy = UnityEngine.Object.FindObjectsOfType<ClassicHealthManager>().Where(h => !h.IsDead && h.GetComponent<MagicCustomController>()?.controllerType == "Enemy").OrderBy(h => Mathf.Abs(h.transform.position.x - Player.transform.position.x)).FirstOrDefault();
+            float toEnemy = enemy == null ? 0f : enemy.transform.position.x - Player.transform.position.x;
+            Type((toEnemy < 0f ? "-" : "") + "Horizontal " + (Mathf.Abs(toEnemy) > 1.5f ? 10 : 1), "Attack", "wait 15");
+        }
     }
 
     /// <summary>Holds up under a zip line until it carries the player, then waits out the ride and the fall; the highest point reached.</summary>
