@@ -115,10 +115,10 @@ public class CursePlayTests : ShopPlay
         Assert.True(cards.IsDisplay);
         Type("UIValidate", "wait 90");
 
-        // Curses drawn until penalties are offered: every penalty card has a curse of the node's
-        // rank, as there are enough of each rank.
+        // Curses drawn until two penalties are offered: every penalty card has a curse of the
+        // node's rank, as each rank has enough for two offers (each offer takes one of each).
         int penalties = 0;
-        for (int i = 0; i < 12; i++)
+        for (int i = 0; i < 12 && penalties < 2; i++)
         {
             Type("cheat ObtainCurse", "wait 90", "UIValidate", "wait 90");
             if (cards.State == CurseCardSelectionUI.ECardSelectionState.SelectDanger)
