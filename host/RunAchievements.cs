@@ -18,7 +18,7 @@ namespace Host
         public const string StartRun = "START_RUN";
         public const string BeatBoss = "BEAT_BOSS";
         public const string QuickClear = "QUICK_CLEAR";
-        public const float QuickClearSeconds = 10f;
+        public const float QuickClearSeconds = 600f;
         public const string BossesStat = "Bosses";
         public const string BossFightsStat = "BossFights";
         public const string BuyContract = "BUY_A_CONTRACT";

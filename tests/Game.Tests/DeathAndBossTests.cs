@@ -64,10 +64,11 @@ public class DeathAndBossTests
         Assert.NotNull(Object.FindObjectOfType<DA_ArenaReward>());
         Assert.True(PersistentGameData.instance.allData.hasBeattenWarBoss);
         Assert.Contains(AnalyticsWrapper.SentEvents, e => e.eventName == "BossKilled");
-        // Two achievements unlock on the store and in the system save; the fast clear's timer filter refuses.
+        // The achievements unlock on the store and in the system save; the run, shortened by the
+        // cheat, is within the fast clear's time.
         Assert.True(Unlocked(RunAchievements.StartRun) && Unlocked(RunAchievements.BeatBoss));
         Assert.True(SaveManager.GetSystemSavedData().AchievementData.achievementsActivated[RunAchievements.BeatBoss]);
-        Assert.False(Unlocked(RunAchievements.QuickClear));
+        Assert.True(Unlocked(RunAchievements.QuickClear));
 
         // The last elevator, brought up by the outro, plays the ending, its credits and its second part.
         StartTests.Inputs("-Horizontal 30", "Interact", "wait 240");
