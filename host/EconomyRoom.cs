@@ -98,21 +98,8 @@ namespace Host
             money.chanceToHaveBonusMoney = AnimationCurve.Linear(0f, 0f, 10f, 1f);
             money.bonusMoneyPossibilities.Add(new MoneyManagerData.BonusMoney { luckPrice = 10, moneyBonusValue = 20 });
 
-            // The soul counter starts under its max, and each run started sets its pace by the
-            // runs played and adds a hundred souls.
-            SoulCounterManagerData souls = managers.GetComponent<SoulCounterManager>().data;
-            souls.baseValue = 540;
-            SoulCounterSetPeriodDependingOnAmountOfRunsGameAction pace = ScriptableObject.CreateInstance<SoulCounterSetPeriodDependingOnAmountOfRunsGameAction>();
-            pace.runAmountBeforeBoost = 3;
-            pace.base_MinPeriod = 2;
-            pace.base_MaxPeriod = 10;
-            pace.boost_MinPeriod = 1;
-            pace.boost_MaxPeriod = 5;
-            UpdateSoulCounterManagerAction add = ScriptableObject.CreateInstance<UpdateSoulCounterManagerAction>();
-            add.value = 100;
-            add.setNumber = true;
-            add.setNumberBehavior = UpdateSoulCounterManagerAction.EBehavior.INCREASE;
-            souls.events.Add(new SoulCounterManagerData.Event { gameRunEvent = new GameRunEventToListen { eventName = nameof(DA_StartRunGameRunEvent) }, actionsOnEvent = new List<GameAction> { pace, add } });
+            // The soul counter starts under its max; each run started adds to it (SoulCounterEvents).
+            managers.GetComponent<SoulCounterManager>().data.baseValue = 540;
         }
 
         /// <summary>An inactive shop of one slot, of the id, that the player walks to.</summary>

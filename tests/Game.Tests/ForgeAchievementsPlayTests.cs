@@ -5,11 +5,6 @@ using Xunit;
 /// <summary>The forge's and the contractor's achievements, unlocked by play up to the store.</summary>
 public class ForgeAchievementsPlayTests : ShopPlay
 {
-    private static bool Unlocked(string achievement)
-    {
-        return new Steamworks.Data.Achievement("ACH_" + achievement).State;
-    }
-
     [Fact]
     public void TheForgesUpgradeAndTransformationAndTheWeaponContractsUnlockedSpellUnlockTheirAchievements()
     {

@@ -10,11 +10,6 @@ using Xunit;
 /// </summary>
 public class JoinedAchievementsTests : RunPlay
 {
-    private static bool Unlocked(string achievement)
-    {
-        return new Steamworks.Data.Achievement("ACH_" + achievement).State;
-    }
-
     [Fact]
     public void BuyingTheWeaponContractsAndReadingTheKeepersWordsUnlockTheirAchievements()
     {

@@ -6,11 +6,6 @@ using Xunit;
 /// <summary>The run's achievements of an arena cleared, an anima charge used and the last level reached, each unlocked by play up to the store.</summary>
 public class RunAchievementsPlayTests : RunPlay
 {
-    private static bool Unlocked(string achievement)
-    {
-        return new Steamworks.Data.Achievement("ACH_" + achievement).State;
-    }
-
     [Fact]
     public void ClearingAnArenaHealingWithAChargeAndLevellingToTheLastLevelAtDeathUnlockTheirAchievements()
     {

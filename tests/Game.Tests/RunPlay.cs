@@ -27,6 +27,12 @@ public abstract class RunPlay : IDisposable
         }
     }
 
+    /// <summary>The achievement shown unlocked by the store.</summary>
+    protected static bool Unlocked(string achievement)
+    {
+        return new Steamworks.Data.Achievement("ACH_" + achievement).State;
+    }
+
     protected static PlayerDeathApprenticeControllableController Player => (PlayerDeathApprenticeControllableController)PlayerSpawner.GetFirstPlayer();
 
     /// <summary>Title screen, Play, the first (empty) slot: the run's first room.</summary>

@@ -5,11 +5,6 @@ using Xunit;
 /// <summary>The weapon achievements, unlocked by play up to the store.</summary>
 public class WeaponAchievementsPlayTests : ShopPlay
 {
-    private static bool Unlocked(string achievement)
-    {
-        return new Steamworks.Data.Achievement("ACH_" + achievement).State;
-    }
-
     [Fact]
     public void ASpellBoughtIntoAFreeSlotUnlocksEquipWeaponAndOneRecycledInTheLobbyUnlocksRecycleWeapon()
     {
