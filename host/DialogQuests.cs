@@ -335,17 +335,17 @@ namespace Host
 
             ProofOfConceptDialogBehaviorData data = ScriptableObject.CreateInstance<ProofOfConceptDialogBehaviorData>();
             data.endBehavior = ProofOfConceptDialogBehaviorData.EEndBehavior.COLLIDER;
-            data.baseDialog = TutorialLine(guide, "Tuto/Hello");
+            data.baseDialog = TutorialLine(guide, ContractsData.Term("Tuto/Hello", "Hello! Try a jump and a dash."));
             ProofOfConceptDialogBehaviorData.ExerciceDialogList steps = new ProofOfConceptDialogBehaviorData.ExerciceDialogList();
-            ProofOfConceptDialogBehaviorData.InputExerciceDialog jumped = new ProofOfConceptDialogBehaviorData.InputExerciceDialog { dialog = TutorialLine(guide, "Tuto/Jumped"), timerAfterDialogToEnable = 0.5f };
+            ProofOfConceptDialogBehaviorData.InputExerciceDialog jumped = new ProofOfConceptDialogBehaviorData.InputExerciceDialog { dialog = TutorialLine(guide, ContractsData.Term("Tuto/Jumped", "Nice jump!")), timerAfterDialogToEnable = 0.5f };
             jumped.listenedInputs.Add(DA_InputType.Jump);
             EventBasedQuestContractData dash = ScriptableObject.CreateInstance<EventBasedQuestContractData>();
             dash.name = "Tuto_Dash";
             ContractsData.Set(dash, "limitNumber", 1);
             dash.EventsToListen.Add(new GameRunEventToListen { eventName = nameof(OnDashStartGameRunEvent) });
             steps.exerciceDialogs.Add(jumped);
-            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.QuestExerciceDialog { dialog = TutorialLine(guide, "Tuto/Dashed"), questToFullfill = dash, timerAfterDialogToEnable = 0.5f });
-            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.TimerExerciceDialog { dialog = TutorialLine(guide, "Tuto/Waiting"), waitTimeToDisplay = waitSeconds });
+            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.QuestExerciceDialog { dialog = TutorialLine(guide, ContractsData.Term("Tuto/Dashed", "Nice dash!")), questToFullfill = dash, timerAfterDialogToEnable = 0.5f });
+            steps.exerciceDialogs.Add(new ProofOfConceptDialogBehaviorData.TimerExerciceDialog { dialog = TutorialLine(guide, ContractsData.Term("Tuto/Waiting", "Take your time.")), waitTimeToDisplay = waitSeconds });
             foreach (ProofOfConceptDialogBehaviorData.ExerciceDialog step in steps.exerciceDialogs)
             {
                 step.dialogType = ProofOfConceptDialogBehaviorData.ExerciceDialog.EDialogType.ONE_DIALOG;
