@@ -25,6 +25,9 @@ namespace Host
         public const string ArenaRewardKey = "ArenaReward";
         public const string RunTitleTerm = "Statistics/RunTitle";
         public const string LevelTerm = "Statistics/Level";
+        public const string FailedTerm = "Statistics/Failed";
+        public const string PartialSucceedTerm = "Statistics/PartialSucceed";
+        public const string SucceedTerm = "Statistics/Succeed";
 
         /// <summary>The managers object's part and the assets that the death and boss code loads.</summary>
         public static void AddManagers(GameObject managers)
@@ -56,7 +59,7 @@ namespace Host
             }
             Resources.Register(nameof(ChunkCategoryList), categories);
             BossUIBehaviour.lifeBarModule = null;
-            // The run statistics title and the level-up popup's level are formats of a number; their words are not part of the scripts.
+            // The run statistics title and the level-up popup's level are formats of a number, the attempt's status plain words; their words are not part of the scripts.
             if (LocalizationManager.GetTermTranslation(RunTitleTerm) == null)
             {
                 LanguageSourceData terms = new LanguageSourceData();
@@ -64,6 +67,9 @@ namespace Host
                 terms.AddLanguage("French", "fr");
                 terms.AddTerm(RunTitleTerm).Languages = new[] { "{0}", "{0}" };
                 terms.AddTerm(LevelTerm).Languages = new[] { "{0}", "{0}" };
+                terms.AddTerm(FailedTerm).Languages = new[] { "Failed", "Failed" };
+                terms.AddTerm(PartialSucceedTerm).Languages = new[] { "Partly cleared", "Partly cleared" };
+                terms.AddTerm(SucceedTerm).Languages = new[] { "Cleared", "Cleared" };
                 LocalizationManager.AddSource(terms);
             }
         }
@@ -107,6 +113,9 @@ namespace Host
         public static void RunStatistics(StatisticsPanelUI stats)
         {
             stats.titleTerm = RunTitleTerm;
+            stats.failedTerm = FailedTerm;
+            stats.partialSucceedTerm = PartialSucceedTerm;
+            stats.succeedTerm = SucceedTerm;
             stats.availableChunkUI = Slots(stats, "Chunk", 30);
             stats.availableRestroomUI = Slots(stats, "Restroom", 10);
             stats.weapons = Slots(stats, "Weapon", 3);

@@ -53,18 +53,18 @@ namespace Host
             SoulCounter(room, new Vector3(2f, 6f, 0f));
 
             MagicAsset pickup = EconomyMore.WeaponPickup();
-            DAWeaponBuyableItem spell = Item<DAWeaponBuyableItem>("Spell", SpellPrice);
+            DAWeaponBuyableItem spell = Item<DAWeaponBuyableItem>("Spell", "Spell", "A spell for a spell slot.", SpellPrice);
             spell.weaponFlag = (UniqueFlag)ProgressionData.Spells[0];
             spell.weaponCollectiblePrefab = pickup;
-            DARandomWeaponBuyableItem random = Item<DARandomWeaponBuyableItem>("RandomSpell", SpellPrice);
+            DARandomWeaponBuyableItem random = Item<DARandomWeaponBuyableItem>("RandomSpell", "Random spell", "A spell drawn at random.", SpellPrice);
             random.randomListWeapon = ScriptableObject.CreateInstance<RandomList>();
-            DAWeaponBuyableItem other = Item<DAWeaponBuyableItem>("OtherSpell", SpellPrice);
+            DAWeaponBuyableItem other = Item<DAWeaponBuyableItem>("OtherSpell", "Spell", "A spell for a spell slot.", SpellPrice);
             other.weaponFlag = (UniqueFlag)ProgressionData.Spells[1];
             random.randomListWeapon.allAssets.allAssets.Add(new BuyableItemAndWeight { item = other });
             random.weaponCollectiblePrefab = pickup;
             DAInGameShop shop = EconomyShop.Shop(1, new Vector3(5f, 0f, 0f), 4,
-                new BuyableItem[] { EconomyShop.Item("LifePod", LifePodPrice, EconomyShop.Heal(25f), Mana()) },
-                new BuyableItem[] { Item<DACurseBuyableItem>("Curse", CursePrice) },
+                new BuyableItem[] { EconomyShop.Item("LifePod", "Life pod", "Heals 25 life and gives mana.", LifePodPrice, EconomyShop.Heal(25f), Mana()) },
+                new BuyableItem[] { Item<DACurseBuyableItem>("Curse", "Curse", "Choose a curse.", CursePrice) },
                 new BuyableItem[] { spell },
                 new BuyableItem[] { random });
             shop.transform.SetParent(room, true);
@@ -167,7 +167,7 @@ namespace Host
             AddGlobalDataModifierAction add = ScriptableObject.CreateInstance<AddGlobalDataModifierAction>();
             add.modifier = life;
             RandomList items = ScriptableObject.CreateInstance<RandomList>();
-            items.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("AvatarUpgrade", AvatarUpgradePrice, add) });
+            items.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("AvatarUpgrade", "More life", "Raises the maximum life.", AvatarUpgradePrice, add) });
             DAInGameShopData.ShopSlot slot = new DAInGameShopData.ShopSlot();
             slot.itemsDependingOnShopLevel.Add(items);
             shop.shopData.shopSlots.Add(slot);
@@ -202,16 +202,17 @@ namespace Host
         public static RandomList Food()
         {
             RandomList food = ScriptableObject.CreateInstance<RandomList>();
-            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Coffee", 10, EconomyShop.Heal(25f), Frenzy()) });
-            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Snack", 10, Anima(), ScriptableObject.CreateInstance<SetAutofillRestAction>()) });
+            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Coffee", "Coffee", "Heals 25 life and fills the rest attack's gauge.", 10, EconomyShop.Heal(25f), Frenzy()) });
+            food.allAssets.allAssets.Add(new BuyableItemAndWeight { item = EconomyShop.Item("Snack", "Snack", "A charge of anima; the rest attack's gauge fills by itself.", 10, Anima(), ScriptableObject.CreateInstance<SetAutofillRestAction>()) });
             return food;
         }
 
-        private static T Item<T>(string name, int price) where T : DABuyableItem
+        private static T Item<T>(string name, string title, string description, int price) where T : DABuyableItem
         {
             T item = ScriptableObject.CreateInstance<T>();
             item.name = name;
-            item.itemNameTerm = name;
+            item.itemNameTerm = ContractsData.Term("Shop/" + name, title);
+            item.itemDescriptionTerm = ContractsData.Term("Shop/" + name + "_Desc", description);
             BuyableItem.ItemPrice cost = new BuyableItem.ItemPrice { currencyType = CollectibleType.GOLD };
             cost.costHandle.defaultValue = price;
             item.price.Add(cost);

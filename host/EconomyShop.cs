@@ -11,12 +11,13 @@ namespace Host
     /// </summary>
     public static class EconomyShop
     {
-        /// <summary>An item priced in the main currency that runs its actions on the buyer.</summary>
-        public static DABuyableItem Item(string name, int price, params GameAction[] toDoOnTake)
+        /// <summary>An item priced in the main currency that runs its actions on the buyer, shown by its title and description (terms "Shop/" and its name).</summary>
+        public static DABuyableItem Item(string name, string title, string description, int price, params GameAction[] toDoOnTake)
         {
             DABuyableItem item = ScriptableObject.CreateInstance<DABuyableItem>();
             item.name = name;
-            item.itemNameTerm = name;
+            item.itemNameTerm = ContractsData.Term("Shop/" + name, title);
+            item.itemDescriptionTerm = ContractsData.Term("Shop/" + name + "_Desc", description);
             BuyableItem.ItemPrice cost = new BuyableItem.ItemPrice { currencyType = CollectibleType.GOLD };
             cost.costHandle.defaultValue = price;
             item.price.Add(cost);
@@ -139,6 +140,7 @@ namespace Host
             panel.buySection = FirstScene.UI("Buy", panel.transform);
             panel.TMPCostText = new[] { FirstScene.UI("Cost", panel.buySection.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>() };
             panel.nameText = FirstScene.UI("Name", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            panel.descriptionText = FirstScene.UI("Description", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             panel.discountVisual = FirstScene.UI("Discount", panel.transform);
             panel.onCannotBuy = new GameAction[0];
             if (weapon)

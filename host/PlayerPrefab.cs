@@ -316,9 +316,20 @@ namespace Host
             SubBehaviours(scytheGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks, spellGroup.allAttackSetsData[AttackSetTypeList.GetType("Normal")].allAttacks[0]);
             ASG_Group weapons = Data<ASG_Group>();
             weapons.allData.SetDefaultData(scytheGroup);
-            weapons.allData.flagToDataCouples = ProgressionData.Scythes.Select(scythe => new ASG_Group.Couple { flag = scythe, data = scytheGroup })
-                .Concat(ProgressionData.Spells.Select(spell => new ASG_Group.Couple { flag = spell, data = spellGroup })).ToArray();
+            weapons.allData.flagToDataCouples = ProgressionData.Scythes.Select(scythe => new ASG_Group.Couple { flag = scythe, data = Named(scytheGroup, scythe) })
+                .Concat(ProgressionData.Spells.Select(spell => new ASG_Group.Couple { flag = spell, data = Named(spellGroup, spell) })).ToArray();
             return weapons;
+        }
+
+        /// <summary>The weapon's own group: the attacks of group, with the weapon's name and description terms.</summary>
+        private static AttackSetGroup Named(AttackSetGroup group, Flag weapon)
+        {
+            AttackSetGroup named = Data<AttackSetGroup>();
+            named.allAttackSetsData = group.allAttackSetsData;
+            named.additionnalData = group.additionnalData;
+            named.inGameDescription.inGameName = "Weapons/" + weapon.name;
+            named.inGameDescription.inGameDescription = "Weapons/" + weapon.name + "_Desc";
+            return named;
         }
 
         private static AttackSetGroup Group(params Attack[] attacks)

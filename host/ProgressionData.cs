@@ -232,6 +232,8 @@ namespace Host
             for (int i = 0; i < 4; i++)
             {
                 Flag scythe = Scythes[i];
+                ContractsData.Term("Weapons/" + scythe.name, "Scythe " + (i + 1));
+                ContractsData.Term("Weapons/" + scythe.name + "_Desc", "Two strikes in a row; held, a charged strike.");
                 upgrades.weaponsUpgrades.Add(scythe, Weapon(CursesList.CurseDescriptor.CurseRarity.Common, scythe.name));
                 upgrades.weaponTransformationData.weaponInfo.Add(new WeaponTransformationData.WeaponTransformationInfo { weaponFlag = scythe, nextLevelTransform = Transforms(scythe.name, 2) });
                 if (i > 0)
@@ -243,6 +245,8 @@ namespace Host
             for (int i = 0; i < 3; i++)
             {
                 Flag spell = Spells[i];
+                ContractsData.Term("Weapons/" + spell.name, "Spell " + (i + 1));
+                ContractsData.Term("Weapons/" + spell.name + "_Desc", "A cast for mana; forged, each cast heals 5 life.");
                 upgrades.weaponsUpgrades.Add(spell, Weapon((CursesList.CurseDescriptor.CurseRarity)i, spell.name));
             }
             forge.currentUpgradeList = upgrades;
