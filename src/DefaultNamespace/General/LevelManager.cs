@@ -163,7 +163,12 @@ namespace DefaultNamespace.General
             {
                 string sceneName = currentLevelLayout.rooms[i].sceneName;
                 bool loaded = false;
-                LoadScheduler.LoadScene(sceneName, _ => loaded = true, LoadSceneMode.Additive, null, null);
+                // Each room is the active scene as it loads, so what its objects make at their start stays in it.
+                LoadScheduler.LoadScene(sceneName, scenes =>
+                {
+                    loaded = true;
+                    SceneManager.SetActiveScene(scenes[0]);
+                }, LoadSceneMode.Additive, null, null);
                 while (!loaded)
                     yield return null;
                 loadedRoomScenes.Add(sceneName);

@@ -116,6 +116,19 @@ namespace UnityEngine.SceneManagement
             return UnloadSceneAsync(GetSceneByName(sceneName));
         }
 
+        public static bool SetActiveScene(Scene scene)
+        {
+            SceneRecord record = Record(scene.handle);
+            if (record == null || !record.loaded || record.handle == DontDestroyOnLoadHandle)
+            {
+                throw new ArgumentException("SceneManager.SetActiveScene failed; scene is not loaded and therefore cannot be set active");
+            }
+            SceneRecord previousActive = active;
+            active = record;
+            activeSceneChanged?.Invoke(new Scene(previousActive.handle), scene);
+            return true;
+        }
+
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
             SceneRecord record = Record(scene.handle);
