@@ -27,7 +27,7 @@ namespace Magic.SceneManagement
 
         public static readonly List<Entry> Worlds = new List<Entry>();
 
-        public static SceneEntry ToolScene = new SceneEntry { Path = "Tools" };
+        public static SceneEntry ToolScene = new SceneEntry { Path = "Tool" };
 
         public static Entry[] GetWorlds()
         {
