@@ -66,7 +66,28 @@ namespace Host
                 terms.AddTerm(LevelTerm).Languages = new[] { "{0}", "{0}" };
                 LocalizationManager.AddSource(terms);
             }
+            // The boss's dialogs, made once and listed in the save database, so a save reads back which were read.
+            if (BossTalk == null)
+            {
+                CharacterDialogData boss = WorldDialogs.Speaker("Boss");
+                BossTalk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, ContractsData.Term("Boss/Versus1", "You came."), ContractsData.Term("Boss/Versus2", "Now you fall."));
+                BossTalk.priority = 1;
+                BossTalkAgain = WorldDialogs.Dialog<SelectableDialogData>("BossTalkAgain", boss, ContractsData.Term("Boss/Again1", "You again."), ContractsData.Term("Boss/Again2", "Fall again."));
+                BossTalkAgain.nbRunDisableAfterRead = 0;
+            }
+            foreach (ScriptableObject asset in new ScriptableObject[] { BossTalk, BossTalkAgain })
+            {
+                if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(asset))
+                {
+                    ScriptableSaveDatabase.Instance.savedObjects.Add(asset);
+                }
+            }
         }
+
+        /// <summary>The first fight's dialog, read once; the later fights' one, read again at each.</summary>
+        public static SelectableDialogData BossTalk { get; private set; }
+
+        public static SelectableDialogData BossTalkAgain { get; private set; }
 
         /// <summary>The player asset: the player prefab, its death run by the death manager that reloads.</summary>
         private static GameObject PlayerAsset()
@@ -206,13 +227,8 @@ namespace Host
             fight.doors.Add(Door(root, center + new Vector3(8f, 0f, 0f)));
             fight.rewardSpawnPosition = Child("RewardSpot", root, center + new Vector3(0f, 1f, 0f)).transform;
             CharacterDialogData boss = WorldDialogs.Speaker("Boss");
-            // The first fight's dialog, read once; the later fights' one, read again at each.
-            SelectableDialogData talk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, ContractsData.Term("Boss/Versus1", "You came."), ContractsData.Term("Boss/Versus2", "Now you fall."));
-            talk.priority = 1;
-            SelectableDialogData again = WorldDialogs.Dialog<SelectableDialogData>("BossTalkAgain", boss, ContractsData.Term("Boss/Again1", "You again."), ContractsData.Term("Boss/Again2", "Fall again."));
-            again.nbRunDisableAfterRead = 0;
-            WorldDialogs.EnsureDialogUI(talk, again);
-            fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { talk, again }, boss, 1f).director;
+            WorldDialogs.EnsureDialogUI(BossTalk, BossTalkAgain);
+            fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { BossTalk, BossTalkAgain }, boss, 1f).director;
             fight.introDirector.played += _ => fight.OnBeginIntro();
             fight.introDirector.stopped += _ => fight.OnAfterIntro();
             fight.onAfterIntroActions = new GameAction[] { ScriptableObject.CreateInstance<GivePlayerControlGameAction>() };
