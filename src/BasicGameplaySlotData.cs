@@ -11,6 +11,10 @@ public abstract class BasicGameplaySlotData : ISaveCallbackReceiver
     public List<PlayerData.Data> datas = new List<PlayerData.Data>();
     public DateTime lastSave;
     public CurrentLevelSaveDataManager.LevelSaveData levelData;
+    /// <summary>
+    /// The savable IDs of GlobalDataModifierManager.PermanentModifiers, which outlive the runs.
+    /// </summary>
+    public List<string> permanentModifiers = new List<string>();
 
     public abstract int DefaultPlayerDataCount { get; }
     /// <summary>
@@ -39,6 +43,8 @@ public abstract class BasicGameplaySlotData : ISaveCallbackReceiver
             datas = PlayerData.instance.allPlayersData;
         if (CurrentLevelSaveDataManager.singleton != null)
             levelData = CurrentLevelSaveDataManager.singleton.FillLevelData();
+        if (GlobalDataModifierManager.singleton != null)
+            ScriptableSaveDatabase.Instance.GetSavableIDsFromScriptableList(typeof(GlobalDataModifier), GlobalDataModifierManager.singleton.PermanentModifiers, ref permanentModifiers, true);
     }
 
     /// <summary>
@@ -50,6 +56,16 @@ public abstract class BasicGameplaySlotData : ISaveCallbackReceiver
             PlayerData.instance.allPlayersData = datas;
         if (CurrentLevelSaveDataManager.singleton != null)
             CurrentLevelSaveDataManager.singleton.ApplyLevelData(levelData);
+        // The permanent modifiers held are those of the slot, in place of any held before.
+        if (GlobalDataModifierManager.singleton != null)
+        {
+            foreach (GlobalDataModifier modifier in GlobalDataModifierManager.singleton.PermanentModifiers.ToArray())
+                GlobalDataModifierManager.singleton.RemoveModifier(modifier);
+            List<GlobalDataModifier> modifiers = null;
+            ScriptableSaveDatabase.Instance.GetScriptableReferencesFromSavableIDList(typeof(GlobalDataModifier), permanentModifiers, true, ref modifiers);
+            foreach (GlobalDataModifier modifier in modifiers)
+                GlobalDataModifierManager.singleton.AddModifier(modifier);
+        }
     }
 
     public virtual void OnBeforeSave()
