@@ -1,0 +1,62 @@
+using System.Linq;
+using Host;
+using Magic.UI;
+using UnityEngine;
+using Xunit;
+
+/// <summary>What a save keeps through a reboot: a new boot on the same data folder, its slot loaded from the title.</summary>
+public class SaveReloadPlayTests : ShopPlay
+{
+    private void Reboot()
+    {
+        Boot();
+        Type("Jump", "UIValidate", "wait 30", "UIValidate", "wait 600");
+    }
+
+    [Fact]
+    public void AFightFloorLoadedAfterARebootHoldsItsEnemiesAndTheyFight()
+    {
+        StartRun();
+        ToFloor("Fight");
+        Reboot();
+        Type("-Horizontal 55", "wait 90");
+        Assert.Equal(3, Object.FindObjectsOfType<ClassicHealthManager>().Count(h => !h.IsDead && h.GetComponent<MagicCustomController>()?.controllerType == "Enemy"));
+        Assert.True(Player.healthManager.CurrentLife < Player.healthManager.CurrentMaxLife);
+    }
+
+    [Fact]
+    public void BoughtContractsKeepTheirLifeAndSpellAfterAReboot()
+    {
+        StartRun();
+        Type("cheat LoadWorld Lobby", "wait 360");
+        Money(2 * ContractsData.ContractPrice / EconomyScene.SoulBagValue);
+        LobbyTests.Walk(Lobby.ContractorX);
+        // The scythe's contract, then the misc one; closing the options of the pause menu saves.
+        Type("Interact", "Interact", "UINext", "wait 2", "Interact", "UICancel", "wait 30", "Pause", "wait 2", "-UIVertical", "UIValidate", "wait 2", "UICancel", "wait 2", "UICancel");
+        Reboot();
+        Assert.Equal(120f, Player.healthManager.CurrentMaxLife);
+        LobbyTests.Walk(Lobby.ShowRoomX);
+        Type("Interact", "UINext");
+        Assert.Equal("2/3", Object.FindObjectOfType<WeaponShowRoomUI>().tabs[1].counterText.text);
+    }
+
+    [Fact]
+    public void AfterARebootTheBossOpensALaterFightWithItsSecondDialog()
+    {
+        StartRun();
+        Type("cheat LoadWorldBoss", "wait 700", "Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60", "cheat LoadWorld Lobby", "wait 360");
+        Reboot();
+        LobbyTests.TakeElevator();
+        Type("cheat LoadWorldBoss", "wait 700", "Horizontal 40", "wait 60");
+        Assert.Equal("Boss/Again1", DialogManagerUI.singleton.CurrentLine.line);
+    }
+
+    [Fact]
+    public void AfterTheLobbysSpawnCinematicThePlayerStandsInTheToolScene()
+    {
+        StartRun();
+        Type("cheat LoadWorld Lobby", "wait 360");
+        Reboot();
+        Assert.Equal(FirstScene.ToolScene, Player.gameObject.scene.name);
+    }
+}
