@@ -42,7 +42,7 @@ namespace Host
             manager.data.enemyNearGameAction = new GameAction[0];
             manager.ToDoOnTeleport = new GameAction[0];
             manager.ToDoOnArriving = new GameAction[0];
-            manager.anim = player.GetComponentInChildren<PlayerControllerAnimation>();
+            manager.anim = player.GetComponent<PlayerControllerAnimation>();
             manager.previousPositionTpPrefab = new MagicAsset(BackShortcutKey);
             return manager;
         }

@@ -42,12 +42,17 @@ public class GpeTeleporter : MagicBehavior, Magic.GPE.Link.ILinkedObject
     }
 
     /// <summary>
-    /// Moves the player to tp and runs tp's arrival actions.
+    /// Moves the player to tp and runs tp's arrival actions, at the end of the frame (the
+    /// transition): what the caller does meanwhile, such as a shortcut's return point, still finds
+    /// the player where it was.
     /// </summary>
     protected virtual void DoTeleportAndUnblockPlayer(GpeTeleporter tp)
     {
-        TeleporterManager.singleton.TeleportToWithoutTransition(tp.ArrivalPosition);
-        tp.ToDoOnTeleportOn();
+        Magic.Helpers.MagicUtility.RunAtEndOfFrame(() =>
+        {
+            TeleporterManager.singleton.TeleportToWithoutTransition(tp.ArrivalPosition);
+            tp.ToDoOnTeleportOn();
+        });
     }
 
     protected void ToDoOnTeleportOn()
