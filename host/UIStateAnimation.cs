@@ -15,6 +15,8 @@ namespace Host
         public float length = 0.25f;
         public string nextState = "Idle";
         public string endEvent;
+        /// <summary>The clip turns its object off at its end.</summary>
+        public bool hidesAtEnd;
 
         private float timer = -1f;
         private bool wasSet;
@@ -40,6 +42,10 @@ namespace Host
                     if (!string.IsNullOrEmpty(endEvent))
                     {
                         animator.gameObject.SendMessage(endEvent);
+                    }
+                    if (hidesAtEnd)
+                    {
+                        animator.gameObject.SetActive(false);
                     }
                 }
             }

@@ -80,7 +80,7 @@ namespace Host
             root.GetComponent<BoxCollider2D>().isTrigger = true;
             InteractWallBehaviour wall = root.AddComponent<InteractWallBehaviour>();
             wall.anim = root.GetComponent<CheapControllerAnimation>().animator;
-            wall.physCol = Solid(WorldMore.Child("Wall", root), new Vector2(0.5f, 3f));
+            wall.physCol = Solid(WorldMore.Child("Wall", wall.anim.gameObject), new Vector2(0.5f, 3f));
             wall.timeBeforeDissapear = 0.5f;
             // One fall clip: falling left, its end turns the wall round.
             UIStateAnimation fallLeft = wall.anim.gameObject.AddComponent<UIStateAnimation>();
@@ -89,6 +89,11 @@ namespace Host
             fallLeft.length = 0.3f;
             fallLeft.endEvent = nameof(AnimEvent.FlipCharacter);
             wall.anim.gameObject.AddComponent<AnimEvent>();
+            // The disappear clip turns the wall off, its solid part with it.
+            UIStateAnimation disappear = wall.anim.gameObject.AddComponent<UIStateAnimation>();
+            disappear.animator = wall.anim;
+            disappear.parameter = disappear.state = "Dissapear";
+            disappear.hidesAtEnd = true;
             root.SetActive(true);
             return wall;
         }
