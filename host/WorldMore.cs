@@ -170,10 +170,12 @@ namespace Host
             return platform;
         }
 
-        /// <summary>A prop of the given life guarded while its room, a secret one, is not entered.</summary>
+        /// <summary>A breakable prop of the given life guarded while its room, a secret one, is not entered.</summary>
         public static SecretRoomGPESecurity SecretRoomProp(Vector3 position, float life)
         {
-            GameObject root = Hittable("SecretProp", position, life);
+            GameObject root = Breakable(position, life).gameObject;
+            root.SetActive(false);
+            root.name = "SecretProp";
             SecretRoomGPESecurity security = root.AddComponent<SecretRoomGPESecurity>();
             root.SetActive(true);
             return security;
