@@ -137,7 +137,7 @@ namespace Host
             return npc;
         }
 
-        /// <summary>A quest dialog of one line, told once the player holds more than minGold gold (a check quest).</summary>
+        /// <summary>A quest dialog of one line, told once the player holds at least minGold gold (a check quest).</summary>
         public static QuestDialogData GoldQuestDialog(string name, CharacterDialogData speaker, string line, int minGold)
         {
             QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
@@ -153,7 +153,7 @@ namespace Host
 
         /// <summary>
         /// A quest dialog of one line, told once all its checks hold: a run tried, the spot's quest
-        /// dialog read, and as a group the player's life over half, a weapon held, charges of anima fewer
+        /// dialog read, and as a group the player's life at least half, a weapon held, charges of anima fewer
         /// than ten, the global flags it names (none), the date in the year, the renovator's
         /// default item in place and the soul counter running.
         /// </summary>

@@ -151,7 +151,7 @@ namespace Host
 
         /// <summary>
         /// A station that sells one anima charge: near it its title and price show; Interact, while
-        /// the player holds more gold than the price, pays it and gives the charge, once.
+        /// the player holds the price in gold, pays it and gives the charge, once.
         /// </summary>
         public static BasicInteractionGPE AnimaStation(Vector3 position, int price)
         {

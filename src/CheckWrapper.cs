@@ -89,7 +89,7 @@ public class FloatValueCheck
             case ECheckType.INFERIOR:
                 return amount < wantedCount;
             case ECheckType.SUPERIOR:
-                return amount > wantedCount;
+                return amount >= wantedCount;
             default:
                 return false;
         }
