@@ -93,12 +93,13 @@ public class DamageReceiver : MagicBehavior
     }
 
     /// <summary>
-    /// Removes one entry of source, or all of them.
+    /// Removes one entry of source, or all the entries of source's type (a door clears what its
+    /// partner door added).
     /// </summary>
     public void RemoveInvincibleSource(object source, bool all = false)
     {
         if (all)
-            invincibleSources.RemoveAll(entry => entry == source);
+            invincibleSources.RemoveAll(entry => entry.GetType() == source.GetType());
         else
             invincibleSources.Remove(source);
     }

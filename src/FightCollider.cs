@@ -38,6 +38,7 @@ public class FightCollider : MagicBehavior, IOnFixedUpdate
         }
         set => currentFightComponent = value;
     }
+    [field: SerializeField]
     public float CurrentDamage { get; set; }
     public Flag WeaponUsedFlag { get; set; }
     /// <summary>
