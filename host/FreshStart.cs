@@ -14,6 +14,8 @@ namespace Host
         {
             UnityUserReporting.Reset();
             LoadScheduler.Reset();
+            // The level descriptors loaded last, which the next boot's run data would extend in their stead.
+            Magic.Packages.MagicLoading.Runtime.Loading.ResourceLoader.UnloadAll();
             PauseManager.ResumeGame();
             Time.timeScale = 1f;
             DAPauseManager.menuInputActivated = false;
