@@ -137,7 +137,7 @@ namespace Host
             return npc;
         }
 
-        /// <summary>A quest dialog of one line, told once the player holds at least minGold gold (a check quest).</summary>
+        /// <summary>A quest dialog of one line, told once the player holds more than minGold gold (a check quest).</summary>
         public static QuestDialogData GoldQuestDialog(string name, CharacterDialogData speaker, string line, int minGold)
         {
             QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
@@ -145,7 +145,7 @@ namespace Host
             quest.name = name + "_Gold";
             CollectibleCheck gold = new CollectibleCheck { collectibleType = CollectibleType.GOLD };
             gold.collectibleCountCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;
-            gold.collectibleCountCheck.wantedCount = minGold;
+            gold.collectibleCountCheck.wantedCount = minGold + 1;
             quest.toCheck.Add(gold);
             dialog.conditionsQuestsContainer.questsData.Add(quest);
             return dialog;
