@@ -145,7 +145,7 @@ namespace Host
             quest.name = name + "_Gold";
             CollectibleCheck gold = new CollectibleCheck { collectibleType = CollectibleType.GOLD };
             gold.collectibleCountCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;
-            gold.collectibleCountCheck.wantedCount = minGold;
+            gold.collectibleCountCheck.wantedCount = minGold + 1;
             quest.toCheck.Add(gold);
             dialog.conditionsQuestsContainer.questsData.Add(quest);
             return dialog;
@@ -153,7 +153,7 @@ namespace Host
 
         /// <summary>
         /// A quest dialog of one line, told once all its checks hold: a run tried, the spot's quest
-        /// dialog read, and as a group the player's life over half, a weapon held, charges of anima fewer
+        /// dialog read, and as a group the player's life at least half, a weapon held, charges of anima fewer
         /// than ten, the global flags it names (none), the date in the year, the renovator's
         /// default item in place and the soul counter running.
         /// </summary>
