@@ -38,7 +38,8 @@ public class RandomFlagBehaviour : MonoBehaviour, IFlagable
     }
 
     /// <summary>
-    /// The flags of the FlagAndWeight entries drawn; empty without a list.
+    /// The flags of the FlagAndWeight entries drawn, the list refreshed with the current modifiers
+    /// first as the other draws do; empty without a list.
     /// </summary>
     public List<Flag> GetLoot(System.Random random)
     {
@@ -46,6 +47,7 @@ public class RandomFlagBehaviour : MonoBehaviour, IFlagable
         RandomList list = lootData.CurrentData;
         if (list == null)
             return loot;
+        list.RefreshRandomList();
         list.GetAssetToSpawn(random, out List<ObjectAndWeight> drawn);
         foreach (ObjectAndWeight entry in drawn)
         {

@@ -257,7 +257,12 @@ public class WeaponOddsPlayTests : ShopPlay
         Money(8);
         Type("Horizontal 90", "Interact", "wait 10");
         Assert.Same(ProgressionData.Spells[0], Player.GetComponent<PlayerMeleeFightComponent>().CurrentAdditionalWeapon1.weaponFlag);
-        rewards.RefreshRandomList();
+        // The boss beaten, its reward broken draws the weapon it drops with the odds of the moment.
+        Type("cheat LoadWorldBoss", "wait 700", "Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60", "Horizontal 50");
+        for (int i = 0; i < 18; i++)
+        {
+            Type("Attack", "wait 20", i == 9 ? "wait 120" : "", i == 9 ? "Validate" : "", i == 9 ? "wait 120" : "");
+        }
         Assert.Equal(new[] { 6f, 1f, 1f }, rewards.allAssets.allAssets.Select(a => a.CurrentWeight));
     }
 }
