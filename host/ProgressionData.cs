@@ -372,6 +372,7 @@ namespace Host
                 life.floatVariable.operation = GlobalDataModifier.NumericOperation.Multiplication;
                 life.floatVariable.value = 50f * i;
                 add.modifier.modifiers.Add(life);
+                add.modifier.description = "Enemies have " + 50 * i + "% more life";
                 RemoveGlobalDataModifierAction remove = Asset<RemoveGlobalDataModifierAction>("RemoveDifficulty" + i);
                 remove.modifier = add.modifier;
                 DifficultySystemData.DifficultyEffect effect = new DifficultySystemData.DifficultyEffect();

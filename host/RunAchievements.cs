@@ -174,14 +174,17 @@ namespace Host
         }
 
         /// <summary>
-        /// The run manager's end-of-run data: a challenge of 250 points at the first difficulty and
+        /// The run manager's end-of-run data: a challenge of 250, 500 and 750 points at the three difficulties and
         /// one of curses and one of weapon upgrades that give none; the rest room's challenge; gauges of 100, 200 and 10 points.
         /// </summary>
         public static DA_GameRunManagerData EndOfRunData()
         {
             DA_GameRunManagerData data = ScriptableObject.CreateInstance<DA_GameRunManagerData>();
             DifficultyCheckEndOfGameRunChallengeData difficulty = ScriptableObject.CreateInstance<DifficultyCheckEndOfGameRunChallengeData>();
-            difficulty.difficultyPoints.Add(new DifficultyCheckEndOfGameRunChallengeData.DifficultyPoints { givenPoints = 250, challengeLocName = ContractsData.Term("Challenge/Difficulty", "Difficulty"), challengeLocDesc = ContractsData.Term("Challenge/Difficulty_Desc", "A run at this difficulty") });
+            for (int i = 0; i < 3; i++)
+            {
+                difficulty.difficultyPoints.Add(new DifficultyCheckEndOfGameRunChallengeData.DifficultyPoints { difficultyIndex = i, givenPoints = 250 * (i + 1), challengeLocName = ContractsData.Term("Challenge/Difficulty", "Difficulty"), challengeLocDesc = ContractsData.Term("Challenge/Difficulty_Desc", "A run at this difficulty") });
+            }
             data.endOfRunChallenges.Add(difficulty);
             data.endOfRunChallenges.Add(ScriptableObject.CreateInstance<CurseCheckEndOfGameRunChallengeData>());
             data.endOfRunChallenges.Add(ScriptableObject.CreateInstance<WeaponUpgradeCheckEndOfGameRunChallengeData>());
