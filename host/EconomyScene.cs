@@ -27,7 +27,22 @@ namespace Host
             found.messageFormat = ContractsData.Term("UI/Notification/Found", "Found {0}");
             found.formatArgument = new[] { ContractsData.Term("UI/Collectible/GoodSoul", "a good soul") };
             Pickable(GoodSoulKey, 1, (int)ElementID.PRISM, found);
-            money.data.moneyPerWorlds.Add(new MoneyManagerData.MoneyPerWorld { levelIndex = 1 });
+            // The world's money goes to the floors whose every room has an enemy spawner to give it:
+            // not the start, the fights' floor (its arenas and traps have none) or the boss. Of the
+            // five floors, the three excluded leave two that may get money. The manager gives a room's
+            // money to one of its spawners, and each floor is one room: one enemy a floor.
+            MoneyManagerData.MoneyPerWorld world = new MoneyManagerData.MoneyPerWorld { levelIndex = 1, maxSubLevelChoosed = 5, nbEnemiesPerSubLevel = Vector2.one };
+            foreach (DALevelManagerData.DASubLevelInfo floor in managers.GetComponent<DALevelManager>().data.levelList[0].subLevels)
+            {
+                foreach (DALevelChunkManager.LevelChunkAndWeight chunk in floor.chunkList.allAssets.allAssets)
+                {
+                    if (System.Array.IndexOf(new[] { "Start", "Arena", "Traps", "Boss" }, chunk.chunkData.category) >= 0)
+                    {
+                        world.excludesChunks.Add(chunk.chunkData);
+                    }
+                }
+            }
+            money.data.moneyPerWorlds.Add(world);
             if (!managers.GetComponent<RewardManager>())
             {
                 managers.AddComponent<RewardManager>().data = ScriptableObject.CreateInstance<RewardManagerData>();
