@@ -89,6 +89,17 @@ namespace Magic.UI
             base.OnDestroy();
         }
 
+        /// <summary>A fade cut short by the object going inactive ends at its value.</summary>
+        protected new void OnDisable()
+        {
+            base.OnDisable();
+            if (fade != null)
+            {
+                CanvasGroup.alpha = isDisplay ? 1f : 0f;
+                fade = null;
+            }
+        }
+
         public virtual void DisplayUI(bool instant = true)
         {
             isDisplay = true;
