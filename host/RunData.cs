@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Magic.Gameplay.GameRunEvents.Actions;
 using Magic.Generator;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -44,13 +43,11 @@ namespace Host
                 iconicSettings = new DALevelManagerData.IconicChunkSettings { appearSubLevelIndex = new int[0] },
                 mandatoryChunks = new DALevelManagerData.MandatoryChunk[0],
                 categoryStatus = new DALevelManagerData.CategoryStatusInfo[0],
-                startLevelAction = new GameAction[] { ScriptableObject.CreateInstance<SendGameRunEventAction>() },
+                startLevelAction = new GameAction[0],
                 quitLevelAction = new GameAction[] { QuitWorld() },
                 levelModifiers = new List<DALevelManagerData.LevelModifier>(),
                 unlockQuest = new DALevelManagerData.UnlockQuest { unlockQuests = new List<UnlockLevelQuestData>() },
             };
-            // Entering the world sends the run-start event, which the achievements listen for.
-            ((SendGameRunEventAction)world.startLevelAction[0]).creator = ScriptableObject.CreateInstance<DA_StartRunGameRunEventCreator>();
             // Each floor (sub-level) offers its chunks in the elevator's menu, drawn by the run's seed;
             // each chunk's room is drawn from its candidates by the same seed.
             world.subLevels = new[]

@@ -46,7 +46,11 @@ namespace Host
             Ensure<RenovatorManager>(managers);
             Ensure<PermanentUpgradesManager>(managers);
             Ensure<BeforeElevatorManager>(managers);
-            Ensure<DA_GameRunManager>(managers).endOfRunData = RunAchievements.EndOfRunData();
+            DA_GameRunManager runs = Ensure<DA_GameRunManager>(managers);
+            runs.endOfRunData = RunAchievements.EndOfRunData();
+            // Each run started (a new slot, the lobby's elevator) sends the run-start event once, which the achievements and the soul counter listen for.
+            GameAction startRun = RunAchievements.Send<DA_StartRunGameRunEventCreator>();
+            runs.OnRunStart += () => startRun.Action(runs);
             Ensure<DALevelManager>(managers).data = RunData.Build();
 
             WithData(ForgeSettings.Instance);
