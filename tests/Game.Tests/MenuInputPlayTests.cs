@@ -1,0 +1,49 @@
+using Host;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Menus that leave the input as they found it, by play.</summary>
+public class MenuInputPlayTests : RunPlay
+{
+    [Fact]
+    public void AfterTwoRunsTheRunSummaryTurnsBackToTheFirstRunsPage()
+    {
+        StartRun();
+        for (int run = 0; run < 2; run++)
+        {
+            if (run == 1)
+            {
+                LobbyTests.TakeElevator();
+            }
+            // Killed by the boss, the death screen read: back in the lobby.
+            Type("cheat LoadWorldBoss", "wait 700", "Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60", "Horizontal 50", "wait 900", "Cancel", "Validate", "wait 300", "Validate", "wait 180");
+        }
+        LobbyTests.Walk(Lobby.RunSummaryX);
+        Type("Interact");
+        StatisticsPanelUI page = Object.FindObjectOfType<RunSummaryNPC>().runSummaryModuleUI.statsPanel;
+        Assert.Equal("002", page.titleText.text);
+        Type("-Horizontal");
+        Assert.Equal("001", page.titleText.text);
+    }
+
+    [Fact]
+    public void TheStatsPanelClosedAsTheTabSwitchesLeavesNothingShownAtTheNextPause()
+    {
+        StartRun();
+        Type("Pause", "wait 10", "UIYmenu", "wait 30", "UIYmenu", "UINext", "wait 30", "Pause", "wait 30", "Pause", "wait 30");
+        PlayerStatsDetailsUI panel = Object.FindObjectOfType<PlayerStatsDetailsUI>();
+        Assert.False(panel.IsDisplay);
+        Assert.Equal(0f, panel.CanvasGroup.alpha);
+    }
+
+    [Fact]
+    public void ARunStartAddsAThousandSoulsAndAFloorChangeNone()
+    {
+        StartRun();
+        int start = SoulCounterManager.singleton.save.soulCounterValue;
+        Assert.InRange(start - SoulCounterManager.singleton.data.baseValue, 1000, 1999);
+        OpenElevator();
+        Type("UIValidate", "wait 600");
+        Assert.InRange(SoulCounterManager.singleton.save.soulCounterValue - start, 0, 999);
+    }
+}
