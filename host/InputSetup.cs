@@ -18,7 +18,7 @@ namespace Host
 
         /// <summary>Besides the UI's own actions, those that the menus read while they switch the menu maps on.</summary>
         private static readonly int[] MenuActions = { RewiredActions.Jump, RewiredActions.Validate, RewiredActions.Cancel, RewiredActions.Select, RewiredActions.Pause,
-            RewiredActions.Skill, RewiredActions.AttackMana, RewiredActions.Interact, RewiredActions.Vertical };
+            RewiredActions.Skill, RewiredActions.AttackMana, RewiredActions.Interact, RewiredActions.Vertical, RewiredActions.Horizontal };
 
         public static void Register()
         {

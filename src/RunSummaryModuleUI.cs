@@ -167,7 +167,7 @@ public class RunSummaryModuleUI : UIModule
 
 	private float GetHorizontalInput()
 	{
-		return ReInput.players.GetPlayer(0).GetAxis(RewiredActions.UIHorizontal);
+		return ReInput.players.GetPlayer(0).GetAxis(RewiredActions.Horizontal);
 	}
 
 	private bool IsPetInputPressed()

@@ -22,7 +22,7 @@ public class MenuInputPlayTests : RunPlay
         Type("Interact");
         StatisticsPanelUI page = Object.FindObjectOfType<RunSummaryNPC>().runSummaryModuleUI.statsPanel;
         Assert.Equal("002", page.titleText.text);
-        Type("-UIHorizontal");
+        Type("-Horizontal");
         Assert.Equal("001", page.titleText.text);
     }
 

@@ -91,10 +91,10 @@ public class TitleAndSavesTests : RunPlay
         Type("Pause", "wait 2");
         Assert.True(pause.IsPaused);
 
-        // The run summary switches the menu input rule on: the gameplay moves are off.
+        // The contractor's menu switches the menu input rule on: the player stays still.
         Type("UICancel", "wait 2");
-        LobbyTests.Walk(Lobby.RunSummaryX);
-        Type("Interact", "wait 30");
+        LobbyTests.Walk(Lobby.ContractorX);
+        Type("Interact", "wait 30", "Interact", "wait 30");
         float x = Player.transform.position.x;
         Type("Horizontal 30");
         Assert.Equal(x, Player.transform.position.x, 0.5f);
