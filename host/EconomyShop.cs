@@ -46,7 +46,15 @@ namespace Host
             root.AddComponent<MagicCustomController>();
             DAInGameShop shop = root.AddComponent<DAInGameShop>();
             shop.ID = id;
-            shop.type = DAInGameShop.EShopType.PlayerMove;
+            // Bought through its menu, entered at its middle; the slots, each on its holder, stand three metres apart around it.
+            shop.type = DAInGameShop.EShopType.Menu;
+            shop.itemOffset = 3f;
+            root.transform.position = position + new Vector3(1.5f * (slotsOnStart - 1), 0f, 0f);
+            shop.menuEnterListener = WorldElements.Interactable("ShopMenu", root.transform.position);
+            shop.menuEnterListener.transform.parent.SetParent(root.transform, true);
+            shop.influenceTarget = root.AddComponent<LockCameraActivable>();
+            shop.menuUI = Child("Menu", root.transform);
+            shop.menuUI.SetActive(false);
             shop.shopSlotsObjects = new List<InGameShopItemTrigger>();
             shop.ChildObject = new GameObject[0];
             shop.weaponBackupSlot = new Transform[0];
@@ -63,7 +71,7 @@ namespace Host
                 DAInGameShopData.ShopSlot slot = new DAInGameShopData.ShopSlot();
                 slot.itemsDependingOnShopLevel.Add(list);
                 shop.shopData.shopSlots.Add(slot);
-                Slot(null, position + new Vector3(3f * i, 0f, 0f), root.transform, slotItems[i][0] is DAWeaponBuyableItem);
+                Slot(null, root.transform.position, Child("SlotHolder", root.transform).transform, slotItems[i][0] is DAWeaponBuyableItem);
             }
             root.SetActive(true);
             return shop;

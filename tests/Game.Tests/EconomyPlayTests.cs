@@ -85,7 +85,8 @@ public class ShopPlayTests : ShopPlay
 
         DAShopUpgrade upgrade = Object.FindObjectOfType<DAShopUpgrade>();
         Money(10);
-        Type("Horizontal 150", "Interact", "wait 240");
+        ShopMenu();
+        Type("-UIHorizontal", "UIValidate", "wait 240");
         Assert.False(upgrade.uiInfo.buySection.activeSelf);
         Assert.Equal("The shop is at its best", upgrade.uiInfo.descriptionText.text);
     }
@@ -255,7 +256,8 @@ public class WeaponOddsPlayTests : ShopPlay
         ShopRoom();
         RandomList rewards = ((GameObject)Magic.Packages.MagicLoading.Runtime.Loading.ResourceLoader.Load(new Magic.Packages.MagicLoading.Runtime.Loading.MagicAsset(EconomyMore.WeaponGiverKey))).GetComponent<RandomFlagBehaviour>().lootData.CurrentData;
         Money(8);
-        Type("Horizontal 90", "Interact", "wait 10");
+        ShopMenu();
+        Type("UIHorizontal", "wait 10", "UIHorizontal", "wait 10", "UIValidate", "wait 10", "UICancel");
         Assert.Same(ProgressionData.Spells[0], Player.GetComponent<PlayerMeleeFightComponent>().CurrentAdditionalWeapon1.weaponFlag);
         // The boss beaten, its reward broken draws the weapon it drops with the odds of the moment.
         Type("cheat LoadWorldBoss", "wait 700", "Horizontal 40", "wait 60", "Validate", "wait 30", "Validate", "wait 60", "Horizontal 50");

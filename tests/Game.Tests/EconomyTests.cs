@@ -24,6 +24,12 @@ public abstract class ShopPlay : RunPlay
         }
         Type("wait 240");
     }
+
+    /// <summary>From the arrival, the shop's menu opened on its first slot (the upgrade is left of it).</summary>
+    protected static void ShopMenu()
+    {
+        Type("Horizontal 75", "Interact");
+    }
 }
 
 public class EconomyTests : ShopPlay
@@ -39,19 +45,18 @@ public class EconomyTests : ShopPlay
         Money(2);
         Assert.Equal("10", Counted(player));
 
-        GameHost.Input("Horizontal 30");
-        GameHost.Input("Interact");
+        ShopMenu();
+        GameHost.Input("UIValidate");
         Assert.False(slots[0].IsBuyed);
         Assert.Equal(10, Gold);
 
         Money(12);
-        GameHost.Input("Interact");
+        GameHost.Input("UIValidate");
         Assert.True(slots[0].IsBuyed);
         Assert.Equal(10 + 60 - EconomyRoom.LifePodPrice, Gold);
 
-        GameHost.Input("Horizontal 60");
-        GameHost.Input("Interact");
-        GameHost.Input("wait 10");
+        // The life pod bought, the curse is selected; the spell is next.
+        Type("UIHorizontal", "UIValidate", "wait 10");
         Assert.True(slots[2].IsBuyed);
         Assert.Equal(0, Gold);
         Assert.Same(ProgressionData.Spells[0], player.GetComponent<PlayerMeleeFightComponent>().CurrentAdditionalWeapon1.weaponFlag);

@@ -46,4 +46,23 @@ public class MenuInputPlayTests : RunPlay
         Type("UIValidate", "wait 600");
         Assert.InRange(SoulCounterManager.singleton.save.soulCounterValue - start, 0, 999);
     }
+    [Fact]
+    public void AfterTheShopsCurseAndASpellSwappedInThePlayerWalksAndPauses()
+    {
+        StartRun();
+        // The spell lying by the fountain fills the first slot; a hundred gold.
+        Type("cheat GoToLevelShop", "wait 600", "-Horizontal 45", "Interact", "wait 30");
+        for (int i = 0; i < 20; i++)
+        {
+            Type("cheat SpawnPickable " + EconomyScene.SoulBagKey);
+        }
+        // The shop's menu: the curse and a card, the spell, then the random spell through the swap menu; then left.
+        Type("wait 300", "Horizontal 120", "Interact", "UIHorizontal", "UIValidate", "wait 90", "UIValidate", "wait 90");
+        Type("UIHorizontal", "UIValidate", "wait 30", "UIHorizontal", "UIValidate", "wait 30", "UIValidate", "wait 30", "UICancel");
+        Assert.Same(ProgressionData.Spells[1], Player.GetComponent<PlayerMeleeFightComponent>().CurrentAdditionalWeapon2.weaponFlag);
+        float x = Player.transform.position.x;
+        Type("Horizontal 30", "Pause");
+        Assert.True(Player.transform.position.x > x + 2f);
+        Assert.True(Magic.UI.UIModuleManager.singleton.GetModule("PauseMenu").IsDisplay);
+    }
 }

@@ -32,7 +32,7 @@ public class TextsPlayTests : RunPlay
     public void AShopItemPrintsItsNameAndDescription()
     {
         StartRun();
-        Type("cheat GoToLevelShop", "wait 600", "Horizontal 30");
+        Type("cheat GoToLevelShop", "wait 600", "Horizontal 75", "Interact");
         DAInGameShopItemUI panel = Object.FindObjectsOfType<DAInGameShopItemUI>().Single(p => p.IsDisplay);
         Assert.Equal("Life pod", panel.nameText.text);
         Assert.Equal("Heals 25 life and gives mana.", panel.descriptionText.text);

@@ -12,7 +12,8 @@ public class WeaponAchievementsPlayTests : ShopPlay
         ShopRoom();
         Money(8);
         Assert.False(Unlocked("EQUIP_WEAPON"));
-        Type("Horizontal 90", "Interact", "wait 30");
+        ShopMenu();
+        Type("UIHorizontal", "wait 10", "UIHorizontal", "wait 10", "UIValidate", "wait 30", "UICancel");
         Assert.True(Unlocked("EQUIP_WEAPON"));
 
         Type("cheat LoadWorld Lobby", "wait 360");

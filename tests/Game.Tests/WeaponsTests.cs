@@ -12,10 +12,8 @@ public class WeaponsTests : ShopPlay
         PlayerMeleeFightComponent fight = player.GetComponent<PlayerMeleeFightComponent>();
         Money(40);
         // The spell and the random spell of the shop fill both spell slots.
-        GameHost.Input("Horizontal 90");
-        GameHost.Input("Interact");
-        GameHost.Input("Horizontal 30");
-        GameHost.Input("Interact");
+        ShopMenu();
+        Type("UIHorizontal", "wait 10", "UIHorizontal", "wait 10", "UIValidate", "wait 10", "UIHorizontal", "UIValidate", "wait 10", "UICancel", "Horizontal 45");
         Assert.Same(ProgressionData.Spells[1], fight.CurrentAdditionalWeapon2.weaponFlag);
         // The soul container beside the shop breaks and drops two good souls.
         GameHost.Input("Horizontal");
