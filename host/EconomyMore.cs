@@ -129,6 +129,7 @@ namespace Host
                 root.SetActive(false);
                 root.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
                 root.AddComponent<MagicCustomController>().controllerType = "Pickable";
+                EconomyExtras.Animation(root);
                 GenericGravityHandler gravity = root.AddComponent<GenericGravityHandler>();
                 GroundControllerMovement movement = root.AddComponent<GroundControllerMovement>();
                 movement.allData.SetDefaultData(ScriptableObject.CreateInstance<ControllerMovementData>());
