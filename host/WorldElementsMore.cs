@@ -73,7 +73,8 @@ namespace Host
         {
             if (TeleporterManager.singleton == null)
             {
-                new GameObject("TeleporterManager").AddComponent<DATeleportManager>();
+                // Kept across rooms, so a room without teleporters still has its register.
+                Object.DontDestroyOnLoad(new GameObject("TeleporterManager").AddComponent<DATeleportManager>().gameObject);
             }
             GameObject root = WorldMore.Controller("Shortcut" + name, position, "GPE");
             BoxCollider2D zone = root.AddComponent<BoxCollider2D>();

@@ -106,7 +106,8 @@ namespace Host
         {
             if (TeleporterManager.singleton == null)
             {
-                new GameObject("TeleporterManager").AddComponent<DATeleportManager>();
+                // Kept across rooms, so a room without teleporters still has its register.
+                Object.DontDestroyOnLoad(new GameObject("TeleporterManager").AddComponent<DATeleportManager>().gameObject);
             }
             InputListener listener = WorldElements.Interactable("ElevatorDoor", position);
             GameObject root = listener.transform.parent.gameObject;
