@@ -11,7 +11,7 @@ public class DialogCinematicTests : RunPlay
 
     private static IEnumerable<string> Bubbles()
     {
-        return Object.FindObjectsOfType<BubbleDialogUI>().Where(b => b.IsDisplay).Select(b => b.dialogText.Term);
+        return Object.FindObjectsOfType<BubbleDialogUI>().Where(b => b.IsDisplay).Select(b => b.dialogText.GetComponent<TMPro.TMP_Text>().text);
     }
 
     [Fact]
@@ -80,13 +80,13 @@ public class DialogCinematicTests : RunPlay
     {
         StartRun();
         Type("-Horizontal 50", "wait 10");
-        Assert.Contains("Tuto/Hello", Bubbles());
+        Assert.Contains("Hello! Try a jump and a dash.", Bubbles());
         Type("wait 150", "Jump", "wait 60");
-        Assert.Contains("Tuto/Jumped", Bubbles());
+        Assert.Contains("Nice jump!", Bubbles());
         Type("wait 150", "-Horizontal 5", "Skill", "wait 60");
-        Assert.Contains("Tuto/Dashed", Bubbles());
+        Assert.Contains("Nice dash!", Bubbles());
         Type("wait 420");
-        Assert.Contains("Tuto/Waiting", Bubbles());
+        Assert.Contains("Take your time.", Bubbles());
         ProofOfConceptDialogBehavior tutorial = Object.FindObjectOfType<ProofOfConceptDialogBehavior>();
         Type("Horizontal 160", "wait 60");
         Assert.False(tutorial.gameObject.activeSelf);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;
 using TMPro;
@@ -8,25 +7,6 @@ using Xunit;
 public class TextsPlayTests : RunPlay
 {
     private static string Shown(Localize text) => text.GetComponent<TMP_Text>().text;
-
-    private static IEnumerable<string> Bubbles()
-    {
-        return Object.FindObjectsOfType<BubbleDialogUI>().Where(b => b.IsDisplay).Select(b => Shown(b.dialogText));
-    }
-
-    [Fact]
-    public void TheTutorialsFourBubblesPrintTheirWords()
-    {
-        StartRun();
-        Type("-Horizontal 50", "wait 10");
-        Assert.Contains("Hello! Try a jump and a dash.", Bubbles());
-        Type("wait 150", "Jump", "wait 60");
-        Assert.Contains("Nice jump!", Bubbles());
-        Type("wait 150", "-Horizontal 5", "Skill", "wait 60");
-        Assert.Contains("Nice dash!", Bubbles());
-        Type("wait 420");
-        Assert.Contains("Take your time.", Bubbles());
-    }
 
     [Fact]
     public void AShopItemPrintsItsNameAndDescription()
