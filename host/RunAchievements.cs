@@ -175,7 +175,8 @@ namespace Host
 
         /// <summary>
         /// The run manager's end-of-run data: a challenge of 250, 500 and 750 points at the three difficulties and
-        /// one of curses and one of weapon upgrades that give none; the rest room's challenge; gauges of 100, 200 and 10 points.
+        /// one of curses and one of weapon upgrades that give none; the rest room's challenge; gauges of 100, 200, 300 and 400 points,
+        /// which hold more than a run gives: the death screen pays each gauge once, and points past the last would refill it on the screen only.
         /// </summary>
         public static DA_GameRunManagerData EndOfRunData()
         {
@@ -191,7 +192,8 @@ namespace Host
             data.breakroomChallenges.Add(RestRoomChallenges.Collector());
             data.EndRunRewardGauges.Add(Gauge(100, 40));
             data.EndRunRewardGauges.Add(Gauge(200, 70));
-            data.EndRunRewardGauges.Add(Gauge(10, 5));
+            data.EndRunRewardGauges.Add(Gauge(300, 100));
+            data.EndRunRewardGauges.Add(Gauge(400, 130));
             return data;
         }
 

@@ -396,7 +396,7 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
                 for (int j = 0; j < GameRunManager.singleton.endOfRunData.EndRunRewardGauges[i].Rewards.Count; j++)
                 {
                     DeathApPlayerData.Instance.IncrementCollectibleCount(0, GameRunManager.singleton.endOfRunData.EndRunRewardGauges[i].Rewards[j].CollectibleType,
-                        GameRunManager.singleton.endOfRunData.EndRunRewardGauges[i].Rewards[j].CollectibleNumber);
+                        WithBonus(GameRunManager.singleton.endOfRunData.EndRunRewardGauges[i].Rewards[j]));
                 }
             }
             else
@@ -439,6 +439,16 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
             }
             valueTMP.SetText(value >= 0 ? value.ToString() : "");
         }
+    }
+
+    /// <summary>The reward's count; gold with the permanent upgrade's bonus: 40 at +10% gives 44.</summary>
+    private int WithBonus(GameRunManagerData.CollectibleReward reward)
+    {
+        if (reward.CollectibleType == CollectibleType.GOLD)
+        {
+            return Mathf.RoundToInt(reward.CollectibleNumber * (1 + CurrentBonusGoldPercentage / 100.0f));
+        }
+        return reward.CollectibleNumber;
     }
 
     private void UpdateProgressBarCounter(int value, int max)
@@ -541,8 +551,7 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
     }
 
     /// <summary>
-    /// Adds the gauge's gold to the running total. A positive bonus multiplies the whole running
-    /// total on each gold entry.
+    /// Adds the gauge's gold, with the bonus, to the running total.
     /// </summary>
     private void UpdateCurrentRewardCounter(bool fakeReward = false)
     {
@@ -559,11 +568,7 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
             {
                 if (currentReward.Rewards[i].CollectibleType == CollectibleType.GOLD)
                 {
-                    totalReward += currentReward.Rewards[i].CollectibleNumber;
-                    if( CurrentBonusGoldPercentage > 0)
-                    {
-                        totalReward = Mathf.RoundToInt(totalReward * (1 + CurrentBonusGoldPercentage / 100.0f));
-                    }
+                    totalReward += WithBonus(currentReward.Rewards[i]);
                 }
             }
 
@@ -634,7 +639,7 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
 
     /// <summary>
     /// Shows all remaining rows at once and recomputes points and rewards from the saved run score
-    /// with the same gauge walk PreSave uses. The gold shown here has no bonus applied.
+    /// with the same gauge walk PreSave uses, gold with the bonus as PreSave pays it.
     /// </summary>
     private void SkipChallengeDisplay()
     {
@@ -657,7 +662,7 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
                 points -= GameRunManager.singleton.endOfRunData.EndRunRewardGauges[i].RequiredPoints;
                 for (int j = 0; j < GameRunManager.singleton.endOfRunData.EndRunRewardGauges[i].Rewards.Count; j++)
                 {
-                    rewardsTotal += GameRunManager.singleton.endOfRunData.EndRunRewardGauges[i].Rewards[j].CollectibleNumber;
+                    rewardsTotal += WithBonus(GameRunManager.singleton.endOfRunData.EndRunRewardGauges[i].Rewards[j]);
                 }
             }
             else
