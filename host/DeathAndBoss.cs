@@ -75,7 +75,8 @@ namespace Host
             // The boss's dialogs, made once and listed in the save database, so a save reads back which were read.
             if (BossTalk == null)
             {
-                CharacterDialogData boss = WorldDialogs.Speaker("Boss");
+                BossSpeaker = WorldDialogs.Speaker("Boss");
+                CharacterDialogData boss = BossSpeaker;
                 BossTalk = WorldDialogs.Dialog<SelectableDialogData>("BossTalk", boss, ContractsData.Term("Boss/Versus1", "You came."), ContractsData.Term("Boss/Versus2", "Now you fall."));
                 BossTalk.priority = 1;
                 BossTalkAgain = WorldDialogs.Dialog<SelectableDialogData>("BossTalkAgain", boss, ContractsData.Term("Boss/Again1", "You again."), ContractsData.Term("Boss/Again2", "Fall again."));
@@ -94,6 +95,9 @@ namespace Host
         public static SelectableDialogData BossTalk { get; private set; }
 
         public static SelectableDialogData BossTalkAgain { get; private set; }
+
+        /// <summary>The boss as its dialogs' lines name it; the versus screen lights its side for the lines of this very speaker.</summary>
+        private static CharacterDialogData BossSpeaker { get; set; }
 
         /// <summary>The player asset: the player prefab, its death run by the death manager that reloads.</summary>
         private static GameObject PlayerAsset()
@@ -235,7 +239,7 @@ namespace Host
             fight.doors.Add(Door(root, center + new Vector3(-8f, 0f, 0f)));
             fight.doors.Add(Door(root, center + new Vector3(8f, 0f, 0f)));
             fight.rewardSpawnPosition = Child("RewardSpot", root, center + new Vector3(0f, 1f, 0f)).transform;
-            CharacterDialogData boss = WorldDialogs.Speaker("Boss");
+            CharacterDialogData boss = BossSpeaker;
             WorldDialogs.EnsureDialogUI(BossTalk, BossTalkAgain);
             fight.introDirector = WorldCinematics.VersusCinematic(root.transform, new List<SelectableDialogData> { BossTalk, BossTalkAgain }, boss, 1f).director;
             fight.introDirector.played += _ => fight.OnBeginIntro();

@@ -20,6 +20,10 @@ public class DialogCinematicTests : RunPlay
         StartRun();
         Type("cheat LoadWorldBoss", "wait 700", "Horizontal 40", "wait 60");
         Assert.Equal("Boss/Versus1", Box.CurrentLine.line);
+        // The boss speaks: its side, the left, is lit.
+        Animator versus = Object.FindObjectOfType<BossVersusScreenUI>().versusTalkAnimator;
+        Assert.True(versus.GetBool("Left"));
+        Assert.False(versus.GetBool("Right"));
         Type("Validate", "wait 30", "Validate", "wait 60");
         // The intro's last signal placed the player for the fight.
         Assert.Equal(7f, Player.transform.position.x, 1);
