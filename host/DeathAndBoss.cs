@@ -144,6 +144,11 @@ namespace Host
             stats.availableChunkUI = Slots(stats, "Chunk", 30);
             stats.availableRestroomUI = Slots(stats, "Restroom", 10);
             stats.weapons = Slots(stats, "Weapon", 3);
+            // A weapon slot lights the visual of its weapon's rarity, by the rarity's value: one for each.
+            foreach (StatisticsPanelElementUI weapon in stats.weapons)
+            {
+                weapon.rarity = Array.ConvertAll(Enum.GetNames(typeof(CursesList.CurseDescriptor.CurseRarity)), rarity => FirstScene.UI(rarity, weapon.transform));
+            }
             stats.redCurses = Slots(stats, "RedCurse", 10);
             stats.blueCurses = Slots(stats, "BlueCurse", 10);
             stats.greenCurses = Slots(stats, "GreenCurse", 10);

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Host;
+using Magic.UI;
 using UnityEngine;
 using Xunit;
 
@@ -53,12 +54,17 @@ public class EconomyPlayTests : ShopPlay
     public void TheDeathScreensGoldIsThereInTheLobbyWhereADialogReadBringsLuck()
     {
         ShopRoom();
-        Type("-Horizontal 140");
+        // The spell lying in the shop, a rare one, is held at the death.
+        Type("-Horizontal 45", "Interact", "wait 30", "-Horizontal 140");
         for (int i = 0; i < 40 && !Player.GetComponent<ClassicHealthManager>().IsDead; i++)
         {
             Type("wait 60");
         }
-        Type("wait 120", "Cancel", "Validate", "wait 300", "Validate", "wait 180");
+        Type("wait 120", "Cancel");
+        DeathScreenUI screen = UIModuleManager.singleton.GetModule(DeathAndBoss.DeathScreenKey) as DeathScreenUI;
+        Assert.Contains(screen.statsPanel.weapons, w => w.rarity[(int)CursesList.CurseDescriptor.CurseRarity.Rare].activeSelf);
+        Assert.Equal("250", screen.totalPointCounter.text);
+        Type("Validate", "wait 300", "Validate", "wait 180");
         Assert.Equal("Room_Lobby", Object.FindObjectOfType<Magic.RoomEditor.RoomData>().gameObject.scene.name);
         Assert.Equal(40, Gold);
 
