@@ -24,6 +24,9 @@ namespace Host
         public static List<Flag> Scythes { get; private set; }
         public static List<Flag> Spells { get; private set; }
 
+        /// <summary>The difficulties' and easy mode's modifiers, which the slot's save names.</summary>
+        private static readonly List<GlobalDataModifier> savedModifiers = new List<GlobalDataModifier>();
+
         public static void Register()
         {
             CurseList = Curses();
@@ -41,7 +44,20 @@ namespace Host
             }
             Resources.Register(nameof(FlagToPooledList), flags);
             Upgrades = PermanentUpgrades();
-            Difficulties = Difficulty();
+            // The difficulties are made once, as a build holds them, and their modifiers put in the
+            // save database, so a save names them by ID and finds these same modifiers again in
+            // that boot or the next.
+            if (Difficulties == null)
+            {
+                Difficulties = Difficulty();
+            }
+            foreach (GlobalDataModifier modifier in savedModifiers)
+            {
+                if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(modifier))
+                {
+                    ScriptableSaveDatabase.Instance.savedObjects.Add(modifier);
+                }
+            }
         }
 
         private static T Asset<T>(string name) where T : ScriptableObject
@@ -350,6 +366,18 @@ namespace Host
             return list;
         }
 
+        /// <summary>
+        /// A modifier that the chosen difficulty holds: it lasts until another is chosen, so it is
+        /// kept in the slot's save and back after a reboot.
+        /// </summary>
+        private static GlobalDataModifier SavedModifier(string name)
+        {
+            GlobalDataModifier modifier = Asset<GlobalDataModifier>(name);
+            modifier.permanentModifier = true;
+            savedModifiers.Add(modifier);
+            return modifier;
+        }
+
         private static DifficultySystemData Difficulty()
         {
             DifficultySystemData data = Asset<DifficultySystemData>("DifficultySystemData");
@@ -358,7 +386,7 @@ namespace Host
             data.easyModeData.desc = ContractsData.Term("Difficulty/Easy_Desc", "The enemies are weaker");
             // While easy mode is chosen the enemies have half their life.
             AddGlobalDataModifierAction weaker = Asset<AddGlobalDataModifierAction>("AddEasyMode");
-            weaker.modifier = Asset<GlobalDataModifier>("EasyMode");
+            weaker.modifier = SavedModifier("EasyMode");
             GlobalDataModifier.VariableModifier halfLife = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life", variableTagsFilter = { EnemyPrefab.LifeTag } };
             halfLife.floatVariable.operation = GlobalDataModifier.NumericOperation.Multiplication;
             halfLife.floatVariable.value = -50f;
@@ -370,7 +398,7 @@ namespace Host
             for (int i = 0; i < 3; i++)
             {
                 AddGlobalDataModifierAction add = Asset<AddGlobalDataModifierAction>("AddDifficulty" + i);
-                add.modifier = Asset<GlobalDataModifier>("Difficulty" + i);
+                add.modifier = SavedModifier("Difficulty" + i);
                 // Each difficulty above the base gives the enemies half their life more.
                 GlobalDataModifier.VariableModifier life = new GlobalDataModifier.VariableModifier { touchedVariable = "GenericHealthManagerData/Max Life", variableTagsFilter = { EnemyPrefab.LifeTag } };
                 life.floatVariable.operation = GlobalDataModifier.NumericOperation.Multiplication;
