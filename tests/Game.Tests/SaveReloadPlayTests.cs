@@ -14,10 +14,16 @@ public class SaveReloadPlayTests : ShopPlay
     }
 
     [Fact]
-    public void AFightFloorLoadedAfterARebootHoldsItsEnemiesAndTheyFight()
+    public void AFightFloorIsStampedWithItsEntryTimeAndLoadedAfterARebootHoldsItsEnemiesAndTheyFight()
     {
         StartRun();
+        float beforeElevator = DA_GameRunManager.singleton.CurrentRunTimer;
         ToFloor("Fight");
+        // The run's page stamps the floor with the run timer at its entry, not with the last save's.
+        RunStatistics.ChunkInfo fight = DeathApPlayerData.Instance.GetDeathApPlayerData().statistics.chunksInfo.Last();
+        Assert.Equal("Fight", fight.category);
+        Assert.True(beforeElevator > 0f);
+        Assert.InRange(fight.time, beforeElevator, DA_GameRunManager.singleton.CurrentRunTimer);
         Reboot();
         Type("-Horizontal 55", "wait 90");
         Assert.Equal(3, Object.FindObjectsOfType<ClassicHealthManager>().Count(h => !h.IsDead && h.GetComponent<MagicCustomController>()?.controllerType == "Enemy"));

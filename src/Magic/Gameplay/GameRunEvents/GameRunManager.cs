@@ -85,6 +85,7 @@ namespace Magic.Gameplay.GameRunEvents
         private readonly List<TimeAction> timeActions = new List<TimeAction>();
         private readonly List<TimeAction> reachedTimeActions = new List<TimeAction>();
         private bool isPaused;
+        private float currentRunTimer;
 
         public List<EndOfGameRunChallenge> EndOfRunChallenges => endOfRunChallenges;
 
@@ -104,7 +105,19 @@ namespace Magic.Gameplay.GameRunEvents
             }
         }
 
-        public float CurrentRunTimer { get; private set; }
+        /// <summary>
+        /// Kept in the player's data as it runs, so a floor entered between two saves is stamped
+        /// in the run's statistics with the time of its entry.
+        /// </summary>
+        public float CurrentRunTimer
+        {
+            get => currentRunTimer;
+            private set
+            {
+                currentRunTimer = value;
+                PlayerData.instance?.SaveRunTimer(value);
+            }
+        }
         public bool HasSucceedRun { get; set; }
         public bool HasSucceedPartialRun { get; set; }
         public bool CanExecuteActions { get; set; } = true;
