@@ -41,8 +41,9 @@ namespace Host
         {
             RunSummaryModuleUI menu = FirstScene.Module<RunSummaryModuleUI>("RunSummary", canvas);
             menu.moduleName = "RunSummary";
-            menu.onOpenMenuActions = new GameAction[0];
-            menu.onCloseMenuActions = new GameAction[0];
+            // The menu maps hold the moves the summary reads (Horizontal, Skill), so the player waits while it is open.
+            menu.onOpenMenuActions = new GameAction[] { StateAction("Wait") };
+            menu.onCloseMenuActions = new GameAction[] { StateAction("NormalMovement") };
             menu.onSwitchPageActions = new GameAction[0];
             DeathAndBoss.Filled(menu);
             DeathAndBoss.RunStatistics(menu.statsPanel);
@@ -51,6 +52,13 @@ namespace Host
             menu.destroyDisableAfterTime = menu.fadeDuration;
             menu.gameObject.SetActive(false);
             return menu;
+        }
+
+        private static PlayerStateAction StateAction(string stateTag)
+        {
+            PlayerStateAction action = ScriptableObject.CreateInstance<PlayerStateAction>();
+            action.stateTag = stateTag;
+            return action;
         }
     }
 }

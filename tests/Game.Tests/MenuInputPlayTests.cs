@@ -24,6 +24,13 @@ public class MenuInputPlayTests : RunPlay
         Assert.Equal("002", page.titleText.text);
         Type("-Horizontal");
         Assert.Equal("001", page.titleText.text);
+        // The summary pages with the moves, which don't walk or dash the player behind it.
+        float x = Player.transform.position.x;
+        Type("wait 40", "Horizontal", "Skill", "wait 30", "-Horizontal 40");
+        Assert.Equal("001", page.titleText.text);
+        Assert.Equal(x, Player.transform.position.x);
+        Type("Pause", "Horizontal 10");
+        Assert.True(Player.transform.position.x > x);
     }
 
     [Fact]
