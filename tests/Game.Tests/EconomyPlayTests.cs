@@ -233,6 +233,11 @@ public class ContractTabsPlayTests : ShopPlay
     public void AContractOfEachTabIsBoughtAndItsRewardActsInTheNextRun()
     {
         LobbyTests.InLobby();
+        // The food's is teased until its timer quest, ten minutes of a run, puts it on sale.
+        Contract food = ContractorManager.singleton.Contracts.Single(k => k.Data == ContractsData.Food);
+        Assert.Equal(Contract.EContractState.TEASED, food.ContractState);
+        Type("cheat IncreaseRunTime 600");
+        Assert.True(food.IsUnlocked);
         LobbyTests.Walk(Lobby.ContractorX);
         Money(3 * ContractsData.ContractPrice / EconomyScene.SoulBagValue);
         // The menu opens on the weapons' tab; the food's is left of it, the misc one's right.
