@@ -26,9 +26,9 @@ namespace Host
         public static SelectableDialogData SpotTalk { get; private set; }
         public static QuestDialogData AllHeard { get; private set; }
         public static SelectableDialogData BubbleTalk { get; private set; }
-        /// <summary>The contractor's dialog after its menu, once the player holds more than 5 gold.</summary>
+        /// <summary>The contractor's dialog after its menu, once the player holds more than 5 gold, until it is read.</summary>
         public static QuestDialogData ContractorRich { get; private set; }
-        /// <summary>The contractor's dialog after its menu, once a run was tried and the spot's quest dialog read, the player whole and armed.</summary>
+        /// <summary>The contractor's dialog after its menu, once a run was tried and the spot's quest dialog read, the player whole and armed, until it is read.</summary>
         public static QuestDialogData ContractorRegular { get; private set; }
         public static NPCSpotData LobbySpot { get; private set; }
         public static NPCSpotData KeeperSpot { get; private set; }
@@ -137,7 +137,7 @@ namespace Host
             return npc;
         }
 
-        /// <summary>A quest dialog of one line, told once the player holds more than minGold gold (a check quest).</summary>
+        /// <summary>A quest dialog of one line, told once the player holds more than minGold gold, until it is read (a check quest).</summary>
         public static QuestDialogData GoldQuestDialog(string name, CharacterDialogData speaker, string line, int minGold)
         {
             QuestDialogData dialog = WorldDialogs.Dialog<QuestDialogData>(name, speaker, line);
@@ -147,13 +147,15 @@ namespace Host
             gold.collectibleCountCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;
             gold.collectibleCountCheck.wantedCount = minGold + 1;
             quest.toCheck.Add(gold);
+            // Once read it is no longer chosen: its NPC would refuse to tell it again and say nothing.
+            quest.toCheck.Add(new DialogReadCheck { dialogData = dialog, isRead = false });
             dialog.conditionsQuestsContainer.questsData.Add(quest);
             return dialog;
         }
 
         /// <summary>
         /// A quest dialog of one line, told once all its checks hold: a run tried, the spot's quest
-        /// dialog read, and as a group the player's life at least half, a weapon held, charges of anima fewer
+        /// dialog read, itself not read yet, and as a group the player's life at least half, a weapon held, charges of anima fewer
         /// than ten, the global flags it names (none), the date in the year, the renovator's
         /// default item in place and the soul counter running.
         /// </summary>
@@ -167,6 +169,7 @@ namespace Host
             runs.nbRunCheck.checkType = IntValueCheck.ECheckType.SUPERIOR_OR_EQUALS;
             quest.toCheck.Add(runs);
             quest.toCheck.Add(new DialogReadCheck { dialogData = AllHeard });
+            quest.toCheck.Add(new DialogReadCheck { dialogData = dialog, isRead = false });
             CheckGroup player = new CheckGroup();
             PlayerHealthCheck life = new PlayerHealthCheck();
             life.lifeValueCheck.checkType = FloatValueCheck.ECheckType.SUPERIOR;

@@ -209,11 +209,10 @@ public class DialogReadCheck : CheckElement
 
     public override bool IsFullfilled()
     {
-        // isRead is never consulted; the result is always the raw read state, and false when data
-        // or manager is missing.
+        // The read state must be isRead; false when data or manager is missing.
         if(dialogData != null && DialogManager.singleton != null)
         {
-            return DialogManager.singleton.IsDialogRead(dialogData);
+            return DialogManager.singleton.IsDialogRead(dialogData) == isRead;
         }
         return false;
     }

@@ -43,5 +43,30 @@ public class DialogQuestsTests
         LobbyTests.Walk(Lobby.BubbleX);
         Assert.True(box.IsInBubbleDialog);
         Assert.Contains("One", Object.FindObjectsOfType<BubbleDialogUI>().Where(b => b.IsDisplay).Select(b => b.dialogText.Term));
+
+        // At 10 gold the contractor tells a line after each visit to its menu: its two quest dialogs, either first, then its chatter.
+        LobbyTests.Walk(Lobby.ContractorX);
+        foreach (string line in new[] { "cheat SpawnPickable " + EconomyScene.SoulBagKey, "wait 240" })
+        {
+            GameHost.Input(line);
+        }
+        Assert.Equal(10, EconomyTests.Gold);
+        string[] told = new string[3];
+        for (int i = 0; i < told.Length; i++)
+        {
+            GameHost.Input("Interact");
+            GameHost.Input("UICancel");
+            for (int wait = 0; wait < 15 && told[i] == null; wait++)
+            {
+                GameHost.Input("wait 10");
+                told[i] = box.IsDialogActive() ? box.CurrentLine.line : Object.FindObjectsOfType<BubbleDialogUI>().Where(b => b.IsDisplay).Select(b => b.dialogText.Term).FirstOrDefault();
+            }
+            foreach (string line in new[] { "wait 60", "Validate", "wait 120" })
+            {
+                GameHost.Input(line);
+            }
+        }
+        Assert.Equal(new[] { "Back again", "Rich now" }, told.Take(2).OrderBy(t => t));
+        Assert.Contains(told[2], new[] { "Come again", "Good luck" });
     }
 }
