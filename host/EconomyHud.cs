@@ -34,7 +34,9 @@ namespace Host
             life.barrierBarBackground = FirstScene.UI("Barrier", life.transform);
             life.barrierChargeIcon = new[] { FirstScene.UI("BarrierCharge", life.transform) };
             life.animator = life.gameObject.AddComponent<Animator>();
+            // Off until the player's life first falls low.
             life.lowLifeEffect = FirstScene.UI("LowLife", life.transform);
+            life.lowLifeEffect.SetActive(false);
             life.enlargeVFX = FirstScene.UI("Enlarge", life.transform);
             life.enlargeAction = new GameAction[0];
             life.textToFillTMP = FirstScene.Text("LifeText", life.transform);

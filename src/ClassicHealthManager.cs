@@ -22,7 +22,22 @@ public class ClassicHealthManager : MagicBehavior, IOnAwake
     public DeathManager deathManager;
 
     public Action OnReceiveDamage;
-    public Action<bool> OnLowLifeStatusChange;
+    /// <summary>
+    /// Raised when the life falls low or rises again; a new listener is told the status at once,
+    /// so a bar that a former player left in the low state follows the new one.
+    /// </summary>
+    public event Action<bool> OnLowLifeStatusChange
+    {
+        add
+        {
+            onLowLifeStatusChange += value;
+            value?.Invoke(isLowLife);
+        }
+        remove
+        {
+            onLowLifeStatusChange -= value;
+        }
+    }
 
     public bool CanLooseLife { get; set; } = true;
     /// <summary>
@@ -36,6 +51,7 @@ public class ClassicHealthManager : MagicBehavior, IOnAwake
     public bool IsDead { get; protected set; }
 
     private bool isLowLife;
+    private Action<bool> onLowLifeStatusChange;
 
     public float CurrentMaxLifeNoTemporary => MaxLifeHandleValue * Mathf.Clamp01(CurrentPermanentDamage);
     public float CurrentMaxLife => CurrentMaxLifeNoTemporary + (TemporaryHealth != null ? TemporaryHealth.amount : 0f);
@@ -176,7 +192,7 @@ public class ClassicHealthManager : MagicBehavior, IOnAwake
         if (low != isLowLife)
         {
             isLowLife = low;
-            OnLowLifeStatusChange?.Invoke(low);
+            onLowLifeStatusChange?.Invoke(low);
         }
     }
 }

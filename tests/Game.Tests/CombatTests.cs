@@ -69,9 +69,11 @@ public class CombatTests : RunPlay
     }
 
     [Fact]
-    public void TheMiniBossLuredIntoTheFrostTrapFreezesThenItsHitLeavesThePlayerOneLife()
+    public void TheMiniBossLuredIntoTheFrostTrapFreezesThenItsHitLeavesThePlayerOneLifeWhichLightsTheLowLifeEffectTillHealed()
     {
         StartRun();
+        GameObject lowLife = Object.FindObjectOfType<DeathApprenticeLifeBarUI>().lowLifeEffect;
+        Assert.False(lowLife.activeSelf);
         Type("cheat GoToLevelMiniBoss", "wait 300", "-Horizontal 50");
         StateMachine boss = Object.FindObjectsOfType<StateMachine>().Single(m => m.name.StartsWith(RunRooms.MiniBoss));
         ClassicHealthManager life = Player.healthManager;
@@ -83,5 +85,10 @@ public class CombatTests : RunPlay
         }
         Assert.True(frozen);
         Assert.Equal(1f, life.CurrentLife);
+        Assert.True(lowLife.activeSelf);
+        // A snack's charge of anima, used, heals 25.
+        Type("cheat GiveFood Snack", "wait 30", "AnimaHold");
+        Assert.Equal(26f, life.CurrentLife);
+        Assert.False(lowLife.activeSelf);
     }
 }
