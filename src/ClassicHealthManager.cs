@@ -6,7 +6,7 @@ using UnityEngine;
 /// A controller's life. Permanent damage is a factor of the maximum life (1 is none, 0.5 halves
 /// it); temporary health comes on top and is lost first. At zero life the death manager runs.
 /// </summary>
-public class ClassicHealthManager : MagicBehavior, IOnAwake
+public class ClassicHealthManager : MagicBehavior, IOnAwake, IOnEnable, IOnDisable
 {
     [Serializable]
     public class Couple : FlagDataCouple<GenericHealthManagerData>
@@ -62,6 +62,26 @@ public class ClassicHealthManager : MagicBehavior, IOnAwake
     public void OnAwake()
     {
         InitLife();
+    }
+
+    /// <summary>
+    /// A change of the maximum life (a contract, a curse) shows on the bar at once.
+    /// </summary>
+    public void OnEnableBehavior()
+    {
+        if (allData.CurrentData != null)
+            allData.CurrentData.maxLifeHandle.OnValueChanged += OnMaxLifeChange;
+    }
+
+    public void OnDisableBehavior()
+    {
+        if (allData.CurrentData != null)
+            allData.CurrentData.maxLifeHandle.OnValueChanged -= OnMaxLifeChange;
+    }
+
+    private void OnMaxLifeChange(float oldValue)
+    {
+        RefreshLifeBar();
     }
 
     protected override void LinkAllDependencies()

@@ -239,6 +239,8 @@ public class ContractTabsPlayTests : ShopPlay
         Type("Interact", "Interact", "UIPrevious", "wait 2", "Interact", "UINext", "wait 2", "UINext", "wait 2", "Interact", "UICancel");
         Assert.All(new[] { ContractsData.Food, ContractsData.Weapon, ContractsData.Misc }, c => Assert.True(ContractorManager.singleton.Contracts.Single(k => k.Data == c).IsBuyed));
         Assert.Equal(0, Gold);
+        // The misc contract's life shows on the bar at once.
+        Assert.Equal("100/120", Object.FindObjectOfType<DeathApprenticeLifeBarUI>().textToFillTMP.text);
 
         LobbyTests.TakeElevator();
         Type("Pause", "wait 30", "UIYmenu", "wait 10");
