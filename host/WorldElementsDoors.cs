@@ -106,7 +106,9 @@ namespace Host
         {
             if (ResourceLoader.Load(new MagicAsset(ExplosionKey)) == null)
             {
-                GameObject explosion = FightZone.Build(Vector3.zero, damage, 0f, 0.3f, 10f, "Player").gameObject;
+                // Its cooldown counts down only while it is shown, so it ends within the second
+                // that each explosion is shown, ready for the next.
+                GameObject explosion = FightZone.Build(Vector3.zero, damage, 0f, 0.3f, 0.5f, "Player").gameObject;
                 WorldVisuals.Flash(explosion, 0.5f);
                 WorldVisuals.Trail(explosion, 2);
                 ContractsScene.Prefab(ExplosionKey, explosion);

@@ -34,6 +34,13 @@ public class LevelElementsPlayTests : RunPlay
         // Through the door that a dash breaks, then the flower struck from beside it.
         Type("-Horizontal 25", "-Horizontal 3", "Skill", "wait 40", "Horizontal 8", "Attack", "wait 60");
         Assert.True(Player.healthManager.CurrentLife < Player.healthManager.CurrentMaxLife);
+        // Flowered again, struck again: each explosion hurts.
+        for (int i = 0; i < 2; i++)
+        {
+            float life = Player.healthManager.CurrentLife;
+            Type("wait 180", "Attack", "wait 60");
+            Assert.True(Player.healthManager.CurrentLife < life);
+        }
         // The door opened by Interact, then the wall, hit, falls out of the way.
         Type("-Horizontal 15", "Interact", "wait 60", "-Horizontal 20", "Attack", "wait 60", "-Horizontal 20");
         Assert.True(Player.transform.position.x < -9.5f);
