@@ -66,11 +66,16 @@ namespace Host
             return data;
         }
 
-        /// <summary>Leaving the world for the rest room takes the run's spells and curses away.</summary>
+        /// <summary>
+        /// Leaving the world for the rest room takes the run's spells and curses away. The action
+        /// runs once the floor is gone, before the rest room's player spawns, so it waits a second
+        /// for that player.
+        /// </summary>
         private static GameAction QuitWorld()
         {
             ResetPlayerStuffGameAction reset = ScriptableObject.CreateInstance<ResetPlayerStuffGameAction>();
             reset.statusToRemoveException = new List<GenericStatusData>();
+            reset.delay = 1f;
             return reset;
         }
 

@@ -50,6 +50,30 @@ public class ExtrasTests : RunPlay
     }
 
     [Fact]
+    public void ArrivingInTheRestRoomTakesTheRunsSpellsAwayWithoutAnError()
+    {
+        StartRun();
+        // The shop's spell taken, then the elevator to the boss's floor, which keeps it.
+        Type("cheat GoToLevelShop", "wait 600", "-Horizontal 45", "Interact", "wait 60", "-Horizontal 140", "Interact", "wait 90", "UIValidate", "wait 600");
+        Assert.NotNull(Player.GetComponent<PlayerMeleeFightComponent>().CurrentAdditional1WeaponFlag);
+        List<string> errors = new List<string>();
+        Application.LogCallback log = (message, stack, type) =>
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+            {
+                errors.Add(message);
+            }
+        };
+        Application.logMessageReceived += log;
+        Type("cheat LoadWorld Restroom", "wait 120");
+        Application.logMessageReceived -= log;
+        PlayerMeleeFightComponent fight = Player.GetComponent<PlayerMeleeFightComponent>();
+        Assert.Null(fight.CurrentAdditional1WeaponFlag);
+        Assert.Null(fight.CurrentAdditional2WeaponFlag);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void TheRestRoomsRaceRunsFromItsStartLineAndPaysAtItsFinish()
     {
         StartRun();
