@@ -6,7 +6,7 @@ using UnityEngine;
 /// A controller's life. Permanent damage is a factor of the maximum life (1 is none, 0.5 halves
 /// it); temporary health comes on top and is lost first. At zero life the death manager runs.
 /// </summary>
-public class ClassicHealthManager : MagicBehavior, IOnAwake
+public class ClassicHealthManager : MagicBehavior, IOnAwake, IOnEnable, IOnDisable
 {
     [Serializable]
     public class Couple : FlagDataCouple<GenericHealthManagerData>
@@ -22,7 +22,22 @@ public class ClassicHealthManager : MagicBehavior, IOnAwake
     public DeathManager deathManager;
 
     public Action OnReceiveDamage;
-    public Action<bool> OnLowLifeStatusChange;
+    /// <summary>
+    /// Raised when the life falls low or rises again; a new listener is told the status at once,
+    /// so a bar that a former player left in the low state follows the new one.
+    /// </summary>
+    public event Action<bool> OnLowLifeStatusChange
+    {
+        add
+        {
+            onLowLifeStatusChange += value;
+            value?.Invoke(isLowLife);
+        }
+        remove
+        {
+            onLowLifeStatusChange -= value;
+        }
+    }
 
     public bool CanLooseLife { get; set; } = true;
     /// <summary>
@@ -36,6 +51,7 @@ public class ClassicHealthManager : MagicBehavior, IOnAwake
     public bool IsDead { get; protected set; }
 
     private bool isLowLife;
+    private Action<bool> onLowLifeStatusChange;
 
     public float CurrentMaxLifeNoTemporary => MaxLifeHandleValue * Mathf.Clamp01(CurrentPermanentDamage);
     public float CurrentMaxLife => CurrentMaxLifeNoTemporary + (TemporaryHealth != null ? TemporaryHealth.amount : 0f);
@@ -46,6 +62,26 @@ public class ClassicHealthManager : MagicBehavior, IOnAwake
     public void OnAwake()
     {
         InitLife();
+    }
+
+    /// <summary>
+    /// A change of the maximum life (a contract, a curse) shows on the bar at once.
+    /// </summary>
+    public void OnEnableBehavior()
+    {
+        if (allData.CurrentData != null)
+            allData.CurrentData.maxLifeHandle.OnValueChanged += OnMaxLifeChange;
+    }
+
+    public void OnDisableBehavior()
+    {
+        if (allData.CurrentData != null)
+            allData.CurrentData.maxLifeHandle.OnValueChanged -= OnMaxLifeChange;
+    }
+
+    private void OnMaxLifeChange(float oldValue)
+    {
+        RefreshLifeBar();
     }
 
     protected override void LinkAllDependencies()
@@ -176,7 +212,7 @@ public class ClassicHealthManager : MagicBehavior, IOnAwake
         if (low != isLowLife)
         {
             isLowLife = low;
-            OnLowLifeStatusChange?.Invoke(low);
+            onLowLifeStatusChange?.Invoke(low);
         }
     }
 }
