@@ -62,11 +62,13 @@ namespace Host
             other.weaponFlag = (UniqueFlag)ProgressionData.Spells[1];
             random.randomListWeapon.allAssets.allAssets.Add(new BuyableItemAndWeight { item = other });
             random.weaponCollectiblePrefab = pickup;
+            // Four slots shown; the fifth, a second life pod, is shown once the shop is upgraded.
             DAInGameShop shop = EconomyShop.Shop(1, new Vector3(5f, 0f, 0f), 4,
                 new BuyableItem[] { EconomyShop.Item("LifePod", "Life pod", "Heals 25 life and gives mana.", LifePodPrice, EconomyShop.Heal(25f), Mana()) },
                 new BuyableItem[] { Item<DACurseBuyableItem>("Curse", "Curse", "Choose a curse.", CursePrice) },
                 new BuyableItem[] { spell },
-                new BuyableItem[] { random });
+                new BuyableItem[] { random },
+                new BuyableItem[] { EconomyShop.Item("LifePod", "Life pod", "Heals 25 life and gives mana.", LifePodPrice, EconomyShop.Heal(25f), Mana()) });
             shop.transform.SetParent(room, true);
             EconomyShop.Upgrade(shop, new Vector3(17f, 0f, 0f), 50).transform.SetParent(room, true);
         }

@@ -89,6 +89,19 @@ public class ShopPlayTests : ShopPlay
         Type("-UIHorizontal", "UIValidate", "wait 240");
         Assert.False(upgrade.uiInfo.buySection.activeSelf);
         Assert.Equal("The shop is at its best", upgrade.uiInfo.descriptionText.text);
+
+        // The screen fades back on the shop, a slot more shown; the player walks, and buys in the new slot.
+        Assert.Equal(1, DeathApPlayerData.Instance.GetDeathApPlayerData().shopLevel);
+        Assert.Equal(0f, Magic.UI.FadeTransitionManager.singleton.fadeGroup.alpha);
+        Assert.False(upgrade.shop.UpgradeInProgress);
+        DAShopItemTrigger fifth = upgrade.shop.shopSlotsObjects[4] as DAShopItemTrigger;
+        Assert.True(fifth.gameObject.activeSelf);
+        float x = Player.transform.position.x;
+        Type("UICancel", "-Horizontal 20", "wait 30");
+        Assert.True(Player.transform.position.x < x - 1f);
+        Money(6);
+        Type("Horizontal 20", "wait 30", "Interact", "wait 10", "-UIHorizontal", "wait 10", "UIValidate", "wait 30");
+        Assert.True(fifth.IsBuyed);
     }
 }
 
