@@ -16,7 +16,12 @@ namespace Host
     {
         /// <summary>Nodes of the transformation tree: the chosen scythe's three levels and two levels of two others.</summary>
         public const int TransformNodes = 7;
-        public const int CurseCards = 6;
+        /// <summary>
+        /// A card for each node the curse tree can hold open at once, which the card panel shows
+        /// all: a branch's main path of six nodes and four more (the generation's defaults) opens
+        /// at most its next main node and a sub-branch off each of its four middle nodes.
+        /// </summary>
+        public const int CurseCards = ProgressionData.BranchCount * 5;
 
         /// <summary>The collectibles that reroll a curse card and remove a curse, as the cheat console gives them.</summary>
         public const int CurseRemoverType = 3;

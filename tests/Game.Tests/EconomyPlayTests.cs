@@ -108,7 +108,7 @@ public class ShopPlayTests : ShopPlay
 public class CursePlayTests : ShopPlay
 {
     [Fact]
-    public void CursesOfferedInTheShopTellTheirKeywordTheGiverOpensAgainAfterACancelNoPenaltyIsEmptyAndFoundCursesStayFound()
+    public void CursesOfferedInTheShopTellTheirKeywordTheGiverOpensAgainAfterACancelNoPenaltyIsEmptyEachOpenNodeHasACardAndFoundCursesStayFound()
     {
         ShopRoom();
         CurseCardSelectionUI cards = (CurseCardSelectionUI)Magic.UI.UIModuleManager.singleton.GetModule("CurseCards");
@@ -129,12 +129,29 @@ public class CursePlayTests : ShopPlay
         Assert.True(cards.IsDisplay);
         Type("UIValidate", "wait 90");
 
-        // Curses drawn until two penalties are offered: every penalty card has a curse of the
-        // node's rank, as each rank has enough for two offers (each offer takes one of each).
+        // Curses drawn, each where the tree opens most, until two penalties and more than six
+        // curses are offered: every penalty card has a curse of the node's rank, as each rank has
+        // enough for two offers (each offer takes one of each), and every open node has its card.
         int penalties = 0;
-        for (int i = 0; i < 12 && penalties < 2; i++)
+        int offered = 0;
+        for (int i = 0; i < 20 && (penalties < 2 || offered <= 6); i++)
         {
-            Type("cheat ObtainCurse", "wait 90", "UIValidate", "wait 90");
+            if (cards.State != CurseCardSelectionUI.ECardSelectionState.SelectDanger)
+            {
+                Type("cheat ObtainCurse", "wait 90");
+                CurseCardUI[] shown = cards.allCards.Where(c => c.gameObject.activeSelf).ToArray();
+                Assert.Equal(CursesManager.singleton.GetUnlockableCurses().Count, shown.Length);
+                offered = Mathf.Max(offered, shown.Length);
+                int mid = (shown.Length - 1) / 2;
+                int best = System.Array.FindIndex(shown, c => c.AssociatedNode.childs.Count > 1);
+                best = best >= 0 ? best : System.Array.FindIndex(shown, c => c.AssociatedNode.inMainBranch && c.AssociatedNode.childs.Count > 0);
+                best = best >= 0 ? best : System.Array.FindIndex(shown, c => c.AssociatedNode.childs.Count > 0);
+                for (int move = mid; move != best && best >= 0; move += best > mid ? 1 : -1)
+                {
+                    Type((best > mid ? "" : "-") + "UIHorizontal", "wait 10");
+                }
+                Type("UIValidate", "wait 90");
+            }
             if (cards.State == CurseCardSelectionUI.ECardSelectionState.SelectDanger)
             {
                 penalties++;
@@ -143,6 +160,7 @@ public class CursePlayTests : ShopPlay
             }
         }
         Assert.True(penalties > 1);
+        Assert.True(offered > 6);
 
         // Saved in the lobby, the curse is still found after a reboot.
         Type("cheat LoadWorld Lobby", "wait 360");
