@@ -95,13 +95,26 @@ public class ShopPlayTests : ShopPlay
         Type("-UIHorizontal", "UIValidate", "wait 240");
         Assert.False(upgrade.uiInfo.buySection.activeSelf);
         Assert.Equal("The shop is at its best", upgrade.uiInfo.descriptionText.text);
+
+        // The screen fades back on the shop, a slot more shown; the player walks, and buys in the new slot.
+        Assert.Equal(1, DeathApPlayerData.Instance.GetDeathApPlayerData().shopLevel);
+        Assert.Equal(0f, Magic.UI.FadeTransitionManager.singleton.fadeGroup.alpha);
+        Assert.False(upgrade.shop.UpgradeInProgress);
+        DAShopItemTrigger fifth = upgrade.shop.shopSlotsObjects[4] as DAShopItemTrigger;
+        Assert.True(fifth.gameObject.activeSelf);
+        float x = Player.transform.position.x;
+        Type("UICancel", "-Horizontal 20", "wait 30");
+        Assert.True(Player.transform.position.x < x - 1f);
+        Money(6);
+        Type("Horizontal 20", "wait 30", "Interact", "wait 10", "-UIHorizontal", "wait 10", "UIValidate", "wait 30");
+        Assert.True(fifth.IsBuyed);
     }
 }
 
 public class CursePlayTests : ShopPlay
 {
     [Fact]
-    public void CursesOfferedInTheShopTellTheirKeywordTheGiverOpensAgainAfterACancelNoPenaltyIsEmptyAndFoundCursesStayFound()
+    public void CursesOfferedInTheShopTellTheirKeywordTheGiverOpensAgainAfterACancelNoPenaltyIsEmptyEachOpenNodeHasACardAndFoundCursesStayFound()
     {
         ShopRoom();
         CurseCardSelectionUI cards = (CurseCardSelectionUI)Magic.UI.UIModuleManager.singleton.GetModule("CurseCards");
@@ -122,12 +135,29 @@ public class CursePlayTests : ShopPlay
         Assert.True(cards.IsDisplay);
         Type("UIValidate", "wait 90");
 
-        // Curses drawn until two penalties are offered: every penalty card has a curse of the
-        // node's rank, as each rank has enough for two offers (each offer takes one of each).
+        // Curses drawn, each where the tree opens most, until two penalties and more than six
+        // curses are offered: every penalty card has a curse of the node's rank, as each rank has
+        // enough for two offers (each offer takes one of each), and every open node has its card.
         int penalties = 0;
-        for (int i = 0; i < 12 && penalties < 2; i++)
+        int offered = 0;
+        for (int i = 0; i < 20 && (penalties < 2 || offered <= 6); i++)
         {
-            Type("cheat ObtainCurse", "wait 90", "UIValidate", "wait 90");
+            if (cards.State != CurseCardSelectionUI.ECardSelectionState.SelectDanger)
+            {
+                Type("cheat ObtainCurse", "wait 90");
+                CurseCardUI[] shown = cards.allCards.Where(c => c.gameObject.activeSelf).ToArray();
+                Assert.Equal(CursesManager.singleton.GetUnlockableCurses().Count, shown.Length);
+                offered = Mathf.Max(offered, shown.Length);
+                int mid = (shown.Length - 1) / 2;
+                int best = System.Array.FindIndex(shown, c => c.AssociatedNode.childs.Count > 1);
+                best = best >= 0 ? best : System.Array.FindIndex(shown, c => c.AssociatedNode.inMainBranch && c.AssociatedNode.childs.Count > 0);
+                best = best >= 0 ? best : System.Array.FindIndex(shown, c => c.AssociatedNode.childs.Count > 0);
+                for (int move = mid; move != best && best >= 0; move += best > mid ? 1 : -1)
+                {
+                    Type((best > mid ? "" : "-") + "UIHorizontal", "wait 10");
+                }
+                Type("UIValidate", "wait 90");
+            }
             if (cards.State == CurseCardSelectionUI.ECardSelectionState.SelectDanger)
             {
                 penalties++;
@@ -136,6 +166,7 @@ public class CursePlayTests : ShopPlay
             }
         }
         Assert.True(penalties > 1);
+        Assert.True(offered > 6);
 
         // Saved in the lobby, the curse is still found after a reboot.
         Type("cheat LoadWorld Lobby", "wait 360");
