@@ -100,8 +100,9 @@ namespace Host
                 encyclopedia.tabs.Add(DeathAndBoss.Filled(FirstScene.Module<EncyclopediaTabUI>("Tab" + i, go.transform)));
             }
             encyclopedia.scrollRect = Scroll("Scroll", go.transform);
-            encyclopedia.onOpenMenuActions = new GameAction[0];
-            encyclopedia.onCloseMenuActions = new GameAction[0];
+            // The menu maps hold the moves (Horizontal, Skill), so the player waits while it is open.
+            encyclopedia.onOpenMenuActions = new GameAction[] { PlayerStateAction.To("Wait") };
+            encyclopedia.onCloseMenuActions = new GameAction[] { PlayerStateAction.To("NormalMovement") };
             encyclopedia.onSwitchItemMenuActions = new GameAction[0];
             encyclopedia.onSwitchCategoryMenuActions = new GameAction[0];
             DeathAndBoss.Filled(encyclopedia);

@@ -197,6 +197,9 @@ namespace Host
             slot.SetActive(true);
             menu.slotPrefab = slot;
             menu.parent = gpe;
+            // The player waits while it is open, as the menu maps hold its moves.
+            menu.onOpenMenuActions = new GameAction[] { PlayerStateAction.To("Wait") };
+            menu.onCloseMenuActions = new GameAction[] { PlayerStateAction.To("NormalMovement") };
             DeathAndBoss.Filled(menu);
             // Inactive until shown and again once hidden: its Update reads cancel unchecked.
             menu.destroyDisableAfterTime = 0.01f;

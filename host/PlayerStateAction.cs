@@ -10,6 +10,14 @@ namespace Host
     {
         public string stateTag = "Wait";
 
+        /// <summary>A menu's action that takes the first player to the state of the tag.</summary>
+        public static PlayerStateAction To(string stateTag)
+        {
+            PlayerStateAction action = CreateInstance<PlayerStateAction>();
+            action.stateTag = stateTag;
+            return action;
+        }
+
         public override void Action(MonoBehaviour actionCaller)
         {
             PlayerSpawner.GetFirstPlayer().Statemachine.TransitionTo(stateTag, null, false);

@@ -358,10 +358,12 @@ namespace Host
             BossElevatorUpgrade boss = Asset<BossElevatorUpgrade>("BossElevator");
             boss.upgradeLevel = 2;
             boss.data = new BossElevatorSelectionUI.BossElevatorData { bossName = "Boss", levelName = RunData.WorldName, chunkName = "Boss" };
+            boss.descriptionTerm = ContractsData.Term("PermanentUpgrades/BossElevator", "The lobby's boss elevator goes straight to the boss");
             GiveItemPermaUpgrade bag = Asset<GiveItemPermaUpgrade>("StartingBag");
             bag.upgradeLevel = 2;
             bag.amount = 1;
             bag.itemToGive = new Magic.Packages.MagicLoading.Runtime.Loading.MagicAsset(EconomyScene.SoulBagKey);
+            bag.descriptionTerm = ContractsData.Term("PermanentUpgrades/StartingBag", "Each run starts with a bag of money");
             list.upgradeList = new List<PermanentUpgrade> { gold, modifier, moreGold, promotion, boss, bag };
             return list;
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Magic.Gameplay.GameRun;
+using Magic.Gameplay.GameRun.Challenges;
 using Magic.Gameplay.GameRunEvents;
 using Magic.Gameplay.GameRunEvents.Actions;
 using UnityEngine;
@@ -173,6 +174,8 @@ namespace Host
             return new GameAction[] { unlock, clear };
         }
 
+        private static List<EndOfGameRunChallengeData> endOfRunChallenges;
+
         /// <summary>
         /// The run manager's end-of-run data: a challenge of 250, 500 and 750 points at the three difficulties and
         /// one of curses and one of weapon upgrades that give none; the rest room's challenge; gauges of 100, 200, 300 and 400 points,
@@ -181,20 +184,38 @@ namespace Host
         public static DA_GameRunManagerData EndOfRunData()
         {
             DA_GameRunManagerData data = ScriptableObject.CreateInstance<DA_GameRunManagerData>();
-            DifficultyCheckEndOfGameRunChallengeData difficulty = ScriptableObject.CreateInstance<DifficultyCheckEndOfGameRunChallengeData>();
-            for (int i = 0; i < 3; i++)
+            // The challenges are saved with the run by name: made once and held by the save database,
+            // so a slot loaded in this boot or the next finds them again.
+            if (endOfRunChallenges == null)
             {
-                difficulty.difficultyPoints.Add(new DifficultyCheckEndOfGameRunChallengeData.DifficultyPoints { difficultyIndex = i, givenPoints = 250 * (i + 1), challengeLocName = ContractsData.Term("Challenge/Difficulty", "Difficulty"), challengeLocDesc = ContractsData.Term("Challenge/Difficulty_Desc", "A run at this difficulty") });
+                DifficultyCheckEndOfGameRunChallengeData difficulty = Challenge<DifficultyCheckEndOfGameRunChallengeData>();
+                for (int i = 0; i < 3; i++)
+                {
+                    difficulty.difficultyPoints.Add(new DifficultyCheckEndOfGameRunChallengeData.DifficultyPoints { difficultyIndex = i, givenPoints = 250 * (i + 1), challengeLocName = ContractsData.Term("Challenge/Difficulty", "Difficulty"), challengeLocDesc = ContractsData.Term("Challenge/Difficulty_Desc", "A run at this difficulty") });
+                }
+                endOfRunChallenges = new List<EndOfGameRunChallengeData> { difficulty, Challenge<CurseCheckEndOfGameRunChallengeData>(), Challenge<WeaponUpgradeCheckEndOfGameRunChallengeData>() };
             }
-            data.endOfRunChallenges.Add(difficulty);
-            data.endOfRunChallenges.Add(ScriptableObject.CreateInstance<CurseCheckEndOfGameRunChallengeData>());
-            data.endOfRunChallenges.Add(ScriptableObject.CreateInstance<WeaponUpgradeCheckEndOfGameRunChallengeData>());
+            foreach (EndOfGameRunChallengeData challenge in endOfRunChallenges)
+            {
+                data.endOfRunChallenges.Add(challenge);
+                if (!ScriptableSaveDatabase.Instance.savedObjects.Contains(challenge))
+                {
+                    ScriptableSaveDatabase.Instance.savedObjects.Add(challenge);
+                }
+            }
             data.breakroomChallenges.Add(RestRoomChallenges.Collector());
             data.EndRunRewardGauges.Add(Gauge(100, 40));
             data.EndRunRewardGauges.Add(Gauge(200, 70));
             data.EndRunRewardGauges.Add(Gauge(300, 100));
             data.EndRunRewardGauges.Add(Gauge(400, 130));
             return data;
+        }
+
+        private static T Challenge<T>() where T : EndOfGameRunChallengeData
+        {
+            T challenge = ScriptableObject.CreateInstance<T>();
+            challenge.name = typeof(T).Name;
+            return challenge;
         }
 
         private static GameRunManagerData.RewardGauge Gauge(int required, int gold)

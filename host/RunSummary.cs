@@ -42,8 +42,8 @@ namespace Host
             RunSummaryModuleUI menu = FirstScene.Module<RunSummaryModuleUI>("RunSummary", canvas);
             menu.moduleName = "RunSummary";
             // The menu maps hold the moves the summary reads (Horizontal, Skill), so the player waits while it is open.
-            menu.onOpenMenuActions = new GameAction[] { StateAction("Wait") };
-            menu.onCloseMenuActions = new GameAction[] { StateAction("NormalMovement") };
+            menu.onOpenMenuActions = new GameAction[] { PlayerStateAction.To("Wait") };
+            menu.onCloseMenuActions = new GameAction[] { PlayerStateAction.To("NormalMovement") };
             menu.onSwitchPageActions = new GameAction[0];
             DeathAndBoss.Filled(menu);
             DeathAndBoss.RunStatistics(menu.statsPanel);
@@ -52,13 +52,6 @@ namespace Host
             menu.destroyDisableAfterTime = menu.fadeDuration;
             menu.gameObject.SetActive(false);
             return menu;
-        }
-
-        private static PlayerStateAction StateAction(string stateTag)
-        {
-            PlayerStateAction action = ScriptableObject.CreateInstance<PlayerStateAction>();
-            action.stateTag = stateTag;
-            return action;
         }
     }
 }

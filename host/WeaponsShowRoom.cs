@@ -90,6 +90,9 @@ namespace Host
             menu.entriesScrollRect.content = (RectTransform)FirstScene.UI("Content", menu.entriesScrollRect.viewport).transform;
             menu.content = menu.entriesScrollRect.content;
             menu.slotPrefab = Slot();
+            // The player waits while it is open, as the menu maps hold its moves.
+            menu.onOpenMenuActions = new GameAction[] { PlayerStateAction.To("Wait") };
+            menu.onCloseMenuActions = new GameAction[] { PlayerStateAction.To("NormalMovement") };
             DeathAndBoss.Filled(menu);
             go.SetActive(true);
             // Hidden, it is switched off, as the menu reads the pad only while it is open.

@@ -71,6 +71,31 @@ public class LobbyTests
     }
 
     [Fact]
+    public void ThePermanentUpgradesTheEncyclopediaAndTheShowroomHoldThePlayerWhileOpenAndLevelTwosRowTellsEachUpgrade()
+    {
+        InLobby();
+        Transform player = PlayerSpawner.GetFirstPlayer().transform;
+        foreach (float x in new[] { Lobby.PermaUpgradesX, Lobby.EncyclopediaX, Lobby.ShowRoomX })
+        {
+            Walk(x);
+            GameHost.Input("Interact");
+            float at = player.position.x;
+            GameHost.Input("Horizontal 30");
+            GameHost.Input("Skill");
+            Assert.Equal(at, player.position.x, 1);
+            if (x == Lobby.PermaUpgradesX)
+            {
+                PermanentUpgradeUISlot levelTwo = Object.FindObjectOfType<PermaUpgradesUI>().contentTransform.GetComponentsInChildren<PermanentUpgradeUISlot>().Single(s => s.Level == 2);
+                Assert.Equal(4, levelTwo.desc.text.Split("\n\n").Count(line => line.Trim().Length > 0));
+            }
+            GameHost.Input("UICancel");
+            GameHost.Input("wait 30");
+            GameHost.Input("Horizontal 10");
+            Assert.True(player.position.x > at + 0.5f);
+        }
+    }
+
+    [Fact]
     public void ASlotSavedInTheRestRoomLoadsBackThereAndItsElevatorLeadsToTheNextWorld()
     {
         string dataPath = StartTests.NewDataPath();

@@ -46,6 +46,7 @@ public class RunFlowTests : RunPlay
     [Fact]
     public void TheRichPresenceShowsTheWorldAndRunTimeAndAChunkChoiceIsCountedByAnalytics()
     {
+        long before = (long)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds;
         StartRun();
         Discord.ActivityManager presence = (Discord.ActivityManager)typeof(DiscordManager)
             .GetField("activityManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DiscordManager.singleton);
@@ -60,7 +61,8 @@ public class RunFlowTests : RunPlay
         Assert.Equal(chosen, chunkEvent.data[0].value);
         long now = (long)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds;
         long start = presence.CurrentActivity.Value.Timestamps.Start;
-        Assert.InRange(now - start, 1, Mathf.RoundToInt(DA_GameRunManager.singleton.CurrentRunTimer) + 1);
+        // The start is the clock at the presence's update less the run timer then; the steps since may run slower than the clock.
+        Assert.InRange(now - start, 1, Mathf.RoundToInt(DA_GameRunManager.singleton.CurrentRunTimer) + (now - before) + 1);
     }
 
     [Fact]

@@ -31,6 +31,30 @@ public class SaveReloadPlayTests : ShopPlay
     }
 
     [Fact]
+    public void ARunAtDifficultyOneReloadedAfterARebootEndsWithItsChallengesPointsGoldAndXp()
+    {
+        StartRun();
+        Type("cheat LoadWorld Lobby", "wait 360");
+        LobbyTests.Walk(Lobby.DifficultyX);
+        Type("Interact", "UIHorizontal", "wait 40", "UICancel");
+        LobbyTests.TakeElevator();
+        Type("cheat GoToLevelShop", "wait 600");
+        Reboot();
+        // Killed by the shop's enemy; the count skipped.
+        Type("-Horizontal 190");
+        for (int i = 0; i < 60 && !Player.healthManager.IsDead; i++)
+        {
+            Type("wait 60");
+        }
+        DeathScreenUI screen = UIModuleManager.singleton.GetModule(DeathAndBoss.DeathScreenKey) as DeathScreenUI;
+        Type("wait 120", "Cancel");
+        Assert.Equal("500", screen.totalPointCounter.text);
+        Assert.Equal("110", screen.totalRewardCounter.text);
+        Type("Validate", "wait 300", "Validate", "wait 180");
+        Assert.Equal(2, PermanentUpgradesManager.singleton.currentLevel);
+    }
+
+    [Fact]
     public void BoughtContractsKeepTheirLifeAndSpellAfterAReboot()
     {
         StartRun();
