@@ -141,6 +141,9 @@ public class ArtefactSafeBehaviour : MagicBehavior, IOnUpdate, IOnFixedUpdate
 
     private void OnDisable()
     {
+        if (safeType == SafeType.Boss)
+            GameRunManager.singleton.RegisterOnGameRunEvent(gameRunEvent, OnBossStart, false);
+
         inputListener.toRunOnPress -= Activate;
         inputListener.toRunOnPlayerNear -= Near;
         inputListener.toRunOnPlayerLeave -= Far;
