@@ -57,7 +57,7 @@ public abstract class AttackHelper<T,V> : MagicBehavior, IOnEnable, IOnDisable w
         if (fightComponent.currentAtks.Count > 0)
         {
             V paramForWeapon = Data.GetParamsForWeapon(fightComponent.currentAtks[0].weapon);
-            if (paramForWeapon != null && Data.IsAttackAuthorized(paramForWeapon, fightComponent.currentAtks[0].currentAtk))
+            if (paramForWeapon != null && paramForWeapon.isEnable && Data.IsAttackAuthorized(paramForWeapon, fightComponent.currentAtks[0].currentAtk))
             {
                 ExecuteHelper(paramForWeapon);
             }
