@@ -35,9 +35,9 @@ public class BasicObjectSpotSave : NPCSpotSave
 
     /// <summary>
     /// Needs every gate quest finished. A one-time spot then spawns until it has spawned once; a
-    /// repeating spot spawns only while at least one stop quest remains unfinished.
+    /// repeating spot spawns until its stop quests have been completed.
     /// </summary>
-    public bool CanSpawnObject() => quests.Count == 0 && ((!Data.spawnOneTime && questsToStop.Count != 0) || (Data.spawnOneTime && !alreadySpawned));
+    public bool CanSpawnObject() => quests.Count == 0 && ((!Data.spawnOneTime && !questsStopCompleted) || (Data.spawnOneTime && !alreadySpawned));
 
     public void ConsumeSpawn()
     {
