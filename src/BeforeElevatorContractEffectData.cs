@@ -91,15 +91,15 @@ public class BeforeElevatorContractEffectData : GameData
         List<ObjectAndWeight> elementsToSpawn = new List<ObjectAndWeight>();
         // The weighted pick is seeded per level, so calling SelectEffects again in the same level
         // picks again from the same candidates.
-        randomListContainer.randomL.GetAssetToSpawn(GetRandom(), elementsToSpawn);
+        System.Random random = GetRandom();
+        randomListContainer.randomL.GetAssetToSpawn(random, elementsToSpawn);
 
         int cpt = 0;
         if (elementsToSpawn.Count > 0)
         {
-            // The int overload of UnityEngine.Random.Range excludes its upper bound, so the last
-            // candidate is never chosen; with 3 candidates the index is 0 or 1. This index is also
-            // unseeded, unlike the list draw.
-            cpt = UnityEngine.Random.Range(0, elementsToSpawn.Count - 1);
+            // The index comes from the same level-seeded generator as the list draw, and its upper
+            // bound is exclusive, so every candidate can be chosen.
+            cpt = random.Next(0, elementsToSpawn.Count);
             // Assumes every entry in the list is a BE_ContractEffectAndWeight; any other entry
             // type makes the cast null and the member access throws.
             effects = (elementsToSpawn[cpt] as BE_ContractEffectAndWeight).item;

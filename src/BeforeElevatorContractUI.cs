@@ -110,8 +110,8 @@ public class BeforeElevatorContractUI : MonoBehaviour
         // Refresh effects
         InstantEffectData onTake = null;
         InstantEffectData questOnTake = null;
-        // Draws the effects anew on every refresh; a static effect stays the same, while a random
-        // one may change because of the unseeded index.
+        // Draws the effects anew on every refresh; a random one is drawn from the level-seeded
+        // generator, so it stays the same as a static one does.
         AssociatedContract.Effects.SelectEffects(ref onTake, ref questOnTake);
 
         SetupInstantEffectUI(instantEffectUI, onTake, comeFromInit);
