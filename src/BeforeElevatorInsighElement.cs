@@ -99,7 +99,7 @@ public class BeforeElevatorInsighElement : InsightElement
                 failedBonusImage.SetActive(contract.CurrenteState == BeforeElevatorContract.EState.FAILED && (contract.QuestEffectData.uiColor == InstantEffectData.EUIColor.Blue));
                 questInfoHolder.SetActive(true);
                 disaterAvoid.SetActive(false);
-                if (contract.QuestEffectData.hasTitle)
+                if (contract.QuestEffectData.hasTitle && mainText != null)
                 {
                     mainText.SetText(contract.QuestEffectData.GetUITitle());
                 }
