@@ -174,7 +174,7 @@ public class BeforeElevatorUI : UIModule
 				waitingToLaunch = false;
 			}
 
-			StartCoroutine(FinalMenuValidation());
+			validationCoroutine = StartCoroutine(FinalMenuValidation());
 		}
 	}
 	public override void DisplayUI(bool instant = true)
@@ -448,6 +448,13 @@ public class BeforeElevatorUI : UIModule
         {
 			StopCoroutine(validationCoroutine);
 		}
+
+		if(timerCoroutine != null)
+		{
+			StopCoroutine(timerCoroutine);
+			timerCoroutine = null;
+		}
+		waitingToLaunch = false;
 
 		onCancelMenuActions?.Execute(this);
 		HideUI(true);
