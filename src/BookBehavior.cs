@@ -92,7 +92,7 @@ public class BookBehavior : BaseControllerMovement, IOnFixedUpdate
         
         // Arrival is a 0.2 unit radius. With startAnimationWhenInPlace set, the attack animation
         // waits until here, and it is skipped for charge and channel attacks.
-        if (Vector2.Distance(controller.transform.position, BookAttackTarget.transform.position) < 0.2f)
+        if (Vector2.Distance(controller.transform.position, (Vector2)BookAttackTarget.transform.position + attackTargetOffset) < 0.2f)
         {
           if(!doOnceAnimation && startAnimationWhenInPlace && !hasChargeAttack && !hasChannelAttack) {
             anim.SetFloat(attackParamIndex, animationIndex);
@@ -140,7 +140,7 @@ public class BookBehavior : BaseControllerMovement, IOnFixedUpdate
 
     // Once travel time exceeds maxTravelTime, the book snaps onto the attack target a single time
     // per attack; a value of 0 or less disables this.
-    if (!doOnceTravelTime && maxTravelTime > 0 && startingTime > maxTravelTime)
+    if (isInAttack && !doOnceTravelTime && maxTravelTime > 0 && startingTime > maxTravelTime)
     {
         controller.transform.position = BookAttackTarget.transform.position + (Vector3)attackTargetOffset;
         doOnceTravelTime = true;
