@@ -33,8 +33,8 @@ public class BossElevatorSelectionUI : ElevatorSelectionUI
 
     public override void Init()
     {
-        // This is the manager's own list, so removals below change it for every user.
-        bossList = SingletonMagic<PermanentUpgradesManager>.singleton.bossElevatorList;
+        // This is a copy of the manager's list, so removals below stay local to this UI.
+        bossList = new List<BossElevatorData>(SingletonMagic<PermanentUpgradesManager>.singleton.bossElevatorList);
         activeCards.Clear();
         for (int i = 0; i < availableCards.Length; i++)
         {
