@@ -106,7 +106,7 @@ public class BossFightDoorBehavior : BaseDoor
 
     public override void OpenDoor(bool openDoor, float openDir = 0f, bool forceCheck = false)
     {
-        base.OpenDoor(openDoor, openDir);
+        base.OpenDoor(openDoor, openDir, forceCheck);
 
         if (vfxDoor)
         {
@@ -124,7 +124,7 @@ public class BossFightDoorBehavior : BaseDoor
 
         if (updatableActionOnOpeningDoor != null)
         {
-            if (!openDoor)
+            if (openDoor)
             {
                 updatableActionOnOpeningDoor.StartAll(this);
                 // The opening actions stop after a time proportional to the door height: 0.05 s
