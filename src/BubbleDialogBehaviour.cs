@@ -271,7 +271,7 @@ public class BubbleDialogBehaviour : NPCDialogBehaviour
     protected override void OnDialogEnd()
     {
         //Camera Influence
-        if (CurrentDialog.useCameraInfluence)
+        if (CurrentDialog != null && CurrentDialog.useCameraInfluence)
         {
             MainCamera.Cam.RemoveInfluence(influence);
         }
