@@ -39,9 +39,9 @@ public class BumperManager : MagicBehavior, IOnEnable, IOnDisable, IOnFixedUpdat
             {
                 MagicCustomController mcc = (PlayerSpawner.GetFirstPlayer() as MagicBehavior).controller;
                 bool hasMeleeFight = mcc.TryGetSpecificBehavior(out PlayerMeleeFightComponent pmfc);
-                // pmfc is read before hasMeleeFight is checked. A hit from the rest-weapon attack
+                // pmfc is read only when hasMeleeFight is set. A hit from the rest-weapon attack
                 // does not bounce.
-                if (pmfc.UseRestWeaponAttack)
+                if (hasMeleeFight && pmfc.UseRestWeaponAttack)
                     return;
 
                 if (hasMeleeFight)
