@@ -266,8 +266,9 @@ public class CameraSwitching : MonoBehaviour, ICameraSwitching
                 ClassicPlayerCameraScriptComponent.GetPlayersInUpdate = false;
                 ClassicPlayerCameraScriptComponent.SetCamTarget(ClassicPlayerCameraScriptComponent.GetPosition());
                 zBeforeCine = ClassicPlayerCameraScriptComponent.GetPosition().z;
-                // The previous follow coroutine is not stopped here. Calling this twice in
-                // main-camera mode runs two followers.
+                // Any previous follow or exit coroutine is stopped first, so only one drives the
+                // camera.
+                if (mainCameraFollowCine != null) StopCoroutine(mainCameraFollowCine);
                 mainCameraFollowCine = StartCoroutine(MainCameraFollowCineCam());
             }
         }
@@ -358,6 +359,7 @@ public class CameraSwitching : MonoBehaviour, ICameraSwitching
                 ClassicPlayerCameraScriptComponent.GetPlayersInUpdate = false;
                 zBeforeCine = ClassicPlayerCameraScriptComponent.GetPosition().z;
                 ClassicPlayerCameraScriptComponent.SetCamTarget(ClassicPlayerCameraScriptComponent.GetPosition());
+                if (mainCameraFollowCine != null) StopCoroutine(mainCameraFollowCine);
                 mainCameraFollowCine = StartCoroutine(MainCameraFollowCineCam());
             }
         }
@@ -514,7 +516,7 @@ public class CameraSwitching : MonoBehaviour, ICameraSwitching
 
                     Vector3 posOffset = new Vector3(desiredPositionOffsetFromTrigger.x, desiredPositionOffsetFromTrigger.y, zMax);
 
-                    float effectiveValue = timeSinceStartedModifyingByTriggers / (modifiedByTriggersSwitchingTime * SingletonScriptableObject<CameraGlobalParameters>.Instance.cameraTriggerTimeRatio);
+                    float effectiveValue = modifiedByTriggersSwitchingTime * SingletonScriptableObject<CameraGlobalParameters>.Instance.cameraTriggerTimeRatio > 0f ? timeSinceStartedModifyingByTriggers / (modifiedByTriggersSwitchingTime * SingletonScriptableObject<CameraGlobalParameters>.Instance.cameraTriggerTimeRatio) : 1f;
 
                     ClassicPlayerCameraScriptComponent.DesiredFieldOfView = Mathf.SmoothStep(currentFieldOfView, fieldOfViewModifiedByTriggers, effectiveValue);
                     ClassicPlayerCameraScriptComponent.SetCameraCompLocalPosition(MagicAnimation.SmoothStep(currentPositionOffsetFromTrigger, posOffset, Mathf.SmoothStep(0f, 1f, effectiveValue)));
