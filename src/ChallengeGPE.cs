@@ -219,7 +219,7 @@ public class ChallengeGPE : MagicBehavior, IOnEnable, IOnDisable, IOnAwake
             inputListener.toRunOnPress -= OnInteraction;
         }
         
-        challengeUI.HideUI();
+        challengeUI?.HideUI();
     }
     
     #endregion
@@ -321,6 +321,10 @@ public class ChallengeGPE : MagicBehavior, IOnEnable, IOnDisable, IOnAwake
         challengeQuest?.RegisterOnFinishedListener(OnChallengeQuestDone, false);
         beforeQuest?.RegisterOnFinishedListener(OnBeforeQuestDone, false);
 
+        if (enterCollider) {
+            enterCollider = false;
+            TryToSetPlayerCantTakeDamage(false);
+        }
         
         // Quests are created in OnEnableBehavior only, so after a stop the challenge cannot run
         // them again until it is enabled again.
@@ -332,11 +336,9 @@ public class ChallengeGPE : MagicBehavior, IOnEnable, IOnDisable, IOnAwake
 
     void OnChallengeQuestDone(QuestContract questContract) {
         questContract.RegisterOnFinishedListener(OnChallengeQuestDone, false);
-        // ChangeState already runs onSucceedChallenge on SUCCEED, so the next call runs those
-        // actions a second time.
+        // ChangeState already runs onSucceedChallenge on SUCCEED.
         ChangeState(EState.SUCCEED);
         
-        data.onSucceedChallenge?.Execute(this);
 
         StopChallenge();
     }
@@ -365,7 +367,7 @@ public class ChallengeGPE : MagicBehavior, IOnEnable, IOnDisable, IOnAwake
         if(CurrentState == EState.INACTIVE)
             StartChallenge();
 
-        // The flag pairs each start-trigger entry with one end-trigger exit, so the damage
+        // The flag pairs each start-trigger entry with one end-trigger exit or stop, so the damage
         // modifier is added and removed once each.
         if (!enterCollider) {
             enterCollider = true;
@@ -541,6 +543,8 @@ public class ChallengeGPE : MagicBehavior, IOnEnable, IOnDisable, IOnAwake
         // Re-runs setup: new quests, a fresh state and a new reward load.
         OnAwake();
         OnEnableBehavior();
+        if (data.startType == ChallengeGPEData.EStartType.INTERACT)
+            inputListener.enabled = true;
     }
 
     PauseMenu pauseMenu;
