@@ -24,8 +24,7 @@ public class ClassicDialogBehavior : NPCDialogBehaviour
 		singleton2.onNextLine += new Action<DialogLine, DialogLine>(OnNextLine);
 		DialogManagerUI singleton3 = SingletonNoEdit<DialogManagerUI>.singleton;
 
-		// This handler is never unsubscribed in OnDialogEnd, so each dialogue start adds another
-		// copy of it.
+		// This handler is unsubscribed in OnDialogEnd, like the others.
 		singleton3.onLineCompleted += new Action<DialogLine>(OnLineCompleted);
 		DialogManagerUI singleton4 = SingletonNoEdit<DialogManagerUI>.singleton;
 
@@ -49,6 +48,9 @@ public class ClassicDialogBehavior : NPCDialogBehaviour
 		DialogManagerUI singleton2 = SingletonNoEdit<DialogManagerUI>.singleton;
 
 		singleton2.onNextLine -= new Action<DialogLine, DialogLine>(OnNextLine);
+		DialogManagerUI singleton3 = SingletonNoEdit<DialogManagerUI>.singleton;
+
+		singleton3.onLineCompleted -= new Action<DialogLine>(OnLineCompleted);
 		// The invincible source is keyed on this instance, so adding and removing it must come
 		// from the same object.
 		EnablePlayerController(enable: true);
