@@ -200,7 +200,7 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 	{
 		if (lerpTocenter)
 		{
-			((Component)controller).transform.position = new Vector3(Mathf.Lerp(((Component)controller).transform.position.x, startingPoint.x, ziplineData.lerpToCenterSpeed * Time.fixedDeltaTime), ((Component)controller).transform.position.y, ((Component)controller).transform.position.z);
+			((Component)controller).transform.position = new Vector3(Mathf.Lerp(((Component)controller).transform.position.x, startingPoint.x, ziplineData.lerpToCenterSpeed * Time.deltaTime), ((Component)controller).transform.position.y, ((Component)controller).transform.position.z);
 			if (Mathf.Abs(((Component)controller).transform.position.x - startingPoint.x) <= ziplineData.minimumXDistancetoLerp)
 			{
 				lerpTocenter = false;
@@ -210,9 +210,9 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 
 	private void EvaluateAccelerationCurve()
 	{
-		// Stops sampling after the curve's last key time, so curveValue holds its final value at
-		// full speed.
-		if (startingTime <= ziplineData.startingAccelerationCurve.keys[ziplineData.startingAccelerationCurve.length - 1].time)
+		// Stops sampling after the curve's last key time scaled by the duration, so curveValue
+		// holds its final value at full speed.
+		if (startingTime <= ziplineData.startingAccelerationCurve.keys[ziplineData.startingAccelerationCurve.length - 1].time * ziplineData.startingAccelerationDuration)
 		{
 			// Time is divided by the duration, so with 0.25 s a curve keyed from 0 to 1 reaches
 			// its end after 0.25 s.
@@ -304,9 +304,9 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 
 	private void EndOfZiplineMovement()
 	{
-		// The end condition divides the last key time by the duration while the sample divides
-		// elapsed time, so both scales must agree in the data.
-		if (performJumpTime <= ziplineData.ExitJumpCurve.keys[ziplineData.ExitJumpCurve.length - 1].time / ziplineData.ExitJumpCurveDuration)
+		// The end condition multiplies the last key time by the duration while the sample divides
+		// elapsed time by it, so both use the same scale.
+		if (performJumpTime <= ziplineData.ExitJumpCurve.keys[ziplineData.ExitJumpCurve.length - 1].time * ziplineData.ExitJumpCurveDuration)
 		{
 			mov.AddMovement(new Vector2(ziplineData.xVelExitJump * inputHandler.GetAxisInputValue(0), ziplineData.ExitJumpCurve.Evaluate(performJumpTime / ziplineData.ExitJumpCurveDuration) * ziplineData.yVelExitJump));
 		}
@@ -314,7 +314,7 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 		{
 			isPerformingJump = false;
 		}
-		performJumpTime += Time.fixedDeltaTime;
+		performJumpTime += Time.deltaTime;
 	}
 
 	public void ExitZipline()

@@ -23,6 +23,16 @@ public class PlayerTests : RunPlay
         Assert.True(player.Statemachine.IsStateActive("Dash"));
         Type("wait 30");
         Assert.True(player.transform.position.x < before - 4f);
+
+        // Right held from the ride's start: the boost jump at the top pushes right for its quarter second only.
+        LobbyTests.Walk(-3f);
+        float start = player.transform.position.x;
+        Type("Vertical 100");
+        for (int i = 0; i < 300 && !(player.Statemachine.IsStateActive("NormalMovement") && player.groundCheck.IsGrounded); i++)
+        {
+            Type("Horizontal 1");
+        }
+        Assert.InRange(player.transform.position.x, start, start + 3f);
     }
 
     [Fact]
