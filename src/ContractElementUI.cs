@@ -116,7 +116,7 @@ public class ContractElementUI : MonoBehaviour
         rewardFrameOff.gameObject.SetActive(!highlight);
 
         //highlight currenthreshold
-        if (AssociatedContract.ContractState == Contract.EContractState.UNLOCKED)
+        if (AssociatedContract.ContractState == Contract.EContractState.UNLOCKED && AssociatedContract.CurrentQuest != null)
         {
             // Walks the discounts from the highest down and highlights only the highest threshold
             // the quest value has reached. This assumes thresholds rise with the index and that
@@ -193,6 +193,8 @@ public class ContractElementUI : MonoBehaviour
         }
         else
         {
+            currentDiscountText?.gameObject.SetActive(true);
+            basePriceText?.gameObject.SetActive(true);
             var discountValue = AssociatedContract.GetDiscountPercentage();
             // The percentage is truncated. A value of 33.7 shows as -33%.
             currentDiscountText?.SetText(string.Format("-{0}%", (int)discountValue));
