@@ -260,6 +260,9 @@ public class ContractorInsightManager : SingletonNoEdit<ContractorInsightManager
         catch (Exception e)
         {
             Debug.LogException(e);
+            if (contractorInsightInfos.Count > 0) contractorInsightInfos.RemoveAt(0);
+            nextInsightTimer = betweenInsightDelay;
+            currentBatchIndex++;
         }
     }
     #endregion
