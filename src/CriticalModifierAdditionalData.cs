@@ -19,6 +19,7 @@ public class CriticalModifierAdditionalData : AttackSetGroupAdditionalData
     public int statuFeedback;
 
     bool lastRollWasCrit = false;
+    bool overrideWasEnabled = false;
 
     public override bool CanUse(MagicCustomController controller)
     {
@@ -51,10 +52,12 @@ public class CriticalModifierAdditionalData : AttackSetGroupAdditionalData
             // are kept.
             if (pmfc.fightCol.OverrideDamageTypeEnable)
             {
+                overrideWasEnabled = true;
                 pmfc.fightCol.OverrideDamageType |= criticDamageType;
             }
             else
             {
+                overrideWasEnabled = false;
                 pmfc.fightCol.OverrideDamageType = criticDamageType;
             }
             pmfc.fightCol.OverrideDamageTypeEnable = true;
@@ -73,9 +76,13 @@ public class CriticalModifierAdditionalData : AttackSetGroupAdditionalData
 
                 if (pmfc.fightCol.OverrideDamageTypeEnable)
                 {
-                    // Only the critical bit is removed. The override stays enabled, even when the
-                    // critical type was the only flag set.
+                    // Only the critical bit is removed. The override is turned off again when it
+                    // was not enabled before the critical hit.
                     pmfc.fightCol.OverrideDamageType &= ~criticDamageType;
+                    if (!overrideWasEnabled)
+                    {
+                        pmfc.fightCol.OverrideDamageTypeEnable = false;
+                    }
                 }
             }
         }
