@@ -466,9 +466,8 @@ public class CurseCardSelectionUI : UIModule
                 currentDangerNodes.RemoveAt(choosedCard.CardIndex);
                 MagicAnimation.CrossFadeAlphaCanvasGroup(this, inputCanvas, 0, inputFadeDuration);
                 leftDangerToChoose--;
-                // Only an exact hit of 0 closes; with a starting value of 0 or less the count goes
-                // negative and this is never met.
-                if (leftDangerToChoose == 0)
+                // Closes once the required count is reached or no penalty is left to offer.
+                if (leftDangerToChoose <= 0 || currentDangerNodes.Count == 0)
                 {
                     Cursetree.UnlockCardCurse(SelectedBonusNode, CursesManager.CurseTreeNode.CurseType.Danger);
                     Cursetree.UnHighlightCurseItem(SelectedBonusNode);
