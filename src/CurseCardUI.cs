@@ -175,10 +175,13 @@ public class CurseCardUI : MonoBehaviour
     #region Init
     public void InitCard(int cardID, CurseTreeNode node, CurseCardSelectionUI panel, float finalPos, CurseTreeNode.CurseType type, bool reinitPos = true)
     {
-        // Only OnCardSelected is unsubscribed here; the two choose events depend on OnDisable
-        // having cleared them before a reinit.
+        // All three events are unsubscribed from the previous panel before subscribing again.
         if (SelectionPanel)
+        {
             OnCardSelected -= SelectionPanel.OnSelectCard;
+            OnCardChoosed -= SelectionPanel.OnChooseCard;
+            OnCardChoosedEnd -= SelectionPanel.OnChooseCardEnd;
+        }
 
         SelectionPanel = panel;
 
