@@ -397,14 +397,19 @@ public class CursesList : SerializedScriptableObject, IOverridesSerializationFor
 							break;
 						}
 					}
-					// Each modifier entry contributes one value, in order, to the {0}, {1}…
-					// placeholders of the description. The format runs inside the outer loop, so
-					// only modifiers[0] is read before returning. An empty modifiers array leaves
-					// the loop and the method falls through to return the raw term.
-					text = string.Format(text, list.ToArray());
-					return text;
 				}
-				break;
+				// Each modifier entry contributes one value, in order, to the {0}, {1}…
+				// placeholders of the description, gathered across all modifiers. An empty
+				// modifiers array leaves the bulleted text as it is.
+				try
+				{
+					text = string.Format(text, list.ToArray());
+				}
+				catch (FormatException)
+				{
+					MagicDebug.DebugLogError("CursesList : " + name + " : The curses description has not enought modifier values");
+				}
+				return text;
 			}
 			case DescriptionParamType.Text:
 				try
@@ -420,8 +425,8 @@ public class CursesList : SerializedScriptableObject, IOverridesSerializationFor
 				}
 				return text;
 			}
-			// Reached for a CheckInModifiers curse with no modifiers, and returns the untranslated
-			// term, not the bulleted text.
+			// Reached only for an unknown param type, and returns the untranslated term, not the
+			// bulleted text.
 			return inGameDescription;
 		}
 
