@@ -263,6 +263,7 @@ public class CursesTreeUI : UIModule
                 }
                 else
                 {
+                    previousSelectedObject = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
                     summaryAnimator.SetBool("Open", true);
                     statisticPanelOpen = true;
 
