@@ -255,6 +255,11 @@ public class DAInGameShop : BasicObjectSpawner, IOnEnable, IOnDisable
         {
             MagicDebug.DebugLogException(exception);
         }
+
+        if (!resupplyShopOnUpgrade)
+        {
+            UpgradeInProgress = false;
+        }
     }
 
     /// <summary>
