@@ -278,6 +278,7 @@ public class DAInputHandler : GenericInputHandler, IFlagable
                 return (int)DA_InputType.ClickLStick;
 
             case 16:
+                if (!hold) return (int)DA_InputType.SkillHold;
                 return (int)DA_InputType.Skill;
 
             case 14:
@@ -544,6 +545,9 @@ public class DAInputHandler : GenericInputHandler, IFlagable
                 return this.inputData.UIXMenu;
             case (int)DA_InputType.UIXMenuHold:
                 return this.inputData.UIXMenuHold;
+
+            case (int)DA_InputType.Cancel:
+                return this.inputData.Cancel;
             default:
                 return false;
         }
