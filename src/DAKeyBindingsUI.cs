@@ -31,14 +31,14 @@ public class DAKeyBindingsUI : KeyBindingsUI
     {
         base.OnValidation();
 
-        onDisplayChooseDialog?.Execute(this);
+        onValidateChange?.Execute(this);
     }
 
     public override void OnCancel()
     {
-        base.OnValidation();
+        base.OnCancel();
 
-        onDisplayChooseDialog?.Execute(this);
+        onCancelChange?.Execute(this);
     }
 
     public override System.Collections.IEnumerator HideChooseKeyDialog()

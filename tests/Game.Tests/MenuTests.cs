@@ -48,11 +48,13 @@ public class MenuTests
         Assert.True(GameOption.GetGeneralVolume() < volume);
         volume = GameOption.GetGeneralVolume();
 
-        // Vibration on the language tab, then Jump rebound to K (Attack special's key, which Validate moves) on the controls tab.
+        // Vibration on the language tab, then Jump rebound to K (Attack special's key, which Validate moves, and Cancel keeps) on the controls tab.
         bool vibration = GameOption.GetVibration();
-        StartTests.Inputs("UINext", "UINext", "wait 2", "-UIVertical", "UIValidate", "UINext", "wait 2", "UIValidate", "type k", "UIValidate", "wait 2");
+        StartTests.Inputs("UINext", "UINext", "wait 2", "-UIVertical", "UIValidate", "UINext", "wait 2", "UIValidate", "type k", "wait 2", "UICancel", "wait 2");
         DAKeyBindingElement jumpRow = EventSystem.current.currentSelectedGameObject.GetComponent<DAKeyBindingElement>();
         Assert.Equal(RewiredActions.Jump, jumpRow.Info.ActionID);
+        Assert.Equal("Space", jumpRow.keyText.text);
+        StartTests.Inputs("UIValidate", "type k", "UIValidate", "wait 2");
         Assert.Equal("K", jumpRow.keyText.text);
         GameHost.Input("UICancel");
         Assert.False(options.IsDisplay);
