@@ -515,9 +515,8 @@ public class DALevelManager : LevelManager
 			currentLevelName = levelNameFromGuid;
 			PlayerData.instance.SetCurrentLevel(currentLevelName);
 		}
-		// This compares against a newly picked rest room, not the one that was loaded, because
-		// reading RestRoomScene picks again.
-		bool isInRestroom = entry.Guid == RestRoomScene.descriptor.AssetGUID;
+		// This checks the loaded GUID against every configured rest room without picking again.
+		bool isInRestroom = data.restRoomScene.Any((DALevelManagerData.RestRoomInfo room) => room.descriptor.AssetGUID == entry.Guid);
 		ApplyLevelActions(PlayerData.instance.GetCurrentLevel(0), isInRestroom);
 	}
 
@@ -683,8 +682,9 @@ public class DALevelManager : LevelManager
 			DeathApPlayerData.Instance.GetDeathApPlayerData().statistics.AddChunkInfo("Restroom", DeathApPlayerData.Instance.GetDeathApPlayerData().timer);
 		}
 		CurrentChunkData = null;
-		// RestRoomScene is read twice here, and each read picks again.
-		LoadLevelGenerator(RestRoomScene.descriptor, initLootManager: false, RestRoomScene.levelSoundData);
+		// RestRoomScene is read once here so descriptor and sound data come from the same room.
+		DALevelManagerData.RestRoomInfo restRoom = RestRoomScene;
+		LoadLevelGenerator(restRoom.descriptor, initLootManager: false, restRoom.levelSoundData);
 	}
 
 	/// <summary>
