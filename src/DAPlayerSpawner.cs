@@ -53,6 +53,7 @@ public class DAPlayerSpawner : BasicObjectSpawner
         // Reset so the next enable waits again for a room load.
         this.firstRoomLoaded = false;
         this.hasSpawn = false;
+        this.dependenciesTimeOutTimer = 0f;
     }
 
     private void OnRoomLoaded(Magic.RoomEditor.RoomData obj)
