@@ -36,11 +36,18 @@ public class DAWeaponAccessibilityBehaviour : WeaponAccessibilityBehaviour
 
     public void AddWeaponDropButNotTooked(Flag weapon)
     {
-        // Next free slot is 4 plus the count of pending drops; a new modifier is created when the
-        // list is that short.
-        if (WeaponsCount - 1 + currentWeaponDropButNotTooked >= currentModifiers.Count) InstantiateWeaponModifier(GetSuffixModifierName(4));
+        // Next free slot is the first from 4 whose tag filter is empty; a new modifier is created when
+        // no such slot exists.
+        int slot = WeaponsCount - 1;
+        while (slot < currentModifiers.Count && currentModifiers[slot].randomListModifiers[0].randomListTagFilter.Count > 0) slot++;
+        if (slot >= currentModifiers.Count)
+        {
+            InstantiateWeaponModifier(GetSuffixModifierName(4));
+            // A new drop slot starts with an empty tag filter, as slot 4 does in Awake.
+            currentModifiers[slot].randomListModifiers[0].randomListTagFilter.Clear();
+        }
         
-        GlobalDataModifier wm = currentModifiers[WeaponsCount - 1 + currentWeaponDropButNotTooked];
+        GlobalDataModifier wm = currentModifiers[slot];
        
         string weaponTag = GetAssociatedTag(weapon);
         wm.randomListModifiers[0].randomListTagFilter.Add(weaponTag);
