@@ -11,8 +11,8 @@ using UnityEngine;
 public class DA_ArenaReward : ArenaReward, IOnDisable
 {
 	/// <summary>
-	/// Shared by every call of the MagicAsset overload, so each such call adds the same instance
-	/// and overwrites its asset.
+	/// Holds the entry last built by the MagicAsset overload; each such call creates a new instance
+	/// for its asset.
 	/// </summary>
 	private DA_ArenaRewardSettings.RandomRewardInfo additionalInfo = new DA_ArenaRewardSettings.RandomRewardInfo();
 	private List<DA_ArenaRewardSettings.RandomRewardInfo> additionalRewardInfo = new List<DA_ArenaRewardSettings.RandomRewardInfo>();
@@ -32,6 +32,7 @@ public class DA_ArenaReward : ArenaReward, IOnDisable
 
 	public void AddAdditionalReward(MagicAsset asset)
 	{
+		additionalInfo = new DA_ArenaRewardSettings.RandomRewardInfo();
 		additionalInfo.assetRef = asset;
 		additionalRewardInfo.Add(additionalInfo);
 	}
