@@ -18,7 +18,7 @@ using UnityEngine;
 public class DA_GameRunManager : GameRunManager
 {
     /// <summary>
-    /// Live challenge instances of the current run; StartRun adds to this list without clearing it.
+    /// Live challenge instances of the current run; StartRun clears this list and refills it.
     /// </summary>
     public List<BreakroomChallenge> breakroomChallenges = new List<BreakroomChallenge>();
 
@@ -88,6 +88,7 @@ public class DA_GameRunManager : GameRunManager
     public override void StartRun()
     {
         base.StartRun();
+        breakroomChallenges.Clear();
         foreach (var challengeData in Data.breakroomChallenges)
         {
             var challenge = challengeData.CreateInstance();
@@ -254,12 +255,12 @@ public class DA_GameRunManager : GameRunManager
     }
 
     /// <summary>
-    /// Returns the millisecond part only, at least two digits: 1.5 seconds gives "500", 1.05 gives
-    /// "50".
+    /// Returns the hundredths of a second only, two digits as the HUD timer shows them: 1.5 seconds
+    /// gives "50", 1.05 gives "05".
     /// </summary>
     public string GetFormatedRunTimerMillisecond(float time)
     {
-        return $"{TimeSpan.FromSeconds(time).Milliseconds:D2}";
+        return $"{TimeSpan.FromSeconds(time).Milliseconds / 10:D2}";
     }
 
     public override void FillDataToSave()
