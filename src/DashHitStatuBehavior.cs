@@ -45,7 +45,10 @@ public class DashHitStatuBehavior : ModifyDamageStatuBehavior
     {
         base.OnStatuEnd();
 
-        dashHandler.RegisterOnDashEvent(OnDashEvent, false);
+        if (dashHandler != null)
+        {
+            dashHandler.RegisterOnDashEvent(OnDashEvent, false);
+        }
     }
 
     /// <summary>
