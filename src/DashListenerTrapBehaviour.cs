@@ -100,6 +100,7 @@ public class DashListenerTrapBehaviour : Activatable, IOnEnable, IOnUpdate, IOnD
 
     public void OnDisableBehavior()
     {
+        DA_GameRunManager.singleton.OnPlayerSpawnedAndPlayable -= OnPlayerSpawned;
         if (dashHandler)
         {
             dashHandler.RegisterOnDashEvent(OnDashEvent, false);
