@@ -301,8 +301,8 @@ public class DeathApPlayerData : PlayerData
             dapData.collectibles.collectibleAndValues[collectibleType].val -= spendValue;
         }
 
-        UserControllableSimple player = PlayerSpawner.SpawnedPlayers[playerIndex];
-        if (player.controller.TryGetSpecificBehavior(out PlayerUIBehavior playerUIBehavior))
+        UserControllableSimple player = playerIndex < PlayerSpawner.SpawnedPlayers.Count ? PlayerSpawner.SpawnedPlayers[playerIndex] : null;
+        if (player && player.controller.TryGetSpecificBehavior(out PlayerUIBehavior playerUIBehavior))
         {
             playerUIBehavior.CurrencyUI.UpdateSpecificCurrencyValue(collectibleType);
         }
