@@ -173,7 +173,10 @@ public class DeathApprenticeCurrencyUI : UIModule
 				{
 					MagicUtility.RunWhenTrue(delegate
 					{
-						currency2.SetActive(active: false);
+						if (!currency2.ForceDisplay)
+						{
+							currency2.SetActive(active: false);
+						}
 					}, () => !currency2.IsChanging);
 				}
 				else
