@@ -70,6 +70,7 @@ public class DestructibleDamageTrigger : MagicBehavior, IOnEnable, IOnFixedUpdat
         isAttacking = false;
         doPrepOnce = true;
         mustAttack = false;
+        isInAttackPrep = false;
 
         isDead = false;
         isInRange = false;
@@ -98,6 +99,7 @@ public class DestructibleDamageTrigger : MagicBehavior, IOnEnable, IOnFixedUpdat
         isAttacking = false;
         doPrepOnce = true;
         mustAttack = false;
+        isInAttackPrep = false;
         isDead = false;
         receiveCollider.SetActive(true);
         controllerAnim.PlayAnim(animRespawn);
