@@ -126,7 +126,7 @@ public class DifficultySystemManager : SingletonNoEdit<DifficultySystemManager> 
 
     /// <summary>
     /// When all remaining quests are fulfilled, the list is cleared and the difficulty is unlocked.
-    /// Otherwise only the finished quest is removed.
+    /// Otherwise the finished quest stays in the list so its completion is kept.
     /// </summary>
     public void OnQuestDone(QuestContract quest) {
       quest.OnDisable();
@@ -137,7 +137,7 @@ public class DifficultySystemManager : SingletonNoEdit<DifficultySystemManager> 
         unlockQuests.Clear();
       }
       else {
-        unlockQuests.Remove(quest);
+        return;
       }
     }
 
@@ -224,14 +224,14 @@ public class DifficultySystemManager : SingletonNoEdit<DifficultySystemManager> 
 
   /// <summary>
   /// Returns the index before the first locked difficulty, for example 2 when 0–2 are unlocked and
-  /// 3 is locked. It gives -1 if index 0 is locked and 0 if every difficulty is unlocked.
+  /// 3 is locked. It gives -1 if index 0 is locked and the last index if every difficulty is unlocked.
   /// </summary>
   public int GetLastUnlockDifficulty() {
     for(int i = 0; i < data.difficulties.Count; ++i) {
       if (HasUnlockDifficulty(i) == false)
         return i - 1;
     }
-    return 0;
+    return data.difficulties.Count - 1;
   }
 
   public DifficultySaveData GetDifficultySave(DifficultySystemData.Difficulty difficultyData) {
