@@ -183,6 +183,9 @@ public class EncyclopediaModuleUI : UIModule
                 return;
             }
 
+            if (currentCardSel + 1 >= currentPageCard)
+                return;
+
             ChangeCardSelection(currentCardSel + 1);
         }
         else if (horizontal <= -0.5f)
