@@ -97,12 +97,16 @@ public class FallDamageBehaviour : MagicBehavior, IOnUpdate, IOnEnable, IOnDisab
 
     // The fight collider's damage-type override is switched to the fall type for these hits and
     // restored at the end.
-    int initialDamageType = src.OverrideDamageType;
-    bool initialEnable = src.OverrideDamageTypeEnable;
-    src.OverrideDamageTypeEnable = true;
-    src.OverrideDamageType = data.fallDamageType;
+    bool hasSrc = src != null;
+    int initialDamageType = hasSrc ? src.OverrideDamageType : 0;
+    bool initialEnable = hasSrc && src.OverrideDamageTypeEnable;
+    if (hasSrc)
+    {
+      src.OverrideDamageTypeEnable = true;
+      src.OverrideDamageType = data.fallDamageType;
+    }
 
-    dmgReceiver.OnTouch(src, amount, default, offensive, src.allData.CurrentData);
+    dmgReceiver.OnTouch(src, amount, default, offensive, hasSrc ? src.allData.CurrentData : default);
 
     if (fallInfo.onTouchGround!=null)
       fallInfo.onTouchGround.Execute(this);
@@ -133,12 +137,15 @@ public class FallDamageBehaviour : MagicBehavior, IOnUpdate, IOnEnable, IOnDisab
       // landing point.
       if (allTargets[i].TryGetSpecificBehavior(ref dmg) && !dmg.healthManager.IsDead && Mathf.Abs( (dmg.move.GetControllerBottom() - groundCheck.controllerMovement.GetControllerBottom()).y) < fallInfo.collisionHeight)
       {
-        dmg.OnTouch(src, amount, default, offensive, src.allData.CurrentData);
+        dmg.OnTouch(src, amount, default, offensive, hasSrc ? src.allData.CurrentData : default);
       }
     }
 
-    src.OverrideDamageTypeEnable = initialEnable;
-    src.OverrideDamageType = initialDamageType;
+    if (hasSrc)
+    {
+      src.OverrideDamageTypeEnable = initialEnable;
+      src.OverrideDamageType = initialDamageType;
+    }
   }
 
   protected override void LinkAllDependencies()
