@@ -322,7 +322,7 @@ public class FlyAroundAndChargePlayer : CombatBehavior, IFlagable
 
                         animContr.GetCurrentRendererObject().transform.rotation =
                         Quaternion.Euler(0, 0, (angleToStart) +
-                        Mathf.Atan2(chargeDirection.y, chargeDirection.x));
+                        Mathf.Atan2(chargeDirection.y, chargeDirection.x) * Mathf.Rad2Deg);
                     }
                 }
 
