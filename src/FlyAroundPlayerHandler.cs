@@ -111,7 +111,7 @@ public class FlyAroundPlayerHandler : CombatBehavior, IFlagable
         }
 
         //if player grounded and no roof
-        if (patternDetector.CheckGroundUnderWithDistance(patternDetector.room.myRoom.WorldToCell(PlayerSpawner.GetFirstPlayer().movementHandler.GetControllerCenter()), 1, .5f)
+        if (patternDetector.CheckGroundUnderWithDistance(patternDetector.room.myRoom.WorldToCell(playerPosition), 1, .5f)
             && !patternDetector.IsHeadHittingRoof(.3f))
         {
             yGroundUnderPlayer = playerPosition.y;
@@ -127,7 +127,7 @@ public class FlyAroundPlayerHandler : CombatBehavior, IFlagable
         }
 
         //adapt Height to Ground_Roof
-        float distFromGround = patternDetector.GetDistanceFromGround(patternDetector.room.myRoom.WorldToCell(PlayerSpawner.GetFirstPlayer().movementHandler.GetControllerCenter()));
+        float distFromGround = patternDetector.GetDistanceFromGround(patternDetector.room.myRoom.WorldToCell(playerPosition));
 
         // When the ground is nearer than the chosen offset, hover at half that distance. For
         // example, ground at 2 with an offset of 3 gives a height of 1. A distance of 0 is treated
