@@ -307,8 +307,8 @@ public class ForgeSettings : SingletonScriptableObject<ForgeSettings>, ISaved
             }
         }
         // Fallback that fills the missing slots from the rejected list, which now includes
-        // accepted picks. With an empty list, random.Next(0, 0) returns 0 and the indexing throws.
-        while(currentDepth.Count < 2)
+        // accepted picks. It stops when that list is missing or empty.
+        while(currentDepth.Count < 2 && rejectedScythe != null && rejectedScythe.Count > 0)
         {
             int index = random.Next(0, rejectedScythe.Count);
             var scytheToAdd = rejectedScythe[index];
