@@ -299,6 +299,14 @@ public class ForgeUI : UIModule
         {
             this.CurrentWeaponUI = manaWeapon;
         }
+        else if (trashWeapon.WeaponInfo != null && weaponFlag == trashWeapon.WeaponInfo.weaponFlag)
+        {
+            this.CurrentWeaponUI = trashWeapon;
+        }
+        else
+        {
+            this.CurrentWeaponUI = normalWeapon;
+        }
        
         // Info is taken again from the UI, since the old references describe the weapon set before
         // the swap.
