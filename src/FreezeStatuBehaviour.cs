@@ -50,7 +50,7 @@ public class FreezeStatuBehaviour : Statu_GameActionOverTimeBehavior
         
         // A dead controller is not frozen. Nothing is registered, so the restore in RemoveFreeze
         // has no saved collider states to read.
-        if (healthManager.IsDead)
+        if (healthManager != null && healthManager.IsDead)
             return;
 
         if (statemachine != null)
@@ -145,7 +145,7 @@ public class FreezeStatuBehaviour : Statu_GameActionOverTimeBehavior
                 formerFightColState.Add(atkCol.gameObject.activeSelf);
                 atkCol.gameObject.SetActive(false);
             }
-            else
+            else if (i < formerFightColState.Count)
                 atkCol.gameObject.SetActive(formerFightColState[i]);
         }
     }
@@ -167,7 +167,7 @@ public class FreezeStatuBehaviour : Statu_GameActionOverTimeBehavior
             // state.
             if(Manager.controller.controllerType == "Player")
                 statemachine.TransitionTo("NormalMovement");
-            else
+            else if (stun != null)
                 statemachine.TransitionTo(stun.exitStateName);
         }
     }
