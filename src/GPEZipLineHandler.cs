@@ -186,6 +186,7 @@ public class GPEZipLineHandler : MagicBehavior, ILinkedObject, IOnFixedUpdate, I
 
                     playerUsedZipline = true;
                     continuousCheck = false;
+                    timeCheckingAxis = 0f;
 
                 }
             }
