@@ -13,7 +13,7 @@ public class IncreaseDamageFinalStrikeStatusGameAction : ModifyDamageStatusGameA
     /// <summary>
     /// Supplementary damage to inflict to the defender
     /// </summary>
-    [HandlePreviousName("threshold")]
+    [HandlePreviousName("bonusDamage")]
     public HandleFloat bonusDamageHandle = new HandleFloat(10.0f, "bonusDamage", typeof(IncreaseDamageFinalStrikeStatusGameAction));
 
     /// <summary>
