@@ -52,6 +52,7 @@ public class KeyDoorBehaviour : MagicBehavior
 
     private void OnDisable()
     {
+        inputListener.toRunOnPress -= ToRunOnPress;
         foreach (var _T in locks)
         {
             GameRunManager.singleton.RegisterOnGameRunEvents(_T.eventToListen, _T.ReceiveEvent, false);
