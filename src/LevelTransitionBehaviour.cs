@@ -273,9 +273,8 @@ public class LevelTransitionBehaviour : MagicBehavior, IOnEnable, IOnDisable, IO
                     {
                         canLerp = false;
                         basePos = fakePlayer.transform.position;
-                        // fakeBook is dereferenced here without a null check, unlike the guarded
-                        // uses around it.
-                        bookBasePos = fakeBook.transform.position;
+                        // fakeBook is null-checked here, like the guarded uses around it.
+                        if (fakeBook) bookBasePos = fakeBook.transform.position;
                         fakePlayerAnimCtrl.SetBool(Animator.StringToHash("IsInPlace"), true);
                         lerpJourney = 0.0f;
                         canLerpInside = true;
@@ -585,8 +584,11 @@ public class LevelTransitionBehaviour : MagicBehavior, IOnEnable, IOnDisable, IO
                 if (book.AttachedBook)
                 {
                     bookBasePos = book.AttachedBook.controller.transform.position;
-                    fakeBook.transform.position = bookBasePos;
-                    fakeBook.SetActive(true);
+                    if (fakeBook)
+                    {
+                        fakeBook.transform.position = bookBasePos;
+                        fakeBook.SetActive(true);
+                    }
                     book.HideVisual();
                 }
             }
