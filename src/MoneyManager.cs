@@ -325,6 +325,7 @@ public class MoneyManager : MonoBehaviour
             int moneyForThisController = i > 1 ? 
                 (subLevelMoney.minStack >= maxPossibilitiesRandom ? subLevelMoney.minStack : random.GetRandomInt(subLevelMoney.minStack, maxPossibilitiesRandom)) : randomMoneyRepartition;
 
+            moneyForThisController = Mathf.Min(moneyForThisController, randomMoneyRepartition);
             ChooseRandomSpawnerForMoney(moneyForThisController, false);
             randomMoneyRepartition -= moneyForThisController;
         }
