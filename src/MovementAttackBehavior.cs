@@ -128,10 +128,11 @@ public class MovementAttackBehavior : GenericAttackBehavior
             // Read before the first update so lastDirection matches the first step's direction and
             // movement can start.
             values.targetPosition = this.GetTargetPosition(datas);
-            values.lastDirection = (values.targetPosition - values.beginPosition).normalized;
+            Vector2 toTarget = (values.targetPosition - values.beginPosition).normalized;
+            values.lastDirection = this.AxisDirection(datas, toTarget);
             if (datas.rotateToTarget)
             {
-                this.RotateToTargetDirection(values.lastDirection);
+                this.RotateToTargetDirection(toTarget);
             }
         }
 
@@ -232,24 +233,16 @@ public class MovementAttackBehavior : GenericAttackBehavior
         {
             this.RotateToTargetDirection(direction);
         }
-        // Without followTarget, movement goes on only while the direction to the fixed target
-        // stays exactly the same. After an overshoot or any sideways push, movement stops for the
-        // rest of the attack.
+        // Without followTarget, movement goes on only while the direction to the fixed target, on
+        // the moving axes, stays the same. After an overshoot or any sideways push, movement stops
+        // for the rest of the attack.
+        direction = this.AxisDirection(data, direction);
         if (data.followTarget || values.lastDirection == direction)
         {
-            if (!data.moveOnXAxis)
-            {
-                direction.x = 0;
-            }
-            if (!data.moveOnYAxis)
-            {
-                direction.y = 0;
-            }
             // Skips tiny vectors left after zeroing an axis, e.g. a pure vertical direction with Y
             // movement off, so normalize doesn't blow up near-zero noise.
             if (direction.magnitude > 0.01f)
             {
-                direction = direction.normalized;
                 float verticalMov;
                 float horizontalMov = data.travelSpeedCurve.Evaluate(atkTime / atkDuration) * data.travelSpeed;
                 if (data.dissociateAxisSpeed)
@@ -277,7 +270,10 @@ public class MovementAttackBehavior : GenericAttackBehavior
             // Needs the modifier made in OnAtkStart; without a gravity handler gravMod is null
             // here.
             values.lastGravityRatio = data.gravityCurveRatioDuringAttack.Evaluate(atkTime / atkDuration);
-            values.gravMod.ratio = values.lastGravityRatio;
+            if (values.gravMod != null)
+            {
+                values.gravMod.ratio = values.lastGravityRatio;
+            }
         }
     }
 
@@ -388,6 +384,22 @@ public class MovementAttackBehavior : GenericAttackBehavior
     private void RotateToNeutral()
     {
         this.controller.Transform.rotation = Quaternion.identity;
+    }
+
+    /// <summary>
+    /// The direction with the axes that don't move zeroed, normalized unless it is near zero.
+    /// </summary>
+    private Vector2 AxisDirection(MovementAttackData data, Vector2 direction)
+    {
+        if (!data.moveOnXAxis)
+        {
+            direction.x = 0;
+        }
+        if (!data.moveOnYAxis)
+        {
+            direction.y = 0;
+        }
+        return direction.magnitude > 0.01f ? direction.normalized : direction;
     }
 
     private void CheckStop(MovementAttackData data)
