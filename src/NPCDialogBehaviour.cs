@@ -71,6 +71,9 @@ public abstract class NPCDialogBehaviour : MagicBehavior
         DialogInProgress = false;
         // The end event fires while CurrentDialog is still set, so listeners can read it.
         DialogEndEvent?.Invoke();
+        // A listener may have started the next dialog; leave it untouched.
+        if (DialogInProgress)
+            return;
         CurrentDialog = null;
 
         // Debug display
