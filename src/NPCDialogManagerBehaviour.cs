@@ -99,6 +99,7 @@ public class NPCDialogManagerBehaviour : MagicBehavior, IOnEnable, IOnDisable
     public void SetDialog(DialogData dialog)
     {
         CurrentDialog = dialog;
+        interactionStepIndex = 0;
         CheckIfNeedToDisplayDialogAlert();
     }
 
@@ -323,6 +324,7 @@ public class NPCDialogManagerBehaviour : MagicBehavior, IOnEnable, IOnDisable
 
         dialogBehavior.StartDialog(CurrentDialog);
         // Subscribed on every start; the end handler relies on this to advance to the next dialog.
+        dialogBehavior.DialogEndEvent -= OnDialogEnd;
         dialogBehavior.DialogEndEvent += OnDialogEnd;
 
         // Bubble dialogs can lock jumping while they play.
@@ -338,7 +340,8 @@ public class NPCDialogManagerBehaviour : MagicBehavior, IOnEnable, IOnDisable
         if(CurrentDialog.dialogFormat == DialogData.EDialogFormat.Bubble)
         {
             DialogManagerUI.singleton.IsInBubbleDialog = false;
-            RegisterOnColliderTriggerBubble(false);
+            if (activationType == ActivationType.InputListener)
+                RegisterOnColliderTriggerBubble(false);
         }
 
         if(ShouldChangePlayerInputJump())
@@ -357,6 +360,7 @@ public class NPCDialogManagerBehaviour : MagicBehavior, IOnEnable, IOnDisable
         CurrentDialog.updatablesActions.StopAll(this);
 
         dialogsRead.Add(CurrentDialog);
+        interactionStepIndex = 0;
 
         if (CurrentDialogSelectable != null && CurrentDialogSelectable.nextDialogs.randomL != null)
         {
@@ -425,7 +429,7 @@ public class NPCDialogManagerBehaviour : MagicBehavior, IOnEnable, IOnDisable
     {
         ExitTriggerZone?.Invoke();
 
-        if (DialogInProgress && ShouldChangePlayerInputJump())
+        if (ShouldChangePlayerInputJump())
             EnablePlayerJump(true);
 
         if (closeOnLeaveActivation && DialogInProgress)
