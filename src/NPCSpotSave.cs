@@ -65,7 +65,7 @@ public class NPCSpotSave : ISaveCallbackReceiver
                         return true;
                     break;
                 case ObjectSpotData.EBehavior.AND:
-                    if (!spotEnabled)
+                    if (spotEnabled)
                         return false;
                     break;
                 default:
@@ -73,7 +73,7 @@ public class NPCSpotSave : ISaveCallbackReceiver
             }
         }
 
-        return true;
+        return this.data.enableBehavior != ObjectSpotData.EBehavior.OR;
     }
 
     /// <summary>
