@@ -316,8 +316,8 @@ public class NathalieVideoLauncher : UIModule
                 pauseMenu.DisableInput = false;
             }
 
-            // Skipping special part 1 pauses the video but does not end the run; the video stays
-            // paused and no end event is raised.
+            // Skipping special part 1 pauses the video and returns to play without ending the run;
+            // no end event is raised.
             if (specialEnding)
             {
                 if (state == EndingState.PART2)
@@ -325,6 +325,10 @@ public class NathalieVideoLauncher : UIModule
                     ForceDeath();
                     return;
                 }
+
+                effectivelyPlaying = false;
+                StartNathalie();
+                return;
             }
             else
             {
@@ -364,6 +368,7 @@ public class NathalieVideoLauncher : UIModule
                         // ending skippable next time.
                         PersistentGameData.instance.allData.hasSeenNormalEnding = true;
 
+                        OnVideoEnd -= ForceDeath;
                         ForceDeath();
                     }
                     else
