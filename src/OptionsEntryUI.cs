@@ -140,7 +140,10 @@ public class OptionsEntryUI : MonoBehaviour
         // Stored initial values are what AsValueChange compares against to know if the row was
         // edited.
         if (asInitialValue)
+        {
             initialFloatValue = value;
+            initialStringValue = GetStringValue();
+        }
     }
 
     public void SetValue(string value, bool asInitialValue = false)
@@ -162,7 +165,11 @@ public class OptionsEntryUI : MonoBehaviour
         }
 
         if (asInitialValue)
+        {
             initialStringValue = value;
+            if (type == EntryType.Slider)
+                initialFloatValue = slider.value;
+        }
     }
 
     public void SetValue(bool value, bool asInitialValue = false)
