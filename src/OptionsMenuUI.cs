@@ -102,6 +102,8 @@ public class OptionsMenuUI : UIModule
         CanvasGroup.interactable = false;
 
         pause.DisableTabs = false;
+
+        IsInputDisabled = true;
     }
 
     public override void Start()
