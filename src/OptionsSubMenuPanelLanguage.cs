@@ -93,8 +93,12 @@ public class OptionsSubMenuPanelLanguage : OptionsSubMenuPanel
         if (!AsValueChange()) { return; }
 
         string newLang = textLanguageEntry.GetStringValue();
-        // The entry value carries the category prefix; the language is only switched when
-        // HasLanguage accepts that value.
+        if (newLang != null && newLang.StartsWith(languagesTermCategorie))
+        {
+            newLang = newLang.Substring(languagesTermCategorie.Length);
+        }
+        // The entry value carries the category prefix, which is removed first; the language is only
+        // switched when HasLanguage accepts the remaining name.
         if (LocalizationManager.HasLanguage(newLang))
         {
             LocalizationManager.CurrentLanguage = newLang;
