@@ -96,7 +96,7 @@ public class PauseMenu : UIModule
                     return;
                 }
             }
-            else if (!CantQuit && !SingletonNoEdit<WorkerGuideInsightManager>.singleton.IsInsightActive())
+            else if (isPaused && PauseManager.IsPaused && !CantQuit && !SingletonNoEdit<WorkerGuideInsightManager>.singleton.IsInsightActive())
             {
                 DisablePauseMenu(true);
                 return;
@@ -278,7 +278,7 @@ public class PauseMenu : UIModule
 
         if (!unloadAssets)
         {
-            EffectiveDisablePauseMenu();
+            EffectiveDisablePauseMenu(playExitGameAction);
         }
         else
         {
