@@ -37,13 +37,14 @@ public class PermaUpgradesUI : UIModule
     private bool inScrollInput;
 
     /// <summary>
-    /// Destroy is deferred to the end of the frame, so the old children still count in the layout
-    /// until then.
+    /// Destroy is deferred to the end of the frame, so the old children are deactivated to keep
+    /// them out of the layout until then.
     /// </summary>
     private void ResetAllSlots()
 	{
         foreach (Transform child in contentTransform)
         {
+            child.gameObject.SetActive(false);
             Destroy(child.gameObject);
         }
 
