@@ -13,11 +13,11 @@ public class PermanentDamageGameAction : OnApplyDamageAction
         {
             MagicBehavior gi = giver as MagicBehavior;
             AddPermanentDamageBehaviour addPermaDamageBehaviour = null;
-            // The out value stays null if the giver has no such behaviour, and the next line then
-            // dereferences it.
+            // The out value stays null if the giver has no such behaviour, and then no permanent
+            // damage is dealt.
             gi.controller.TryGetSpecificBehavior<AddPermanentDamageBehaviour>(out addPermaDamageBehaviour);
             // An amount of 0 means this attack deals no permanent damage.
-            if (addPermaDamageBehaviour.PermanentDamageFromAtk != 0)
+            if (addPermaDamageBehaviour != null && addPermaDamageBehaviour.PermanentDamageFromAtk != 0)
             {
                 if (receiver is MagicBehavior)
                 {
