@@ -210,8 +210,9 @@ public class PersistentGameData : ISaved
             // null.
             beforeElevatorCurrentGiftWeapon = (Flag)SingletonSerializedScriptableObject<ScriptableSaveDatabase>.Instance.GetScriptableReferenceFromSavableID(typeof(Flag), save_beforeElevatorCurrentGiftWeapon);
 
-            // workerGuideDatas is not null-checked here, unlike the other fields.
-            workerGuideDatas.OnAfterLoad();
+            // workerGuideDatas can be missing from an older save, so it is null-checked like the other fields.
+            if (workerGuideDatas != null)
+                workerGuideDatas.OnAfterLoad();
         }
 
         /// <summary>
