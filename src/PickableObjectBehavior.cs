@@ -133,13 +133,13 @@ public abstract class PickableObjectBehavior : MagicBehavior
 
                 if (register)
                 {
-                    listenerTrigger.toRunOnPress += PickUpObject;
+                    listenerTrigger.toRunOnPress += OnPressPickUp;
                     listenerTrigger.toRunOnPlayerNear += Near;
                     listenerTrigger.toRunOnPlayerLeave += Leave;
                 }
                 else
                 {
-                    listenerTrigger.toRunOnPress -= PickUpObject;
+                    listenerTrigger.toRunOnPress -= OnPressPickUp;
                     listenerTrigger.toRunOnPlayerNear -= Near;
                     listenerTrigger.toRunOnPlayerLeave -= Leave;
                 }
@@ -358,6 +358,14 @@ public abstract class PickableObjectBehavior : MagicBehavior
         if (ReleaseOnPickUp)
         {
             ReleaseObject();
+        }
+    }
+
+    private void OnPressPickUp(UserControllableSimple user)
+    {
+        if (canBePickedUp)
+        {
+            PickUpObject(user);
         }
     }
 
