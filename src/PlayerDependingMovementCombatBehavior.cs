@@ -173,9 +173,8 @@ public abstract class PlayerDependingMovementCombatBehavior : CombatBehavior, IO
 
     private void EffectiveMove()
     {
-        // This early return covers every wall case, so the else branch below, which zeroes the
-        // animation speed, is never reached.
-        if (walls.HasWallOrCliffFront || uturn.IsPerformingUturn()) return;
+        // No movement while a U-turn is in progress; wall cases are handled by the branches below.
+        if (uturn.IsPerformingUturn()) return;
 
         //Stop if walls 
         if (!walls || !walls.HasWallOrCliffFront)
