@@ -80,7 +80,7 @@ public class PlayerStatsDetailsUI: UIModule
             // rows that zero their chances.
             if(weaponsDetail[weaponIndex] != null && weaponInfo.weaponFlag != null && weaponInfo.weaponFlag.GetCategory != "ManaAttack" )
                 weaponsDetail[weaponIndex].SetActive(true);
-            else
+            else if (weaponsDetail[weaponIndex] != null)
                 weaponsDetail[weaponIndex].SetActive(false);
         }
     }
