@@ -313,16 +313,18 @@ public class PlayerUIBehavior : MagicBehavior, IOnDisable
             currencyUI = null;
         }
 
-        // The anima and status widgets are returned without clearing their references, so the null
-        // checks in LinkLifeAndManaBar skip them on re-enable and they stay in the pools.
+        // The anima and status widgets are returned and their references cleared, so
+        // LinkLifeAndManaBar takes them from the pools again on re-enable.
         if (animaManager && animaManager.uiAnima)
         {
             MagicGameObject.AddUniqueList(UIObjectsList.uiAnima, animaManager.uiAnima);
+            animaManager.uiAnima = null;
         }
 
         if (statusFeedbackHandler && statusFeedbackHandler.UIManager)
         {
             MagicGameObject.AddUniqueList(UIObjectsList.statuUIManagers, statusFeedbackHandler.UIManager);
+            statusFeedbackHandler.UIManager = null;
         }
 
 
