@@ -272,6 +272,10 @@ public class ProofOfConceptDialogBehavior : MagicBehavior, IOnEnable, IOnAwake, 
                     timeSinceEndBehavior = -data.tpDelay;
                     MagicUtility.RunAfter(LaunchEndDialog, data.tpDelay);
                 }
+                else
+                {
+                    LaunchEndDialog();
+                }
             }
             else
             {
