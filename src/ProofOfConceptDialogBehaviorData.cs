@@ -159,7 +159,7 @@ public class ProofOfConceptDialogBehaviorData : SerializedGameData
                         }
                         // Once every entry has been picked, the history is cleared so the random
                         // cycle starts over without repeats.
-                        if (this.alreadyChoosedDialogs.Count == this.randomDialogs.randomL.allAssets.GetTotalAssetCount())
+                        if (this.alreadyChoosedDialogs.Count >= this.randomDialogs.randomL.allAssets.GetTotalAssetCount())
                         {
                             this.alreadyChoosedDialogs.Clear();
                         }
@@ -177,7 +177,7 @@ public class ProofOfConceptDialogBehaviorData : SerializedGameData
                                 if (possibleObject is DialogDataAndWeight dialog)
                                 {
                                     // If the list returns no DialogDataAndWeight, continueFetching
-                                    // stays true and the loop keeps going with no exit.
+                                    // stays true until the round limit ends the loop.
                                     continueFetching = this.alreadyChoosedDialogs.Contains(dialog.item);
                                     if (!continueFetching || whileFetchBlocker > 500)
                                     {
@@ -185,6 +185,10 @@ public class ProofOfConceptDialogBehaviorData : SerializedGameData
                                         return dialog.item;
                                     }
                                 }
+                            }
+                            if (whileFetchBlocker > 500)
+                            {
+                                break;
                             }
                             ++whileFetchBlocker;
                         }
