@@ -98,7 +98,7 @@ public abstract class QuestContract : ISaveCallbackReceiver
 	{
 		// Completion listeners fire on every increase while the quest is fulfilled, not just the
 		// first time.
-		currentQuestValue += increaseValue;
+		currentQuestValue = (int)Math.Min((long)currentQuestValue + increaseValue, int.MaxValue);
 
         TryDispatchEndListeners();
 	}
@@ -147,7 +147,7 @@ public abstract class QuestContract : ISaveCallbackReceiver
     }
 
     public void CompleteQuest() {
-        // MaxValue fulfills the quest for any limit. A later IncreaseQuestValue would overflow it.
+        // MaxValue fulfills the quest for any limit. A later IncreaseQuestValue keeps it at MaxValue.
         currentQuestValue = int.MaxValue;
         DispatchEndListeners();
     }
