@@ -136,6 +136,7 @@ public class QuestDialog : SelectableDialogInstance
     public override void OnDialogRead()
     {
         base.OnDialogRead();
+        shouldDecreaseStateIfNotReadOnRunEnd = false;
 
         if (nbRunDisable == -1)
         {
@@ -165,6 +166,12 @@ public class QuestDialog : SelectableDialogInstance
             else
             {
                 CreateQuestsFromList(currentStateCont.questsData);
+                if (currentQuests.Count == 0)
+                {
+                    if (currentState == EState.SELECTABLE)
+                        break;
+                    currentState++;
+                }
             }
         }
     }
