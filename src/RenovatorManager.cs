@@ -101,6 +101,10 @@ public class RenovatorManager : SingletonNoEdit<RenovatorManager>
         else
         {
             savedContractsInstances.CopyToCustomEnumerable(ref contractsInstances);
+            foreach (var item in contractsInstances)
+            {
+                item.OnEnable();
+            }
         }
         CreateContractsFromData();
     }
