@@ -98,6 +98,7 @@ public class RenovatorObjectSlot : MagicBehavior
 		    return;
 	    }
 	    Magic.Packages.MagicLoading.Runtime.Loading.PoolManager.Release(this.previousVisualObject);
+	    this.previousVisualObject = null;
     }
 
     protected override void LinkAllDependencies()
