@@ -223,9 +223,10 @@ public class RestingWeaponBehavior : MagicBehavior, IOnEnable, IOnDisable, Magic
     {
         #region timer
 
-        // Stays true only when every slot has reached timerMaxTime; idle slots keep a time of 0
-        // and so keep this false.
+        // Stays true when no slot is still active; the reset runs only on a frame where a slot
+        // expired.
         bool timersIdle = true;
+        bool slotExpired = false;
         for (int i = 0; i < timers.Length; i++)
         {
             if(timers[i].isEnable)
@@ -233,19 +234,23 @@ public class RestingWeaponBehavior : MagicBehavior, IOnEnable, IOnDisable, Magic
                 timers[i].currentTimeTimer += Time.deltaTime;
             }
 
-            // An expired slot is disabled but the multiplier is not lowered, so it may count again
-            // when that weapon hits next.
+            // An expired slot is disabled and stops counting toward the multiplier.
             if (timers[i].currentTimeTimer >= allData.CurrentData.timerMaxTime.GetValue(controller))
             {
+                if (timers[i].isEnable)
+                {
+                    currentMultiplier -= 1f;
+                    slotExpired = true;
+                }
                 ResetRestWeapon(i);
             }
-            else
+            else if (timers[i].isEnable)
             {
                 timersIdle = false;
             }
         }
 
-        if (timersIdle)
+        if (timersIdle && slotExpired)
         {
             // Empties the gauge and the multiplier once every weapon has gone unused for
             // timerMaxTime.
