@@ -38,11 +38,11 @@ public class RunScenario : ISaveCallbackReceiver
     }
 
     /// <summary>
-    /// proposedCursesIds is not carried over, so the copy starts with no curses marked as proposed.
+    /// proposedCursesIds is carried over as a separate list, so the copy keeps the curses already marked as proposed.
     /// </summary>
     public RunScenario Copy()
     {
-        return new RunScenario(data) { currentForcedWeaponIndex = currentForcedWeaponIndex, nbSubLevelCleared = nbSubLevelCleared, isSuccessfulled = isSuccessfulled };
+        return new RunScenario(data) { currentForcedWeaponIndex = currentForcedWeaponIndex, proposedCursesIds = proposedCursesIds == null ? new List<string>() : new List<string>(proposedCursesIds), nbSubLevelCleared = nbSubLevelCleared, isSuccessfulled = isSuccessfulled };
     }
 
     public string GetNextForcedWeaponCategory()
