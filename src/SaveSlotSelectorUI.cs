@@ -236,13 +236,12 @@ public class SaveSlotSelectorUI : UIModule
         LevelChunkData subLevelData = levelInfo.GetFirstSubLevel();
         PlayerData.instance.SetCurrentLevel(levelInfo.levelName);
         LevelChunkData.GenDescriptorInfo genDescInfo = subLevelData?.GetRandomLevelGenInfo(0, levelInfo.IsSubLevelIconic(0));
-        // The return value is discarded here. levelToLoad is picked separately, by its own random
-        // call, a few lines below.
-        subLevelData?.GetLevelGenDescFromGenDescriptorInfo(genDescInfo);
+        // The chunk resolved here is the one loaded below, so it matches the saved sub-level info.
+        AssetReferenceLevelGenDescriptor genDesc = subLevelData?.GetLevelGenDescFromGenDescriptorInfo(genDescInfo);
         DeathApPlayerData.Instance.SetCurrentSubLevelInfo(0, subLevelData, genDescInfo, levelInfo.categoryStatus);
         
         // Set up the level to load
-        levelToLoad = subLevelData ? subLevelData.GetRandomLevelGenDesc(0, levelInfo.IsSubLevelIconic(0)) : levelInfo.descriptor;
+        levelToLoad = subLevelData ? genDesc : levelInfo.descriptor;
         levelSoundDataToLoad = levelInfo.levelSoundData;
 
         // This game run is a new one. Register end corresponding init
