@@ -231,7 +231,7 @@ public class ScytheSelectionModuleUI : UIModule
 
         // Weapons that were offered but not chosen are passed to the forge tree build below.
         List<Flag> flagToRemove = new List<Flag>();
-        for (int i = 0; i < weaponsUI.Length; i++)
+        for (int i = 0; i < scytheCount; i++)
         {
             if (currentSelectedIndex != i)
             {
