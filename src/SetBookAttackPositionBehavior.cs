@@ -52,8 +52,7 @@ public class SetBookAttackPositionBehavior : GenericAttackBehavior
   }
 
   /// <summary>
-  /// Deferred start compares elapsed fixed time against the attack duration, not against
-  /// startBehaviorWhitDifferedTime.
+  /// Deferred start compares elapsed fixed time against startBehaviorWhitDifferedTime.
   /// </summary>
   public override void OnAtkUpdate(float atkTime, float duration, AttackSubBehaviorData data)
   {
@@ -63,8 +62,8 @@ public class SetBookAttackPositionBehavior : GenericAttackBehavior
 		{
       if(atkdata.startBehaviorWhitDifferedTime > 0)
       {
-        // Charge and channel attacks are excluded here, so the inner checks for them never pass.
-        if (startingTime > duration && canLaunchAtk && !atkdata.isChargeAttack && !atkdata.isChannelAttack)
+        // Charge and channel attacks also launch here, with their loop parameters set first.
+        if (startingTime > atkdata.startBehaviorWhitDifferedTime && canLaunchAtk)
         {
           if (atkdata.isChargeAttack)
             bookHolder.SetChargeAttackLoopParam(atkdata.isChargeAttack, atkdata.ChargeLoopAnimationIndex, atkdata.ChargeloopTime);
