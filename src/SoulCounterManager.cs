@@ -193,7 +193,10 @@ public class SoulCounterManager : SingletonNoEdit<SoulCounterManager>
                 
                 // on ne clear pas si on continue d'autres quêtes
                 if(currentQuest.fullfilledBehavior == SoulCounterManagerData.Quest.EBehavior.RESET)
+                {
                     questSave.RecreateQuests(currentQuest.questsToDo);
+                    questSave.OnEnable();
+                }
             }
             
             // On cherche une quête qui attend sur les autres quêtes pour finir
