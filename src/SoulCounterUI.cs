@@ -75,7 +75,7 @@ public class SoulCounterUI : MonoBehaviour
         for (int i = counterNumbers.Count -1; i >= 0 ; i--)
         {
             // On update juste les nombres qui ont changé ( on economise des calculs )
-            if (rerollOnlyChangedNumbers && currentCount[i] == lastNumber[i])
+            if (withAnim && rerollOnlyChangedNumbers && currentCount[i] == lastNumber[i])
                 continue;
             
             int currentNumber = (int) char.GetNumericValue(currentCount[i]);
