@@ -24,7 +24,7 @@ public class SpawnFakeBossAfterCine : MonoBehaviour
             PlayerSpawner.GetFirstPlayer().controller.transform.position = playerPosition.transform.position;
         }
         // Flips the player so they face the boss when the boss ends up on the left of the player.
-        if(playerFacingBoss && bossPosition.transform.position.x < PlayerSpawner.GetFirstPlayer().transform.position.x)
+        if(playerFacingBoss && PlayerSpawner.GetFirstPlayer() != null && bossPosition.transform.position.x < PlayerSpawner.GetFirstPlayer().transform.position.x)
         {
             PlayerSpawner.GetFirstPlayer().uturnHandler.FlipCharacter(true);
         }
