@@ -17,14 +17,17 @@ public class TemporaryItemHolder : MagicBehavior, IOnStart, IOnDestroy, IPooled
     public void OnStart()
     {
         damageReceiver.OnReceiveHit += OnReceiveHit;
-        // Only the hit subscription is undone on destroy; the room subscription stays on the level
-        // manager.
+        // Both the hit and room subscriptions are undone on destroy.
+        DALevelManager.singleton.onEnterRoom -= OnEnterRoom;
         DALevelManager.singleton.onEnterRoom += OnEnterRoom;
     }
 
     public void OnDestroyBehavior()
     {
         damageReceiver.OnReceiveHit -= OnReceiveHit;
+        // The level manager may already be gone when the player is destroyed after it.
+        if (DALevelManager.singleton != null)
+            DALevelManager.singleton.onEnterRoom -= OnEnterRoom;
     }
 
     /// <summary>
@@ -50,7 +53,7 @@ public class TemporaryItemHolder : MagicBehavior, IOnStart, IOnDestroy, IPooled
         // Iterates backwards because resolving an item removes it from the list during the loop.
         for (var i = currentTemporaryItemsCarried.Count - 1; i >= 0; i--)
         {
-            if (currentTemporaryItemsCarried[i].loseBehavior == TemporaryItemData.ELoseBehavior.ON_HIT)
+            if (currentTemporaryItemsCarried[i]?.loseBehavior == TemporaryItemData.ELoseBehavior.ON_HIT)
             {
                 OnLoseItem(currentTemporaryItemsCarried[i]);
             }
@@ -69,7 +72,7 @@ public class TemporaryItemHolder : MagicBehavior, IOnStart, IOnDestroy, IPooled
     {
         for (var i = currentTemporaryItemsCarried.Count - 1; i >= 0; i--)
         {
-            if (currentTemporaryItemsCarried[i].winBehavior == winBehavior)
+            if (currentTemporaryItemsCarried[i]?.winBehavior == winBehavior)
             {
                 OnWinItem(currentTemporaryItemsCarried[i]);
             }
