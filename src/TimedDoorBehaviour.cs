@@ -28,6 +28,8 @@ public class TimedDoorBehaviour : MagicBehavior, IOnEnable, IOnFixedUpdate
     public void OnEnableBehavior()
     {
         isActivated = startingState;
+        doorCollider.enabled = isActivated;
+        doorSprite.enabled = isActivated;
         currentClosedTimer = 0f;
         currentOpenTimer = 0f;
     }
