@@ -85,6 +85,7 @@ public class TimedPlatformBehaviour : MagicBehavior, IOnEnable, IOnFixedUpdate {
     /// </summary>
     public void OnEnableBehavior() {
         isActivated = data.startingState;
+        platformCollider.enabled = isActivated;
         currentDeactivatedTimer = 0;
         currentActiveTimer = 0;
         SetVFX();
