@@ -26,9 +26,9 @@ public class TriggerExploderBehaviour : MagicBehavior, IOnStart, IOnUpdate {
     }
 
     private void OnReceiveHit(FightCollider col) {
-        // armed stays true while waiting, so several hits in the delay start several Explode
-        // coroutines, and each one runs the actions.
-        if (armed) {
+        // armed stays true while waiting, so exploding is checked to let only the first hit in
+        // the delay start an Explode coroutine.
+        if (armed && !exploding) {
             StartCoroutine("Explode", data.timeBeforeExplodeAfterHit);
         }
     }

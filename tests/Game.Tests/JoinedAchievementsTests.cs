@@ -83,8 +83,9 @@ public class JoinedAchievementsTests : RunPlay
         TriggerExploderBehaviour flower = Object.FindObjectOfType<TriggerExploderBehaviour>();
         Assert.Equal("Flower", flower.spriteRenderer.sprite.name);
         LobbyTests.Walk(RunRooms.FlowerX - 1.2f);
-        Type("Horizontal 1", "Attack", "wait 40");
-        Assert.Contains(Object.FindObjectsOfType<ActivatableFightCollider>(), z => z.name.StartsWith("FightZone") && Vector3.Distance(z.transform.position, flower.transform.position) < 0.1f);
+        // A second hit before it explodes doesn't explode it again.
+        Type("Horizontal 1", "Attack", "wait 20", "Attack", "wait 40");
+        Assert.Single(Object.FindObjectsOfType<ActivatableFightCollider>(), z => z.name.StartsWith("FightZone") && Vector3.Distance(z.transform.position, flower.transform.position) < 0.1f);
         Assert.Equal("Bud", flower.spriteRenderer.sprite.name);
     }
 }
