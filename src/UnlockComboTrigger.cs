@@ -363,9 +363,20 @@ public class UnlockComboTrigger : UnlockFlagTrigger, ILevelSaved
         // throws.
         var item = PoolManager.Instantiate(groundGPE);
         gpeSpawnOnGround = item.Item1.GetComponentInChildren<WeaponCollectibleBehavior>();
+        gpeSpawnOnGround.OnPicked += OnGroundWeaponPicked;
         gpeSpawnOnGround.SetWeaponToGiveInfo(previousWeaponInfo);
         item.Item1.transform.position = groundGPESpawnParent.position;
         item.Item1.SetActive(true);
+    }
+
+    /// <summary>
+    /// The ground weapon was taken for good (a swap leaves it lying with the returned weapon); its
+    /// pooled object can be handed out for another drop, so the reference is dropped.
+    /// </summary>
+    private void OnGroundWeaponPicked(PickableObjectBehavior picked) {
+        picked.OnPicked -= OnGroundWeaponPicked;
+        if (picked == gpeSpawnOnGround)
+            gpeSpawnOnGround = null;
     }
 
     /// <summary>
@@ -412,15 +423,16 @@ public class UnlockComboTrigger : UnlockFlagTrigger, ILevelSaved
     }
 
     /// <summary>
-    /// The same object is reused for each save. A ground weapon counts as long as a spawn reference
-    /// exists, even if it was picked up.
+    /// The same object is reused for each save. A ground weapon counts only while it lies untaken:
+    /// taking it drops the reference.
     /// </summary>
     public SaveIdentifierHolder.GPESaveData FillSavableData() {
         if(loadedData == null){ loadedData = new UnlockComboSavedData();}
         loadedData.isBroken = activated;
         
-        loadedData.spawnPreviousWeaponOnGround = gpeSpawnOnGround != null;
-        loadedData.onGroundWeaponInfo = gpeSpawnOnGround != null ? gpeSpawnOnGround.WeaponToGiveInfo : null;
+        bool groundWeaponPresent = gpeSpawnOnGround != null && gpeSpawnOnGround.gameObject.activeInHierarchy;
+        loadedData.spawnPreviousWeaponOnGround = groundWeaponPresent;
+        loadedData.onGroundWeaponInfo = groundWeaponPresent ? gpeSpawnOnGround.WeaponToGiveInfo : null;
         return loadedData;
     }
 
