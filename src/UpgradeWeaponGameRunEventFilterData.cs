@@ -18,6 +18,7 @@ public class UpgradeWeaponGameRunEventFilterData : GameRunEventFilterData
     public override bool IsEventValid(GameRunEvent evt)
     {
         UpgradeWeaponGameRunEvent upgradedWeaponEvt = evt as UpgradeWeaponGameRunEvent;
+        if (upgradedWeaponEvt == null || upgradedWeaponEvt.upgradedWeaponInfo == null) return false;
         // Every part must pass. A level change is matched on the new level, which is wrapped as
         // Integer for CheckIntList.
         return weaponCheck.IsValid(upgradedWeaponEvt.upgradedWeaponInfo.weaponFlag)
