@@ -100,10 +100,10 @@ public class WallCrushBehaviour : MagicBehavior, IOnEnable, IOnDisable, IOnUpdat
         // The ratio is a percentage of max life: 1 on 200 max life deals 2 damage.
         float finalDamage = healthManager.CurrentMaxLife * (data.wallCrushDamageRatio.GetValue(controller) / 100f);
         FightComponent player = PlayerSpawner.GetFirstPlayer() ? PlayerSpawner.GetFirstPlayer().fight : null;
-        // With no player spawned this is null and is still dereferenced on the next line.
+        // With no player spawned this is null; the crush still deals its damage, with no attacker.
         FightCollider colFoolRef = player?.fightCol;
 
-        dmgReceiver.OnTouch(colFoolRef, finalDamage, new ContactPoint2D(), player, colFoolRef.allData.CurrentData, true, false);
+        dmgReceiver.OnTouch(colFoolRef, finalDamage, new ContactPoint2D(), player, colFoolRef?.allData.CurrentData, true, false);
 
         data.onCrushAction.Execute(this);
 
