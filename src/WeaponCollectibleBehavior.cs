@@ -122,6 +122,7 @@ public class WeaponCollectibleBehavior : PickableObjectBehavior
         }
 
         PreviousWeapon = previousWeapon;
+        PlayerMeleeFightComponent.WeaponInfo takenWeapon = WeaponToGiveInfo;
         DAWeaponAccessibilityBehaviour daWeaponAccessibilityBehaviour = null;
         PlayerSpawner.GetFirstPlayer()?.controller.TryGetSpecificBehavior<DAWeaponAccessibilityBehaviour>(ref daWeaponAccessibilityBehaviour);
         // Non-short-circuit OR: both flags are always evaluated, and either one clears the dropped
@@ -156,10 +157,10 @@ public class WeaponCollectibleBehavior : PickableObjectBehavior
         }
 
         // After a swap WeaponToGiveInfo is already the returned weapon, so the flag saved here is
-        // the one set just above, not the one taken.
+        // the one captured before the swap, the one taken.
         if (isWeaponTaken)
         {
-            DeathApPlayerData.Instance.AddEquippedWeapon(WeaponToGiveInfo.weaponFlag, 0);
+            DeathApPlayerData.Instance.AddEquippedWeapon(takenWeapon.weaponFlag, 0);
         }
 
         // Per-pickup state; cleared so the next pickup fetches a fresh fight component and menu.
