@@ -276,7 +276,7 @@ public class WeaponDetailUI : MonoBehaviour
         // upgrades, so they are applied here for display.
         if (!isEquiped)
         {
-            damageText = GetModifiedValue(currentLevelUpgradesModifier, damage, "AttackData/Damage");
+            damageText = GetModifiedValue(currentLevelUpgradesModifier, damage, "AttackData/Damage", "0", defaultDamage);
         }
         attackText.SetText(damageText);
 
