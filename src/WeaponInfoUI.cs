@@ -109,7 +109,7 @@ public class WeaponInfoUI : WeaponDetailUI
         var atkSetGroup = fight.GetAttackSetGroup(weaponFlag);
         var wp_UpgradeList = SingletonScriptableObject<ForgeSettings>.Instance.currentUpgradeList.GetWeaponInfo(weaponFlag);
         // Forge modifiers for upgrade level N come from upgrades[N]; level 0 adds none.
-        if (computeForgeModifier && weaponLevel > 0)
+        if (computeForgeModifier && weaponLevel > 0 && weaponLevel < wp_UpgradeList.upgrades.Length)
         {
             forgeModifiers.AddRange(wp_UpgradeList.upgrades[weaponLevel].modifiers);
         }
