@@ -94,14 +94,14 @@ public class WeaponShowRoomSlot : MonoBehaviour
         lockHolder.SetActive(!IsUnlock);
 
         // Turns off every rarity visual, then enables the one matching the rarity; rarities past
-        // the array show nothing. UpgradeInfo is dereferenced without a null check.
+        // the array show nothing. Weapons with no upgrade info show no rarity visual.
         UpgradeInfo = SingletonScriptableObject<ForgeSettings>.Instance.currentUpgradeList.GetWeaponInfo(WeaponFlag);
         for (int i = 0; i < rarityVisual.Length; i++)
         {
             rarityVisual[i]?.SetActive(false);
         }
 
-        if ((int)UpgradeInfo.rarity < rarityVisual.Length)
+        if (UpgradeInfo != null && (int)UpgradeInfo.rarity < rarityVisual.Length)
         {
             rarityVisual[(int)UpgradeInfo.rarity].SetActive(true);
         }
