@@ -172,8 +172,9 @@ public class WeaponShowRoomUI : Magic.UI.UIModule
         // per frame.
         if (IsValidateInputPressed())
         {
-            // Assumes the current tab has at least one slot; an empty category would index an
-            // empty list here.
+            // An empty tab has no slot to give.
+            if (currentSlots.Count == 0)
+                return;
             if (currentSlots[currentWeaponIndex].IsUnlock)
             {
                 currentSlots[currentWeaponIndex].GiveWeapon(currentWeaponLevel);
@@ -261,6 +262,9 @@ public class WeaponShowRoomUI : Magic.UI.UIModule
 
     void SelectNextPreviousEntry(bool next)
     {
+        // An empty tab has nothing to move to.
+        if (currentSlots.Count == 0)
+            return;
         int newIndex = currentWeaponIndex;
         if (next)
         {
@@ -357,7 +361,10 @@ public class WeaponShowRoomUI : Magic.UI.UIModule
 
         // currentWeaponIndex was set to 0 above, so slot 0 is not deselected first; it gets
         // selected directly.
-        SelectWeapon(0);
+        if (currentSlots.Count > 0)
+        {
+            SelectWeapon(0);
+        }
 
         if (doSound)
         {
