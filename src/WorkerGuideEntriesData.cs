@@ -96,7 +96,7 @@ public class WorkerGuideEntriesData : GameData
         /// </summary>
         public bool IsAdditionalInfoUnlock(int additionalIndex)
         {
-            return additionalIndex < additionalDescription.Length && additionalDescription[additionalIndex] != null && additionalDescription[additionalIndex].lockedQuest != null && AssociatedSaveData.additionalUnlock[additionalIndex];
+            return additionalIndex < additionalDescription.Length && additionalDescription[additionalIndex] != null && (additionalDescription[additionalIndex].lockedQuest == null || AssociatedSaveData.additionalUnlock[additionalIndex]);
         }
 
         /// <summary>
