@@ -236,12 +236,23 @@ public class WorkerGuideManager : SingletonNoEdit<WorkerGuideManager>
             return;
 
         var questData = saveData.questData;
+        var entriesData = saveData.entriesData;
+
+        if (entriesData != null)
+            entriesData.CopyToCustomEnumerable<WorkerGuideEntySaveData, List<WorkerGuideEntySaveData>>(
+                ref entriesInstance);
 
         if (questData == null)
             return;
 
         if(questData != null)
             questData.CopyToCustomEnumerable<WorkerGuideQuestData, List<WorkerGuideQuestData>>(ref questsInstance);
+
+        CheckIfWorkerGuideQuestAreCorrect();
+        foreach (var item in questsInstance)
+        {
+            item.OnEnable();
+        }
 
         CreateContractsFromData();
 
