@@ -72,6 +72,7 @@ public class WorkerGuideUI : UIModule
     bool needToFocusOnEntry;
     bool needToFocusinstant;
     WorkerGuideEntryItemUI entryToFocus;
+    int imageLoadVersion;
 
     /// <summary>
     /// Kept index-aligned with instanciatedGroupItem and grown alongside it in FillGroup. Each
@@ -432,6 +433,7 @@ public class WorkerGuideUI : UIModule
 
         try
         {
+            int loadVersion = ++imageLoadVersion;
             var handle = Addressables.LoadAssetAsync<GameObject>(entry.associatedEntry.spriteAsset.RuntimeKey);
             // The load can finish after another entry has been selected, so the callback checks
             // the current entry before keeping the picture.
@@ -448,7 +450,7 @@ public class WorkerGuideUI : UIModule
                     {
                         GameObject instance = GameObject.Instantiate(prefabAsyncOperation.Result, itemImageContainer.transform);
 
-                        if (instance != null && currentDisplayedEntry != entry)
+                        if (instance != null && (currentDisplayedEntry != entry || loadVersion != imageLoadVersion))
                         {
                             GameObject.Destroy(instance);
                             return;
@@ -517,6 +519,7 @@ public class WorkerGuideUI : UIModule
         }
         else
         {
+            scrollTarget = -1f;
             SelectFirstEntry();
         }
         entriesAnimator.SetTrigger("Change");
