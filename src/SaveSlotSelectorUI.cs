@@ -178,7 +178,7 @@ public class SaveSlotSelectorUI : UIModule
         if (DALevelManager.singleton.IsInRestRoom())
         {
             levelToLoad = DALevelManager.Instance.data.restRoomScene[0].descriptor;
-            levelSoundDataToLoad = DALevelManager.Instance.RestRoomScene?.levelSoundData;
+            levelSoundDataToLoad = DALevelManager.Instance.data.restRoomScene[0].levelSoundData;
         }
         else if(DALevelManager.singleton.IsInLobby())
         {
