@@ -140,6 +140,7 @@ public class SelectableDialogTimelineBehavior : PlayableBehaviour
 
             DialogManagerUI.singleton.onDialogEnd -= OnDialogEnd;
             DialogManagerUI.singleton.onNextLine -= OnNextLine;
+            DialogManagerUI.singleton.onLineCompleted -= OnNextLine;
 
             versusScreenUI.HightlightCharacter(DA_TimelineDialogBehaviour.CharacterToHighlight.Both);
 
