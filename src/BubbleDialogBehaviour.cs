@@ -276,16 +276,18 @@ public class BubbleDialogBehaviour : NPCDialogBehaviour
             MainCamera.Cam.RemoveInfluence(influence);
         }
 
+        // The ended dialog's bubbles are taken first, so a dialog started from its end event
+        // keeps its own.
+        BubbleDialogUI[] endedBubbles = currentDialogBubble.ToArray();
+        currentDialogBubble.Clear();
+        lastDialogBubble = null;
         base.OnDialogEnd();
         //Remove all bubbles
-        foreach (var bub in currentDialogBubble)
+        foreach (var bub in endedBubbles)
         {
             bub.HideUI(HideInstantBubble);
         }
 		HideInstantBubble = false;
-
-		currentDialogBubble.Clear();
-        lastDialogBubble = null;
     }
 
     protected SpeakerPosition GetSpeakerPosition(CharacterDialogData speaker)
