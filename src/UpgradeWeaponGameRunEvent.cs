@@ -12,6 +12,6 @@ public class UpgradeWeaponGameRunEvent : GameRunEvent
     {
         upgradedWeaponInfo = weaponInfo;
         // Computed once at creation, against the forge's current upgrade list.
-        isMaxLevel = SingletonScriptableObject<ForgeSettings>.Instance.currentUpgradeList.IsWeaponMaxLevel(weaponInfo);
+        isMaxLevel = weaponInfo != null && SingletonScriptableObject<ForgeSettings>.Instance.currentUpgradeList.IsWeaponMaxLevel(weaponInfo);
     }
 }
