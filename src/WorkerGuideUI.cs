@@ -393,7 +393,7 @@ public class WorkerGuideUI : UIModule
             if (i-1 < entry.associatedEntry.additionalDescription.Length)
             {
                 itemsDescription[i].text.Term = entry.associatedEntry.additionalDescription[i-1].IGEntryDescription;
-                if (i-1 < entry.associatedEntry.AssociatedSaveData.additionalUnlock.Count && entry.associatedEntry.AssociatedSaveData.additionalUnlock[i-1])
+                if (i-1 < entry.associatedEntry.AssociatedSaveData.additionalUnlock.Count && entry.associatedEntry.IsAdditionalInfoUnlock(i-1))
                 {
                     itemsDescription[i].text.gameObject.SetActive(true);
                     if (itemsDescription[i].interTextSpace)
@@ -486,7 +486,7 @@ public class WorkerGuideUI : UIModule
         int res = 1;
         for (int i = 0; i < entry.associatedEntry.AssociatedSaveData.additionalUnlock.Count; i++)
         {
-            if (entry.associatedEntry.AssociatedSaveData.additionalUnlock[i])
+            if (entry.associatedEntry.IsAdditionalInfoUnlock(i))
                 res++;
         }
         return res;
