@@ -58,9 +58,10 @@ public class WeaponDetailUI : MonoBehaviour
 
         List<GlobalDataModifier> currentLevelUpgradesModifier = new List<GlobalDataModifier>();
         List<GlobalDataModifier> nextLevelUpgradesModifier = new List<GlobalDataModifier>();
-        // The current level is assumed to be a valid index into upgrades. Any additional upgrade
+        // A level past the upgrades list adds no upgrade of its own. Any additional upgrade
         // stacks on the same lists for both current and next level.
-        currentLevelUpgradesModifier.AddRange(upgradesInfo.upgrades[weaponLevel].modifiers);
+        if (weaponLevel < upgradesInfo.upgrades.Length)
+            currentLevelUpgradesModifier.AddRange(upgradesInfo.upgrades[weaponLevel].modifiers);
         if (additionalUpgrade != null)
         {
             currentLevelUpgradesModifier.AddRange(additionalUpgrade.modifiers);
@@ -106,7 +107,7 @@ public class WeaponDetailUI : MonoBehaviour
         List<WeaponUpgradesList.UpgradeInfo.StatusAndChance> statuses = new List<WeaponUpgradesList.UpgradeInfo.StatusAndChance>();
         // In the forge, statuses are collected so they can be compared with the next level.
         // Elsewhere they are displayed immediately.
-        for (int j = 0; j < upgradesInfo.upgrades[weaponLevel].statusAndChances.Length; j++)
+        for (int j = 0; weaponLevel < upgradesInfo.upgrades.Length && j < upgradesInfo.upgrades[weaponLevel].statusAndChances.Length; j++)
         {
             if (isInForge)
             {
