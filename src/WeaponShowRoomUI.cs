@@ -389,10 +389,12 @@ public class WeaponShowRoomUI : Magic.UI.UIModule
         {
             if (currentSlots[currentWeaponIndex].IsUnlock)
             {
-                weaponDetailUI.gameObject.SetActive(true);
+                // A weapon with no upgrade info has no details to show.
+                weaponDetailUI.gameObject.SetActive(currentSlots[currentWeaponIndex].UpgradeInfo != null);
                 weaponDetailLockedUI.SetActive(false);
 
-                weaponDetailUI.DisplayWeapon(currentPlayerFighter, currentSlots[currentWeaponIndex].WeaponFlag, currentSlots[currentWeaponIndex].UpgradeInfo, 0, false, false, false);
+                if (currentSlots[currentWeaponIndex].UpgradeInfo != null)
+                    weaponDetailUI.DisplayWeapon(currentPlayerFighter, currentSlots[currentWeaponIndex].WeaponFlag, currentSlots[currentWeaponIndex].UpgradeInfo, 0, false, false, false);
             }
             else
             {
