@@ -72,6 +72,7 @@ public class WorkerGuideUI : UIModule
     bool needToFocusOnEntry;
     bool needToFocusinstant;
     WorkerGuideEntryItemUI entryToFocus;
+    int imageLoadVersion;
 
     /// <summary>
     /// Kept index-aligned with instanciatedGroupItem and grown alongside it in FillGroup. Each
@@ -392,7 +393,7 @@ public class WorkerGuideUI : UIModule
             if (i-1 < entry.associatedEntry.additionalDescription.Length)
             {
                 itemsDescription[i].text.Term = entry.associatedEntry.additionalDescription[i-1].IGEntryDescription;
-                if (i-1 < entry.associatedEntry.AssociatedSaveData.additionalUnlock.Count && entry.associatedEntry.AssociatedSaveData.additionalUnlock[i-1])
+                if (i-1 < entry.associatedEntry.AssociatedSaveData.additionalUnlock.Count && entry.associatedEntry.IsAdditionalInfoUnlock(i-1))
                 {
                     itemsDescription[i].text.gameObject.SetActive(true);
                     if (itemsDescription[i].interTextSpace)
@@ -432,6 +433,7 @@ public class WorkerGuideUI : UIModule
 
         try
         {
+            int loadVersion = ++imageLoadVersion;
             var handle = Addressables.LoadAssetAsync<GameObject>(entry.associatedEntry.spriteAsset.RuntimeKey);
             // The load can finish after another entry has been selected, so the callback checks
             // the current entry before keeping the picture.
@@ -448,7 +450,7 @@ public class WorkerGuideUI : UIModule
                     {
                         GameObject instance = GameObject.Instantiate(prefabAsyncOperation.Result, itemImageContainer.transform);
 
-                        if (instance != null && currentDisplayedEntry != entry)
+                        if (instance != null && (currentDisplayedEntry != entry || loadVersion != imageLoadVersion))
                         {
                             GameObject.Destroy(instance);
                             return;
@@ -484,7 +486,7 @@ public class WorkerGuideUI : UIModule
         int res = 1;
         for (int i = 0; i < entry.associatedEntry.AssociatedSaveData.additionalUnlock.Count; i++)
         {
-            if (entry.associatedEntry.AssociatedSaveData.additionalUnlock[i])
+            if (entry.associatedEntry.IsAdditionalInfoUnlock(i))
                 res++;
         }
         return res;
@@ -517,6 +519,7 @@ public class WorkerGuideUI : UIModule
         }
         else
         {
+            scrollTarget = -1f;
             SelectFirstEntry();
         }
         entriesAnimator.SetTrigger("Change");
