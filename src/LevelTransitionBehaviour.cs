@@ -185,19 +185,19 @@ public class LevelTransitionBehaviour : MagicBehavior, IOnEnable, IOnDisable, IO
 
             // selectChunkUI can be either a level picker or a world picker. Each subclass is wired
             // to the matching validation handler.
-            if (selectChunkUI is ElevatorLevelSelectionUI coucou)
+            if (selectChunkUI is ElevatorLevelSelectionUI levelSelectionUI)
             {
-                coucou.OnValidateLevel += OnValidateChunck;
+                levelSelectionUI.OnValidateLevel += OnValidateChunck;
             }
 
-            if (selectChunkUI is ElevatorWorldSelectionUI hello)
+            if (selectChunkUI is ElevatorWorldSelectionUI worldSelectionUI)
             {
-                hello.OnValidateLevel += OnValidateWorld;
+                worldSelectionUI.OnValidateLevel += OnValidateWorld;
             }
 
-            if (bossSelectUI is BossElevatorSelectionUI Cabosse)
+            if (bossSelectUI is BossElevatorSelectionUI bossSelectionUI)
             {
-                Cabosse.OnValidateLevel += OnValidateBoss;
+                bossSelectionUI.OnValidateLevel += OnValidateBoss;
             }
             // The guard is reset on every enable so a reused elevator can load again.
             isLoadingNextLevel = false;
@@ -208,19 +208,19 @@ public class LevelTransitionBehaviour : MagicBehavior, IOnEnable, IOnDisable, IO
             listerner.toRunOnPress -= OnInputDone;
             PlayerSpawner.ToDoOnFirstPlayerSpawn -= CheckToSpawnWhenShortcut;
 
-            if (selectChunkUI is ElevatorLevelSelectionUI coucou)
+            if (selectChunkUI is ElevatorLevelSelectionUI levelSelectionUI)
             {
-                coucou.OnValidateLevel -= OnValidateChunck;
+                levelSelectionUI.OnValidateLevel -= OnValidateChunck;
             }
 
-            if (selectChunkUI is ElevatorWorldSelectionUI hello)
+            if (selectChunkUI is ElevatorWorldSelectionUI worldSelectionUI)
             {
-                hello.OnValidateLevel -= OnValidateWorld;
+                worldSelectionUI.OnValidateLevel -= OnValidateWorld;
             }
 
-            if (bossSelectUI is BossElevatorSelectionUI Cabosse)
+            if (bossSelectUI is BossElevatorSelectionUI bossSelectionUI)
             {
-                Cabosse.OnValidateLevel -= OnValidateBoss;
+                bossSelectionUI.OnValidateLevel -= OnValidateBoss;
             }
             if (LevelManager.singleton)
             {
@@ -727,10 +727,10 @@ public class LevelTransitionBehaviour : MagicBehavior, IOnEnable, IOnDisable, IO
         public void OnValidateBoss(string levelName)
         {
             this.LevelToLoad = levelName;
-            var calque = DALevelManager.singleton.GetLevelInfo(levelName);
+            var levelInfo = DALevelManager.singleton.GetLevelInfo(levelName);
             // The chosen chunk is the last possible chunk of the world's last sub-level. This call
             // assumes subLevels is not empty and that at least one chunk is returned.
-            var chunks = calque.subLevels[calque.subLevels.Length - 1].GetPossibleChunks(DALevelManager.Instance.GetCurrentSubLevelSeed(), new List<DALevelManagerData.MandatoryChunk>(), calque, calque.IsSubLevelIconic(calque.subLevels.Length - 1));
+            var chunks = levelInfo.subLevels[levelInfo.subLevels.Length - 1].GetPossibleChunks(DALevelManager.Instance.GetCurrentSubLevelSeed(), new List<DALevelManagerData.MandatoryChunk>(), levelInfo, levelInfo.IsSubLevelIconic(levelInfo.subLevels.Length - 1));
             this.CurrentChunk = chunks[chunks.Count - 1];
             StartElevatorTransition();
         }
