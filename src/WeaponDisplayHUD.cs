@@ -100,9 +100,9 @@ public class WeaponDisplayHUD : UIModule
             {
                 foreach (var subData in atkSet.allAttacks[0].CurrentData.allPossibleSubBehaviorData)
                 {
-                    if (subData is DACooldownHoldAttackData asda)
+                    if (subData is DACooldownHoldAttackData cooldownHoldData)
                     {
-                        searchDefaultData = asda;
+                        searchDefaultData = cooldownHoldData;
                         break;
                     }
                 }
