@@ -86,7 +86,7 @@ public class WeaponDisplayHUD : UIModule
         GetCooldownData();
         // Only a real weapon on a cooldown-tracking slot reads charge data; a null flag goes to
         // the reset branch below instead.
-        if (currentWeapon != null && (Flag)currentWeapon.weaponFlag != (Flag)null && registerCd)
+        if (currentWeapon != null && currentWeapon.weaponFlag != null && registerCd)
         {
             // A cooldown entry kept from the previous weapon would drive the fill for the wrong
             // weapon, so it is dropped when the flags differ.
@@ -129,7 +129,7 @@ public class WeaponDisplayHUD : UIModule
             OnAddCD(null, currentWeapon.weaponFlag);
         }
 
-        if (currentWeapon == null || (Flag)currentWeapon.weaponFlag == (Flag)null)
+        if (currentWeapon == null || currentWeapon.weaponFlag == null)
         {
             chargeCountGO.SetActive(false);
             bestCooldownOnAttack = null;
@@ -252,7 +252,7 @@ public class WeaponDisplayHUD : UIModule
     private void GetCooldownData()
     {
         cooldownOnAttack.Clear();
-        if (currentWeapon == null || (Flag)currentWeapon.weaponFlag == (Flag)null)
+        if (currentWeapon == null || currentWeapon.weaponFlag == null)
             return;
         for (int i = 0; i < playerFightComponent.temporaryDisabledAttack.Count; i++)
         {
@@ -267,7 +267,7 @@ public class WeaponDisplayHUD : UIModule
     {
         if (!registerCd)
             return false;
-        if (currentWeapon == null || (Flag)currentWeapon.weaponFlag == (Flag)null)
+        if (currentWeapon == null || currentWeapon.weaponFlag == null)
             return false;
 
         // While charges are recharging, the recharge fill is shown instead of the full attacking
