@@ -74,7 +74,7 @@ public class WeaponRecycleUI : WeaponSmallUI
 
         WeaponInfo = weaponInfo;
 
-        if (weaponInfo != null && (Flag)weaponInfo.weaponFlag != (Flag)null)
+        if (weaponInfo != null && weaponInfo.weaponFlag != null)
         {
             button.enabled = true;
             button.interactable = true;
