@@ -196,10 +196,10 @@ public class RenovatorManager : SingletonNoEdit<RenovatorManager>
     /// the loop returns at once, so the removal does not break the enumeration.
     /// </summary>
     public bool CheckIfForcedContract(ContractData data) {
-        foreach (var ctrc in forcedRenovator) {
-            if (ctrc.data.GetGuid() == data.GetGuid()) {
-                if (ctrc.consumeAfterUse) {
-                    forcedRenovator.Remove(ctrc);
+        foreach (var forcedObject in forcedRenovator) {
+            if (forcedObject.data.GetGuid() == data.GetGuid()) {
+                if (forcedObject.consumeAfterUse) {
+                    forcedRenovator.Remove(forcedObject);
                 }
                 return true;
             }
