@@ -402,10 +402,10 @@ public class DeathApprenticeCurrencyUI : UIModule
 		float currentRunTimer = DA_GameRunManager.singleton.CurrentRunTimer;
 		// Only one hour digit is shown, so 10 h or more wraps around. Example: 3725.5 s gives "
 		// 1:02:05" with milliseconds "50".
-		int num = (int)(currentRunTimer / 3600f);
-		if (num > 0)
+		int hours = (int)(currentRunTimer / 3600f);
+		if (hours > 0)
 		{
-			timerChar[0] = (char)(48 + num % 10);
+			timerChar[0] = (char)(48 + hours % 10);
 			timerChar[1] = ':';
 		}
 		else
@@ -413,19 +413,19 @@ public class DeathApprenticeCurrencyUI : UIModule
 			timerChar[0] = ' ';
 			timerChar[1] = ' ';
 		}
-		float num2 = currentRunTimer - (float)num * 3600f;
-		int num3 = (int)(num2 / 60f);
-		timerChar[2] = (char)(48 + num3 / 10);
-		timerChar[3] = (char)(48 + num3 % 10);
+		float secondsPastHour = currentRunTimer - (float)hours * 3600f;
+		int minutes = (int)(secondsPastHour / 60f);
+		timerChar[2] = (char)(48 + minutes / 10);
+		timerChar[3] = (char)(48 + minutes % 10);
 		timerChar[4] = ':';
-		float num4 = num2 - (float)num3 * 60f;
-		int num5 = (int)num4;
-		timerChar[5] = (char)(48 + num5 / 10);
-		timerChar[6] = (char)(48 + num5 % 10);
+		float secondsPastMinute = secondsPastHour - (float)minutes * 60f;
+		int seconds = (int)secondsPastMinute;
+		timerChar[5] = (char)(48 + seconds / 10);
+		timerChar[6] = (char)(48 + seconds % 10);
 		// Two digits are kept, the hundreds and tens of milliseconds. Example: 0.537 s gives "53".
-		int num6 = (int)((num4 % 1f) * 1000f);
-		millSecTimerChar[0] = (char)(48 + num6 / 100);
-		millSecTimerChar[1] = (char)(48 + num6 % 100 / 10);
+		int milliseconds = (int)((secondsPastMinute % 1f) * 1000f);
+		millSecTimerChar[0] = (char)(48 + milliseconds / 100);
+		millSecTimerChar[1] = (char)(48 + milliseconds % 100 / 10);
 		timerText.SetCharArray(timerChar);
 		milliTimerText.SetCharArray(millSecTimerChar);
 	}
