@@ -441,9 +441,9 @@ public class DALevelManager : LevelManager
 				LevelChunkData subLevelChunkData = DeathApPlayerData.Instance.GetSubLevelChunkData(0);
 				string text = ((subLevelChunkData != null) ? subLevelChunkData.name : "NONE");
 				AssetReferenceLevelGenDescriptor subLevelChunkGenerator = DeathApPlayerData.Instance.GetSubLevelChunkGenerator(0);
-				string text2 = ((subLevelChunkGenerator != null && subLevelChunkGenerator.GetLevelGenDescriptor != null) ? subLevelChunkGenerator.GetLevelGenDescriptor.name : "NONE");
+				string generatorName = ((subLevelChunkGenerator != null && subLevelChunkGenerator.GetLevelGenDescriptor != null) ? subLevelChunkGenerator.GetLevelGenDescriptor.name : "NONE");
 				DebugUIDataStruc debugUIDataStruc = chunkToDebugString;
-				debugUIDataStruc.value = debugUIDataStruc.value + $" | SubLevel : {CurrentSubLevel} \nChunk : {text} | Generator : {text2}";
+				debugUIDataStruc.value = debugUIDataStruc.value + $" | SubLevel : {CurrentSubLevel} \nChunk : {text} | Generator : {generatorName}";
 			}
 			debugUIAll.DebugScriptToUiText["Level Info"] = chunkToDebugString;
 		}
