@@ -75,7 +75,7 @@ public class DALevelManager : LevelManager
 
 	public override bool GetFirstPlayerPosition(out UnityEngine.Vector3 pos)
 	{
-		if (PlayerSpawner.SpawnedPlayers != null && PlayerSpawner.SpawnedPlayers.Count > 0 && (bool)currentLevelLayout)
+		if (PlayerSpawner.SpawnedPlayers != null && PlayerSpawner.SpawnedPlayers.Count > 0 && currentLevelLayout)
 		{
 			pos = PlayerSpawner.GetFirstPlayer().transform.position;
 			return true;
@@ -86,7 +86,7 @@ public class DALevelManager : LevelManager
 
 	public override int GetCurrentLevelSeed()
 	{
-		if ((bool)currentLevelLayout)
+		if (currentLevelLayout)
 		{
 			return currentLevelLayout.generationSeed;
 		}
@@ -165,7 +165,7 @@ public class DALevelManager : LevelManager
 	public void RandomizeSeed()
 	{
 		base.isNewRun = true;
-		if ((bool)LevelGenerator.Instance && LevelGenerator.Instance.GetSettings != null)
+		if (LevelGenerator.Instance && LevelGenerator.Instance.GetSettings != null)
 		{
 			LevelGenerator.Instance.GetSettings.RandomizeSeed();
 			LevelGenerator.Instance.GetSettings.seedValueIsInitialized = true;
@@ -192,7 +192,7 @@ public class DALevelManager : LevelManager
 		{
 			return;
 		}
-		if ((bool)data && (bool)CurrentLevelSoundData)
+		if (data && CurrentLevelSoundData)
 		{
 			CurrentLevelSoundData.OnEnterLevel(caller);
 			CurrentLevelSoundData.OnEnterSubLevel(caller, DeathApPlayerData.Instance.GetSubLevelChunkData(0), DeathApPlayerData.Instance.GetSubLevelChunkGenerator(0));
@@ -205,7 +205,7 @@ public class DALevelManager : LevelManager
 		{
 			return;
 		}
-		if ((bool)data && (bool)CurrentLevelSoundData)
+		if (data && CurrentLevelSoundData)
 		{
 			CurrentLevelSoundData.OnEnterSubLevel(caller, DeathApPlayerData.Instance.GetSubLevelChunkData(0), DeathApPlayerData.Instance.GetSubLevelChunkGenerator(0));
 		}
@@ -217,7 +217,7 @@ public class DALevelManager : LevelManager
 	/// </summary>
 	public void PlayQuitLevelSoundAction(MagicBehavior caller)
 	{
-		if ((bool)data && (bool)CurrentLevelSoundData)
+		if (data && CurrentLevelSoundData)
 		{
 			CurrentLevelSoundData.OnQuitSubLevel(caller, DeathApPlayerData.Instance.GetSubLevelChunkData(0), DeathApPlayerData.Instance.GetSubLevelChunkGenerator(0));
 			CurrentLevelSoundData.OnQuitLevel(caller);
@@ -230,7 +230,7 @@ public class DALevelManager : LevelManager
 		{
 			return;
 		}
-		if ((bool)data && (bool)CurrentLevelSoundData)
+		if (data && CurrentLevelSoundData)
 		{
 			CurrentLevelSoundData.OnQuitSubLevel(caller, DeathApPlayerData.Instance.GetSubLevelChunkData(0), DeathApPlayerData.Instance.GetSubLevelChunkGenerator(0));
 		}
@@ -554,11 +554,11 @@ public class DALevelManager : LevelManager
 	{
 		// Passing the data already in use does nothing, so level enter and quit sounds are not
 		// replayed.
-		if ((bool)newLevelSoundData && (bool)CurrentLevelSoundData && CurrentLevelSoundData == newLevelSoundData)
+		if (newLevelSoundData && CurrentLevelSoundData && CurrentLevelSoundData == newLevelSoundData)
 		{
 			return;
 		}
-		if ((bool)newLevelSoundData)
+		if (newLevelSoundData)
 		{
 			PlayQuitLevelSoundAction(null);
 			CurrentLevelSoundData = newLevelSoundData;
@@ -566,7 +566,7 @@ public class DALevelManager : LevelManager
 		}
 		else
 		{
-			if ((bool)CurrentLevelSoundData)
+			if (CurrentLevelSoundData)
 			{
 				PlayQuitLevelSoundAction(null);
 			}
