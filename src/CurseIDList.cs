@@ -59,14 +59,14 @@ public class CurseIDList
 	private string GetDisplayName(CursesList.CurseDescriptor descriptor)
 	{
 		string text = "NOT FOUND";
-		string text2 = "";
+		string levelText = "";
 		if (descriptor != null)
 		{
 			text = descriptor.name;
-			text2 = descriptor.level.ToString();
+			levelText = descriptor.level.ToString();
 		}
 		// For example, a descriptor named Blight at level 2 gives "Blight (Lv. 2)".
-		return text + " (Lv. " + text2 + ")";
+		return text + " (Lv. " + levelText + ")";
 	}
 
 	private CursesList.CurseDescriptor GetCurseDescriptor(string curseId)
