@@ -81,47 +81,47 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 	{
 		if (StateMachine == null)
 		{
-			StateMachine = ((Component)((Component)controller).transform.root).GetComponentInChildren<Magic.StateMachine.StateMachine>();
+			StateMachine = controller.transform.root.GetComponentInChildren<Magic.StateMachine.StateMachine>();
 		}
 		if (inputHandler == null)
 		{
-			inputHandler = ((Component)((Component)controller).transform.root).GetComponentInChildren<GenericInputHandler>();
+			inputHandler = controller.transform.root.GetComponentInChildren<GenericInputHandler>();
 		}
 		if (mov == null)
 		{
-			mov = ((Component)((Component)controller).transform.root).GetComponentInChildren<ControllerMovement>();
+			mov = controller.transform.root.GetComponentInChildren<ControllerMovement>();
 		}
 		if (grav == null)
 		{
-			grav = ((Component)((Component)controller).transform.root).GetComponentInChildren<GenericGravityHandler>();
+			grav = controller.transform.root.GetComponentInChildren<GenericGravityHandler>();
 		}
 		if (uturn == null)
 		{
-			uturn = ((Component)((Component)controller).transform.root).GetComponentInChildren<UturnHandler>();
+			uturn = controller.transform.root.GetComponentInChildren<UturnHandler>();
 		}
 		if (jumpHandler == null)
 		{
-			jumpHandler = ((Component)((Component)controller).transform.root).GetComponentInChildren<DAJumpHandler>();
+			jumpHandler = controller.transform.root.GetComponentInChildren<DAJumpHandler>();
 		}
 		if (patternDetector == null)
 		{
-			patternDetector = ((Component)((Component)controller).transform.root).GetComponentInChildren<PatternDetector>();
+			patternDetector = controller.transform.root.GetComponentInChildren<PatternDetector>();
 		}
 		if (dashhandler == null)
 		{
-			dashhandler = ((Component)((Component)controller).transform.root).GetComponentInChildren<ClassicDashHandler>();
+			dashhandler = controller.transform.root.GetComponentInChildren<ClassicDashHandler>();
 		}
 		if (playerMelee == null)
 		{
-			playerMelee = ((Component)((Component)controller).transform.root).GetComponentInChildren<PlayerMeleeFightComponent>();
+			playerMelee = controller.transform.root.GetComponentInChildren<PlayerMeleeFightComponent>();
 		}
 		if (groundCheck == null)
 		{
-			groundCheck = ((Component)((Component)controller).transform.root).GetComponentInChildren<GroundCheck>();
+			groundCheck = controller.transform.root.GetComponentInChildren<GroundCheck>();
 		}
 		if (anim == null)
 		{
-			anim = ((Component)((Component)controller).transform.root).GetComponentInChildren<ControllerAnimation>();
+			anim = controller.transform.root.GetComponentInChildren<ControllerAnimation>();
 		}
 	}
 
@@ -154,7 +154,7 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 		performNormalJumpOnInput = false;
 		// Snaps the player toward the zipline's X only when the gap is larger than the threshold,
 		// for example 0.5 units away against 0.02.
-		if (Mathf.Abs(((Component)controller).transform.position.x - startingPoint.x) > ziplineData.minimumXDistancetoLerp)
+		if (Mathf.Abs(controller.transform.position.x - startingPoint.x) > ziplineData.minimumXDistancetoLerp)
 		{
 			lerpTocenter = true;
 		}
@@ -200,8 +200,8 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 	{
 		if (lerpTocenter)
 		{
-			((Component)controller).transform.position = new Vector3(Mathf.Lerp(((Component)controller).transform.position.x, startingPoint.x, ziplineData.lerpToCenterSpeed * Time.deltaTime), ((Component)controller).transform.position.y, ((Component)controller).transform.position.z);
-			if (Mathf.Abs(((Component)controller).transform.position.x - startingPoint.x) <= ziplineData.minimumXDistancetoLerp)
+			controller.transform.position = new Vector3(Mathf.Lerp(controller.transform.position.x, startingPoint.x, ziplineData.lerpToCenterSpeed * Time.deltaTime), controller.transform.position.y, controller.transform.position.z);
+			if (Mathf.Abs(controller.transform.position.x - startingPoint.x) <= ziplineData.minimumXDistancetoLerp)
 			{
 				lerpTocenter = false;
 			}
@@ -231,7 +231,7 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 
 	private void ChooseSpriteDirection()
 	{
-		if ((inputHandler.GetAxisInputValue(0) < ziplineData.deadzoneOnXAxis.x || inputHandler.GetAxisInputValue(0) > ziplineData.deadzoneOnXAxis.y) && Mathf.Sign(inputHandler.GetAxisInputValue(0)) != uturn.GetSpriteDirection())
+		if ((inputHandler.GetAxisInputValue(DA_InputType.Horizontal) < ziplineData.deadzoneOnXAxis.x || inputHandler.GetAxisInputValue(DA_InputType.Horizontal) > ziplineData.deadzoneOnXAxis.y) && Mathf.Sign(inputHandler.GetAxisInputValue(DA_InputType.Horizontal)) != uturn.GetSpriteDirection())
 		{
 			uturn.FlipCharacter(true);
 		}
@@ -243,7 +243,7 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 		// timeToHoldToChangeDirection, which stops accidental reversals.
 		if (timeToHold > ziplineData.timeToHoldToChangeDirection)
 		{
-			if (inputHandler.GetAxisInputValue(1) < ziplineData.deadzoneOnYAxis.x)
+			if (inputHandler.GetAxisInputValue(DA_InputType.Vertical) < ziplineData.deadzoneOnYAxis.x)
 			{
 				dir = -1;
 				timeToHold = 0f;
@@ -253,7 +253,7 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 					startingTime = 0f;
 				}
 			}
-			if (inputHandler.GetAxisInputValue(1) > ziplineData.deadzoneOnYAxis.y)
+			if (inputHandler.GetAxisInputValue(DA_InputType.Vertical) > ziplineData.deadzoneOnYAxis.y)
 			{
 				dir = 1;
 				timeToHold = 0f;
@@ -266,7 +266,7 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 		}
 		// The timer only grows while the input points against the current direction and resets as
 		// soon as it doesn't.
-		if ((inputHandler.GetAxisInputValue(1) < ziplineData.deadzoneOnYAxis.x && dir == 1) || (inputHandler.GetAxisInputValue(1) > ziplineData.deadzoneOnYAxis.y && dir == -1))
+		if ((inputHandler.GetAxisInputValue(DA_InputType.Vertical) < ziplineData.deadzoneOnYAxis.x && dir == 1) || (inputHandler.GetAxisInputValue(DA_InputType.Vertical) > ziplineData.deadzoneOnYAxis.y && dir == -1))
 		{
 			timeToHold += Time.fixedDeltaTime;
 		}
@@ -280,22 +280,22 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 	{
 		// Several exit checks can fire in the same frame; the last one that sets performJumpInExit
 		// wins.
-		if (inputHandler.GetInputValue(2))
+		if (inputHandler.GetInputValue(DA_InputType.Jump))
 		{
 			performNormalJumpOnInput = true;
 			StateMachine.TransitionTo("NormalMovement");
 		}
-		if (inputHandler.GetInputValue(6))
+		if (inputHandler.GetInputValue(DA_InputType.Skill))
 		{
 			dashhandler.PerformDash();
 		}
-		if (((Component)controller).transform.position.y > endPoint.y + ziplineData.generalYOffsetAtEndPoint)
+		if (controller.transform.position.y > endPoint.y + ziplineData.generalYOffsetAtEndPoint)
 		{
 			performJumpInExit = true;
 			StateMachine.TransitionTo("NormalMovement");
 		}
 		// A roof hit, or going down past the start, exits without the boost jump.
-		if (patternDetector.IsHeadHittingRoof() || (((Component)controller).transform.position.y < startingPoint.y + ziplineData.generalYOffsetAtStartingpPoint && dir == -1))
+		if (patternDetector.IsHeadHittingRoof() || (controller.transform.position.y < startingPoint.y + ziplineData.generalYOffsetAtStartingpPoint && dir == -1))
 		{
 			performJumpInExit = false;
 			StateMachine.TransitionTo("NormalMovement");
@@ -308,7 +308,7 @@ public class ClassicZiplineHandler : MagicBehavior, IOnAwake
 		// elapsed time by it, so both use the same scale.
 		if (performJumpTime <= ziplineData.ExitJumpCurve.keys[ziplineData.ExitJumpCurve.length - 1].time * ziplineData.ExitJumpCurveDuration)
 		{
-			mov.AddMovement(new Vector2(ziplineData.xVelExitJump * inputHandler.GetAxisInputValue(0), ziplineData.ExitJumpCurve.Evaluate(performJumpTime / ziplineData.ExitJumpCurveDuration) * ziplineData.yVelExitJump));
+			mov.AddMovement(new Vector2(ziplineData.xVelExitJump * inputHandler.GetAxisInputValue(DA_InputType.Horizontal), ziplineData.ExitJumpCurve.Evaluate(performJumpTime / ziplineData.ExitJumpCurveDuration) * ziplineData.yVelExitJump));
 		}
 		else
 		{
