@@ -16,19 +16,11 @@ public class ClassicDialogBehavior : NPCDialogBehaviour
 		// Runs before subscribing and launching, so the player cannot move or take damage from the
 		// first line on.
 		EnablePlayerController(enable: false);
-		DialogManagerUI singleton = SingletonNoEdit<DialogManagerUI>.singleton;
-
-		singleton.onDialogEnd += new Action(OnDialogEnd);
-		DialogManagerUI singleton2 = SingletonNoEdit<DialogManagerUI>.singleton;
-
-		singleton2.onNextLine += new Action<DialogLine, DialogLine>(OnNextLine);
-		DialogManagerUI singleton3 = SingletonNoEdit<DialogManagerUI>.singleton;
-
+		SingletonNoEdit<DialogManagerUI>.singleton.onDialogEnd += OnDialogEnd;
+		SingletonNoEdit<DialogManagerUI>.singleton.onNextLine += OnNextLine;
 		// This handler is unsubscribed in OnDialogEnd, like the others.
-		singleton3.onLineCompleted += new Action<DialogLine>(OnLineCompleted);
-		DialogManagerUI singleton4 = SingletonNoEdit<DialogManagerUI>.singleton;
-
-		singleton4.LaunchDialog(CurrentDialog.dialogLinesData.dialogLines, needConfirmation, -1f, (Transform)null, false, (GameObject)null, false);
+		SingletonNoEdit<DialogManagerUI>.singleton.onLineCompleted += OnLineCompleted;
+		SingletonNoEdit<DialogManagerUI>.singleton.LaunchDialog(CurrentDialog.dialogLinesData.dialogLines, needConfirmation, -1f, null, false, null, false);
 	}
 
 	private void OnLineCompleted(DialogLine line)
@@ -42,15 +34,9 @@ public class ClassicDialogBehavior : NPCDialogBehaviour
 	/// </summary>
 	protected override void OnDialogEnd()
 	{
-		DialogManagerUI singleton = SingletonNoEdit<DialogManagerUI>.singleton;
-
-		singleton.onDialogEnd -= new Action(OnDialogEnd);
-		DialogManagerUI singleton2 = SingletonNoEdit<DialogManagerUI>.singleton;
-
-		singleton2.onNextLine -= new Action<DialogLine, DialogLine>(OnNextLine);
-		DialogManagerUI singleton3 = SingletonNoEdit<DialogManagerUI>.singleton;
-
-		singleton3.onLineCompleted -= new Action<DialogLine>(OnLineCompleted);
+		SingletonNoEdit<DialogManagerUI>.singleton.onDialogEnd -= OnDialogEnd;
+		SingletonNoEdit<DialogManagerUI>.singleton.onNextLine -= OnNextLine;
+		SingletonNoEdit<DialogManagerUI>.singleton.onLineCompleted -= OnLineCompleted;
 		// The invincible source is keyed on this instance, so adding and removing it must come
 		// from the same object.
 		EnablePlayerController(enable: true);
