@@ -37,7 +37,7 @@ public class ResetWeaponsTrigger : MagicBehavior
 	/// </summary>
 	public void ResetAll()
 	{
-		if ((bool)PlayerSpawner.GetFirstPlayer())
+		if (PlayerSpawner.GetFirstPlayer())
 		{
 			var playerDeathAp = PlayerSpawner.GetFirstPlayer() as PlayerDeathApprenticeControllableController;
 			if (playerDeathAp is not null)
@@ -59,7 +59,7 @@ public class ResetWeaponsTrigger : MagicBehavior
 
 	public void ResetStatuses(PlayerDeathApprenticeControllableController daPlayer)
 	{
-		if ((bool)daPlayer)
+		if (daPlayer)
 		{
 			StatusBehavior s = null;
 			daPlayer.controller.TryGetSpecificBehavior(ref s);
@@ -90,7 +90,7 @@ public class ResetWeaponsTrigger : MagicBehavior
 	private void ResetRest(PlayerDeathApprenticeControllableController daPlayer)
 	{
 		var rest = daPlayer.controller.GetComponentInChildren<RestingWeaponBehavior>();
-		if ((bool)rest)
+		if (rest)
 		{
 			rest.ForceSetRatio(0);
 		}
@@ -115,11 +115,11 @@ public class ResetWeaponsTrigger : MagicBehavior
 			}
 		}
 		var player = PlayerSpawner.GetFirstPlayer();
-		if ((bool)player)
+		if (player)
 		{
 			ClassicHealthManager healthManager = null;
 			player.controller.TryGetSpecificBehavior(ref healthManager);
-			if ((bool)healthManager)
+			if (healthManager)
 			{
 				// Heals after the modifiers are removed, so the amount matches the restored
 				// maximum life.
