@@ -103,7 +103,7 @@ public class WeaponComparisonUI : UIModule
 		// is hidden.
 		if (currentWeaponInfo == null)
 		{
-			if ((bool)currentWeaponInfoUI.keywordsUI)
+			if (currentWeaponInfoUI.keywordsUI)
 			{
 				currentWeaponInfoUI.keywordsUI.ReinitPanels();
 				currentWeaponInfoUI.keywordsUI.DisplayUI(true);
@@ -115,7 +115,7 @@ public class WeaponComparisonUI : UIModule
 		}
 		else
 		{
-			if ((bool)newWeaponInfoUI.keywordsUI)
+			if (newWeaponInfoUI.keywordsUI)
 			{
 				newWeaponInfoUI.keywordsUI.ReinitPanels();
 				newWeaponInfoUI.keywordsUI.DisplayUI(true);
