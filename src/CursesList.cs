@@ -277,7 +277,7 @@ public class CursesList : SerializedScriptableObject, IOverridesSerializationFor
 		{
 			foreach (GlobalDataModifier dataModifier in modifiers)
 			{
-				if ((bool)SingletonMagic<GlobalDataModifierManager>.singleton)
+				if (SingletonMagic<GlobalDataModifierManager>.singleton)
 				{
 					SingletonMagic<GlobalDataModifierManager>.singleton.AddModifier(dataModifier);
 				}
@@ -312,7 +312,7 @@ public class CursesList : SerializedScriptableObject, IOverridesSerializationFor
 					}
 				}
 			}
-			if ((bool)SingletonNoEdit<UnlockedItemManager>.singleton)
+			if (SingletonNoEdit<UnlockedItemManager>.singleton)
 			{
 				SingletonNoEdit<UnlockedItemManager>.singleton.AddUnlockedCurse(curseDescriptorIndex);
 			}
