@@ -62,7 +62,7 @@ public class ClassicZiplineHandlerData : GameData
 		// Null entries are skipped; a null array would throw.
 		for (int i = 0; i < allActionsAtStart.Length; i++)
 		{
-			if ((bool)allActionsAtStart[i])
+			if (allActionsAtStart[i])
 			{
 				allActionsAtStart[i].Action(zipline);
 			}
@@ -73,7 +73,7 @@ public class ClassicZiplineHandlerData : GameData
 	{
 		for (int i = 0; i < allActionsAtEnd.Length; i++)
 		{
-			if ((bool)allActionsAtEnd[i])
+			if (allActionsAtEnd[i])
 			{
 				allActionsAtEnd[i].Action(zipline);
 			}
