@@ -62,13 +62,11 @@ public class BeforeElevatorGPE : GameplayNPC<GameplayNPCData>
 			MenuModule.DisplayUI(state: true);
 			inputListener.enabled = false;
 			userCtrl.controller.TryGetSpecificBehavior<DeathManager>(out lastDeathManager);
-			if ((bool)lastDeathManager)
+			if (lastDeathManager)
 			{
-				DeathManager obj2 = lastDeathManager;
-
 				// Lets the UI react to a player death while the menu is open; it is removed in
 				// OnMenuClose with the same method.
-				obj2.OnDeath = (Action<DeathManager>)Delegate.Combine(obj2.OnDeath, new Action<DeathManager>(beforeElevatorUI.OnPlayerDeath));
+				lastDeathManager.OnDeath += beforeElevatorUI.OnPlayerDeath;
 			}
 			obj.DisableInput = true;
 		}
@@ -82,11 +80,9 @@ public class BeforeElevatorGPE : GameplayNPC<GameplayNPCData>
 		CanInteractWith = false;
 		base.OnMenuClose();
 		SingletonNoEdit<BeforeElevatorManager>.singleton.OnContractChoosed -= OnContractChoosed;
-		if ((bool)lastDeathManager)
+		if (lastDeathManager)
 		{
-			DeathManager obj = lastDeathManager;
-
-			obj.OnDeath = (Action<DeathManager>)Delegate.Remove(obj.OnDeath, new Action<DeathManager>(beforeElevatorUI.OnPlayerDeath));
+			lastDeathManager.OnDeath -= beforeElevatorUI.OnPlayerDeath;
 		}
 		if (beforeElevatorUI.ExitMenuWithValidation)
 		{
