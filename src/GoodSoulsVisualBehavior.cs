@@ -33,17 +33,17 @@ public class GoodSoulsVisualBehavior : MagicBehavior, IOnEnable, IOnDisable, ILe
 
 	public void OnEnableBehavior()
 	{
-		if ((bool)damageReceiver)
+		if (damageReceiver)
 		{
-			damageReceiver.OnReceiveHit = (Action<FightCollider>)Delegate.Combine(damageReceiver.OnReceiveHit, new Action<FightCollider>(OnDamageReceive));
+			damageReceiver.OnReceiveHit += OnDamageReceive;
 		}
 	}
 
 	public void OnDisableBehavior()
 	{
-		if ((bool)damageReceiver)
+		if (damageReceiver)
 		{
-			damageReceiver.OnReceiveHit = (Action<FightCollider>)Delegate.Remove(damageReceiver.OnReceiveHit, new Action<FightCollider>(OnDamageReceive));
+			damageReceiver.OnReceiveHit -= OnDamageReceive;
 		}
 	}
 
