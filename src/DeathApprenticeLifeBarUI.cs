@@ -89,7 +89,7 @@ public class DeathApprenticeLifeBarUI : ProgressBarUI
 	{
 		fillUpdateActive = isFillUpdateActive;
 		isPlayerDamaged = base.IsDamaged;
-		if (isFillUpdateActive && (bool)maxHealthFX)
+		if (isFillUpdateActive && maxHealthFX)
 		{
 			// The max-health effect is pinned to the right edge of the bar while the fill
 			// animates.
@@ -101,7 +101,7 @@ public class DeathApprenticeLifeBarUI : ProgressBarUI
 	{
 		// The handlers are added, not replaced, so calling this twice on the same receiver fires
 		// them twice.
-		damageReceiver.OnReceiveHit = (System.Action<FightCollider>)System.Delegate.Combine(damageReceiver.OnReceiveHit, new System.Action<FightCollider>(OnReceiveHit));
+		damageReceiver.OnReceiveHit += OnReceiveHit;
 		health.OnLowLifeStatusChange += OnLowLifeStatusChange;
 	}
 
@@ -133,12 +133,12 @@ public class DeathApprenticeLifeBarUI : ProgressBarUI
 
 	public override void UpdateValues(float val, float max)
 	{
-		if ((bool)textToFill)
+		if (textToFill)
 		{
 			// Values are rounded up, so a fraction of life above zero still shows as at least 1.
 			textToFill.text = string.Format(textFormat, Mathf.CeilToInt(val), Mathf.CeilToInt(max));
 		}
-		if ((bool)textToFillTMP)
+		if (textToFillTMP)
 		{
 			textToFillTMP.text = string.Format(textFormat, Mathf.CeilToInt(val), Mathf.CeilToInt(max));
 		}
