@@ -10,7 +10,7 @@ public class DAOverlapRepulsorBehaviour : OverlapRepulsorBehaviour
     {
         forceDirection = 0;
 
-        bool isDashing = (bool)userController.Statemachine.IsStateActive("Dash");
+        bool isDashing = userController.Statemachine.IsStateActive("Dash");
 
         // A dash always marks the repulsion as blocked, even when the other controller would not
         // block on its own.
@@ -30,7 +30,7 @@ public class DAOverlapRepulsorBehaviour : OverlapRepulsorBehaviour
 
     protected override bool NeedToSetSmallRepulse(ControllerInfo info)
     {
-        bool isDashing = (bool)userController.Statemachine.IsStateActive("Dash");
+        bool isDashing = userController.Statemachine.IsStateActive("Dash");
         bool nobodyBlocksDash =
 
             info != null &&
@@ -64,7 +64,7 @@ public class DAOverlapRepulsorBehaviour : OverlapRepulsorBehaviour
     /// </summary>
     protected override bool CanApplyRepulsion(ControllerInfo info)
     {
-        bool isDashing = (bool)userController.Statemachine.IsStateActive("Dash");
+        bool isDashing = userController.Statemachine.IsStateActive("Dash");
 
         bool nobodyBlocksDash =
             info.repulser.allData.CurrentData.blockDash.GetValue(controller);
@@ -92,7 +92,7 @@ public class DAOverlapRepulsorBehaviour : OverlapRepulsorBehaviour
     protected override bool ShouldControllerInfoBlock(ControllerInfo info)
     {
         bool isDashing =
-            (bool)userController.Statemachine.IsStateActive("Dash");
+            userController.Statemachine.IsStateActive("Dash");
 
         float xDifference =
 
