@@ -53,13 +53,13 @@ public class DAInputHandler : GenericInputHandler, IFlagable
 
         // Rewired action ids 0/1/17/18/35 must match DAInputTypeToRewiredActionId. Any disabled
         // level above zero zeroes the axis while polling.
-        inputData.Horizontal = ((int)DisabledInput.horizontal > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(0);
-        inputData.Vertical = ((int)DisabledInput.vertical > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(1);
+        inputData.Horizontal = ((int)DisabledInput.horizontal > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(RewiredActions.Horizontal);
+        inputData.Vertical = ((int)DisabledInput.vertical > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(RewiredActions.Vertical);
 
-        inputData.RightHorizontal = ((int)DisabledInput.RightHorizontal > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(17);
-        inputData.RightVertical = ((int)DisabledInput.RightVertical > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(18);
+        inputData.RightHorizontal = ((int)DisabledInput.RightHorizontal > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(RewiredActions.RightHorizontal);
+        inputData.RightVertical = ((int)DisabledInput.RightVertical > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(RewiredActions.RightVertical);
 
-        inputData.AnimaAxis = ((int)DisabledInput.AnimaHold > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(35);
+        inputData.AnimaAxis = ((int)DisabledInput.AnimaHold > 0) ? 0 : userControllablecontroller.PlayerInput.GetAxis(RewiredActions.AnimaHold);
     }
 
     public override void ResetAllInput()
@@ -149,86 +149,86 @@ public class DAInputHandler : GenericInputHandler, IFlagable
         {
 
             case (int)DA_InputType.Horizontal:
-                return 0;
+                return RewiredActions.Horizontal;
             case (int)DA_InputType.Vertical:
-                return 1;
+                return RewiredActions.Vertical;
 
             case (int)DA_InputType.Attack:
-                return 3;
+                return RewiredActions.Attack;
             case (int)DA_InputType.AttackHold:
-                return 3;
+                return RewiredActions.Attack;
 
             case (int)DA_InputType.AttackSpecial:
-                return 25;
+                return RewiredActions.AttackSpecial;
             case (int)DA_InputType.AttackSpecialHold:
-                return 25;
+                return RewiredActions.AttackSpecial;
 
             case (int)DA_InputType.AttackMana:
-                return 26;
+                return RewiredActions.AttackMana;
             case (int)DA_InputType.AttackManaHold:
-                return 26;
+                return RewiredActions.AttackMana;
 
             case (int)DA_InputType.Jump:
-                return 2;
+                return RewiredActions.Jump;
             case (int)DA_InputType.JumpHold:
-                return 2;
+                return RewiredActions.Jump;
 
             case (int)DA_InputType.StopMoveInput:
-                return 11;
+                return RewiredActions.StopMoveInput;
 
             case (int)DA_InputType.Select:
-                return 12;
+                return RewiredActions.Select;
 
             case (int)DA_InputType.ClickRStick:
-                return 13;
+                return RewiredActions.ClickRStick;
 
             case (int)DA_InputType.ClickLStick:
-                return 33;
+                return RewiredActions.ClickLStick;
 
             case (int)DA_InputType.Skill:
-                return 16;
+                return RewiredActions.Skill;
             case (int)DA_InputType.SkillHold:
-                return 16;
+                return RewiredActions.Skill;
 
             case (int)DA_InputType.Interact:
-                return 14;
+                return RewiredActions.Interact;
 
             case (int)DA_InputType.Validate:
-                return 9;
+                return RewiredActions.Validate;
             case (int)DA_InputType.ValidateHold:
-                return 23;
+                return RewiredActions.UIValidate;
 
             case (int)DA_InputType.Cancel:
-                return 10;
+                return RewiredActions.Cancel;
 
             case (int)DA_InputType.RightHorizontal:
-                return 17;
+                return RewiredActions.RightHorizontal;
 
             case (int)DA_InputType.RightVertical:
-                return 18;
+                return RewiredActions.RightVertical;
 
             case (int)DA_InputType.Crouch:
-                return 19;
+                return RewiredActions.Crouch;
             case (int)DA_InputType.CrouchHold:
-                return 19;
+                return RewiredActions.Crouch;
 
             case (int)DA_InputType.RestEngaged:
-                return 34;
+                return RewiredActions.RestEngaged;
             case (int)DA_InputType.RestEngagedHold:
-                return 34;
+                return RewiredActions.RestEngaged;
 
             case (int)DA_InputType.AnimaHold:
-                return 35;
+                return RewiredActions.AnimaHold;
 
             case (int)DA_InputType.UIPrevious:
-                return 37;
+                return RewiredActions.UIPrevious;
 
             case (int)DA_InputType.UINext:
-                return 36;
+                return RewiredActions.UINext;
             case (int)DA_InputType.UIXMenu:
-                return 28;
+                return RewiredActions.UIXmenu;
             case (int)DA_InputType.UIXMenuHold:
-                return 28;
+                return RewiredActions.UIXmenu;
 
             default:
                 return 0;
@@ -243,81 +243,81 @@ public class DAInputHandler : GenericInputHandler, IFlagable
     {
         switch (id)
         {
-            case 0:
+            case RewiredActions.Horizontal:
                 return (int)DA_InputType.Horizontal;
-            case 1:
+            case RewiredActions.Vertical:
                 return (int)DA_InputType.Vertical;
 
-            case 3:
+            case RewiredActions.Attack:
                 if (!hold) return (int)DA_InputType.AttackHold;
                 return (int)DA_InputType.Attack;
 
-            case 25: //Attack
+            case RewiredActions.AttackSpecial:
                 if (!hold) return (int)DA_InputType.AttackSpecialHold;
                 return (int)DA_InputType.AttackSpecial;
 
-            case 26:
+            case RewiredActions.AttackMana:
                 if (!hold) return (int)DA_InputType.AttackManaHold;
                 return (int)DA_InputType.AttackMana;
 
-            case 2:
+            case RewiredActions.Jump:
                 if (!hold) return (int)DA_InputType.JumpHold;
                 return (int)DA_InputType.Jump;
 
-            case 11: // StopMoveInput
+            case RewiredActions.StopMoveInput:
                 return (int)DA_InputType.StopMoveInput;
 
-            case 12: // Select
+            case RewiredActions.Select:
                 return (int)DA_InputType.Select;
 
-            case 13:
+            case RewiredActions.ClickRStick:
                 return (int)DA_InputType.ClickRStick;
 
-            case 33:
+            case RewiredActions.ClickLStick:
                 if (!hold) return (int)DA_InputType.ClickLStickHold;
                 return (int)DA_InputType.ClickLStick;
 
-            case 16:
+            case RewiredActions.Skill:
                 if (!hold) return (int)DA_InputType.SkillHold;
                 return (int)DA_InputType.Skill;
 
-            case 14:
+            case RewiredActions.Interact:
                 return (int)DA_InputType.Interact;
 
-            case 9:
+            case RewiredActions.Validate:
                 if (!hold) return (int)DA_InputType.ValidateHold;
                 return (int)DA_InputType.Validate;
 
-            case 10: // Cancel
+            case RewiredActions.Cancel:
                 return (int)DA_InputType.Cancel;
 
-            case 17:
+            case RewiredActions.RightHorizontal:
                 return (int)DA_InputType.RightHorizontal;
 
-            case 18:
+            case RewiredActions.RightVertical:
                 return (int)DA_InputType.RightVertical;
 
-            case 19: // Crouch
+            case RewiredActions.Crouch:
                 if (!hold) return (int)DA_InputType.CrouchHold;
                 return (int)DA_InputType.Crouch;
 
-            case 34: // Rest/Engaged
+            case RewiredActions.RestEngaged:
                 if (!hold) return (int)DA_InputType.RestEngagedHold;
                 return (int)DA_InputType.RestEngaged;
 
-            case 35: // Anima Hold
+            case RewiredActions.AnimaHold:
                 // AnimaHold and UINext have no Hold variant, so both branches return the same
                 // type.
                 if (hold) return (int)DA_InputType.AnimaHold;
                 return (int)DA_InputType.AnimaHold;
 
-            case 37:
+            case RewiredActions.UIPrevious:
                 return (int)DA_InputType.UIPrevious;
 
-            case 36:
+            case RewiredActions.UINext:
                 if (hold) return (int)DA_InputType.UINext;
                 return (int)DA_InputType.UINext;
-            case 28:
+            case RewiredActions.UIXmenu:
                 if (!hold) return (int)DA_InputType.UIXMenuHold;
                 return (int)DA_InputType.UIXMenu;
 
