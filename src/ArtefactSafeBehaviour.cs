@@ -498,7 +498,7 @@ public class ArtefactSafeBehaviour : MagicBehavior, IOnUpdate, IOnFixedUpdate
 
         // The listener is disabled while the button is held so a new press cannot restart the hold
         // in the middle.
-        if (ReInput.players.Players[0].GetButton(14))
+        if (ReInput.players.Players[0].GetButton(RewiredActions.Interact))
         {
             isHolding = true;
 
@@ -507,7 +507,7 @@ public class ArtefactSafeBehaviour : MagicBehavior, IOnUpdate, IOnFixedUpdate
 
         // On release the hold length is spent as one gift and tracking stops until the next press.
         // Input comes back only if the safe is still closed.
-        if (isHolding && !ReInput.players.Players[0].GetButton(14))
+        if (isHolding && !ReInput.players.Players[0].GetButton(RewiredActions.Interact))
         {
             isHolding = false;
             GiveAnima(heldTime);
