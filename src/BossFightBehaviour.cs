@@ -398,7 +398,7 @@ public class BossFightBehaviour : MonoBehaviour, INeedLinkFromSpawner
             }
                 
             // Player 0, action id 24, held down. Speed goes back to 1 as soon as it is released.
-            if (ReInput.players.Players[0].GetButton(24))
+            if (ReInput.players.Players[0].GetButton(RewiredActions.UICancel))
             {
                 pd.playableGraph.GetRootPlayable(0).SetSpeed(skipCutsceneSpeed);
                 StartSpeedUpUpdatable();
