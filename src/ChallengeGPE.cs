@@ -443,7 +443,7 @@ public class ChallengeGPE : MagicBehavior, IOnEnable, IOnDisable, IOnAwake
     void Update() {
         if (WaitForInputToLaunch) {
             // Button 9 of the first Rewired player launches the challenge.
-            if (ReInput.players.Players[0].GetButtonDown(9)) {
+            if (ReInput.players.Players[0].GetButtonDown(RewiredActions.Validate)) {
                 EffectiveStartChallenge();
                 
                 WaitForInputToLaunch = false;
