@@ -159,7 +159,7 @@ public class ContractorUI : Magic.UI.UIModule
 			Rewired.Player player = Rewired.ReInput.players.Players[0];
             if (player != null)
 			{
-				if (player.GetButtonDown(24) && !isHiding)
+				if (player.GetButtonDown(RewiredActions.UICancel) && !isHiding)
 				{
 					HideUI(true);
 					return;
