@@ -30,7 +30,7 @@ public class ContractorUIPopup : MonoBehaviour
     void Update()
     {
         // Cancel button of the first player works like No.
-        if (ReInput.players.Players[0].GetButtonDown(24))
+        if (ReInput.players.Players[0].GetButtonDown(RewiredActions.UICancel))
         {
             OnNoButton();
         }
