@@ -153,7 +153,7 @@ public class CurseCardSelectionUI : UIModule
 
         // Holding this button fades the menu out so the tree behind can be seen; ShowTree blocks
         // reroll and removal meanwhile.
-        if (ReInput.players.Players[0].GetButton(38))
+        if (ReInput.players.Players[0].GetButton(RewiredActions.UIYmenu))
         {
             ShowTree = true;
             CanvasGroup.alpha = Mathf.Lerp(CanvasGroup.alpha, 0, Time.unscaledDeltaTime * fadeSpeed);
@@ -165,7 +165,7 @@ public class CurseCardSelectionUI : UIModule
         }
 
         // Same button rerolls a bonus or cancels a penalty depending on the state.
-        if (ReInput.players.Players[0].GetButtonDown(28))
+        if (ReInput.players.Players[0].GetButtonDown(RewiredActions.UIXmenu))
         {
             if (State == ECardSelectionState.SelectBonus && rerollAvailable)
             {
@@ -178,7 +178,7 @@ public class CurseCardSelectionUI : UIModule
             }
         }
 
-        if (CanQuitMenu && ReInput.players.Players[0].GetButtonDown(24))
+        if (CanQuitMenu && ReInput.players.Players[0].GetButtonDown(RewiredActions.UICancel))
         {
             onMenuClose?.Execute(this);
             Cursetree.CloseCurseCardPanel(false, true);
