@@ -241,7 +241,7 @@ public class CursesTreeUI : UIModule
         {
             // Toggles the summary panel; while it is open, selection changes are ignored in
             // ItemSelectionChange.
-            if (Rewired.ReInput.players.Players[0].GetButtonDown(38))
+            if (Rewired.ReInput.players.Players[0].GetButtonDown(RewiredActions.UIYmenu))
             {
                 if (statisticPanelOpen)
                 {
