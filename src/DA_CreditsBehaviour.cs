@@ -139,7 +139,7 @@ public class DA_CreditsBehaviour : UIModule
 		}
 		// Scrolling runs before input is read, so a speed-up press takes effect on the next frame.
 		UpdateScroll();
-		if (ReInput.players.Players[0].GetButton(23))
+		if (ReInput.players.Players[0].GetButton(RewiredActions.UIValidate))
 		{
 			speedModificator = speedUpValue;
 		}
@@ -177,12 +177,12 @@ public class DA_CreditsBehaviour : UIModule
 		}
 		// End credits need a long press and also require a launcher. A long press with no launcher
 		// does not fall through to the menu branch, because the type check fails there.
-		if (canSkip && CurrentCreditType == CreditType.EndCredit && ReInput.players.Players[0].GetButtonLongPressDown(24) && nathalieVideoLauncher != null)
+		if (canSkip && CurrentCreditType == CreditType.EndCredit && ReInput.players.Players[0].GetButtonLongPressDown(RewiredActions.UICancel) && nathalieVideoLauncher != null)
 		{
 			nathalieVideoLauncher.ForceDeath();
 			HideUI(instant: false);
 		}
-		else if (canSkip && CurrentCreditType == CreditType.FromMenu && ReInput.players.Players[0].GetButtonDown(24))
+		else if (canSkip && CurrentCreditType == CreditType.FromMenu && ReInput.players.Players[0].GetButtonDown(RewiredActions.UICancel))
 		{
 			HideUI(instant: false);
 		}
