@@ -799,7 +799,7 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
             }
             else
             {
-                if (statsPanel.CanBeDisplayed && ReInput.players.Players[0].GetButton(38) && statisticbuttonTimer <= 0)
+                if (statsPanel.CanBeDisplayed && ReInput.players.Players[0].GetButton(RewiredActions.UIYmenu) && statisticbuttonTimer <= 0)
                 {
                     statisticOpen = !statisticOpen;
                     statisticsPanelAnimator.SetBool("Open", statisticOpen);
@@ -809,7 +809,7 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
                 {
                     if (!statisticOpen)
                     {
-                        float verticalInput = ReInput.players.Players[0].GetAxis(22);
+                        float verticalInput = ReInput.players.Players[0].GetAxis(RewiredActions.UIVertical);
                         // The 0.3 dead zone avoids drifting on stick noise. Scroll arrows reset
                         // only once, on release.
                         if (Mathf.Abs(verticalInput) > 0.3f)
