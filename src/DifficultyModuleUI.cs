@@ -337,14 +337,14 @@ public class DifficultyModuleUI : Magic.UI.UIModule
     {
         if (!IsInInteractiveMode) return false;
 
-        return ReInput.players.GetPlayer(0).GetButtonDown(24);
+        return ReInput.players.GetPlayer(0).GetButtonDown(RewiredActions.UICancel);
     }
 
     private float GetHorizontalInput()
     {
         if (!IsInInteractiveMode) return 0;
 
-        return ReInput.players.GetPlayer(0).GetAxis(21);
+        return ReInput.players.GetPlayer(0).GetAxis(RewiredActions.UIHorizontal);
     }
 
     IEnumerator WaitArrowEndAnimToCheckState(Animator animator, bool right)
