@@ -414,7 +414,7 @@ public class ForgeUI : UIModule
                 }
             }
             if (CurrentDisplayMode == DisplayMode.ReadOnly && PauseManager.IsPaused && CurrentPanel == PanelType.Upgrade && Rewired.ReInput.players.Players.Count > 0
-                && Rewired.ReInput.players.Players[0].GetButtonDown(38))
+                && Rewired.ReInput.players.Players[0].GetButtonDown(RewiredActions.UIYmenu))
             {
                 SwapWeapon();
             }
