@@ -134,7 +134,7 @@ public class GameMenu : UIModule
     {
         // Toggles the stats details panel from the first Rewired player's action 38. It runs every
         // frame the component is active, not only on menu buttons.
-        if (ReInput.players.Players[0].GetButtonDown(38))
+        if (ReInput.players.Players[0].GetButtonDown(RewiredActions.UIYmenu))
         {
             if (!statsDetailsPanel.IsDisplay)
             {
