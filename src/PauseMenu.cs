@@ -55,7 +55,7 @@ public class PauseMenu : UIModule
 
         // Pause toggles the menu. It closes only when both this menu and the PauseManager agree
         // the game is paused, so a pause owned by something else is never resumed from here.
-        if (ReInput.players.Players[0].GetButtonDown(20) //20 is the rewired ID for PauseMenu
+        if (ReInput.players.Players[0].GetButtonDown(RewiredActions.Pause)
             && !isQuitting && PlayerSpawner.GetFirstPlayer() != null)
         {
             if (!isPaused && !PauseManager.IsPaused)
@@ -69,7 +69,7 @@ public class PauseMenu : UIModule
                 return;
             }
         }
-        else if (ReInput.players.Players[0].GetButtonDown(12) //12 is the rewired ID for stats menu
+        else if (ReInput.players.Players[0].GetButtonDown(RewiredActions.Select)
             && !isQuitting && PlayerSpawner.GetFirstPlayer() != null)
         {
             // The stats button opens straight onto the map tab. It does nothing if no tab holds a
@@ -103,7 +103,7 @@ public class PauseMenu : UIModule
             }
         }
 
-        if (!isQuitting && ReInput.players.Players[0].GetButtonDown(24) //24 is the rewired ID for close menu
+        if (!isQuitting && ReInput.players.Players[0].GetButtonDown(RewiredActions.UICancel)
             && isPaused && PauseManager.IsPaused && !CantQuit)
         {
             DisablePauseMenu(true);
