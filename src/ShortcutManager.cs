@@ -79,7 +79,7 @@ public class ShortcutManager : MagicBehavior, IOnEnable, IOnDisable, IOnFixedUpd
     {
         if (player.Statemachine.IsStateActive("NormalMovement") && player.groundCheck.IsGrounded)
         {
-            if (ReInput.players.Players[0].GetButton(39))
+            if (ReInput.players.Players[0].GetButton(RewiredActions.OpenShortcut))
             {
                 // firstPress marks the start of a hold so the in-combat message is shown once per
                 // press, not every frame.
