@@ -406,7 +406,7 @@ public class State_GodMode : Magic.StateMachine.State
             // SHORTCUT
             // ----------
 
-            if (ReInput.players.Players[0].GetButtonDown(39))
+            if (ReInput.players.Players[0].GetButtonDown(RewiredActions.OpenShortcut))
             {
                 foreach (GPE_Shortcut sc in UnityEngine.Object.FindObjectsOfType<GPE_Shortcut>())
                 {
