@@ -364,23 +364,23 @@ public class SwapWeaponMenuUI : UIModule
     /// </summary>
     public void Update()
     {
-        if (InputEnabled && IsDisplay && ReInput.players.GetPlayer(0).GetButtonDown(23) && indexWeapon != -1)
+        if (InputEnabled && IsDisplay && ReInput.players.GetPlayer(0).GetButtonDown(RewiredActions.UIValidate) && indexWeapon != -1)
         {
             TakeWeapon();
         }
 
-        if (InputEnabled && IsDisplay && ReInput.players.GetPlayer(0).GetButtonDown(24))
+        if (InputEnabled && IsDisplay && ReInput.players.GetPlayer(0).GetButtonDown(RewiredActions.UICancel))
         {
             Cancel();
         }
 
-        if (InputEnabled && IsDisplay && ReInput.players.GetPlayer(0).GetAxis(22) > 0f && indexWeapon != 1 && currentInputCd <= 0f)
+        if (InputEnabled && IsDisplay && ReInput.players.GetPlayer(0).GetAxis(RewiredActions.UIVertical) > 0f && indexWeapon != 1 && currentInputCd <= 0f)
         {
             UpDirection();
             currentInputCd = timingInput;
         }
 
-        if (InputEnabled && IsDisplay && ReInput.players.GetPlayer(0).GetAxis(22) < 0f && indexWeapon != 3 && currentInputCd <= 0f)
+        if (InputEnabled && IsDisplay && ReInput.players.GetPlayer(0).GetAxis(RewiredActions.UIVertical) < 0f && indexWeapon != 3 && currentInputCd <= 0f)
         {
             DownDirection();
             currentInputCd = timingInput;
