@@ -61,30 +61,30 @@ public class UIDAShortcutSelection : UIModule, IOnEnable
     {
         if (isActive)
         {
-            if (ReInput.players.Players[0].GetAxis(21) != 0)
+            if (ReInput.players.Players[0].GetAxis(RewiredActions.UIHorizontal) != 0)
             {
                 // A stick push past 0.25 moves one step with no wrap-around at either end. Further
                 // steps wait until FixedUpdate re-arms canSwitch.
-                if (ReInput.players.Players[0].GetAxis(21) >= 0.25f && currentIndex < shortcutList.Count - 1 && canSwitch)
+                if (ReInput.players.Players[0].GetAxis(RewiredActions.UIHorizontal) >= 0.25f && currentIndex < shortcutList.Count - 1 && canSwitch)
                 {
                     currentIndex++;
                     canSwitch = false;
                 }
-                if (ReInput.players.Players[0].GetAxis(21) <= -0.25f && currentIndex > 0 && canSwitch)
+                if (ReInput.players.Players[0].GetAxis(RewiredActions.UIHorizontal) <= -0.25f && currentIndex > 0 && canSwitch)
                 {
                     currentIndex--;
                     canSwitch = false;
                 }
                 DisplayShortcut(currentIndex);
             }
-            if (ReInput.players.Players[0].GetButtonDown(23))
+            if (ReInput.players.Players[0].GetButtonDown(RewiredActions.UIValidate))
             {
                 // The chosen entry in the list is told about the selection, not lastCaller.
                 shortcutList[currentIndex].SelectionDone();
                 HideUI(true);
                 isActive = false;
             }
-            if (ReInput.players.Players[0].GetButtonDown(24))
+            if (ReInput.players.Players[0].GetButtonDown(RewiredActions.UICancel))
             {
                 HideUI(true);
                 isActive = false;
