@@ -48,7 +48,7 @@ public class UITutorialWindow : UIModule
 
 	public void Update()
 	{
-		if (!inputDisable && ReInput.players.Players[0].GetButtonDown(9))
+		if (!inputDisable && ReInput.players.Players[0].GetButtonDown(RewiredActions.Validate))
 		{
 			HideUI();
 		}
