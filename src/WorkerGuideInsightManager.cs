@@ -141,7 +141,7 @@ public class WorkerGuideInsightManager : SingletonNoEdit<WorkerGuideInsightManag
         {
             DisplayNextEntry();
         }
-        else if (IsInsightActive() && IsWorkerGuideInsight() && Rewired.ReInput.players.Players[0].GetButtonDown(12))
+        else if (IsInsightActive() && IsWorkerGuideInsight() && Rewired.ReInput.players.Players[0].GetButtonDown(RewiredActions.Select))
         {
             // Opening the guide from a notice drops the notice and the whole queue.
             MyPauseMenu.OpenWorkerGuideMenu(currentEntry);
