@@ -104,8 +104,8 @@ public class WorkerGuideUI : UIModule
         // and the early return skips the rest of this frame's scrolling work.
         if (moveTimer < 0)
         {
-            float horizontalAxis = ReInput.players.Players[0].GetAxis(21);
-            float verticalAxis = ReInput.players.Players[0].GetAxis(22);
+            float horizontalAxis = ReInput.players.Players[0].GetAxis(RewiredActions.UIHorizontal);
+            float verticalAxis = ReInput.players.Players[0].GetAxis(RewiredActions.UIVertical);
             if (Mathf.Abs(verticalAxis) > verticalMoveSensibility)
             {
                 if (verticalAxis > 0)
@@ -149,7 +149,7 @@ public class WorkerGuideUI : UIModule
 
         if (isScrollable)
         {
-            float contentScrollAxis = ReInput.players.Players[0].GetAxis(40);
+            float contentScrollAxis = ReInput.players.Players[0].GetAxis(RewiredActions.UIVerticalRight);
             if (Mathf.Abs(contentScrollAxis) > 0.5f)
             {
                 // The first push starts from the current position so scrolling never jumps from a
