@@ -115,7 +115,7 @@ public class ComplexFightComponent : ClassicFightComponent, IFlagable
         int upAtk = AttackSetTypeList.GetType("Up");
         if(upAtk != -1 && allAttackSetGroups.allData.CurrentData.allAttackSetsData.ContainsKey(upAtk) && allAttackSetGroups.allData.CurrentData.allAttackSetsData[upAtk].CanBeChoosed(controller.CurrentActiveFlags)) 
         {
-            if (userControlled && userControlled.inputHandler.GetAxisInputValue(1, DisabledType.None) > allData.CurrentData.minYToUpAttack)
+            if (userControlled && userControlled.inputHandler.GetAxisInputValue(DA_InputType.Vertical, DisabledType.None) > allData.CurrentData.minYToUpAttack)
             {
                 return upAtk;
             }          
