@@ -138,7 +138,7 @@ public class GPEZipLineHandler : MagicBehavior, ILinkedObject, IOnFixedUpdate, I
                 playerPosition.y < linkedPoint.transform.position.y &&
                 !playerExitedThiszipline)
             {
-                if (player && player.inputHandler.GetAxisInputValue(1) > zipLineData.minimumYInputToCheck && !player.Statemachine.IsStateActive("Zipline"))
+                if (player && player.inputHandler.GetAxisInputValue(DA_InputType.Vertical) > zipLineData.minimumYInputToCheck && !player.Statemachine.IsStateActive("Zipline"))
                 {
                     continuousCheck = true;
                 }
@@ -164,7 +164,7 @@ public class GPEZipLineHandler : MagicBehavior, ILinkedObject, IOnFixedUpdate, I
         {
             UserControllableSimple player = PlayerSpawner.GetFirstPlayer();
 
-            if (player != null && player.inputHandler.GetAxisInputValue(1) > zipLineData.minimumYInputToCheck)
+            if (player != null && player.inputHandler.GetAxisInputValue(DA_InputType.Vertical) > zipLineData.minimumYInputToCheck)
             {
                 if (timeCheckingAxis > zipLineData.timeToHoldJoystick && !player.Statemachine.IsStateActive("Zipline"))
                 {
