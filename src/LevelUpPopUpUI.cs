@@ -16,7 +16,7 @@ public class LevelUpPopUpUI : UIModule
     /// <summary>
     /// Rewired action read as the vertical axis for scrolling the reward list once filling is over.
     /// </summary>
-    private const int MoveCamActionId = 22;
+    private const int MoveCamActionId = RewiredActions.UIVertical;
 
     public DeathScreenUI deathScreen;
 
