@@ -10,8 +10,8 @@ using UnityEngine.UI;
 public class PermaUpgradesUI : UIModule
 {
     // Rewired action ids
-    private const int VerticalScrollAction = 22;
-    private const int CancelAction = 24;
+    private const int VerticalScrollAction = RewiredActions.UIVertical;
+    private const int CancelAction = RewiredActions.UICancel;
 
     [I2Term]
     public string levelTerm;
