@@ -21,10 +21,10 @@ public class OptionsMenuUI : UIModule
     /// <summary>
     /// Rewired action ids read directly for tab switching, back and apply.
     /// </summary>
-    private const int TabLeftActionId = 37;
-    private const int TabRightActionId = 36;
-    private const int BackActionId = 24;
-    private const int ValidateActionId = 38;
+    private const int TabLeftActionId = RewiredActions.UIPrevious;
+    private const int TabRightActionId = RewiredActions.UINext;
+    private const int BackActionId = RewiredActions.UICancel;
+    private const int ValidateActionId = RewiredActions.UIYmenu;
 
     public PauseMenu pause;
 
