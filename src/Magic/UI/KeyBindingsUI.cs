@@ -22,8 +22,8 @@ namespace Magic.UI
             public ControllerType controllerType;
         }
 
-        private const int ValidateActionId = 23;
-        private const int CancelActionId = 24;
+        private const int ValidateActionId = RewiredActions.UIValidate;
+        private const int CancelActionId = RewiredActions.UICancel;
 
         public KeyBindingsInfosData infosData;
         public KeyBindingElement elementPrefab;
