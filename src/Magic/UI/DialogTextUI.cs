@@ -12,7 +12,7 @@ namespace Magic.UI
     /// </summary>
     public class DialogTextUI : UIModule
     {
-        private const int ValidateActionId = 23;
+        private const int ValidateActionId = RewiredActions.UIValidate;
 
         public TextMeshProUGUI speakerNameText;
         public TextMeshProUGUI dialogText;
