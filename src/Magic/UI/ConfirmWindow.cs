@@ -21,7 +21,7 @@ namespace Magic.UI
             YesNoPopUp
         }
 
-        private const int BackActionId = 24;
+        private const int BackActionId = RewiredActions.UICancel;
 
         public TextMeshProUGUI titleText;
         public TextMeshProUGUI descriptionText;
