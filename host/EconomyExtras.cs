@@ -7,7 +7,7 @@ using UnityEngine.AddressableAssets;
 namespace Host
 {
     /// <summary>
-    /// Room objects of the anima and reward jobs: the anima roulette, the anima cooler with its
+    /// Room objects of anima and rewards: the anima roulette, the anima cooler with its
     /// drifting charges, an anima vial and an enemy spawner whose enemies try to drop a reward on
     /// death.
     /// </summary>

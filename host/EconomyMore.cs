@@ -7,7 +7,7 @@ using UnityEngine.AddressableAssets;
 namespace Host
 {
     /// <summary>
-    /// Room objects of the anima and loot jobs: the anima fountain that sells a charge, the
+    /// Room objects of anima and loot: the anima fountain that sells a charge, the
     /// weapon lying in the world, the weapon chest and the reward that drops a weapon.
     /// </summary>
     public static class EconomyMore

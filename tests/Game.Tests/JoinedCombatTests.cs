@@ -3,7 +3,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Classes of the first commit that the player's and the enemies' prefabs now hold, acting in play.</summary>
+/// <summary>Classes that the player's and the enemies' prefabs hold, seen acting in play.</summary>
 public class JoinedCombatTests : RunPlay
 {
     [Fact]

@@ -5,7 +5,7 @@ using Magic.StateMachine;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Faults seen in play (issue 33): movement, combat, death, enemies, level elements and camera.</summary>
+/// <summary>Faults seen in play: movement, combat, death, enemies, level elements and camera.</summary>
 public class PlayFaultsTests : RunPlay
 {
     [Fact]
