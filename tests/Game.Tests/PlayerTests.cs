@@ -24,15 +24,19 @@ public class PlayerTests : RunPlay
         Type("wait 30");
         Assert.True(player.transform.position.x < before - 4f);
 
-        // Right held from the ride's start: the boost jump at the top pushes right for its quarter second only.
+        // Right held from the top of the ride: the boost jump pushes right for its quarter second only.
         LobbyTests.Walk(-3f);
-        float start = player.transform.position.x;
         Type("Vertical 100");
+        for (int i = 0; i < 300 && player.Statemachine.IsStateActive("Zipline"); i++)
+        {
+            Type("wait 1");
+        }
+        float top = player.transform.position.x;
         for (int i = 0; i < 300 && !(player.Statemachine.IsStateActive("NormalMovement") && player.groundCheck.IsGrounded); i++)
         {
             Type("Horizontal 1");
         }
-        Assert.InRange(player.transform.position.x, start, start + 3f);
+        Assert.InRange(player.transform.position.x, top, top + 3f);
     }
 
     [Fact]
