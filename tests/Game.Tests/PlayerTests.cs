@@ -24,7 +24,8 @@ public class PlayerTests : RunPlay
         Type("wait 30");
         Assert.True(player.transform.position.x < before - 4f);
 
-        // Right held from the top of the ride: the boost jump pushes right for its quarter second only.
+        // Right held from the top of the ride: the boost jump pushes right for its quarter second
+        // only, then the air speed carries it about 7 m before it lands.
         LobbyTests.Walk(-3f);
         Type("Vertical 100");
         for (int i = 0; i < 300 && player.Statemachine.IsStateActive("Zipline"); i++)
@@ -32,11 +33,9 @@ public class PlayerTests : RunPlay
             Type("wait 1");
         }
         float top = player.transform.position.x;
-        for (int i = 0; i < 300 && !(player.Statemachine.IsStateActive("NormalMovement") && player.groundCheck.IsGrounded); i++)
-        {
-            Type("Horizontal 1");
-        }
-        Assert.InRange(player.transform.position.x, top, top + 3f);
+        Type("Horizontal 50");
+        Assert.InRange(player.transform.position.x, top, top + 9f);
+        Assert.True(player.groundCheck.IsGrounded);
     }
 
     [Fact]
