@@ -540,6 +540,11 @@ public class ChallengeGPE : MagicBehavior, IOnEnable, IOnDisable, IOnAwake
             ChangeState(EState.FAILED);
         
         OnDisableBehavior();
+        // The reward placed in the room is taken back, as the new reward load spawns another.
+        if(rewardSpawned != null) {
+            PoolManager.Release(rewardSpawned, false, true);
+            rewardSpawned = null;
+        }
         // Re-runs setup: new quests, a fresh state and a new reward load.
         OnAwake();
         OnEnableBehavior();

@@ -123,14 +123,14 @@ public class Contract : ISaveCallbackReceiver
 
         return true;
     }
-    public void BuyContract()
+    public void BuyContract(bool free = false)
     {
-        if(CanBuyContract())
+        if(free || CanBuyContract())
         {
-            // Price is read again because CanBuyContract already checked funds, and the state
-            // changes whatever the second check returns.
+            // A free buy charges nothing. Otherwise the price is read again because CanBuyContract
+            // already checked funds, and the state changes whatever the second check returns.
             int contractPrice = GetCurrentDiscountPrice();         
-            if (DeathApPlayerData.Instance.HasEnoughCollectible(0, Data.ContractReward.CurrencyType, contractPrice))
+            if (!free && DeathApPlayerData.Instance.HasEnoughCollectible(0, Data.ContractReward.CurrencyType, contractPrice))
                 DeathApPlayerData.Instance.SpendCollectible(0, Data.ContractReward.CurrencyType, contractPrice);
             ChangeState(EContractState.BUYED);
             Data.ContractReward.AttributeReward();
@@ -178,12 +178,11 @@ public class Contract : ISaveCallbackReceiver
             return;
         }
 
-        // A HIDDEN contract is bought for free once its unlocked quest ends, though BuyContract
-        // still needs enough currency for the computed price.
+        // A HIDDEN contract is bought for free once its unlocked quest ends.
         if(Data.Type == ContractData.EType.HIDDEN)
         {
             ActivateCurrentQuest(false, true);
-            BuyContract();
+            BuyContract(true);
         }
         else if(Data.Type == ContractData.EType.VISIBLE)
         {

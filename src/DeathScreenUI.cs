@@ -510,7 +510,7 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
     /// <summary>
     /// Points left over mean the gauge was filled. In that case the reward is validated, the gauge
     /// advances, and after a short wait the remainder is poured into the next gauge. With nothing
-    /// left over, the next challenge is shown instead.
+    /// left over, or no gauge left to validate, the next challenge is shown instead.
     /// </summary>
     private void EndUpdateRewardBar(bool fakeReward = false)
     {
@@ -519,7 +519,7 @@ public class DeathScreenUI : UIModule, ICustomDeepReferencer
             return;
         }
 
-        if(lastChallengePoint != 0)
+        if(lastChallengePoint != 0 && currentRewardIndex < GameRunManager.singleton.endOfRunData.EndRunRewardGauges.Count)
         {
             currentRewardIndex++;
 

@@ -27,6 +27,8 @@ public class ProofOfConceptDialogBehavior : MagicBehavior, IOnEnable, IOnAwake, 
 
     private ProofOfConceptDialogBehaviorData.ExerciceDialogList currentExecutingExerciceDialogList;
 
+    private bool exerciceListsDone;
+
     private float timeSinceEndBehavior;
     private bool shouldEndAtTimer;
 
@@ -344,8 +346,9 @@ public class ProofOfConceptDialogBehavior : MagicBehavior, IOnEnable, IOnAwake, 
 
     private void StartAllSteps(bool start)
     {
-        // Starting with no current list first picks one, which itself calls back here to start it.
-        if(start && currentExecutingExerciceDialogList == null)
+        // Starting with no current list first picks one, which itself calls back here to start it,
+        // unless the last list's quest is done.
+        if(start && currentExecutingExerciceDialogList == null && !exerciceListsDone)
         {
             PickNextExerciceDialogList();
         }
@@ -365,6 +368,7 @@ public class ProofOfConceptDialogBehavior : MagicBehavior, IOnEnable, IOnAwake, 
         currentExecutingExerciceDialogList.OnQuestDoneListeners -= OnCurrentExecutingDialogListQuestDone;
         StartAllSteps(false);
         PickNextExerciceDialogList();
+        exerciceListsDone = currentExecutingExerciceDialogList == null;
     }
 
     private void PickNextExerciceDialogList()

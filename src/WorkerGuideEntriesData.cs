@@ -330,9 +330,9 @@ public class WorkerGuideEntriesData : GameData
         {
             foreach (WorkerGuideEntry ent in group.entries)
             {
-                // Entries without a locked quest are skipped entirely, so their additional
-                // descriptions are never searched.
-                if (ent.lockedQuest == null)
+                // Entries without a locked quest are skipped unless their additional descriptions
+                // are searched.
+                if (ent.lockedQuest == null && !searchAdditionnalDesc)
                 {
                     continue;
                 }
